@@ -1,0 +1,70 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using SPDS.NET.Language;
+using SPDS.NET.Tables;
+using System;
+using System.Collections.Generic;
+using traceEdt = SPDS.NET.TraceNS.Tracing;
+namespace SPDS.NET.Entities.ObjectsNS
+{
+    /// <summary>
+    /// Describes a level mark on a plan: its value, display flags and border.
+    /// </summary>
+    class LevelPlanMarkObjectClass : BaseObjectClass
+    {
+        List<BasePropertyClass> p_props;
+        LanguagePropClass lang3 = MainClass.lang.Props;
+
+        /// <summary>
+        /// Builds the property table for a plan level mark. Value is Linear here, unlike the
+        /// Numeric value of the level mark.
+        /// </summary>
+        public LevelPlanMarkObjectClass(ObjectTypeEnum _type, string _name) : base(_type,_name)
+        {
+            int t = Convert.ToInt32(_type);
+
+            p_props = new List<BasePropertyClass>() {
+                new BasePropertyClass(0,t,lang3.Value,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(1,t,lang3.ShowPlus,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,lang3.Mask,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,lang3.Precision,PropertyUnitTypeEnum.Nimeric),
+                new BasePropertyClass(4,t,lang3.BorderType,PropertyUnitTypeEnum.String),
+            };
+        }
+        public override List<BasePropertyClass> Props { get { return p_props; } }
+
+        /// <summary>
+        /// Returns the display text of property _propid, or an empty string for an unknown id.
+        /// </summary>
+        public string GetValue(LevelPlanMarkerClass _ent, Polyline _pline, int _propid, string _prec)
+        {
+            switch (_propid)
+            {
+                case 0:
+                    // Formatted with _prec, independently of the Precision property at id 3.
+                    return _ent.Value.ToString(_prec);
+                case 1:
+                    return SupportClass.BoolToString(_ent.ShowPlus);
+                case 2:
+                    return SupportClass.BoolToString(_ent.Mask);
+                case 3:
+                    return _ent.Precision.ToString();
+                case 4:
+                    // Bottom is shown with the Underline label. A border type with no case here
+                    // gives an empty string.
+                    switch (_ent.BorderType)
+                    {
+                        case BorderTypeEnum.Bottom:
+                            return lang3.Underline; 
+                        case BorderTypeEnum.Frame:
+                            return lang3.Frame;
+                        case BorderTypeEnum.None:
+                            return lang3.None;
+                        default:
+                            return "";
+                    }
+                default:
+                    return "";
+            }
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using SPDS.NET.Language;
+using SPDS.NET.Tables;
+using System;
+using System.Collections.Generic;
+using traceEdt = SPDS.NET.TraceNS.Tracing;
+namespace SPDS.NET.Entities.ObjectsNS
+{
+    /// <summary>
+    /// Describes a node leader: node identification, text alignment, line orientation and two
+    /// radii.
+    /// </summary>
+    class NodalLeaderObjectClass : BaseObjectClass
+    {
+        List<BasePropertyClass> p_props;
+        LanguagePropClass lang3 = MainClass.lang.Props;
+
+        /// <summary>
+        /// Ids 0–4 match NodalSecantLeaderObjectClass. Ids 5 and 6 add the horizontal and vertical
+        /// radii.
+        /// </summary>
+        public NodalLeaderObjectClass(ObjectTypeEnum _type, string _name) : base(_type,_name)
+        {
+            int t = Convert.ToInt32(_type);
+
+            p_props = new List<BasePropertyClass>() {
+                new BasePropertyClass(0,t,lang3.NodeNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,lang3.SheetNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,lang3.NodeAddress,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,lang3.TextAlignment,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4,t,lang3.LineOrientation,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(5,t,lang3.RadiauH,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(6,t,lang3.RadiusV,PropertyUnitTypeEnum.Linear),
+
+
+
+            };
+        }
+        public override List<BasePropertyClass> Props { get { return p_props; } }
+
+        /// <summary>
+        /// Returns the display text of property _propid. Any id outside 0–6 gives an empty string.
+        /// </summary>
+        public string GetValue(NodalLeaderClass _ent, Polyline _pline, int _propid, string _prec)
+        {
+            switch (_propid)
+            {
+                case 0:
+                    return _ent.NodeNumber;
+                case 1:
+                    return _ent.SheetNumber;
+                case 2:
+                    return _ent.NodeAddress;                 
+                case 3:
+                    return SupportClass.TextAlignmentToString(_ent.TextAlignment);
+                case 4:
+                    // Only Right and Left have labels. Any other orientation shows as an empty
+                    // cell.
+                    switch (_ent.Orientation)
+                    {
+                        case OrientationSideEnum.Right:
+                            return lang3.Right2;
+                        case OrientationSideEnum.Left:
+                            return lang3.Left2;
+                        default:
+                            return "";
+                    }
+                case 5:
+                    // Both radii are Linear and are formatted with _prec.
+                    return _ent.RadiusH.ToString(_prec);
+                case 6:
+                    return _ent.RadiusV.ToString(_prec);
+                default:
+                    return "";
+            }
+        }
+    }
+}

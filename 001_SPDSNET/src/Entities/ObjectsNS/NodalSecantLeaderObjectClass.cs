@@ -1,0 +1,68 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using SPDS.NET.Language;
+using SPDS.NET.Tables;
+using System;
+using System.Collections.Generic;
+using traceEdt = SPDS.NET.TraceNS.Tracing;
+namespace SPDS.NET.Entities.ObjectsNS
+{
+    /// <summary>
+    /// Describes a secant node leader. It has the same first five properties as the node leader,
+    /// without the radii.
+    /// </summary>
+    class NodalSecantLeaderObjectClass : BaseObjectClass
+    {
+        List<BasePropertyClass> p_props;
+        LanguagePropClass lang3 = MainClass.lang.Props;
+
+        /// <summary>
+        /// Ids and labels must stay in step with NodalLeaderObjectClass, because both map the same
+        /// fields in the same order.
+        /// </summary>
+        public NodalSecantLeaderObjectClass(ObjectTypeEnum _type, string _name) : base(_type,_name)
+        {
+            int t = Convert.ToInt32(_type);
+
+            p_props = new List<BasePropertyClass>() {
+                new BasePropertyClass(0,t,lang3.NodeNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,lang3.SheetNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,lang3.NodeAddress,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,lang3.TextAlignment,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4,t,lang3.LineOrientation,PropertyUnitTypeEnum.String),
+            };
+        }
+        public override List<BasePropertyClass> Props { get { return p_props; } }
+
+        /// <summary>
+        /// Returns the display text of property _propid. Any id outside 0–4 gives an empty string.
+        /// </summary>
+        public string GetValue(NodalSecantLeaderClass _ent, Polyline _pline, int _propid, string _prec)
+        {
+            switch (_propid)
+            {
+                case 0:
+                    return _ent.NodeNumber;
+                case 1:
+                    return _ent.SheetNumber;
+                case 2:
+                    return _ent.NodeAddress;
+                case 3:
+                    return SupportClass.TextAlignmentToString(_ent.TextAlignment);
+                case 4:
+                    // Only Right and Left have labels. Any other orientation shows as an empty
+                    // cell.
+                    switch (_ent.Orientation)
+                    {
+                        case OrientationSideEnum.Right:
+                            return lang3.Right2;
+                        case OrientationSideEnum.Left:
+                            return lang3.Left2;
+                        default:
+                            return "";
+                    }
+                default:
+                    return "";
+            }
+        }
+    }
+}

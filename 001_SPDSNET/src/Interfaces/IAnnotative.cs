@@ -1,0 +1,10 @@
+namespace SPDS.NET.Interfaces
+{
+    internal interface IAnnotative
+    {
+        /// <summary>
+        /// True when the object is annotative.
+        /// </summary>
+        bool Anno { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Telrarex.Controls
+{
+    /// <summary>
+    /// Because it is const, it can be used as an attribute argument.
+    /// </summary>
+    static class GuidForAddembly
+    {
+        public const string AssemblyGuid = "73e63b9c-a1fd-422b-841d-4711ad41d03e";
+    }
+
+
+
+ 
+
+}
