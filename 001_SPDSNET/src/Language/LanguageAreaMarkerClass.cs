@@ -76,6 +76,24 @@ namespace SPDS.NET.Language
             this.p_roomcategory.Add("Room category");
             this.p_floortype.Add("Тип пола");
             this.p_floortype.Add("Floor type");
+            this.p_explosivetype.Add("Категория взрывопожарной опасности");
+            this.p_explosivetype.Add("Explosion hazard category");
+            this.p_explosivetype1.Add("А");
+            this.p_explosivetype1.Add("А");
+            this.p_explosivetype2.Add("Б");
+            this.p_explosivetype2.Add("Б");
+            this.p_explosivetype3.Add("В1");
+            this.p_explosivetype3.Add("В1");
+            this.p_explosivetype4.Add("В2");
+            this.p_explosivetype4.Add("В2");
+            this.p_explosivetype5.Add("В3");
+            this.p_explosivetype5.Add("В3");
+            this.p_explosivetype6.Add("В4");
+            this.p_explosivetype6.Add("В4");
+            this.p_explosivetype7.Add("Г");
+            this.p_explosivetype7.Add("Г");
+            this.p_explosivetype8.Add("Д");
+            this.p_explosivetype8.Add("Д");
             this.p_type1.Add("Тип 1");
             this.p_type1.Add("Type 1");
             this.p_type2.Add("Тип 2");
@@ -555,6 +573,78 @@ namespace SPDS.NET.Language
         internal string EnterLeaderPos
         {
             get { return this.p_enterleaderpos[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType
+        {
+            get { return this.p_explosivetype[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype1 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType1
+        {
+            get { return this.p_explosivetype1[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype2 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType2
+        {
+            get { return this.p_explosivetype2[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype3 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType3
+        {
+            get { return this.p_explosivetype3[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype4 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType4
+        {
+            get { return this.p_explosivetype4[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype5 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType5
+        {
+            get { return this.p_explosivetype5[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype6 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType6
+        {
+            get { return this.p_explosivetype6[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype7 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType7
+        {
+            get { return this.p_explosivetype7[this.p_li]; }
+        }
+
+        private System.Collections.Generic.List<string> p_explosivetype8 =
+            new System.Collections.Generic.List<string>();
+
+        internal string ExplosiveType8
+        {
+            get { return this.p_explosivetype8[this.p_li]; }
         }
 
     }

@@ -89,6 +89,7 @@ namespace SPDS.NET.Language
         private readonly List<string> p_dimoffseta = new List<string>() { "Отступ размера буквенной оси", "Dimentional offset alphabetical axis" };
         private readonly List<string> p_dimstepd = new List<string>() { "Шаг размера цифровой оси", "Dimentional step digital axis" };
         private readonly List<string> p_dimstepa = new List<string>() { "Шаг размера буквенной оси", "Dimentional step alphabetical axis" };
+        private readonly List<string> p_dimstyle = new List<string>() { "Размерный стиль", "Dimension style" };
 
         private readonly List<string> p_beginoffsetdigt = new List<string>() { "Выступ в начале цифровой оси", "Start offset digital axis" };
         private readonly List<string> p_endoffsetdigt = new List<string>() { "Выступ в конце цифровой оси", "End offset digital axis" };
@@ -276,6 +277,7 @@ namespace SPDS.NET.Language
         internal string DimOffsetAlph => p_dimoffseta[p_li];
         internal string DimStepDigt => p_dimstepd[p_li];
         internal string DimStepAlph => p_dimstepa[p_li];
+        internal string DimStyle => p_dimstyle[p_li];
         internal string BeginOffsetDigt => p_beginoffsetdigt[p_li];
         internal string EndOffsetDigt => p_endoffsetdigt[p_li];
         internal string BeginOffsetAlph => p_beginoffsetalph[p_li];

@@ -31,6 +31,7 @@ namespace SPDS.NET.Language
         private System.Collections.Generic.List<string> p_openarrow = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_closedarrow = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_pickarrow = new System.Collections.Generic.List<string>();
+        private System.Collections.Generic.List<string> p_addarrow = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_lineanglestep = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_anglestep = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_alignleft = new System.Collections.Generic.List<string>();
@@ -53,6 +54,8 @@ namespace SPDS.NET.Language
             p_pickpoint2.Add("\nEnter angle for leaders and pick text position:");
             p_pickarrow.Add("\nУкажите местоположение дополнительной стрелки:");
             p_pickarrow.Add("\nPick point for additional arrow:");
+            p_addarrow.Add("\nУкажите положение новой стрелки:");
+            p_addarrow.Add("\nPick new arrow point:");
             p_pickpoint3.Add("\nУкажите новое местоположение стрелки:");
             p_pickpoint3.Add("\nPick new point for arrow:");
             p_pickenttoconvert.Add("\nВыберите объект \'Гребенчатая выноска\':");
@@ -125,6 +128,7 @@ namespace SPDS.NET.Language
         internal string OpenArrow { get { return p_openarrow[p_li]; } }
         internal string ClosedArrow { get { return p_closedarrow[p_li]; } }
         internal string PickArrow { get { return p_pickarrow[p_li]; } }
+        internal string AddArrow { get { return p_addarrow[p_li]; } }
         internal string LineAngleStep { get { return p_lineanglestep[p_li]; } }
         internal string AngleStep { get { return p_anglestep[p_li]; } }
         internal string AlignLeft { get { return p_alignleft[p_li]; } }

@@ -193,6 +193,8 @@ namespace SPDS.NET.Language
         readonly List<string> p_thread = new List<string>();
         readonly List<string> p_threadoffset = new List<string>();
         readonly List<string> p_axisoffset = new List<string>();
+        readonly List<string> p_startoffset = new List<string>();
+        readonly List<string> p_marker0side = new List<string>();
         readonly List<string> p_lefttoright = new List<string>();
         readonly List<string> p_righttoleft = new List<string>();
         readonly List<string> p_prefix = new List<string>();
@@ -438,6 +440,8 @@ namespace SPDS.NET.Language
             p_thread.Add("Резьба"); p_thread.Add("Thread");
             p_threadoffset.Add("Смещение резьбы"); p_threadoffset.Add("Thread offset");
             p_axisoffset.Add("Выступ осей"); p_axisoffset.Add("Axis extension");
+            p_startoffset.Add("Выступ в начале оси"); p_startoffset.Add("Start offset");
+            p_marker0side.Add("Сторона маркера ориентации"); p_marker0side.Add("Orientation marker side");
             p_lefttoright.Add("Слева направо"); p_lefttoright.Add("Left To Right");
             p_righttoleft.Add("Справа налево"); p_righttoleft.Add("Right To Left");
             p_prefix.Add("Префикс"); p_prefix.Add("Prefix");
@@ -659,6 +663,8 @@ namespace SPDS.NET.Language
         internal string Thread { get { return p_thread[p_li]; } }//Резьба
         internal string ThreadOffset { get { return p_threadoffset[p_li]; } }//Смещение резьбы
         internal string AxisOffset { get { return p_axisoffset[p_li]; } }//Выступ осей
+        internal string StartOffset { get { return p_startoffset[p_li]; } }//Выступ в начале оси
+        internal string Marker0Side { get { return p_marker0side[p_li]; } }//Сторона маркера ориентации
         internal string LeftToRight { get { return p_lefttoright[p_li]; } }//Слева Направо
         internal string RightToLeft { get { return p_righttoleft[p_li]; } }//Справа налево
         internal string Prefix { get { return p_prefix[p_li]; } }//Префикс

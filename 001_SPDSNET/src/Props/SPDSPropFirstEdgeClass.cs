@@ -5,13 +5,13 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Windows.OPM;
 using Acap = Autodesk.AutoCAD.ApplicationServices.Application;
-using static XDataClass;
+using static SPDS.NET.XDataClass;
 using SPDS.NET.Entities;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Windows;
-using static MainClass;
+using static SPDS.NET.MainClass;
 
 namespace SPDS.NET.Props
 {
