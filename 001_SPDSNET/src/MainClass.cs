@@ -14,7 +14,7 @@ using SPDS.NET.Helpers;
 using SPDS.NET.Language;
 using SPDS.NET.UI;
 using SPDS.NET.Styles;
-using SPDS.NET.ConstantClass;
+using static SPDS.NET.ConstantClass;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SPDS.NET
