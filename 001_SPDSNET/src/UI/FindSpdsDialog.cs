@@ -514,7 +514,7 @@ namespace SPDS.NET.UI
         private string GetPropName(BaseEntityClass ent, System.Reflection.PropertyInfo pi)
         {
             var atts = pi.GetCustomAttributes(true);
-            PropName prop = atts.FirstOrDefault(a => a is PropName) as PropName;
+            PropNameAttribute prop = atts.FirstOrDefault(a => a is PropNameAttribute) as PropNameAttribute;
             if (prop != null)
             {
                 return prop.DisplayName;

@@ -164,7 +164,7 @@ namespace SPDS.NET.UI
             foreach (var propertyInfo in type.GetProperties())
             {
                 var customAttributes = propertyInfo.GetCustomAttributes(true);
-                if (!(customAttributes.FirstOrDefault(a => a is PropName) is PropName displayName))
+                if (!(customAttributes.FirstOrDefault(a => a is PropNameAttribute) is PropNameAttribute displayName))
                     continue;
                 var propertyItem = new PropertyItem {Name = displayName.DisplayName, Property = propertyInfo};
                 if (customAttributes.FirstOrDefault(a => a is TypeConverterAttribute) is TypeConverterAttribute typeConverterAttribute)
