@@ -125,7 +125,7 @@ namespace SPDS.NET.Entities
         {
             var points = new Point3dCollection();
             var border1 = new Point3dCollection();
-            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, ref points, ref border1, 0d);
+            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, out points, out border1, 0d);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(points);
             _wd.Geometry.Polygon(border1);

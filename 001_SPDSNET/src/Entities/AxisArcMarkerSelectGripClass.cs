@@ -137,7 +137,7 @@ namespace SPDS.NET.Entities
         {
             Point3dCollection upperTriangle = new Point3dCollection();
             Point3dCollection lowerTriangle = new Point3dCollection();
-            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, ref upperTriangle, ref lowerTriangle);
+            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, out upperTriangle, out lowerTriangle);
 
             // Fill must be switched back off before the second pass, otherwise the outline pass
             // would draw filled shapes again instead of edges.
@@ -395,7 +395,7 @@ namespace SPDS.NET.Entities
         {
             Point3dCollection upperTriangle = new Point3dCollection();
             Point3dCollection lowerTriangle = new Point3dCollection();
-            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, ref upperTriangle, ref lowerTriangle);
+            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, out upperTriangle, out lowerTriangle);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(upperTriangle);

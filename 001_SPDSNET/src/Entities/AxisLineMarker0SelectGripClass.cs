@@ -145,7 +145,7 @@ namespace SPDS.NET.Entities
             // Точки многоугольников
             Point3dCollection pts1 = new Point3dCollection(); Point3dCollection pts2 = new Point3dCollection();
             // Определение координат точек базового треугольника
-            GripGeometryClass.GripTriangleDown( _wd, _entid, _gripSizeInPixels, this.GripPoint, ref pts1, ref pts2, 0 );
+            GripGeometryClass.GripTriangleDown( _wd, _entid, _gripSizeInPixels, this.GripPoint, out pts1, out pts2, 0 );
             // Внутренний цвет ручки
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             // Filled pass first, then an outline pass with the border color on the same polygons,

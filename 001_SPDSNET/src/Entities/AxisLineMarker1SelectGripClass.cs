@@ -133,7 +133,7 @@ namespace SPDS.NET.Entities
             
             // GripTriangleDown fills both collections through ref, and both are drawn filled and
             // then outlined.
-            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, ref trianglefirst, ref triangleDown, 0);
+            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, out trianglefirst, out triangleDown, 0);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(trianglefirst);

@@ -92,7 +92,7 @@ namespace SPDS.NET.Entities {
 			Point3dCollection _pnts1 = new Point3dCollection();
 			Point3dCollection _pnts2 = new Point3dCollection();
 			// Fills the two point sets with triangle vertices sized from the grip size in pixels.
-			GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, ref _pnts1, ref _pnts2);
+			GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, out _pnts1, out _pnts2);
 
 			_wd.SubEntityTraits.FillType = FillType.FillAlways;
 			_wd.Geometry.Polygon(_pnts1);

@@ -102,7 +102,7 @@ namespace SPDS.NET.Entities
             Point3dCollection ptcoll03 = new Point3dCollection();
             // Fills three polygons that together form the alignment icon, sized from the grip
             // pixel size.
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref ptcoll01, ref ptcoll02, ref ptcoll03);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out ptcoll01, out ptcoll02, out ptcoll03);
             // Each polygon is drawn twice, first filled and then as an outline in the border
             // colour, so every part has a visible edge.
             _wd.SubEntityTraits.FillType = FillType.FillAlways;

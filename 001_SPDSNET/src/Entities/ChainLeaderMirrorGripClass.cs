@@ -80,7 +80,7 @@ namespace SPDS.NET.Entities
         {
             Point3dCollection mirrorPoints = new Point3dCollection();
             Point3dCollection mirrorLinePoints = new Point3dCollection();
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, this.GripPoint, ref mirrorPoints, ref mirrorLinePoints);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, this.GripPoint, out mirrorPoints, out mirrorLinePoints);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
 
             _wd.Geometry.Polygon(mirrorPoints);

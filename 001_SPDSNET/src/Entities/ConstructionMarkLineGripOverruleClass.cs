@@ -337,7 +337,7 @@ namespace SPDS.NET.Entities
       var ocmarrowpoint = new Point3dCollection();
       var ocmarorient1 = new Point3dCollection();
       var ocmarorient2 = new Point3dCollection();
-      GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref ocmarrowpoint, ref ocmarorient1, ref ocmarorient2);
+      GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out ocmarrowpoint, out ocmarorient1, out ocmarorient2);
       var g = (Geometry)_wd.Geometry;
       var sub = _wd.SubEntityTraits as SubEntityTraits;
 

@@ -150,7 +150,7 @@ namespace SPDS.NET.Entities
             Point3dCollection pnts3 = new Point3dCollection();
             // Fills the three point lists with the outlines of the alignment grip glyph, sized
             // from the grip size in pixels at GripPoint.
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref pnts1, ref pnts2, ref pnts3);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out pnts1, out pnts2, out pnts3);
             // Draws the glyph twice, first filled and then outlined in the border color, so the
             // shapes keep a visible edge.
             _wd.SubEntityTraits.FillType = FillType.FillAlways;

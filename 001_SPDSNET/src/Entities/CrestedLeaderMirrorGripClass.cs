@@ -100,7 +100,7 @@ namespace SPDS.NET.Entities
             // separate polygons.
             Point3dCollection point_collection2 = new Point3dCollection();
             // Вершины двухстороннего объекта на позицию грипа
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref point_collection1, ref point_collection2);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out point_collection1, out point_collection2);
             // Отрисовываем залитый двухсторонний объект
             _wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillAlways;
             // Both polygons are filled before either is outlined, so neither outline is covered by

@@ -68,7 +68,7 @@ namespace SPDS.NET.Entities {
             Point3dCollection PtsCol = new Point3dCollection();
             Point3dCollection PtsCol1 = new Point3dCollection();
             // GripMirror fills two point sets; both get the fill-then-outline drawing.
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref PtsCol, ref PtsCol1);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out PtsCol, out PtsCol1);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(PtsCol);
             _wd.Geometry.Polygon(PtsCol1);

@@ -55,7 +55,7 @@ namespace SPDS.NET.Entities
             Point3dCollection col2 = new Point3dCollection();
 
             //Компановка грипа
-            GripGeometryClass.GripRotate(_wd, _entid, _gripSizeInPixels, base.GripPoint, ref col, ref col2);
+            GripGeometryClass.GripRotate(_wd, _entid, _gripSizeInPixels, base.GripPoint, out col, out col2);
 
             //Заливаем маломый треугольник
             _wd.SubEntityTraits.FillType = FillType.FillAlways;

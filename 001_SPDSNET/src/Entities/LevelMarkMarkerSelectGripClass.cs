@@ -97,7 +97,7 @@ namespace SPDS.NET.Entities
         {
             Point3dCollection pts = new Point3dCollection();
             Point3dCollection ptsBorder = new Point3dCollection();
-            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, ref pts, ref ptsBorder);
+            GripGeometryClass.GripTriangleDown(_wd, _entid, _gripSizeInPixels, GripPoint, out pts, out ptsBorder);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(pts);
             _wd.Geometry.Polygon(ptsBorder);

@@ -100,7 +100,7 @@ namespace SPDS.NET.Entities
             Point3dCollection girdUndln = new Point3dCollection();
             Point3dCollection girdOverln = new Point3dCollection();
             // The helper builds the arrow, underline and overline shapes at grip pixel size.
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref girdArrow, ref girdUndln, ref girdOverln);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out girdArrow, out girdUndln, out girdOverln);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(girdArrow);
             _wd.Geometry.Polygon(girdUndln);

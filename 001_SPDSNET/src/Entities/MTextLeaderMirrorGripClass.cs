@@ -77,7 +77,7 @@ namespace SPDS.NET.Entities
             Point3dCollection gripRight = new Point3dCollection();
             // The helper fills both triangle outlines in screen-sized units, so the grip keeps its
             // pixel size at any zoom.
-            GripGeometryClass.GripMirror( _wd, _entid, _gripSizeInPixels, GripPoint, ref gripleft, ref gripRight );            
+            GripGeometryClass.GripMirror( _wd, _entid, _gripSizeInPixels, GripPoint, out gripleft, out gripRight );            
             // Each polygon is drawn twice, filled first and then outlined in the border color, so
             // the outline stays visible over the fill.
             _wd.SubEntityTraits.FillType = FillType.FillAlways;

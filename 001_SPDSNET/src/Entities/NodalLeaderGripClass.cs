@@ -160,7 +160,7 @@ namespace SPDS.NET.Entities
             var _col2 = new Point3dCollection();
             // Both outlines are filled first and then stroked in the border colour. Drawing in
             // this order keeps the border on top of the fill.
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref _col1, ref _col2);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out _col1, out _col2);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(_col1);
             _wd.Geometry.Polygon(_col2);
@@ -264,7 +264,7 @@ namespace SPDS.NET.Entities
             var _col1 = new Point3dCollection();
             var _col2 = new Point3dCollection();
             var _col3 = new Point3dCollection();
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref _col1, ref _col2, ref _col3);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out _col1, out _col2, out _col3);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(_col1);
             _wd.Geometry.Polygon(_col2);

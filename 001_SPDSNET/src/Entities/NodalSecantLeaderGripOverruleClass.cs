@@ -390,7 +390,7 @@ namespace SPDS.NET.Entities
             Point3dCollection tr = new Point3dCollection();
             Point3dCollection ol = new Point3dCollection();
 
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref tr, ref ol);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out tr, out ol);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(tr);
@@ -518,7 +518,7 @@ namespace SPDS.NET.Entities
             Point3dCollection cr = new Point3dCollection();
             Point3dCollection br = new Point3dCollection();
 
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref tr, ref cr, ref br);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out tr, out cr, out br);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(tr);

@@ -106,7 +106,7 @@ namespace SPDS.NET.Entities
             Point3dCollection Points1 = new Point3dCollection();
             Point3dCollection Points2 = new Point3dCollection();
             Point3dCollection Points3 = new Point3dCollection();
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, ref Points1,ref Points2,ref Points3);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out Points1,out Points2,out Points3);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(Points1);

@@ -100,7 +100,7 @@ namespace SPDS.NET.Entities
 
             // GripMirror fills both collections through ref. Each shape is filled first and then
             // outlined in BorderColor.
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref point3dCollectionO, ref point3dCollectionC);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out point3dCollectionO, out point3dCollectionC);
           
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;

@@ -74,7 +74,7 @@ namespace SPDS.NET.Entities
             Point3dCollection res = new Point3dCollection();
             Point3dCollection res2 = new Point3dCollection();
 
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref res, ref res2);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out res, out res2);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(res);

@@ -174,7 +174,7 @@ namespace SPDS.NET.Entities
             Point3dCollection _gripSquare = new Point3dCollection();
             Point3dCollection _gripArrow = new Point3dCollection();
             // GripMirror fills both the square and the arrow outlines.
-            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, ref _gripSquare, ref _gripArrow);
+            GripGeometryClass.GripMirror(_wd, _entid, _gripSizeInPixels, GripPoint, out _gripSquare, out _gripArrow);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
             _wd.Geometry.Polygon(_gripSquare);
             _wd.Geometry.Polygon(_gripArrow);
