@@ -1,0 +1,152 @@
+// Stand-in for AutoCAD's Autodesk.AutoCAD.ApplicationServices.Application and .Core.Application: the open
+// documents, the system variables and modal dialogs (driven by the host's "@Name=value" / "@Name" input lines).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.Runtime;
+
+namespace Autodesk.AutoCAD.ApplicationServices.Core
+{
+    public static class Application
+    {
+        /// <summary>The release whose libraries (acdb24, accore) the plug-in imports: 24.3.</summary>
+        static readonly Version release = new Version(24, 3);
+        static Windows.Window mainWindow;
+
+        // The variables that belong to the session, not to a drawing; database variables go to the active Database.
+        static readonly Dictionary<string, object> vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["CVPORT"] = (short)2, ["VPMAXIMIZEDSTATE"] = (short)0, ["DBMOD"] = (short)0, ["TILEMODE"] = (short)1, ["DIMBLK"] = "",
+            ["PICKFIRST"] = (short)1, ["CMDECHO"] = (short)1, ["ORTHOMODE"] = (short)0,
+        };
+
+        public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
+        public static Windows.Window MainWindow => mainWindow ?? (mainWindow = new Windows.Window());
+        public static Version Version => release;
+
+        public static object GetSystemVariable(string name)
+        {
+            var db = DocumentManager.MdiActiveDocument?.Database;
+            var v = db?.GetVar(name);
+            if (v != null) return v;
+            if (name.Equals("CVPORT", StringComparison.OrdinalIgnoreCase) && Convert.ToInt32(GetSystemVariable("TILEMODE")) == 1) return (short)2;
+            if (vars.TryGetValue(name, out v)) return v;
+            throw new Runtime.Exception(ErrorStatus.InvalidInput, "Unknown system variable " + name);
+        }
+
+        public static void SetSystemVariable(string name, object value)
+        {
+            var db = DocumentManager.MdiActiveDocument?.Database;
+            if (db == null || !db.SetVar(name, value))
+            {
+                if (!vars.TryGetValue(name, out var old)) throw new Runtime.Exception(ErrorStatus.InvalidInput, "Unknown system variable " + name);
+                vars[name] = old is string ? Convert.ToString(value, CultureInfo.InvariantCulture) : Convert.ChangeType(value, old.GetType(), CultureInfo.InvariantCulture);
+            }
+            // Leaving the model tab puts the user in paper space; returning makes the model viewport current.
+            if (name.Equals("TILEMODE", StringComparison.OrdinalIgnoreCase)) vars["CVPORT"] = Convert.ToInt32(value) == 1 ? (short)2 : (short)1;
+        }
+
+        public static void UpdateScreen() => System.Windows.Forms.Application.DoEvents();
+
+        /// <summary>
+        /// Shows the form modally. While it is open, each next input line "@Name=value" sets the control named Name and
+        /// "@Name" clicks it; at the first other line the form is closed as its AcceptButton would (ESC: as Cancel).
+        /// </summary>
+        public static DialogResult ShowModalDialog(Form form)
+        {
+            EventHandler shown = null;
+            shown = (s, e) => { form.Shown -= shown; form.BeginInvoke((Action)(() => Drive(form))); };
+            form.Shown += shown;
+            form.StartPosition = FormStartPosition.CenterScreen;
+            HostIO.Out.WriteLine("[dialog " + form.Name + ": " + form.Text + "]");
+            var r = form.ShowDialog();
+            HostIO.Out.WriteLine("[dialog " + form.Name + " closed: " + r + "]");
+            return r;
+        }
+
+        static bool Open(Form f) => !f.IsDisposed && f.Visible && f.DialogResult == DialogResult.None;
+
+        static void Drive(Form form)
+        {
+            if (!Open(form)) return;
+            var next = HostIO.PeekLine();
+            if (next != null && next.StartsWith("@"))
+            {
+                HostIO.ReadLine();
+                HostIO.Out.WriteLine(next);
+                try { Act(form, next.Substring(1)); }
+                catch (System.Exception ex) { HostIO.Out.WriteLine("  " + (ex.InnerException ?? ex).Message); }
+                if (Open(form)) form.BeginInvoke((Action)(() => Drive(form)));
+                return;
+            }
+            if (next != null && next.Trim().Equals("ESC", StringComparison.OrdinalIgnoreCase))
+            {
+                HostIO.ReadLine();
+                if (form.CancelButton != null) form.CancelButton.PerformClick();
+                if (Open(form)) form.DialogResult = DialogResult.Cancel;
+                return;
+            }
+            if (form.AcceptButton != null) form.AcceptButton.PerformClick();
+            else form.DialogResult = DialogResult.OK;
+            // A form whose accept handler keeps it open (a failed check) would wait for a user that is not there.
+            if (Open(form)) form.BeginInvoke((Action)(() => { if (Open(form)) { HostIO.Out.WriteLine("  the dialog stays open: cancelled"); form.DialogResult = DialogResult.Cancel; } }));
+        }
+
+        static void Act(Form form, string cmd)
+        {
+            int eq = cmd.IndexOf('=');
+            string name = eq < 0 ? cmd.Trim() : cmd.Substring(0, eq).Trim(), value = eq < 0 ? null : cmd.Substring(eq + 1);
+            var found = form.Controls.Find(name, true);
+            if (found.Length == 0) throw new ArgumentException("no control named " + name + " in " + form.Name);
+            var c = found[0];
+            if (value == null)
+            {
+                if (c is IButtonControl b) b.PerformClick();
+                else if (c is RadioButton rb) rb.PerformClick();
+                else if (c is CheckBox cb) cb.Checked = !cb.Checked;
+                else throw new ArgumentException(name + " is not a button");
+                return;
+            }
+            switch (c)
+            {
+                case CheckBox cb: cb.Checked = Bool(value); break;
+                case RadioButton rb: rb.Checked = Bool(value); break;
+                case NumericUpDown nu: nu.Value = decimal.Parse(value, CultureInfo.InvariantCulture); break;
+                case TrackBar tb: tb.Value = int.Parse(value, CultureInfo.InvariantCulture); break;
+                case ComboBox co:
+                    int i = Find(co.Items, co.GetItemText, value);
+                    if (i >= 0) co.SelectedIndex = i;
+                    else if (co.DropDownStyle != ComboBoxStyle.DropDownList) co.Text = value;
+                    else throw new ArgumentException("no item " + value + " in " + name);
+                    break;
+                case ListBox lb:
+                    int j = Find(lb.Items, lb.GetItemText, value);
+                    if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
+                    lb.SelectedIndex = j; break;
+                default: c.Text = value; break;
+            }
+        }
+
+        static int Find(System.Collections.IList items, Func<object, string> text, string value)
+        {
+            for (int i = 0; i < items.Count; i++) if (text(items[i]) == value) return i;
+            return -1;
+        }
+
+        static bool Bool(string v) => v.Trim() == "1" || v.Trim().Equals("true", StringComparison.OrdinalIgnoreCase) || v.Trim().Equals("yes", StringComparison.OrdinalIgnoreCase);
+    }
+}
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    /// <summary>The same application as Core.Application, under the name most of the code uses.</summary>
+    public static class Application
+    {
+        public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
+        public static Version Version => Core.Application.Version;
+        public static object GetSystemVariable(string name) => Core.Application.GetSystemVariable(name);
+        public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
+        public static DialogResult ShowModalDialog(Form form) => Core.Application.ShowModalDialog(form);
+    }
+}
