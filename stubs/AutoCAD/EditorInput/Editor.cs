@@ -102,9 +102,13 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptPointResult GetCorner(PromptPointOptions options) => PointPrompt(options);
 
         public PromptDoubleResult GetDouble(PromptDoubleOptions o)
-            => Ask(o, o.AllowNone, (s, k) => new PromptDoubleResult(s, k, 0),
-                l => TryNumber(l, out var v) && (o.AllowZero || v != 0) && (o.AllowNegative || v >= 0) ? new PromptDoubleResult(PromptStatus.OK, l, v) : null,
-                (o.AllowNegative ? "" : "Value must be positive") + (o.AllowZero ? "" : " and nonzero") + (o.AllowNegative && o.AllowZero ? "Requires numeric value." : "."));
+            => Ask(o, o.AllowNone, (s, k) => new PromptDoubleResult(s, k, 0), l =>
+            {
+                string why = !TryNumber(l, out var v) ? "Requires numeric value." : !o.AllowNegative && v < 0 ? "Value must be positive." : !o.AllowZero && v == 0 ? "Value must be nonzero." : null;
+                if (why == null) return new PromptDoubleResult(PromptStatus.OK, l, v);
+                HostIO.Out.WriteLine(why);
+                return null;
+            }, "");
 
         // ---- jigs ----
         internal PromptPointResult AcquirePoint(JigPromptPointOptions o)
@@ -114,8 +118,10 @@ namespace Autodesk.AutoCAD.EditorInput
             return Ask(o, (c & UserInputControls.NullResponseAccepted) != 0, (s, k) => new PromptPointResult(s, k, o.BasePoint),
                 l =>
                 {
-                    if (TryPoint(l, out var p, z) && ((c & UserInputControls.Accept3dCoordinates) != 0 || l.Split(',').Length == 2 || p.Z == z))
+                    if (TryPoint(l, out var p, z))
                     {
+                        // Without Accept3dCoordinates a typed z is replaced by the elevation.
+                        if ((c & UserInputControls.Accept3dCoordinates) == 0) p = new Point3d(p.X, p.Y, z);
                         var w = p.TransformBy(CurrentUserCoordinateSystem);
                         return Monitored(new PromptPointResult(PromptStatus.OK, l, w), w);
                     }
