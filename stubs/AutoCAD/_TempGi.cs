@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("acad")]
 namespace Autodesk.AutoCAD.Geometry
 {
     public struct Point3d { public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; } public double X { get; } public double Y { get; } public double Z { get; } public static Point3d Origin => new Point3d(); public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z); public Point3d TransformBy(Matrix3d m) => this; }
@@ -35,7 +36,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public sealed class ResultBuffer : DisposableWrapper, IEnumerable { public IEnumerator GetEnumerator() => null; }
     public struct TypedValue { public short TypeCode { get; } public object Value { get; } }
     public abstract partial class DBObject : GraphicsInterface.Drawable { public virtual ObjectId ObjectId { get; } public virtual Database Database { get; } public virtual ResultBuffer XData { get; set; } public virtual ResultBuffer GetXDataForApplication(string n) => null; public virtual void Erase() { } public virtual void UpgradeOpen() { } }
-    public abstract partial class Entity : DBObject { public virtual string Layer { get; set; } public virtual Colors.Color Color { get; set; } public virtual Extents3d? Bounds { get; } }
+    public abstract partial class Entity : DBObject { public virtual string Layer { get; set; } public virtual Colors.Color Color { get; set; } public virtual Extents3d? Bounds { get; } public virtual ObjectId BlockId { get; } }
     public abstract class Curve : Entity { public virtual Point3d StartPoint { get; set; } public virtual Point3d EndPoint { get; set; } public virtual bool Closed { get; set; } }
     public class Polyline : Curve { public virtual int NumberOfVertices { get; } public virtual double ConstantWidth { get; set; } public virtual Point3d GetPoint3dAt(int i) => default; public virtual Point2d GetPoint2dAt(int i) => default; public virtual double GetBulgeAt(int i) => 0; public virtual void SetPointAt(int i, Point2d p) { } }
     public class Circle : Curve { public virtual Point3d Center { get; set; } public virtual double Radius { get; set; } }
@@ -61,7 +62,7 @@ namespace Autodesk.AutoCAD.EditorInput
 }
 namespace Autodesk.AutoCAD.ApplicationServices
 {
-    public sealed class Document { public Autodesk.AutoCAD.DatabaseServices.Database Database { get; } public EditorInput.Editor Editor { get; } internal void OnCommandWillStart(string n) { } internal void OnCommandEnded(string n) { } }
+    public sealed class Document { public Autodesk.AutoCAD.DatabaseServices.Database Database { get; } public EditorInput.Editor Editor { get; } internal void OnCommandWillStart(string n) { } internal void OnCommandEnded(string n) { } public IDisposable LockDocument() => null; }
     public sealed class DocumentCollection { public Document MdiActiveDocument { get; set; } }
     public static class Application { public static DocumentCollection DocumentManager { get; } public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.Form f) => f.ShowDialog(); }
 }
