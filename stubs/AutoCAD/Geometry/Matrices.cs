@@ -86,6 +86,7 @@ namespace Autodesk.AutoCAD.Geometry
     public partial struct Scale3d
     {
         public Scale3d(double f) { X = Y = Z = f; }
+        internal Scale3d(double x, double y, double z) { X = x; Y = y; Z = z; }
         internal double X { get; }
         internal double Y { get; }
         internal double Z { get; }

@@ -106,7 +106,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal IEnumerable<ObjectId> AllObjectIds => _byHandle.Values.ToList();
         internal void RaiseModified(DBObject o) { Dbmod |= 1; ObjectModified?.Invoke(this, new ObjectEventArgs(o)); }
         internal void RaiseErased(DBObject o, bool erased) { Dbmod |= 1; ObjectErased?.Invoke(this, new ObjectErasedEventArgs(o, erased)); }
-        internal void RaiseVar(string name) => SystemVariableChanged?.Invoke(this, new ApplicationServices.SystemVariableChangedEventArgs(name, true));
+        internal void RaiseVar(string name) => SystemVariableChanged?.Invoke(this, new ApplicationServices.SystemVariableChangedEventArgs(name));
 
         public event ObjectEventHandler ObjectAppended;
         public event ObjectEventHandler ObjectModified;

@@ -27,7 +27,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var t = StoredType(TypeCode);
             if (t == null || Value == null || Value.GetType() == t || !(Value is IConvertible)) return this;
             try { return new TypedValue(TypeCode, Convert.ChangeType(Value is Enum ? Convert.ToInt64(Value) : Value, t, CultureInfo.InvariantCulture)); }
-            catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException) { throw DbError.Of("eInvalidInput"); }
+            catch (System.Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException) { throw DbError.Of("eInvalidInput"); }
         }
         public bool Equals(TypedValue o) => TypeCode == o.TypeCode && Equals(Value, o.Value);
         public override bool Equals(object o) => o is TypedValue t && Equals(t);

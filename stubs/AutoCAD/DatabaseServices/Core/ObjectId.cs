@@ -99,6 +99,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         readonly Dictionary<ObjectId, IdPair> _map = new Dictionary<ObjectId, IdPair>();
         public IdMapping() { }
         internal void Assign(IdPair pair) => _map[pair.Key] = pair;
+        internal void Add(IdPair pair) => Assign(pair);
+        internal void Add(ObjectId key, ObjectId value) => Assign(new IdPair(key, value, true, true, true));
         public virtual IdPair Lookup(ObjectId key) => _map.TryGetValue(key, out var p) ? p : throw DbError.Of("eKeyNotFound");
         public virtual IEnumerator GetEnumerator() => _map.Values.GetEnumerator();
     }
