@@ -1,5 +1,4 @@
 using SPDS.NET.Styles.StylesList;
-using SPDSExt;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Telrarex.Entities
+{
+    /// <summary>
+    /// Common base of the readers of the older objects. Every such object carries one xdata record of the
+    /// application "Telrarex", read here by position:
+    ///   [0] 1001 "Telrarex"   [1] 1000 kind key (what XDataClass.IsEntIsTelrarex looks for)
+    ///   [2] 1000 StyleName    [3] 1040 OverallScale
+    ///   [4]... the kind's own values, listed at the top of each reader.
+    /// Value codes: 1000 string, 1040 real, 1070 integer (enums as their number, flags as 0/1), 1010 point.
+    /// A missing or malformed entry throws; the converting constructors catch that and report Correct false.
+    /// </summary>
+    public abstract class EntityWrapper
+    {
+        protected readonly Entity Entity;
+        readonly TypedValue[] _data;
+        readonly int _shift;
+
+        protected EntityWrapper(Entity ent)
+        {
+            Entity = ent ?? throw new ArgumentNullException(nameof(ent));
+            var rb = ent.GetXDataForApplication("Telrarex");
+            _data = rb == null ? new TypedValue[0] : rb.AsArray();
+            // Positions count the 1001 entry as [0] whether or not the buffer starts with it.
+            _shift = _data.Length > 0 && _data[0].TypeCode == 1001 ? 0 : 1;
+        }
+
+        public string StyleName => S(2);
+        public double OverallScale => D(3);
+
+        protected object X(int i)
+        {
+            int k = i - _shift;
+            if (k < 0 || k >= _data.Length) throw new InvalidOperationException("Telrarex xdata has no entry " + i);
+            return _data[k].Value;
+        }
+        protected string S(int i) => Convert.ToString(X(i), CultureInfo.InvariantCulture);
+        protected double D(int i) => Convert.ToDouble(X(i), CultureInfo.InvariantCulture);
+        protected int I(int i) => Convert.ToInt32(X(i), CultureInfo.InvariantCulture);
+        protected bool B(int i) => I(i) != 0;
+        protected Point3d P(int i) => (Point3d)X(i);
+        protected T E<T>(int i) where T : struct => (T)Enum.ToObject(typeof(T), I(i));
+
+        /// <summary>First vertex of every leader line, leaders and their lines in the MLeader's order.</summary>
+        protected static List<Point3d> LeaderStarts(MLeader ml)
+        {
+            var pts = new List<Point3d>();
+            foreach (int l in ml.GetLeaderIndexes())
+                foreach (int line in ml.GetLeaderLineIndexes(l)) pts.Add(ml.GetFirstVertex(line));
+            return pts;
+        }
+    }
+
+    /// <summary>
+    /// Reader of an older object drawn as an MLeader: the leader lines are its geometry.
+    /// </summary>
+    public abstract class MLeaderWrapper : EntityWrapper
+    {
+        protected MLeaderWrapper(MLeader ml) : base(ml) { }
+
+        public MLeader BaseEntity => (MLeader)Entity;
+    }
+}
