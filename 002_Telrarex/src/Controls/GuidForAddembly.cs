@@ -1,3 +1,5 @@
+[assembly: System.Runtime.InteropServices.Guid(Telrarex.Controls.GuidForAddembly.AssemblyGuid)]
+
 namespace Telrarex.Controls
 {
     /// <summary>
