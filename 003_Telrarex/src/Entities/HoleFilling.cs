@@ -9,11 +9,9 @@ namespace Telrarex.Entities
     /// </summary>
     public class HoleFilling : EntityWrapper
     {
-        readonly Circle _circle;
+        public HoleFilling(Circle c) : base(c) { }
 
-        public HoleFilling(Circle c) : base(c) { _circle = c; }
-
-        public Point3d Position => _circle.Center;
-        public double Diameter => _circle.Diameter;
+        public Point3d Position => ((Circle)Entity).Center;
+        public double Diameter => ((Circle)Entity).Diameter;
     }
 }
