@@ -63,11 +63,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 Record(_linetypeTable, new LinetypeTableRecord(), "ByBlock");
                 _celtype = Record(_linetypeTable, new LinetypeTableRecord(), "ByLayer");
-                ((LinetypeTableRecord)Record(_linetypeTable, new LinetypeTableRecord(), "Continuous").Target).AsciiDescription = "Solid line";
+                Record(_linetypeTable, new LinetypeTableRecord { AsciiDescription = "Solid line" }, "Continuous");
                 _clayer = Record(_layerTable, new LayerTableRecord(), "0");
                 _textstyle = Record(_textStyleTable, new TextStyleTableRecord { FileName = "txt" }, "Standard");
-                _dimstyle = Record(_dimStyleTable, new DimStyleTableRecord(), "Standard");
-                ((DimStyleTableRecord)_dimstyle.Target).Dimtxsty = _textstyle;
+                _dimstyle = Record(_dimStyleTable, new DimStyleTableRecord { Dimtxsty = _textstyle }, "Standard");
                 Record(_regAppTable, new RegAppTableRecord(), "ACAD");
                 foreach (var name in new[] { "ACAD_GROUP", "ACAD_LAYOUT", "ACAD_MLEADERSTYLE", "ACAD_TABLESTYLE" }) ((DBDictionary)_nod.Target).SetAtBuild(name, new DBDictionary());
             }
