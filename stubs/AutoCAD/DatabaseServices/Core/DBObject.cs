@@ -131,7 +131,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (h != null) h.Tx.Open(this, OpenMode.ForWrite);
             if (IsWriteEnabled) Erase(true); else if (!_erased) { _erased = true; _db.RaiseErased(this, true); }
         }
-        public virtual void RecordGraphicsModified(bool set) { if (set) AssertWriteEnabled(); _graphicsModified = set; }
+        /// <summary>Flags (or clears) a pending redraw; draw overrules call it while the object is only open for read.</summary>
+        public virtual void RecordGraphicsModified(bool set) => _graphicsModified = set;
         /// <summary>With undo recording off, opening for write takes no snapshot, so Abort cannot restore the object.</summary>
         public virtual void DisableUndoRecording(bool disable) => _undoOff = disable;
 

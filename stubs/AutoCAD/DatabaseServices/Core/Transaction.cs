@@ -73,7 +73,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void Abort()
         {
             if (_done) return;
-            Detach();
+            Detach(true);
             _done = true;
             DBObject.s_undoing = true;
             try
@@ -85,10 +85,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Close(false);
         }
 
-        /// <summary>Leaves the manager's stack; returns the enclosing transaction, if any.</summary>
-        Transaction Detach()
+        /// <summary>Leaves the manager's stack (an abort first aborts the transactions started inside it); returns the enclosing one.</summary>
+        Transaction Detach(bool abort = false)
         {
             if (_manager == null) return null;
+            while (abort && _manager.TopTransaction != this && _manager.Contains(this)) _manager.TopTransaction.Abort();
             if (_manager.TopTransaction != this) throw DbError.Of("eNotTopTransaction");
             _manager.Pop();
             return _manager.TopTransaction;
@@ -117,6 +118,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal Transaction TopTransaction => _stack.Count == 0 ? null : _stack[_stack.Count - 1];
         internal int NumberOfActiveTransactions => _stack.Count;
         internal void Pop() => _stack.RemoveAt(_stack.Count - 1);
+        internal bool Contains(Transaction t) => _stack.Contains(t);
         public virtual Transaction StartTransaction() { var t = new Transaction(this); _stack.Add(t); return t; }
         public virtual OpenCloseTransaction StartOpenCloseTransaction() => new OpenCloseTransaction();
     }
