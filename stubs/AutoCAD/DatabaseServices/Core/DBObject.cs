@@ -184,7 +184,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static bool Plain(Type t) => s_plain.GetOrAdd(t, x => x.IsPrimitive || x.IsEnum || x == typeof(string) || x == typeof(decimal) || x.IsPointer
             || (x.IsValueType && x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).All(f => f.FieldType != x && Plain(f.FieldType))));
-        static bool Shared(object v) => v is DBObject || v is Database || v is Transaction || v is TransactionManager || v is RXClass || v is Delegate
+        static bool Shared(object v) => v is DBObject || v is Database || v is Transaction || v is TransactionManager || v is RXClass || v is ObjectContext || v is ObjectContextCollection || v is ObjectContextManager || v is Delegate
             || v is MemberInfo || v is WeakReference || v is System.Runtime.ConstrainedExecution.CriticalFinalizerObject || (v is MarshalByRefObject && !(v is DisposableWrapper));
         internal static object Copy(object v) => Copy(v, new Dictionary<object, object>(new RefEq()));
         static object Copy(object v, Dictionary<object, object> seen)
