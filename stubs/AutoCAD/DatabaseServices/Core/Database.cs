@@ -41,7 +41,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         string _dimblk = "";
         double _ltscale = 1, _dimscale = 1;
         /// <summary>DBMOD: bit 1 is set by any change to the objects; cleared by file I/O or the host.</summary>
-        internal int Dbmod;
+        internal int Dbmod { get => Internal.NativeDbmod.Get(this); set => Internal.NativeDbmod.Set(this, value); }
         /// <summary>Name of the one paper space layout.</summary>
         internal string PaperLayout = "Layout1";
 

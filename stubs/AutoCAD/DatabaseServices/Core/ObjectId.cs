@@ -24,7 +24,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// <summary>Errors of the stand-in database (one place, so the exception type can be changed at once).</summary>
     internal static class DbError
     {
-        internal static System.Exception Of(string status) => new InvalidOperationException(status);
+        internal static System.Exception Of(string status) => new Runtime.Exception((Runtime.ErrorStatus)Enum.Parse(typeof(Runtime.ErrorStatus), status.Substring(1)));
     }
 
     public struct Handle : IEquatable<Handle>

@@ -41,7 +41,10 @@ namespace Autodesk.AutoCAD.Runtime
 
     public interface IExtensionApplication { void Initialize(); void Terminate(); }
 
-    public enum ErrorStatus { OK = 0, InvalidInput = 5, NotApplicable = 3, NoDocument = 9, NotInPaperspace = 61, InvalidFilter = 103 }
+    public enum ErrorStatus { OK = 0, InvalidInput = 5, NotApplicable = 3, NoDocument = 9, NotInPaperspace = 61, InvalidFilter = 103,
+        AlreadyInDb = 200, BadDxfSequence, DuplicateRecordName, FileNotFound, HandleInUse, InvalidObjectId, IsReadOnly, KeyNotFound, NoActiveTransactions,
+        NoDatabase, NotOpenForRead, NotOpenForWrite, NotTopTransaction, NullObjectId, NullObjectPointer, OnLockedLayer, TransactionEnded, UndefinedLineType,
+        UnknownHandle, WasErased, WasOpenedForWrite, WrongDatabase, WrongObjectType }
 
     public class Exception : System.Exception
     {
