@@ -255,7 +255,7 @@ namespace SPDS.NET
                         {
                             Entity en = transact.GetObject(id, OpenMode.ForRead, false, true) as Entity;
                             XDataTypeEnum type = XDataClass.GetXDataType(en);
-                            if (type == XDataTypeEnum.Unknown) continue;
+                            if (type == XDataTypeEnum.None) continue;
 
                             // if not in current space switch to it
                             if (en.BlockId != db.CurrentSpaceId)

@@ -372,7 +372,7 @@ namespace SPDS.NET
         /// <summary>
         /// intersection points of two entities 
         /// </summary>
-        public static Point3dCollection Intersections(Entity ent1, Entity ent2, Intersect inters = Intersect.OnBothOperands)
+        public static Point3dCollection Intersections(this Entity ent1, Entity ent2, Intersect inters = Intersect.OnBothOperands)
         {
             Point3dCollection pts = new Point3dCollection();
             ent1.IntersectWith(ent2, inters, pts, IntPtr.Zero, IntPtr.Zero);

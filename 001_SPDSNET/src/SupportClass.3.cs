@@ -17,7 +17,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="reg"></param>
         /// <returns></returns>
-        public static DBObjectCollection PolylineFromRegion(Region reg)
+        public static DBObjectCollection PolylineFromRegion(this Region reg)
         {
             DBObjectCollection plines = new DBObjectCollection();
             using (DBObjectCollection curves = new DBObjectCollection())
@@ -537,7 +537,7 @@ namespace SPDS.NET
             return outValue;
         }
 
-        public static Line GetNormalToEnt(Entity ent, Point3d pnt)
+        public static Line GetNormalToEnt(this Entity ent, Point3d pnt)
         {
             Point3d? pt1, pt2;
             pt1 = pt2 = null;
@@ -671,7 +671,7 @@ namespace SPDS.NET
         /// Right rotates +90° and Left rotates −90°. The result is 0 if no segment contains the
         /// point.
         /// </summary>
-        public static double GetNormal(Polyline pline, Point3d pnt, OrientationSideEnum side = OrientationSideEnum.Rigth)
+        public static double GetNormal(this Polyline pline, Point3d pnt, OrientationSideEnum side = OrientationSideEnum.Rigth)
         {
             int direction = 1;
             if (side == OrientationSideEnum.Left)

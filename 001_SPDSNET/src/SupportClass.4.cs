@@ -29,7 +29,7 @@ namespace SPDS.NET
         /// <summary>
         /// Определение угла линии выноски
         /// </summary>
-        public static double GetNormal(Line line, Point3d pnt, OrientationSideEnum side = OrientationSideEnum.Rigth)
+        public static double GetNormal(this Line line, Point3d pnt, OrientationSideEnum side = OrientationSideEnum.Rigth)
         {
             double  par;
             double pointDistance = 0.01;

@@ -58,6 +58,41 @@ namespace SPDS.NET
         /// Key of the record that holds the xdata type of the object
         /// </summary>
         internal const string XDataKeyApp = "spds.net.app";
+        /// <summary>
+        /// Keys of the records by entity class, as XDataWrite and XDataRead use them
+        /// </summary>
+        internal static string XDataKeyAxisLine => XDataKey[typeof(AxisLineClass)];
+        internal static string XDataKeyAxisArc => XDataKey[typeof(AxisArcClass)];
+        internal static string XDataKeyAxisArcGrid => XDataKey[typeof(AxisArcGridClass)];
+        internal static string XDataKeyAxisLineGrid => XDataKey[typeof(AxisLineGridClass)];
+        internal static string XDataKeyPosLeader => XDataKey[typeof(PositionalLeaderClass)];
+        internal static string XDataKeyCrestedLeader => XDataKey[typeof(CrestedLeaderClass)];
+        internal static string XDataKeyNodalLeader => XDataKey[typeof(NodalLeaderClass)];
+        internal static string XDataKeyConstrLine => XDataKey[typeof(ConstructionMarkLineClass)];
+        internal static string XDataKeyMTLeader => XDataKey[typeof(MultiTextLeaderClass)];
+        internal static string XDataKeyEndMarker => XDataKey[typeof(EndMarkerClass)];
+        internal static string XDataKeyNodeMark => XDataKey[typeof(NodeMarkClass)];
+        internal static string XDataKeyDipKey => XDataKey[typeof(DipKeyClass)];
+        internal static string XDataKeyLevelPlanMark => XDataKey[typeof(LevelPlanMarkerClass)];
+        internal static string XDataKeyChainLeader => XDataKey[typeof(ChainLeaderClass)];
+        internal static string XDataKeyPosMark => XDataKey[typeof(PositionalMarkClass)];
+        internal static string XDataKeyAreaMarker => XDataKey[typeof(AreaMarkerClass)];
+        internal static string XDataKeyFragment => XDataKey[typeof(FragmentMarkClass)];
+        internal static string XDataKeyHoleFilling => XDataKey[typeof(HoleFillingClass)];
+        internal static string XDataKeyLevelMark => XDataKey[typeof(LevelMarkClass)];
+        internal static string XDataKeyNodalSecantLeader => XDataKey[typeof(NodalSecantLeaderClass)];
+        internal static string XDataKeySection => XDataKey[typeof(SectionClass)];
+        internal static string XDataKeyRevisionMark => XDataKey[typeof(RevisionMarkClass)];
+        internal static string XDataKeyAllocationRange => XDataKey[typeof(AllocationRangeClass)];
+        internal static string XDataKeyFormat => XDataKey[typeof(FormatClass)];
+        internal static string XDataKeyBoundingForm => XDataKey[typeof(BoundingFormClass)];
+        internal static string XDataKeyViewLabel => XDataKey[typeof(ViewLabelClass)];
+        internal static string XDataKeyView => XDataKey[typeof(ViewClass)];
+        internal static string XDataKeyWeldLeg => XDataKey[typeof(WeldLegClass)];
+        internal static string XDataKeyWeldJoint => XDataKey[typeof(WeldJointClass)];
+        internal static string XDataKeyBreak => XDataKey[typeof(BreakClass)];
+        internal static string XDataKeyWeldAssembly => XDataKey[typeof(WeldAssemblyClass)];
+        internal static string XDataKeyDeadJoint => XDataKey[typeof(DeadJointClass)];
 
         /// <summary>
         /// Keys of the xdata records by entity type
@@ -145,7 +180,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="ent">Объект</param>
         /// <param name="xdatakey">ключ XData</param>
-        internal static bool IsEntHasXData( DBObject ent, string xdatakey)
+        internal static bool IsEntHasXData(this DBObject ent, string xdatakey)
         {
             if (ent == null) return false;
             // An object that is not open for read cannot be inspected, so it counts as having no
@@ -177,7 +212,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="id">id of the entity</param>
         /// <param name="xk">array of entity types</param>
-        internal static bool IsEntHasAnyXData(ObjectId id, EntityTypeEnum[] xk = null)
+        internal static bool IsEntHasAnyXData(this ObjectId id, EntityTypeEnum[] xk = null)
         {
             if (id.IsNull) return false;
             // With no type list given, every known type is checked.
@@ -221,7 +256,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="_ent">Объект</param>
         /// <param name="_key">Ключ</param>
-        internal static bool IsEntIsTelrarex(Autodesk.AutoCAD.DatabaseServices.Entity _ent, string _key)
+        internal static bool IsEntIsTelrarex(this Autodesk.AutoCAD.DatabaseServices.Entity _ent, string _key)
         {
             var satellite = _ent.GetXDataForApplication("Telrarex");
             // Type code 1000 is an xdata ASCII string. The entity matches when any such string
@@ -233,7 +268,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="ent"></param>
         /// <returns></returns>
-        internal static XDataTypeEnum GetXDataType(Autodesk.AutoCAD.DatabaseServices.Entity ent)
+        internal static XDataTypeEnum GetXDataType(this Autodesk.AutoCAD.DatabaseServices.Entity ent)
         {
             if (ent==null||ent.Id.IsNull) return XDataTypeEnum.None;
             var id = ent.ExtensionDictionary;
@@ -332,7 +367,7 @@ namespace SPDS.NET
         /// <param name="entId"></param>
         /// <param name="xkey"></param>
         /// <returns></returns>
-        internal static string[] XDataRead(ObjectId entId, string xkey)
+        internal static string[] XDataRead(this ObjectId entId, string xkey)
         {
             var str = Array.Empty<string>();
             if (entId == ObjectId.Null) return str;
@@ -411,7 +446,7 @@ namespace SPDS.NET
         /// <summary>
         /// Get the strings associated with the type of objects
         /// </summary>
-        internal static string[] XDataRead<T>(ObjectId entId) where T : BaseEntityClass
+        internal static string[] XDataRead<T>(this ObjectId entId) where T : BaseEntityClass
         {
             // Returns null, not an empty array, when there is no id, no dictionary or no record.
             // This differs from the non-generic overload.
@@ -460,7 +495,7 @@ namespace SPDS.NET
         /// Read an object of the type T from the xrecord keyed to a dictionary in an entities XDATA
         /// </summary>
         /// <param name="entId">The entity to read XDATA from</param>
-        internal static bool XDataRead<T>(ObjectId entId, out T obj) where T : BaseEntityClass, new()
+        internal static bool XDataRead<T>(this ObjectId entId, out T obj) where T : BaseEntityClass, new()
         {
             obj = null;
             if (entId == ObjectId.Null) return false;
@@ -532,7 +567,7 @@ namespace SPDS.NET
         /// <summary>
         /// Чтение XDATA-расширения объекта
         /// </summary>
-        internal static bool XDataRead<T>(Entity entity, out T obj) where T : BaseEntityClass, new()
+        internal static bool XDataRead<T>(this Entity entity, out T obj) where T : BaseEntityClass, new()
         {
             obj = null;
             if (entity == null) return false;
@@ -596,7 +631,7 @@ namespace SPDS.NET
         /// <summary>
         /// Запись расширения объекта
         /// </summary>
-        internal static void XDataWrite<T>(Entity entity, T obj) where T : BaseEntityClass
+        internal static void XDataWrite<T>(this Entity entity, T obj) where T : BaseEntityClass
         {
             var key = GetXDataKey<T>();
             // Writing is skipped when a record for this type exists. Changing existing data goes
@@ -784,7 +819,7 @@ namespace SPDS.NET
         /// Update the associated xrecord data with the data of obj
         /// </summary>
         /// <param name="entity">The entity to update xdata on</param>
-        internal static void XDataUpdate<T>(Entity entity, T obj) where T : BaseEntityClass
+        internal static void XDataUpdate<T>(this Entity entity, T obj) where T : BaseEntityClass
         {
             // If the record for this type does not exist yet, nothing is updated. Only XDataWrite
             // creates it.
@@ -852,7 +887,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="entId">Id примитива</param>
         /// <param name="obj">Объект с новыми XData-данными</param>
-        internal static void XDataUpdate<T>(ObjectId entId, T obj) where T : BaseEntityClass
+        internal static void XDataUpdate<T>(this ObjectId entId, T obj) where T : BaseEntityClass
         {
             if (entId == ObjectId.Null) return;
             var key = GetXDataKey<T>();

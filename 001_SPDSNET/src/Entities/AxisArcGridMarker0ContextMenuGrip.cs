@@ -177,9 +177,9 @@ namespace SPDS.NET.Entities
                 // Marker0Side is toggled between Left and Right; any other stored value becomes
                 // Left.
                 if (axisLine is AxisArcGridLine)
-                    ((AxisArcGridLine) axisLine).Marker0Side = ((AxisArcGridLine) axisLine).Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                    ((AxisArcGridLine) axisLine).Marker0Side = ((AxisArcGridLine) axisLine).Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                 else
-                    ((AxisPolarGridLine) axisLine).Marker0Side = ((AxisPolarGridLine) axisLine).Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                    ((AxisPolarGridLine) axisLine).Marker0Side = ((AxisPolarGridLine) axisLine).Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
 
                 XDataClass.XDataUpdate(Polyline.ObjectId, elm);
             }

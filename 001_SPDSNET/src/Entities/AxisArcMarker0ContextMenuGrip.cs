@@ -151,7 +151,7 @@ namespace SPDS.NET.Entities
             {
                 // This toggles between the two sides. Any value other than Left becomes Left, and
                 // Left becomes Right.
-                axisArcMarker.Marker0Side = axisArcMarker.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                axisArcMarker.Marker0Side = axisArcMarker.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                 XDataClass.XDataUpdate(Polyline.ObjectId, axisArcMarker);
             }
             // The redraw makes the new side visible immediately.

@@ -180,7 +180,7 @@ namespace SPDS.NET.Entities
             // angles always change sign, e.g. 0.3 becomes -0.3.
             if (axis.Marker0)
             {
-                axis.Marker0Side = axis.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                axis.Marker0Side = axis.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
             }
 
             axis.IzlomBegAngle *= -1;

@@ -126,7 +126,7 @@ namespace SPDS.NET.Entities
                 {
                     // The side toggles between Left and Right. Any other stored value becomes
                     // Left.
-                    axisLine.Marker0Side = axisLine.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                    axisLine.Marker0Side = axisLine.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                     XDataClass.XDataUpdate(Polyline.ObjectId, axisGrid); 
                 }
             }

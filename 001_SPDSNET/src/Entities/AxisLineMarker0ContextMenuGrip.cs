@@ -122,7 +122,7 @@ namespace SPDS.NET.Entities
         {
             if (XDataClass.XDataRead<AxisLineClass>(Polyline.ObjectId, out var axis))
             {
-                axis.Marker0Side = axis.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                axis.Marker0Side = axis.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                 XDataClass.XDataUpdate(Polyline.ObjectId, axis);
             }
             Utils.RegenEntity(Polyline.ObjectId);

@@ -38,7 +38,7 @@ namespace SPDS.NET.Entities
             Vector3d p1 = pline.GetPoint3dAt(1).GetAsVector();
             // On the Beg side the base point is the tip of the begin extension; otherwise it is
             // the tip of the end extension.
-            if (markerSide == AxisMarkerSideEnum.Beg)
+            if (markerSide == AxisMarkerSideEnum.Begin)
             {
                 _direction = (p0 - p1).GetNormal();
                 _basePoint = SupportClass.ToPoint(p0 + _direction * _axis.BeginOffset * cf);

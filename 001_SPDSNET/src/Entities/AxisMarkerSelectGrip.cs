@@ -149,7 +149,7 @@ namespace SPDS.NET.Entities
                 // kept unchanged while it is hidden.
                 if (axis.Marker0)
                 {
-                    axis.Marker0Side = axis.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                    axis.Marker0Side = axis.Marker0Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                 }
                 // The break angles are negated because their sign is taken relative to the line
                 // direction, which has just been reversed.

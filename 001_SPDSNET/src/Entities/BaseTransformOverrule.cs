@@ -34,7 +34,7 @@ namespace SPDS.NET.Entities
             // Only entities tagged with an add-in type are matched against the annotation classes
             // below. Untagged entities fall through to the default behaviour at the end.
             var type = XDataClass.GetXDataType(entity);
-            if (type != XDataTypeEnum._none)
+            if (type != XDataTypeEnum.None)
             {
                 {
                     // The classes are tried in this fixed order, and the first XData read that
@@ -305,7 +305,7 @@ namespace SPDS.NET.Entities
             if (doc.CommandInProgress == "EXPLODE")
             {
                 XDataTypeEnum type = XDataClass.GetXDataType(ent);
-                if (type != XDataTypeEnum._none)
+                if (type != XDataTypeEnum.None)
                 {
                     // One conversion factor is read for the whole explode and passed to each
                     // builder. It scales the parts the same way the annotation was drawn. The weld

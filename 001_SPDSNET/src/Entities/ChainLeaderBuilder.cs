@@ -82,7 +82,7 @@ namespace SPDS.NET.Entities
             }
             // The flip runs after the transaction commits, whatever side was passed in, so a
             // second call restores the original side.
-            _ent.Orientation = (_ent.Orientation == OrientationSideEnum.Left) ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+            _ent.Orientation = (_ent.Orientation == OrientationSideEnum.Left) ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
             // Center alignment is symmetric and stays unchanged; only Left and Rigth swap.
             if (_ent.TextAlignment != AlignmentSideEnum.Center)
             {
@@ -293,7 +293,7 @@ namespace SPDS.NET.Entities
                         }
                      break;
          
-                     case OrientationSideEnum.Right:
+                     case OrientationSideEnum.Rigth:
                         switch (_ent.TextAlignment)
                         {
                                 case AlignmentSideEnum.Left:

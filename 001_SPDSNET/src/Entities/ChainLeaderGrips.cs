@@ -410,7 +410,7 @@ namespace SPDS.NET.Entities
 				using (var cb = new ChainLeaderBuilder(spds, DatabaseHelper.GetConversionFactor()))
 				{
                     // Any side other than Left becomes Left. Only Left becomes Right.
-                    cb.ChangeOrientationSide(entid, spds.Orientation == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left);
+                    cb.ChangeOrientationSide(entid, spds.Orientation == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left);
 				}
                 Utils.RegenEntity(entid);
             }

@@ -68,7 +68,7 @@ namespace SPDS.NET.Entities {
             // The offsets are measured from the shelf start. On the right side, text grows in +X.
             // On the left side, it is placed at negative X so that its right edge stays within the
             // shelf.
-            if(_ent.Orientation==OrientationSideEnum.Right) {
+            if(_ent.Orientation==OrientationSideEnum.Rigth) {
                 switch (_ent.TextAlignment) {
                     case AlignmentSideEnum.Left:
                         textHorOffsetX = horOffsetVal;
@@ -112,7 +112,7 @@ namespace SPDS.NET.Entities {
             // text, toward the side given by Orientation.
             Polyline ent1 = new Polyline(2);
             ent1.AddVertexAt(0, SupportClass.Point3DTo2D(leaders[0].EndPoint), 0, 0, 0);
-            if (_ent.Orientation == OrientationSideEnum.Right) {
+            if (_ent.Orientation == OrientationSideEnum.Rigth) {
                 ent1.AddVertexAt(1, new Point2d(leaders[0].EndPoint.X + horOffsetVal + maxWidth + textHorOffsetVal, 
                                                 leaders[0].EndPoint.Y), 0, 0, 0);
             } else {
@@ -161,10 +161,10 @@ namespace SPDS.NET.Entities {
         public bool MirrorOrientation(Polyline pline) {
             try {
                 var points = GetArrowPoints(pline);
-                var newOrientation = _ent.Orientation == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                var newOrientation = _ent.Orientation == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                 var leaders = BuildCrestedLeader(pline.GetPoint2dAt(1), points, _ent.LeaderAngle, newOrientation);
                 using (new DisposableEntityList(leaders.Cast<Entity>().ToList())) {
-                    var pl = newOrientation == OrientationSideEnum.Right ? leaders[0] : leaders[leaders.Count - 1];
+                    var pl = newOrientation == OrientationSideEnum.Rigth ? leaders[0] : leaders[leaders.Count - 1];
                     // The polyline is assumed to have at least three vertices. The leader chosen
                     // here is the one that received the third vertex in BuildCrestedLeader for the
                     // new orientation.

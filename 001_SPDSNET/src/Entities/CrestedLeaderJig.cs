@@ -292,7 +292,7 @@ namespace SPDS.NET.Entities
                 // leader and Left the last.
                 var _res = cb.BuildCrestedLeader(this.pline.GetPoint2dAt(1), result, this._cl.LeaderAngle, this._cl.Orientation);
 
-                var leader = this._cl.Orientation == OrientationSideEnum.Right ? _res.First() : _res.Last();
+                var leader = this._cl.Orientation == OrientationSideEnum.Rigth ? _res.First() : _res.Last();
 
                 this.pline.SetPointAt(0, leader.GetPoint2dAt(0));
                 this.pline.SetPointAt(1, leader.GetPoint2dAt(1));
@@ -326,7 +326,7 @@ namespace SPDS.NET.Entities
 
                     var _res = cb.BuildCrestedLeader(this.pline2.GetPoint2dAt(1), result, this._cl.LeaderAngle, this._cl.Orientation);
 
-                    var leader = this._cl.Orientation == OrientationSideEnum.Right ? _res.First() : _res.Last();
+                    var leader = this._cl.Orientation == OrientationSideEnum.Rigth ? _res.First() : _res.Last();
 
                     this.pline2.SetPointAt(0, leader.GetPoint2dAt(0));
                     this.pline2.SetPointAt(1, leader.GetPoint2dAt(1));
@@ -367,7 +367,7 @@ namespace SPDS.NET.Entities
                 {
                     Width = 30,
                     Contents = MainClass.lang.CrestedLeader.EnterTextValue,
-                    Location = new Point3d(this.pline.GetPoint2dAt(2).X + (this._cl.Orientation == OrientationSideEnum.Right ? 2 : -32), this.pline.GetPoint2dAt(2).Y + this._cl.TextHeight + 1.5, 0)
+                    Location = new Point3d(this.pline.GetPoint2dAt(2).X + (this._cl.Orientation == OrientationSideEnum.Rigth ? 2 : -32), this.pline.GetPoint2dAt(2).Y + this._cl.TextHeight + 1.5, 0)
                 };
 
                 // The text style is resolved from the handle stored in TextProps.
@@ -498,12 +498,12 @@ namespace SPDS.NET.Entities
                     // the leader is Left above _pt1 and Right below it.
                     if (this._pt1.Y < this._pt2.Y)
                     {
-                        this._cl.Orientation = this._pt1.X < this._pt2.X ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                        this._cl.Orientation = this._pt1.X < this._pt2.X ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                         this._cl.LeaderAngle = this._cl.Orientation == OrientationSideEnum.Left ? Math.PI - angle : angle;
                     }
                     else
                     {
-                        this._cl.Orientation = this._pt1.X > this._pt2.X ? OrientationSideEnum.Left : OrientationSideEnum.Right;
+                        this._cl.Orientation = this._pt1.X > this._pt2.X ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
                         this._cl.LeaderAngle = this._cl.Orientation == OrientationSideEnum.Left ? angle - Math.PI : Math.PI * 2 - angle;
                     }
 

@@ -127,7 +127,7 @@ namespace SPDS.NET.Entities
                 // The built polylines are disposed once their vertices have been copied.
                 using (DisposableEntityList del = new DisposableEntityList(_res.Cast<Entity>().ToList()))
                 {
-                    var leader = this._cl.Orientation == OrientationSideEnum.Right ? _res.First() : _res.Last();
+                    var leader = this._cl.Orientation == OrientationSideEnum.Rigth ? _res.First() : _res.Last();
 
                     this.pline.SetPointAt(0, leader.GetPoint2dAt(0));
                     this.pline.SetPointAt(1, leader.GetPoint2dAt(1));

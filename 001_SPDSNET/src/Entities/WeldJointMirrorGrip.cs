@@ -26,7 +26,7 @@ namespace SPDS.NET.Entities
                 {
                     // Only the Side flag is toggled and written back to the XData; the geometry
                     // itself is not edited.
-                    joint.Side = joint.Side == OrientationSideEnum.Left ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                    joint.Side = joint.Side == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                     XDataClass.XDataUpdate(entid, joint);
                     Utils.RegenEntity(entid);
                 }

@@ -560,7 +560,7 @@ namespace SPDS.NET.Props
 
 		public void GetDisplayName(out string szName)
 		{
-			szName = this._axisGridTypeEnum == AxisGridTypeEnum.Digit ? MainClass.lang.Axis.DimOffsetDigt : MainClass.lang.Axis.DimOffsetAlph;
+			szName = this._axisGridTypeEnum == AxisGridTypeEnum.Digital ? MainClass.lang.Axis.DimOffsetDigt : MainClass.lang.Axis.DimOffsetAlph;
 		}
 
 		public void GetCurrentValueType(out ushort varType)
@@ -656,7 +656,7 @@ namespace SPDS.NET.Props
                     // The same class serves both the digit and the letter offset; the value passed
                     // to the constructor decides which field is shown here and which one
                     // SetCurrentValueData writes.
-                    pVarData = (this._axisGridTypeEnum == AxisGridTypeEnum.Digit) ? result.DimOffsetDigt : result.DimOffsetAlph;
+                    pVarData = (this._axisGridTypeEnum == AxisGridTypeEnum.Digital) ? result.DimOffsetDigt : result.DimOffsetAlph;
                     return;
                 }
 
@@ -664,7 +664,7 @@ namespace SPDS.NET.Props
                 xdataRead = XDataClass.XDataRead<AxisArcGridClass>(id, out result1);
                 if (xdataRead)
                 {
-                    pVarData = (this._axisGridTypeEnum == AxisGridTypeEnum.Digit) ? result1.DimOffsetDigt : result1.DimOffsetAlph;
+                    pVarData = (this._axisGridTypeEnum == AxisGridTypeEnum.Digital) ? result1.DimOffsetDigt : result1.DimOffsetAlph;
                 }
             }
 			catch
@@ -691,7 +691,7 @@ namespace SPDS.NET.Props
                 var xdataRead = XDataClass.XDataRead<AxisLineGridClass>(id, out result);
                 if (xdataRead)
                 {
-                    if (this._axisGridTypeEnum == AxisGridTypeEnum.Digit)
+                    if (this._axisGridTypeEnum == AxisGridTypeEnum.Digital)
                     {
                         // Присваиваем значение DimOffsetDigt для смещения размерной цепи текста цифровой маркировки
                         result.DimOffsetDigt = (double)varData;
@@ -710,7 +710,7 @@ namespace SPDS.NET.Props
                 xdataRead = XDataClass.XDataRead<AxisArcGridClass>(id, out result1);
                 if (xdataRead)
                 {
-                    if (this._axisGridTypeEnum == AxisGridTypeEnum.Digit)
+                    if (this._axisGridTypeEnum == AxisGridTypeEnum.Digital)
                     {
                         // Присваиваем значение DimOffsetDigt для смещения размерной цепи текста цифровой маркировки
                         result1.DimOffsetDigt = (double)varData;

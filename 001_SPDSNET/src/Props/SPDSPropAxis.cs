@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
 
         public void GetDisplayName(out string szName)
         {
-            szName = _side == AxisMarkerSideEnum.Beg ? MainClass.lang.Axis.BegIzlom : MainClass.lang.Axis.EndIzlom;
+            szName = _side == AxisMarkerSideEnum.Begin ? MainClass.lang.Axis.BegIzlom : MainClass.lang.Axis.EndIzlom;
         }
 
         public void GetCurrentValueType(out ushort varType)
@@ -152,7 +152,7 @@ namespace SPDS.NET.Props
 
                     if (XDataClass.XDataRead(objId, out axisLine))
                     {
-                        pVarData = _side == AxisMarkerSideEnum.Beg
+                        pVarData = _side == AxisMarkerSideEnum.Begin
                             ? axisLine.BegIzlom
                             : axisLine.EndIzlom;
                     }
@@ -162,7 +162,7 @@ namespace SPDS.NET.Props
 
                         if (XDataClass.XDataRead(objId, out axisArc))
                         {
-                            pVarData = _side == AxisMarkerSideEnum.Beg
+                            pVarData = _side == AxisMarkerSideEnum.Begin
                                 ? axisArc.BegIzlom
                                 : axisArc.EndIzlom;
                         }
@@ -203,7 +203,7 @@ namespace SPDS.NET.Props
                     // attempted only when the line read fails.
                     if (XDataClass.XDataRead(objId, out axisLine))
                     {
-                        if (_side == AxisMarkerSideEnum.Beg)
+                        if (_side == AxisMarkerSideEnum.Begin)
                             axisLine.BegIzlom = (double)varData;
                         else
                             axisLine.EndIzlom = (double)varData;
@@ -218,7 +218,7 @@ namespace SPDS.NET.Props
 
                         if (XDataClass.XDataRead(objId, out axisArc))
                         {
-                            if (_side == AxisMarkerSideEnum.Beg)
+                            if (_side == AxisMarkerSideEnum.Begin)
                                 axisArc.BegIzlom = (double)varData;
                             else
                                 axisArc.EndIzlom = (double)varData;
@@ -309,12 +309,12 @@ namespace SPDS.NET.Props
         {
             // The side selects Beg or End and the grid kind selects Digt or Alph. These together
             // pick one of four labels, and the same pair picks the field below.
-            if (_side == AxisMarkerSideEnum.Beg)
-                szName = _axisGridTypeEnum == AxisGridTypeEnum.Dimension
+            if (_side == AxisMarkerSideEnum.Begin)
+                szName = _axisGridTypeEnum == AxisGridTypeEnum.Digital
                     ? MainClass.lang.Axis.BegIzlomDigt
                     : MainClass.lang.Axis.BegIzlomAlph;
             else
-                szName = _axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                szName = _axisGridTypeEnum == AxisGridTypeEnum.Digital
                     ? MainClass.lang.Axis.EndIzlomDigt
                     : MainClass.lang.Axis.EndIzlomAlph;
         }
@@ -412,11 +412,11 @@ namespace SPDS.NET.Props
 
                     if (XDataClass.XDataRead(objId, out axisLineGrid))
                     {
-                        pVarData = _side == AxisMarkerSideEnum.Beg
-                            ? (_axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                        pVarData = _side == AxisMarkerSideEnum.Begin
+                            ? (_axisGridTypeEnum == AxisGridTypeEnum.Digital
                                 ? axisLineGrid.BegIzlomDigt
                                 : axisLineGrid.BegIzlomAlph)
-                            : (_axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                            : (_axisGridTypeEnum == AxisGridTypeEnum.Digital
                                 ? axisLineGrid.EndIzlomDigt
                                 : axisLineGrid.EndIzlomAlph);
                     }
@@ -426,11 +426,11 @@ namespace SPDS.NET.Props
 
                         if (XDataClass.XDataRead(objId, out axisArcGrid))
                         {
-                            pVarData = _side == AxisMarkerSideEnum.Beg
-                                ? (_axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                            pVarData = _side == AxisMarkerSideEnum.Begin
+                                ? (_axisGridTypeEnum == AxisGridTypeEnum.Digital
                                     ? axisArcGrid.BegIzlomDigt
                                     : axisArcGrid.BegIzlomAlph)
-                                : (_axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                                : (_axisGridTypeEnum == AxisGridTypeEnum.Digital
                                     ? axisArcGrid.EndIzlomDigt
                                     : axisArcGrid.EndIzlomAlph);
                         }
@@ -470,16 +470,16 @@ namespace SPDS.NET.Props
                     if (XDataClass.XDataRead(objId, out axisLineGrid))
                     {
 
-                        if (_side == AxisMarkerSideEnum.Beg)
+                        if (_side == AxisMarkerSideEnum.Begin)
                         {
-                            if (_axisGridTypeEnum == AxisGridTypeEnum.Dimension)
+                            if (_axisGridTypeEnum == AxisGridTypeEnum.Digital)
                                 axisLineGrid.BegIzlomDigt = (double)varData;
                             else
                                 axisLineGrid.BegIzlomAlph = (double)varData;
                         }
                         else
                         {
-                            if (_axisGridTypeEnum == AxisGridTypeEnum.Dimension)
+                            if (_axisGridTypeEnum == AxisGridTypeEnum.Digital)
                                 axisLineGrid.EndIzlomDigt = (double)varData;
                             else
                                 axisLineGrid.EndIzlomAlph = (double)varData;
@@ -495,16 +495,16 @@ namespace SPDS.NET.Props
 
                         if (XDataClass.XDataRead(objId, out axisArcGrid))
                         {
-                            if (_side == AxisMarkerSideEnum.Beg)
+                            if (_side == AxisMarkerSideEnum.Begin)
                             {
-                                if (_axisGridTypeEnum == AxisGridTypeEnum.Dimension)
+                                if (_axisGridTypeEnum == AxisGridTypeEnum.Digital)
                                     axisArcGrid.BegIzlomDigt = (double)varData;
                                 else
                                     axisArcGrid.BegIzlomAlph = (double)varData;
                             }
                             else
                             {
-                                if (_axisGridTypeEnum == AxisGridTypeEnum.Dimension)
+                                if (_axisGridTypeEnum == AxisGridTypeEnum.Digital)
                                     axisArcGrid.EndIzlomDigt = (double)varData;
                                 else
                                     axisArcGrid.EndIzlomAlph = (double)varData;
@@ -584,7 +584,7 @@ namespace SPDS.NET.Props
 
         public void GetDisplayName(out string szName)
         {
-            szName = _axisGridTypeEnum == AxisGridTypeEnum.Dimension ? MainClass.lang.Axis.DimStepDigt : MainClass.lang.Axis.DimStepAlph;
+            szName = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? MainClass.lang.Axis.DimStepDigt : MainClass.lang.Axis.DimStepAlph;
         }
 
         public void GetCurrentValueType(out ushort varType)
@@ -679,7 +679,7 @@ namespace SPDS.NET.Props
 
                     if (XDataClass.XDataRead(objId, out axisLineGrid))
                     {
-                        pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                        pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digital
                             ? axisLineGrid.DimStepDigt
                             : axisLineGrid.DimStepAlph;
                     }
@@ -689,7 +689,7 @@ namespace SPDS.NET.Props
 
                         if (XDataClass.XDataRead(objId, out axisArcGrid))
                         {
-                            pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Dimension
+                            pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digital
                                 ? axisArcGrid.DimStepDigt
                                 : axisArcGrid.DimStepAlph;
                         }
@@ -726,7 +726,7 @@ namespace SPDS.NET.Props
 
                     if (XDataClass.XDataRead(objId, out axisLineGrid))
                     {
-                        if (_axisGridTypeEnum == AxisGridTypeEnum.Dimension)
+                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digital)
                             axisLineGrid.DimStepDigt = (double)varData;
                         else
                             axisLineGrid.DimStepAlph = (double)varData;
@@ -739,7 +739,7 @@ namespace SPDS.NET.Props
 
                         if (XDataClass.XDataRead(objId, out axisArcGrid))
                         {
-                            if (_axisGridTypeEnum == AxisGridTypeEnum.Dimension)
+                            if (_axisGridTypeEnum == AxisGridTypeEnum.Digital)
                                 axisArcGrid.DimStepDigt = (double)varData;
                             else
                                 axisArcGrid.DimStepAlph = (double)varData;

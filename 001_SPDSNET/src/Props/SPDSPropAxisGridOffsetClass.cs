@@ -33,8 +33,8 @@ namespace SPDS.NET.Props
 
         public void GetDisplayName(out string szName)
         {
-            if (_side == AxisMarkerSideEnum.Begin) szName = _axisGridTypeEnum == AxisGridTypeEnum.Digit ? MainClass.lang.Axis.BeginOffsetDigt : MainClass.lang.Axis.BeginOffsetAlph;
-            else szName = _axisGridTypeEnum == AxisGridTypeEnum.Digit ? MainClass.lang.Axis.EndOffsetDigt : MainClass.lang.Axis.EndOffsetAlph;
+            if (_side == AxisMarkerSideEnum.Begin) szName = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? MainClass.lang.Axis.BeginOffsetDigt : MainClass.lang.Axis.BeginOffsetAlph;
+            else szName = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? MainClass.lang.Axis.EndOffsetDigt : MainClass.lang.Axis.EndOffsetAlph;
         }
 
 
@@ -109,15 +109,15 @@ namespace SPDS.NET.Props
             {
                 if (id.XDataRead(out AxisLineGridClass lineGrid))
                 {
-                    if(_side == AxisMarkerSideEnum.Begin) pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digit ? lineGrid.BeginOffsetDigt : lineGrid.BeginOffsetAlph;
-                    else pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digit ? lineGrid.EndOffsetDigt : lineGrid.EndOffsetAlph;
+                    if(_side == AxisMarkerSideEnum.Begin) pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? lineGrid.BeginOffsetDigt : lineGrid.BeginOffsetAlph;
+                    else pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? lineGrid.EndOffsetDigt : lineGrid.EndOffsetAlph;
                     return;
                 }
 
                 if (id.XDataRead(out AxisArcGridClass arcGrid))
                 {
-                    if (_side == AxisMarkerSideEnum.Begin) pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digit ? arcGrid.BeginOffsetDigt : arcGrid.BeginOffsetAlph;
-                    else pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digit ? arcGrid.EndOffsetDigt : arcGrid.EndOffsetAlph;
+                    if (_side == AxisMarkerSideEnum.Begin) pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? arcGrid.BeginOffsetDigt : arcGrid.BeginOffsetAlph;
+                    else pVarData = _axisGridTypeEnum == AxisGridTypeEnum.Digital ? arcGrid.EndOffsetDigt : arcGrid.EndOffsetAlph;
                 }
 
             }
@@ -145,12 +145,12 @@ namespace SPDS.NET.Props
                 {
                     if (_side == AxisMarkerSideEnum.Begin)
                     {
-                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digit) lineGrid.BeginOffsetDigt = (double)varData;
+                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digital) lineGrid.BeginOffsetDigt = (double)varData;
                         else lineGrid.BeginOffsetAlph = (double) varData;
                     }
                     else
                     {
-                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digit) lineGrid.EndOffsetDigt = (double)varData;
+                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digital) lineGrid.EndOffsetDigt = (double)varData;
                         else lineGrid.EndOffsetAlph = (double)varData;
                     }
 
@@ -162,12 +162,12 @@ namespace SPDS.NET.Props
                 {
                     if (_side == AxisMarkerSideEnum.Begin)
                     {
-                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digit) arcGrid.BeginOffsetDigt = (double)varData;
+                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digital) arcGrid.BeginOffsetDigt = (double)varData;
                         else arcGrid.BeginOffsetAlph = (double)varData;
                     }
                     else
                     {
-                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digit) arcGrid.EndOffsetDigt = (double)varData;
+                        if (_axisGridTypeEnum == AxisGridTypeEnum.Digital) arcGrid.EndOffsetDigt = (double)varData;
                         else arcGrid.EndOffsetAlph = (double)varData;
                     }
 

@@ -39,7 +39,7 @@ namespace SPDS.NET.Props
 
         public void GetDisplayName(out string szName)
         {
-            szName = _markerSide == AxisMarkerSideEnum.Beg ? MainClass.lang.Axis.IzlomBegAngle : MainClass.lang.Axis.IzlomEndAngle;
+            szName = _markerSide == AxisMarkerSideEnum.Begin ? MainClass.lang.Axis.IzlomBegAngle : MainClass.lang.Axis.IzlomEndAngle;
         }
 
         public void GetCurrentValueType(out ushort varType)
@@ -121,13 +121,13 @@ namespace SPDS.NET.Props
                 if (XDataClass.XDataRead(objId, out AxisLineClass axl))
                 {
                     // Stored in radians and shown in degrees.
-                    pVarData = _markerSide == AxisMarkerSideEnum.Beg ? SupportClass.ToDegree(axl.IzlomBegAngle) : SupportClass.ToDegree(axl.IzlomEndAngle);
+                    pVarData = _markerSide == AxisMarkerSideEnum.Begin ? SupportClass.ToDegree(axl.IzlomBegAngle) : SupportClass.ToDegree(axl.IzlomEndAngle);
                     return;
                 }
 
                 if (XDataClass.XDataRead(objId, out AxisArcClass axa))
                 {
-                    pVarData = _markerSide == AxisMarkerSideEnum.Beg ? SupportClass.ToDegree(axa.IzlomBegAngle) : SupportClass.ToDegree(axa.IzlomEndAngle);
+                    pVarData = _markerSide == AxisMarkerSideEnum.Begin ? SupportClass.ToDegree(axa.IzlomBegAngle) : SupportClass.ToDegree(axa.IzlomEndAngle);
                 }
             }
             catch
@@ -147,7 +147,7 @@ namespace SPDS.NET.Props
             {
                 if (XDataClass.XDataRead(objId, out AxisLineClass axl))
                 {
-                    if (_markerSide == AxisMarkerSideEnum.Beg)
+                    if (_markerSide == AxisMarkerSideEnum.Begin)
                     {
                         // No range check is applied. Any degree value is converted and stored as
                         // given.
@@ -161,7 +161,7 @@ namespace SPDS.NET.Props
                 }
                 else if (XDataClass.XDataRead(objId, out AxisArcClass axa))
                 {
-                    if (_markerSide == AxisMarkerSideEnum.Beg)
+                    if (_markerSide == AxisMarkerSideEnum.Begin)
                     {
                         axa.IzlomBegAngle = SupportClass.ToRadian((double)varData);
                     }

@@ -228,7 +228,7 @@ namespace SPDS.NET.Props
                 {
                     // Mapped by hand as non-zero to right and zero to left, rather than by casting
                     // like the other leader kinds.
-                    crestedLeaderClass.Orientation = (int)varData != 0 ? OrientationSideEnum.Right : OrientationSideEnum.Left;
+                    crestedLeaderClass.Orientation = (int)varData != 0 ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
                     // The document is locked because the palette calls in outside a command, and
                     // the polyline is opened for write.
                     using (var docLock = Application.DocumentManager.MdiActiveDocument.LockDocument())

@@ -150,14 +150,14 @@ namespace SPDS.NET.Props
                     {
                         // Any style other than None is shown as index 1. For example, Cone gives
                         // 1, and None gives 0.
-                        pVarData = Convert.ToInt32(line.Marker1Type == MarkerTypeEnum.None ? 0 : 1);
+                        pVarData = Convert.ToInt32(line.Marker1Type == MarkerTypeEnum.Type1 ? 0 : 1);
                         return;
                     }
 
                     AxisArcClass arc;
                     // If neither kind of data can be read, pVarData is left unchanged.
                     if (XDataClass.XDataRead(pid, out arc))
-                        pVarData = Convert.ToInt32(arc.Marker1Type == MarkerTypeEnum.None ? 0 : 1);
+                        pVarData = Convert.ToInt32(arc.Marker1Type == MarkerTypeEnum.Type1 ? 0 : 1);
                 }
                 catch
                 {
@@ -184,7 +184,7 @@ namespace SPDS.NET.Props
                     {
                         // Index 0 stores None, and any other value stores Cone. Styles other than
                         // these two cannot be set from the palette.
-                        line.Marker1Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.None : MarkerTypeEnum.Cone;
+                        line.Marker1Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.Type1 : MarkerTypeEnum.Type2;
                         XDataClass.XDataUpdate(pid, line);
                         return;
                     }
@@ -192,7 +192,7 @@ namespace SPDS.NET.Props
                     AxisArcClass arc;
                     if (XDataClass.XDataRead(pid, out arc))
                     {
-                        arc.Marker1Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.None : MarkerTypeEnum.Cone;
+                        arc.Marker1Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.Type1 : MarkerTypeEnum.Type2;
                         XDataClass.XDataUpdate(pid, arc);
                     }
                 }

@@ -163,14 +163,14 @@ namespace SPDS.NET.Props
                     {
                         // Any style other than None is shown as index 1. For example, Cone gives
                         // 1, and None gives 0.
-                        pVarData = Convert.ToInt32(line.Marker3Type == MarkerTypeEnum.None ? 0 : 1);
+                        pVarData = Convert.ToInt32(line.Marker3Type == MarkerTypeEnum.Type1 ? 0 : 1);
                         return;
                     }
 
                     AxisArcClass arc;
                     // If neither kind of data can be read, pVarData is left unchanged.
                     if (XDataClass.XDataRead(pid, out arc))
-                        pVarData = Convert.ToInt32(arc.Marker3Type == MarkerTypeEnum.None ? 0 : 1);
+                        pVarData = Convert.ToInt32(arc.Marker3Type == MarkerTypeEnum.Type1 ? 0 : 1);
                 }
                 catch
                 {
@@ -197,7 +197,7 @@ namespace SPDS.NET.Props
                     {
                         // Index 0 stores None, and any other value stores Cone. Only the
                         // Marker3Type field is written.
-                        line.Marker3Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.None : MarkerTypeEnum.Cone;
+                        line.Marker3Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.Type1 : MarkerTypeEnum.Type2;
                         XDataClass.XDataUpdate(pid, line);
                         return;
                     }
@@ -205,7 +205,7 @@ namespace SPDS.NET.Props
                     AxisArcClass arc;
                     if (XDataClass.XDataRead(pid, out arc))
                     {
-                        arc.Marker3Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.None : MarkerTypeEnum.Cone;
+                        arc.Marker3Type = Convert.ToInt32(varData) == 0 ? MarkerTypeEnum.Type1 : MarkerTypeEnum.Type2;
                         XDataClass.XDataUpdate(pid, arc);
                     }
                 }

@@ -190,14 +190,14 @@ namespace SPDS.NET.Props
 				if (XDataClass.XDataRead(plineID, out axis))
 				{
 					// Any value other than 0 maps to Right.
-					axis.Marker0Side = (Convert.ToInt32(varData) == 0) ? OrientationSideEnum.Left : OrientationSideEnum.Right;
+					axis.Marker0Side = (Convert.ToInt32(varData) == 0) ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
 					XDataClass.XDataUpdate(plineID, axis);
 					return;
 				}
 				SPDS.NET.Entities.AxisArcClass arc;
 				if (XDataClass.XDataRead(plineID, out arc))
 				{
-					arc.Marker0Side = (Convert.ToInt32(varData) == 0) ? OrientationSideEnum.Left : OrientationSideEnum.Right;
+					arc.Marker0Side = (Convert.ToInt32(varData) == 0) ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
 					XDataClass.XDataUpdate(plineID, arc);
 				}
 				return;

@@ -161,7 +161,7 @@ namespace SPDS.NET.Props
                 {
                     switch (boundingForm.Side)
                     {
-                        case OrientationSideEnum.Right:
+                        case OrientationSideEnum.Rigth:
                             pVarData = 1;
                             break;
                         case OrientationSideEnum.Left:
@@ -177,7 +177,7 @@ namespace SPDS.NET.Props
                 {
                     switch (positionalLeader.Orientation)
                     {
-                        case OrientationSideEnum.Right:
+                        case OrientationSideEnum.Rigth:
                             pVarData = 1;
                             break;
                         case OrientationSideEnum.Left:
@@ -219,7 +219,7 @@ namespace SPDS.NET.Props
                     // swallowed below.
                     boundingForm.Side = (int) varData == 0
                         ? OrientationSideEnum.Left
-                        : OrientationSideEnum.Right;
+                        : OrientationSideEnum.Rigth;
                     XDataClass.XDataUpdate(objectId, boundingForm);
                 }
                 else if (XDataClass.XDataRead(objectId,
@@ -227,7 +227,7 @@ namespace SPDS.NET.Props
                 {
                     positionalLeader.Orientation = (int) varData == 0
                         ? OrientationSideEnum.Left
-                        : OrientationSideEnum.Right;
+                        : OrientationSideEnum.Rigth;
                     XDataClass.XDataUpdate(objectId, positionalLeader);
                 }
             }

@@ -100,7 +100,7 @@ namespace SPDS.NET.UI
                     oPoly.RecordGraphicsModified(true);
                     break;
                 }
-                case EntityTypeEnum.MultiTextlLeader:{
+                case EntityTypeEnum.MultiTextLeader:{
                     Polyline oPoly = (Polyline)tr.GetObject(selres.Value[0].ObjectId, OpenMode.ForWrite);
                     MultiTextLeaderClass multiLeader = (MultiTextLeaderClass)curbec;
                     MainClass.allstyles.UpdateStyleID(ref multiLeader);
@@ -325,7 +325,7 @@ namespace SPDS.NET.UI
                     oPoly.RecordGraphicsModified(true);
                     break;
                 }
-                case EntityTypeEnum.DeadJoin:
+                case EntityTypeEnum.DeadJoint:
                 {
                     Polyline oPoly = (Polyline)tr.GetObject(selres.Value[0].ObjectId, OpenMode.ForWrite);
                     DeadJointClass deadJoint = (DeadJointClass)curbec;

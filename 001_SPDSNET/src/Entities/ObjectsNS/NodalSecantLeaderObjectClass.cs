@@ -53,7 +53,7 @@ namespace SPDS.NET.Entities.ObjectsNS
                     // cell.
                     switch (_ent.Orientation)
                     {
-                        case OrientationSideEnum.Right:
+                        case OrientationSideEnum.Rigth:
                             return lang3.Right2;
                         case OrientationSideEnum.Left:
                             return lang3.Left2;

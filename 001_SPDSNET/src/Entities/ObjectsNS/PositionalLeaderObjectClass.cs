@@ -82,7 +82,7 @@ namespace SPDS.NET.Entities.ObjectsNS
                         switch (_ent.Orientation)
                         {
                             default: { return ""; }
-                            case OrientationSideEnum.Right: { return lang3.Right2; }
+                            case OrientationSideEnum.Rigth: { return lang3.Right2; }
                             case OrientationSideEnum.Left: { return lang3.Left2; }
                         }
                     }

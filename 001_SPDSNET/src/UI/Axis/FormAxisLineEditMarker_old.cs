@@ -58,7 +58,7 @@ namespace SPDS.NET.UI.Axis
         void Init()
         {
             _txtMarkerName.Text = _axis.Text1.Name;
-            if (_markerSide == AxisMarkerSideEnum.Left)
+            if (_markerSide == AxisMarkerSideEnum.Begin)
             {
                 // The value is shown rounded to a whole number, so 12.6 shows as "13". On OK,
                 // whatever the box holds is stored back.
@@ -90,8 +90,8 @@ namespace SPDS.NET.UI.Axis
             _lb_marker.Text = lbAxis.Marker;
             // The offset and bend labels follow the marker side, matching which axis fields Init
             // and OK use.
-            _lb_offset.Text = _markerSide == AxisMarkerSideEnum.Left ? lbAxis.BeginOffset : lbAxis.EndOffset;
-            _lb_izlom.Text = _markerSide == AxisMarkerSideEnum.Left ? lbAxis.BegIzlom : lbAxis.EndIzlom;
+            _lb_offset.Text = _markerSide == AxisMarkerSideEnum.Begin ? lbAxis.BeginOffset : lbAxis.EndOffset;
+            _lb_izlom.Text = _markerSide == AxisMarkerSideEnum.Begin ? lbAxis.BegIzlom : lbAxis.EndIzlom;
 
             _button_ok.Text = MainClass.lang.Common.OK;
             _button_cancel.Text = MainClass.lang.Common.Cancel;
@@ -116,7 +116,7 @@ namespace SPDS.NET.UI.Axis
             // left as it was, but the name is always written.
             if (double.TryParse(_txtOffset.Text, out a))
             {
-                if (_markerSide == AxisMarkerSideEnum.Left)
+                if (_markerSide == AxisMarkerSideEnum.Begin)
                 {
                     _axis.BeginOffset = a;
                 }
@@ -127,7 +127,7 @@ namespace SPDS.NET.UI.Axis
             }
             if (double.TryParse(_txtBend.Text, out a))
             {
-                if (_markerSide == AxisMarkerSideEnum.Left)
+                if (_markerSide == AxisMarkerSideEnum.Begin)
                 {
                     _axis.BegIzlom = a;
                 }

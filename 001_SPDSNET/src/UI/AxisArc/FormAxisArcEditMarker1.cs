@@ -54,7 +54,7 @@ namespace SPDS.NET.UI.AxisArc
 			//Заполнить обозначение
 			_txtMarkerName.Text = _axis.Text1.Name;
 			//Заполнить смещение
-			if (_markerSide == AxisMarkerSideEnum.MarkerBegin)
+			if (_markerSide == AxisMarkerSideEnum.Begin)
 			{
 				// "0" shows whole numbers only, so 2.6 displays as "3". Pressing OK without
 				// touching the box parses "3" back and stores 3 in place of 2.6.
@@ -87,8 +87,8 @@ namespace SPDS.NET.UI.AxisArc
 			//Заголовок окна
 			Text = lang.FormMarkerEditText;
 			_lb_marker.Text = lang.Marker;
-			_lb_offset.Text = (_markerSide == AxisMarkerSideEnum.MarkerBegin) ? lang.BeginOffset : lang.EndOffset;
-			_lb_izlom.Text = (_markerSide == AxisMarkerSideEnum.MarkerBegin) ? lang.BegIzlom : lang.EndIzlom;
+			_lb_offset.Text = (_markerSide == AxisMarkerSideEnum.Begin) ? lang.BeginOffset : lang.EndOffset;
+			_lb_izlom.Text = (_markerSide == AxisMarkerSideEnum.Begin) ? lang.BegIzlom : lang.EndIzlom;
 			_button_ok.Text = MainClass.lang.Common.OK;
 			_button_cancel.Text = MainClass.lang.Common.Cancel;
 
@@ -111,7 +111,7 @@ namespace SPDS.NET.UI.AxisArc
 			// reused for the bend.
 			if (double.TryParse(_txtOffset.Text, out d))
 			{
-				if (_markerSide== AxisMarkerSideEnum.MarkerBegin)
+				if (_markerSide== AxisMarkerSideEnum.Begin)
 				{
 					_axis.BeginOffset = d;
 				}
@@ -123,7 +123,7 @@ namespace SPDS.NET.UI.AxisArc
 			
 			if (double.TryParse(_txtBend.Text, out d))
 			{
-				if (_markerSide == AxisMarkerSideEnum.MarkerBegin)
+				if (_markerSide == AxisMarkerSideEnum.Begin)
 				{
 					_axis.BegIzlom = d;
 				}
