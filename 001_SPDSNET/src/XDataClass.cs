@@ -212,11 +212,11 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="id">id of the entity</param>
         /// <param name="xk">array of entity types</param>
-        internal static bool IsEntHasAnyXData(this ObjectId id, EntityTypeEnum[] xk = null)
+        internal static bool IsEntHasAnyXData(this ObjectId id, params EntityTypeEnum[] xk)
         {
             if (id.IsNull) return false;
             // With no type list given, every known type is checked.
-            var keys = xk ?? XEnumKey.Keys.ToArray();
+            var keys = xk == null || xk.Length == 0 ? XEnumKey.Keys.ToArray() : xk;
             // A cache hit answers only when the cached type is among the requested ones. Otherwise
             // the extension dictionary is still searched, because the entity may carry other keys
             // too.

@@ -5,7 +5,7 @@ using SPDS.NET.Helpers;
 using SPDS.NET.UI.Axis;
 using SPDS.NET.UI.AxisArc;
 using MainClass = SPDS.NET.MainClass;
-using GripTypeEnum = SPDS.NET.Entities.GripTypeEnum;
+using GripTypeEnum = SPDS.NET.GripTypeEnum;
 
 namespace SPDS.NET.Entities
 {

@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Helpers;
 using SPDS.NET.UI.Axis;
 using MainClass = SPDS.NET.MainClass;
-using GripTypeEnum = SPDS.NET.Entities.GripTypeEnum;
+using GripTypeEnum = SPDS.NET.GripTypeEnum;
 
 namespace SPDS.NET.Entities
 {

@@ -6,7 +6,7 @@ using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using SPDS.NET.Jigs;
 using MainClass = SPDS.NET.MainClass;
-using GripTypeEnum = SPDS.NET.Entities.GripTypeEnum;
+using GripTypeEnum = SPDS.NET.GripTypeEnum;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities

@@ -101,8 +101,8 @@ namespace SPDS.NET.Entities
 
                                 switch (PointType)
                                 {
-                                    case GripTypeEnum.RightEnd:
-                                    case GripTypeEnum.LeftEnd:
+                                    case GripTypeEnum.Mask1:
+                                    case GripTypeEnum.Mask2:
                                         // The 1000 only sets a length for the helper line; the
                                         // closest point is found on its infinite extension, so any
                                         // drag distance projects onto the axis.
@@ -119,8 +119,8 @@ namespace SPDS.NET.Entities
                                             }
                                         }
                                         break;
-                                    case GripTypeEnum.LeftMid:
-                                    case GripTypeEnum.RightMid:
+                                    case GripTypeEnum.Mask3:
+                                    case GripTypeEnum.Mask4:
                                         using (var ln = new Line(GripPoint, GripPoint + Direction * 1000))
                                         {
                                             var p = ln.GetClosestPointTo(brkJig.Pnt1, true);

@@ -52,7 +52,7 @@ namespace SPDS.NET.Entities
 
         // The add grip goes 2 units beyond the end point on the side the leader faces, left or
         // right.
-        if (_data.Orientation == OrientationEnum.Left)
+        if (_data.Orientation == OrientationSideEnum.Left)
         {
           _addGrip = new ChainLeaderAddGripClass(new Point3d(_line.EndPoint.X - 2, _line.EndPoint.Y, 0), Math.PI, GripTypeEnum.Add);
         }

@@ -447,7 +447,7 @@ namespace SPDS.NET.Entities
                 // The builder returns several polylines. The core leader is the first one for a
                 // horizontal layout and the last one otherwise. That ordering is what the builder
                 // returns, so changing the builder's output order breaks this choice.
-                var core = data.Orientation == LayoutEnum.Horizontal ? pls_arg[0] : pls_arg[pls_arg.Count - 1];
+                var core = data.Orientation == OrientationSideEnum.Left ? pls_arg[0] : pls_arg[pls_arg.Count - 1];
                 var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 using (doc.LockDocument(Autodesk.AutoCAD.ApplicationServices.DocumentLockMode.ProtectedAutoWrite, null, null, false))
                 {

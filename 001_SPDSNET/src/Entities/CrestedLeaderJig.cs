@@ -456,7 +456,7 @@ namespace SPDS.NET.Entities
                 {
                     double angle;
                     
-                    if (_cl.AngleStep != AngleStepEnum.Off)
+                    if (_cl.AngleStep != AngleStepEnum.Arbitrary)
                     {
                         double delta = SupportClass.GetAngleStepValue(_cl.AngleStep);
                         double _ang = l3.Angle;
@@ -524,7 +524,7 @@ namespace SPDS.NET.Entities
                             // pt has already been computed, and l2 is horizontal, so this shift
                             // only lengthens the shelf and never moves the bend. The shift is
                             // written into _pt2 itself.
-                            if (this._cl.AngleStep == AngleStepEnum.Off)
+                            if (this._cl.AngleStep == AngleStepEnum.Arbitrary)
                             {
                                 if (angle <= Math.PI / 2 || angle >= Math.PI * 3 / 2)
                                 {

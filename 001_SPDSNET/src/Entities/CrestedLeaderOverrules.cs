@@ -329,7 +329,7 @@ namespace SPDS.NET.Entities
                 CrestedLeaderAddGripClass _thirdGrip;
                 // The add grip goes on the side the shelf faces: 2 units left of the main end
                 // point for left orientation, 2 units right otherwise.
-                if (_leader.Orientation == LeaderOrientationEnum.Left)
+                if (_leader.Orientation == OrientationSideEnum.Left)
                 {
                     _thirdGrip = new CrestedLeaderAddGripClass(new Point3d(_pline.EndPoint.X - 2, 
                         _pline.EndPoint.Y, 0), System.Math.PI, GripTypeEnum.Add);

@@ -65,7 +65,7 @@ namespace SPDS.NET.Entities
                         // The add grip goes three grip sizes inward from the main end, on the side
                         // away from the shelf given by Orientation.
                         var posAdd =
-                            plc.Orientation == OrientationEnum.Right
+                            plc.Orientation == OrientationSideEnum.Rigth
                                 ? new PosLeaderAddGrip(
                                     new Point3d(curveM1.EndPoint.X - 3 * gs, curveM1.EndPoint.Y, 0), GripTypeEnum.Add)
                                 : new PosLeaderAddGrip(
@@ -147,7 +147,7 @@ namespace SPDS.NET.Entities
                         // text rotation. For left orientation the rotation is applied as 2π −
                         // angle, matching the reflected direction of that side.
                         var vcEnd =
-                            plc.Orientation == OrientationEnum.Right
+                            plc.Orientation == OrientationSideEnum.Rigth
                                 ? SupportClass.Point3dIncrease(curveM2.EndPoint, 3 * gs, 0, 0).TransformBy(Matrix3d.Rotation(rotAngle, Vector3d.ZAxis,
                                     curveM2.EndPoint))
                                 : SupportClass.Point3dIncrease(curveM2.EndPoint, -3 * gs, 0, 0).TransformBy(Matrix3d.Rotation(2 * Math.PI - rotAngle,
@@ -318,7 +318,7 @@ namespace SPDS.NET.Entities
                                 var pos = grip.GripPoint + offset;
                                 using (var line = new Line(curve.GetPoint3dAt(1), pos))
                                 {
-                                    plc.TextRotation = plc.Orientation == OrientationEnum.Right
+                                    plc.TextRotation = plc.Orientation == OrientationSideEnum.Rigth
                                         ? Math.Round(SupportClass.ToDegree(line.Angle))
                                         : Math.Round(SupportClass.ToDegree(Math.PI - line.Angle));
                                 }

@@ -74,7 +74,7 @@ namespace SPDS.NET.Entities
                 // Создадим точку старт расширенной
                 PosLeaderAddGripClass addGripStart;
                 // Проверка направления расширения
-                if (_posLeader.Orientation == Direction.Left)
+                if (_posLeader.Orientation == OrientationSideEnum.Left)
                 {
                     // The add grip sits 2 units past the leader end on the side the label extends
                     // to, so it does not cover the end grip.
@@ -151,7 +151,7 @@ namespace SPDS.NET.Entities
                 PosLeaderAlignmentGripClass alignmentGripStart;
                 // Проверка направления расширения
                 Point3d alignPoint;
-                if (_posLeader.Orientation == Direction.Left)
+                if (_posLeader.Orientation == OrientationSideEnum.Left)
                 {
                     // The align point is set 3 units back from the extension end, toward the text,
                     // then turned by the text rotation about that end. For example, with the end
@@ -177,7 +177,7 @@ namespace SPDS.NET.Entities
                 PosLeaderMirrorGripClass mirrorGripStart;
                 // Проверка направления расширения
                 Point3d mirrorPoint;
-                if (_posLeader.Orientation == Direction.Left)
+                if (_posLeader.Orientation == OrientationSideEnum.Left)
                 {
                     mirrorPoint = SupportClass.Point3dIncrease(subAddLeader.EndPoint, 3, 0, 0)
                         .TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, subAddLeader.EndPoint));

@@ -255,7 +255,7 @@ namespace SPDS.NET.Entities
                 // Right orientation: the text runs from the leader end toward +X. offsetX places
                 // text 1 and offsetY places text 2. Despite its name, offsetY is a horizontal
                 // offset.
-                case OrientEnum.Rigth:
+                case OrientationSideEnum.Rigth:
                     switch (_ent.TextAlignment)
                     {
                         case AlignmentSideEnum.Left:
@@ -315,7 +315,7 @@ namespace SPDS.NET.Entities
             // opposite direction, so the two sides mirror each other.
             switch (_ent.Orientation)
             {
-                case OrientEnum.Rigth:
+                case OrientationSideEnum.Rigth:
                     txt1.TransformBy(Matrix3d.Rotation(flowAng, Vector3d.ZAxis, flowpline.GetPoint3dAt(1)));
                     txt2.TransformBy(Matrix3d.Rotation(flowAng, Vector3d.ZAxis, flowpline.GetPoint3dAt(1)));
                     break;
@@ -334,7 +334,7 @@ namespace SPDS.NET.Entities
             pl0.AddVertexAt(0, pline.GetPoint2dAt(1), 0, 0, 0);
             switch (_ent.Orientation)
             {
-                case OrientEnum.Rigth:
+                case OrientationSideEnum.Rigth:
                     pl0.AddVertexAt(1, new Autodesk.AutoCAD.Geometry.Point2d(flowpline.GetPoint2dAt(1).X + offsetHOR + wTxtMax + offsetHOR2, flowpline.GetPoint2dAt(1).Y), 0, 0, 0);
                     pl0.TransformBy(Matrix3d.Rotation(flowAng, Vector3d.ZAxis, flowpline.GetPoint3dAt(1)));
                     break;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using m = SPDS.NET.Entities;
+using m = SPDS.NET;
 
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
@@ -51,7 +51,7 @@ namespace SPDS.NET.Entities
                             // shape value leaves the grip at the origin.
                             point = m.SupportClass.Point3dIncrease(cen, -posmark.Size / 2, -posmark.Size / 2, 0);
                             break;
-                        case m.PositionalMarkShapeEnum.Rhomd:
+                        case m.PositionalMarkShapeEnum.Rhomb:
                             point = m.SupportClass.Point3dIncrease(cen, -posmark.Size / 2, 0, 0);
                             break;
                     }

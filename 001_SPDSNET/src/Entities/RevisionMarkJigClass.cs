@@ -71,7 +71,7 @@ namespace SPDS.NET.Entities
             using (Line line = new Line(_pnt1, _pnt2))
             {
                 Point3d endPoint;
-                if (_rm.AngularStep != AngularStepInRevisionMark.Zero)
+                if (_rm.AngularStep != AngleStepEnum.Arbitrary)
                 {
                     double angleStepInRad = _rm.AngularStep.GetAngleStepValue();
                     // Rounds the line angle up to the next multiple of the step; with a step of

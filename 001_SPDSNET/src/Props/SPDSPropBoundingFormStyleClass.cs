@@ -74,7 +74,7 @@ namespace SPDS.NET.Props
             items[4] = MainClass.lang.Props.HatchStripEnum;
             // The property is shown only for lightweight polylines carrying boundary-form extra
             // data; any other entity leaves it disabled.
-            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.Entities.EntityTypeEnum.BoundingForm) == true ? 1 : 0;
+            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.EntityTypeEnum.BoundingForm) == true ? 1 : 0;
         }
         public void GetDescription(out string szName)//Описание, выводимое в строке состояния 
         {

@@ -58,7 +58,7 @@ namespace SPDS.NET.Props
             var id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pLine.ObjectID);
             // Enabled only when the polyline carries DeadJoint extra data; the closed-joint
             // property uses the same test, so both appear together.
-            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.Entities.EntityTypeEnum.DeadJoint) == true ? 1 : 0;
+            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.EntityTypeEnum.DeadJoint) == true ? 1 : 0;
         }
         public void GetDescription(out string szName)//Описание, выводимое в строке состояния 
         {

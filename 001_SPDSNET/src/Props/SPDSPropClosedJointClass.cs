@@ -56,7 +56,7 @@ namespace SPDS.NET.Props
             AcadLWPolyline pLine = (AcadLWPolyline)ent;
             var id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pLine.ObjectID);
             // Same test as the leg size property: only polylines with DeadJoint extra data.
-            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.Entities.EntityTypeEnum.DeadJoint) == true ? 1 : 0;
+            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.EntityTypeEnum.DeadJoint) == true ? 1 : 0;
         }
         public void GetDescription(out string szName)//Описание, выводимое в строке состояния 
         {

@@ -220,7 +220,7 @@ namespace SPDS.NET.Props
                                     // orientation and last otherwise, and it supplies the three
                                     // vertices written back.
                                     List<Polyline> lines = builder.BuildCrestedLeader(pl.GetPoint2dAt(1), points, xdata.LeaderAngle, xdata.Orientation);
-                                    Polyline target = (xdata.Orientation == CrestedLeaderOrientationEnum.Left) ? lines[0] : lines[lines.Count - 1];
+                                    Polyline target = (xdata.Orientation == OrientationSideEnum.Left) ? lines[0] : lines[lines.Count - 1];
 
                                     pl.SetPointAt(0, target.GetPoint2dAt(0));
                                     pl.SetPointAt(1, target.GetPoint2dAt(1));

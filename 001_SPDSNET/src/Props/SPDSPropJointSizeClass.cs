@@ -81,7 +81,7 @@ namespace SPDS.NET.Props
             {
                 // Same rule as the welding method: shown only for DeadJoint data of the Plate
                 // type.
-                bEnabled = XDataClass.XDataRead(polyid, out DeadJointClass dj) && dj.ObjectType == DeadJointTypeEnum.Plate ? 1 : 0;
+                bEnabled = XDataClass.XDataRead(polyid, out DeadJointClass dj) && dj.ObjectType == 0 ? 1 : 0;
             }
             catch
             {

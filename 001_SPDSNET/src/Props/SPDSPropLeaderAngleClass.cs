@@ -207,7 +207,7 @@ namespace SPDS.NET.Props
                             // With left orientation the first built segment replaces the edited
                             // polyline, otherwise the last one does. The list is assumed to be
                             // non-empty.
-                            Polyline upd = ldr.Orientation == OrientationEnum.Left ? plines[0] : plines[plines.Count - 1];
+                            Polyline upd = ldr.Orientation == OrientationSideEnum.Left ? plines[0] : plines[plines.Count - 1];
 
                             // The polyline is read-only until here, so the geometry build above
                             // runs without write access.

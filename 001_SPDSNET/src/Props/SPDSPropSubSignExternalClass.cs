@@ -92,7 +92,7 @@ namespace SPDS.NET.Props
                     {
                         // Shown only for polylines whose xdata reads as a DeadJointClass of type
                         // DeadJoint; a failed read leaves it disabled.
-                        bEnabled = dajoint.ObjectType == TypeWeldJointEnum.DeadJoint ? 1 : 0;
+                        bEnabled = dajoint.ObjectType == 0 ? 1 : 0;
                     }
                 }
                 catch

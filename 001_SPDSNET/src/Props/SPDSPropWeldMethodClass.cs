@@ -81,7 +81,7 @@ namespace SPDS.NET.Props
             {
                 // Editable only on polylines whose DeadJoint data exists and has the Plate type;
                 // any read failure leaves it hidden.
-                bEnabled = XDataClass.XDataRead(polyid, out DeadJointClass dj) && dj.ObjectType == DeadJointTypeEnum.Plate ? 1 : 0;
+                bEnabled = XDataClass.XDataRead(polyid, out DeadJointClass dj) && dj.ObjectType == 0 ? 1 : 0;
             }
             catch
             {

@@ -1,14 +1,14 @@
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using SPDS.NET.Entities.AxisArcGridClass;
+using static SPDS.NET.Entities.AxisArcGridClass;
 using SPDS.NET.Language;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using CB = ConstantClass;
+using CB = SPDS.NET.ConstantClass;
 
 namespace SPDS.NET.UI
 {
