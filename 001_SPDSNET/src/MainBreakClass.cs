@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
-using SPDS.NET.Forms;
 using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;

@@ -5,9 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using SPDS.NET.Collections;
 using SPDS.NET.Entities;
-using SPDS.NET.GraphCore.DataProviders;
 using SPDS.NET.Helpers;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 

@@ -1,7 +1,6 @@
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using AcGi = Autodesk.AutoCAD.GraphicsInterface;
 using AcGe = Autodesk.AutoCAD.Geometry;
-using SPDS.NETProps;
 using System.Collections.Generic;
 using SPDS.NET.Helpers;
 

@@ -2,7 +2,6 @@ using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
-using SPDS.NETPropConnector;
 using System.Linq;
 
 namespace SPDS.NET.Entities

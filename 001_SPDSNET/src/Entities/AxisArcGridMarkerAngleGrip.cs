@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using SPDS.NET.Helpers;
 using Autodesk.AutoCAD.Internal;
-using SPDS.NET.Jigs;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Helpers;
-using SPDS.NET.Jigs;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities

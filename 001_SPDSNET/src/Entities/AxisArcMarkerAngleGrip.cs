@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Helpers;
-using SPDS.NET.Jigs;
 using MainClass = SPDS.NET.MainClass;
 using GripTypeEnum = SPDS.NET.GripTypeEnum;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;

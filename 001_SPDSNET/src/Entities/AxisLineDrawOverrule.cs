@@ -1,5 +1,4 @@
 using System;
-using SPDS.NET.Classes;
 using SPDS.NET.Helpers;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.GraphicsInterface;

@@ -9,7 +9,6 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Internal;
 
 using SPDS.NET.Helpers;
-using SPDS.NET.Support;
 using SPDS.NET.UI;
 using SPDS.NET.UI.Axis;
 

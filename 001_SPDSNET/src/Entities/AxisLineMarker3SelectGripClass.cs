@@ -1,4 +1,3 @@
-using SPDS.NET.Axis;
 
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;

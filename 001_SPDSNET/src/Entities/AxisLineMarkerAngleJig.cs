@@ -1,7 +1,5 @@
 using System;
 using Autodesk.AutoCAD.EditorInput;
-using SPDS.NET.Classes;
-using SPDS.NET.Enums;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;

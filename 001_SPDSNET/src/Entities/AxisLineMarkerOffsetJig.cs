@@ -3,8 +3,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
-using SPDS.NET.Classes;
-using SPDS.NET.Enums;
 using SPDS.NET.Helpers;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 

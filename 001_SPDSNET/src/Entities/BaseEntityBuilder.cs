@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Styles;
-using Line = SPDS.NET.Entities.LineClass;
 
 namespace SPDS.NET.Entities
 {

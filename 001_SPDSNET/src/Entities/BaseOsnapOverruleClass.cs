@@ -7,12 +7,6 @@ using AcBr = Autodesk.AutoCAD.BoundaryRepresentation;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 using System.Windows.Interop;
 using acApp = Autodesk.AutoCAD.ApplicationServices.Application;
-using static SPDS.NET.Adapters;
-using static SPDS.NET.DrawingAdapter;
-using static SPDS.NET.DrawingParams;
-using static SPDS.NET.DrawingsClass;
-using static SPDS.NET.ExportAdapter;
-using static SPDS.NET.PointsClass;
 
 
 namespace SPDS.NET.Entities

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
 using SPDS.NET.Entities;
-using SPDS.NET.Service;
 using System.Collections.Generic;
 using Line = Autodesk.AutoCAD.DatabaseServices.Line;
 using Point2d = Autodesk.AutoCAD.Geometry.Point2d;

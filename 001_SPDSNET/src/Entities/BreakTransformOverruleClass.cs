@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using SPDS.NET.Entities;
-using SPDS.NET.Service;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities

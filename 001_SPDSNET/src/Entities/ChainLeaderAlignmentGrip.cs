@@ -11,7 +11,6 @@ namespace SPDS.NET.Entities
     using System;
     using System.Windows.Forms;
     using SPDS.NET.Language;
-    using SPDS.NET.Splitter;
 
 
 

@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Interfaces;
 using SPDS.NET.Properties;
 using SPDS.NET.Styles;
-using SPDSExt;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

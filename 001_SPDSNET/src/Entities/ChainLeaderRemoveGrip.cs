@@ -7,9 +7,7 @@ namespace SPDS.NET.Entities
     using Autodesk.AutoCAD.Geometry;
 
     using Autodesk.AutoCAD.Runtime;
-    using SPDS.NET.JIG;
     using SPDS.NET.Helpers;
-    using SPDS.NET.Splitter;
 
     /// <summary>
     /// Grip that removes one arrow point from the chain leader as soon as it is made hot.

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.Colors;
 using System.Windows;
 using System.Collections.Generic;
 using SPDS.NET.Helpers;
-using SPDS.NET.Splitter;
 
 namespace SPDS.NET.Entities
 {

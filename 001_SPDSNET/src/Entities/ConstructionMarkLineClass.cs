@@ -10,7 +10,6 @@ using System.ComponentModel;
 using SPDS.NET.Helpers;
 using SPDS.NET.Interfaces;
 using SPDS.NET.Styles;
-using SPDS.NET.Splitter;
 
 namespace SPDS.NET.Entities
 {

@@ -3,12 +3,10 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
-using SPDS.NET.EP;
 using System.Collections.Generic;
 using System.Windows.Forms.VisualStyles;
 using System;
 using SPDS.NET.Helpers;
-using SPDS.NET.Splitter;
 
 namespace SPDS.NET.Entities
 {

@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using Keys = System.Windows.Forms.Keys;
 using Autodesk.AutoCAD.Interop.Common;
 
-using Check = SPDS.NET.Forms.CheckClass;
 
 
 namespace SPDS.NET.Entities

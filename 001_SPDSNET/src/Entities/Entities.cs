@@ -18,7 +18,6 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Colors;
 using System.Drawing;
-using SPDS.NET.PropConnector.Classes;
 using FontStyle = System.Drawing.FontStyle;
 
 namespace SPDS.NET.Entities

@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using System.Linq;
 using SPDS.NET.Helpers;
-using SPDSExt;
 
 namespace SPDS.NET.Entities;
 

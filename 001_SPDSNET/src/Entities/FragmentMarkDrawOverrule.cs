@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Helpers;
-using SPDSExt;
 
 namespace SPDS.NET.Entities;
 

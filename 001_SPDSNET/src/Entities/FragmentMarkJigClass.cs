@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Helpers;
-using SPDSExt;
 
 namespace SPDS.NET.Entities;
 

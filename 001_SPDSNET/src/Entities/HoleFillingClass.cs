@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Internal;
-using SPDS.NET.Entities.Builders;
 using SPDS.NET.Helpers;
 using Color = Autodesk.AutoCAD.Colors.Color;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
-using SPDS.NET.Prop.Common;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities

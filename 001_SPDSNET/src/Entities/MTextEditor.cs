@@ -1,5 +1,4 @@
 using System;
-using SPDS.NET.AbstractMProperty;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;

@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using SPDS.NET.Language;
 using System.Windows.Forms;
 using SPDS.NET.Helpers;
-using SPDS.NET.Lists;
 
 namespace SPDS.NET.Entities;
 

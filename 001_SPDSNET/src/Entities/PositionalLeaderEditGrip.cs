@@ -6,7 +6,6 @@ using SPDS.NET.Helpers;
 using SPDS.NET.Language;
 using SPDS.NET.UI.Leaders;
 using System.Windows.Forms;
-using SPDS.NET.Lists;
 using Acap = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SPDS.NET.Entities;

@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
-using SPDS.NET.House;
 using SPDS.NET.Language;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Point = System.Drawing.Point;

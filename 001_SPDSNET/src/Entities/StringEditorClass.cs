@@ -10,7 +10,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Interop.Common;
 using SPDS.NET.Helpers;
-using SPDS.NET.Attributes;
 using Autodesk.AutoCAD.Internal;
 
 

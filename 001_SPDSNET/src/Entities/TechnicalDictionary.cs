@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
-using SPDS.NET.Base;
-using SPDS.NET.Dictionaries;
 using SPDS.NET.Helpers;
 using SPDS.NET.Styles;
 using SPDS.NET.Interfaces;

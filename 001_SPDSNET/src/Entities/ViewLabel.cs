@@ -8,12 +8,9 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
-using SPDS.NET.Converters;
 using SPDS.NET.Helpers;
 using SPDS.NET.Interfaces;
-using SPDS.NET.Jigs;
 using SPDS.NET.Styles;
-using SPDS.NET.XData;
 using Telrarex.Entities;
 
 namespace SPDS.NET.Entities

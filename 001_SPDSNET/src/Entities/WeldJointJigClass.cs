@@ -9,7 +9,6 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.DatabaseServices;
 
 using SPDS.NET.Helpers;
-using SPDS.NET.Forms;
 
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 

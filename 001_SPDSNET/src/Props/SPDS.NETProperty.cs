@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using SPDS.NET.Entities;
-using SPDS.NET.Enums;
-using SPDS.NET.Misc;
 using Autodesk.AutoCAD;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;

@@ -5,9 +5,7 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Windows.OPM;
 using SPDS.NET.Constants;
-using SPDS.NET.Dependecies;
 using SPDS.NET.Entities;
-using SPDS.NET.Lang;
 using Utils = Autodesk.AutoCAD.Internal.Utils;
 
 namespace SPDS.NET.Props

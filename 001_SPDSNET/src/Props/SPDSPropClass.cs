@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 using SPDS.NET.Entities;
-using SPDS.NET.Props.Tables;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Windows.OPM;
 using SPDS.NET.Entities;
-using SPDS.NET.LangRes;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms.Design;

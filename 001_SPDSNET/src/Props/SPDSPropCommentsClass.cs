@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.Windows.OPM;
 using System.Windows.Forms.Design;
 using Autodesk.AutoCAD.Interop.Common;
 using SPDS.NET.Entities;
-using SPDS.NET.LangRes;
 
 namespace SPDS.NET.Props
 {

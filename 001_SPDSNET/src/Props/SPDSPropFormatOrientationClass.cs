@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using generated;
 using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using AcCore = Autodesk.AutoCAD.ApplicationServices.Core;

@@ -9,7 +9,6 @@ using AcInterop = Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using generated;
 using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;

@@ -1,6 +1,5 @@
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Runtime;
-using Formatter = SPDS.NET.Formatters.Formatter;
 using System;
 using System.Runtime.InteropServices;
 using Autodesk.AutoCAD.Windows.OPM;

@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Windows.OPM;
-using SPDS.NET.AutocadHelper;
 using SPDS.NET.Entities;
 using System;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Windows.OPM;
 using SPDS.NET.Entities;
-using SPDS.NET.PropConnector;
 
 namespace SPDS.NET.Props
 {

@@ -12,7 +12,6 @@ namespace SPDS.NET.Props
     using Autodesk.AutoCAD.EditorInput;
     using Autodesk.AutoCAD.Internal;
     
-    using Props = AcadEx.AcadEx;
     using CIO = System.Runtime.InteropServices.ComTypes;
     using Entities;
     #endregion

@@ -6,8 +6,6 @@ using System.Globalization;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using SPDS.PropConnector;
-using SPDS.Serializer;
 using ACAD=Autodesk.AutoCAD.ApplicationServices.Application;
 using AcCm = Autodesk.AutoCAD.Colors;
 using SPDS.NET.Helpers;

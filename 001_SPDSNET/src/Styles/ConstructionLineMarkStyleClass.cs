@@ -1,6 +1,5 @@
 using System;
 using Autodesk.AutoCAD.Colors;
-using SPDS.NET.SPDSExtLib;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml.Serialization;

@@ -1,5 +1,4 @@
 using Autodesk.AutoCAD.Colors;
-using SPDS.NET.AutoCAD;
 using SPDS.NET.Helpers;
 using System;
 using System.ComponentModel;

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using SPDS.NET.Properties;
 using SPDS.NET.Entities;
-using SPDS.NET.Maths;
 using SPDS.NET.Helpers;
-using SPDS.NET.Strings;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;
 

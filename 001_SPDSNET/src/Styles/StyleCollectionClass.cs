@@ -1,5 +1,3 @@
-using SPDS.NET.Styles.StylesList;
-using SPDSExt;
 using System;
 using System.Collections.Generic;
 using System.Linq;

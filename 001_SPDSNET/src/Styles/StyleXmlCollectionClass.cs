@@ -1,4 +1,3 @@
-using SPDS.NET.Styles.StylesList;
 using System;
 using System.Collections.Generic;
 using System.IO;

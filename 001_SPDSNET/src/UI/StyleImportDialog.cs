@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using acaux = Autodesk.AutoCAD.Windows;
-using SPDS.NET.AcadConnector;
 using SPDS.NET.Language;
 using SPDS.NET.Styles;
 

@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.Runtime;
 using SPDS.NET.Entities;
 using SPDS.NET.Language;
 using SPDS.NET.Styles;
-using SPDS.NET.Styles.Dimensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,7 +3,6 @@ using SPDS.NET.Language;
 using SPDS.NET.Tables;
 using System;
 using System.Collections.Generic;
-using traceEdt = SPDS.NET.TraceNS.Tracing;
 namespace SPDS.NET.Entities.ObjectsNS
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using SPDS.NET.DataExchange;
 using SPDS.NET.Language;
 using SPDS.NET.Tables;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
-using SPDS.NET.DataExchange;
 using SPDS.NET.Language;
 using SPDS.NET.Tables;
 namespace SPDS.NET.Entities.ObjectsNS

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET.Entities;
-using SPDS.NET.Entities.Enums;
 using SPDS.NET.Interfaces;
 using SPDS.NET.Properties;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET.Entities;
-using SPDS.NET.Managers;
 using SPDS.NET.Styles;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
