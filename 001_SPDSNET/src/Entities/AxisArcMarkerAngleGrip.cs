@@ -4,9 +4,8 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Helpers;
-using SPDS.NET.Jigs;
 using MainClass = SPDS.NET.MainClass;
-using GripTypeEnum = SPDS.NET.Entities.GripTypeEnum;
+using GripTypeEnum = SPDS.NET.GripTypeEnum;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Windows.OPM;
 using SPDS.NET.Entities;
-using SPDS.NET.LangRes;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms.Design;
@@ -58,7 +57,7 @@ namespace SPDS.NET.Props
             var id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pLine.ObjectID);
             // Enabled only when the polyline carries DeadJoint extra data; the closed-joint
             // property uses the same test, so both appear together.
-            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.Entities.EntityTypeEnum.DeadJoint) == true ? 1 : 0;
+            bEnabled = XDataClass.IsEntHasAnyXData(id, SPDS.NET.EntityTypeEnum.DeadJoint) == true ? 1 : 0;
         }
         public void GetDescription(out string szName)//Описание, выводимое в строке состояния 
         {

@@ -3,7 +3,6 @@ using SPDS.NET.Language;
 using SPDS.NET.Tables;
 using System;
 using System.Collections.Generic;
-using traceEdt = SPDS.NET.TraceNS.Tracing;
 namespace SPDS.NET.Entities.ObjectsNS
 {
     /// <summary>
@@ -58,7 +57,7 @@ namespace SPDS.NET.Entities.ObjectsNS
                     // cell.
                     switch (_ent.Orientation)
                     {
-                        case OrientationSideEnum.Right:
+                        case OrientationSideEnum.Rigth:
                             return lang3.Right2;
                         case OrientationSideEnum.Left:
                             return lang3.Left2;

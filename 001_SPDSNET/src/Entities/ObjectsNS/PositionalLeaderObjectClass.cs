@@ -1,6 +1,5 @@
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
-using SPDS.NET.DataExchange;
 using SPDS.NET.Language;
 using SPDS.NET.Tables;
 namespace SPDS.NET.Entities.ObjectsNS
@@ -82,7 +81,7 @@ namespace SPDS.NET.Entities.ObjectsNS
                         switch (_ent.Orientation)
                         {
                             default: { return ""; }
-                            case OrientationSideEnum.Right: { return lang3.Right2; }
+                            case OrientationSideEnum.Rigth: { return lang3.Right2; }
                             case OrientationSideEnum.Left: { return lang3.Left2; }
                         }
                     }
