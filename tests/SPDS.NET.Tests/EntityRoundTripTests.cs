@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using AcadHost;
+using Autodesk.AutoCAD.Geometry;
+using SPDS.NET.Entities;
+using SPDS.NET.Styles;
+using Xunit;
+
+namespace SPDS.NET.Tests
+{
+    public class EntityRoundTripTests
+    {
+        // Every object is stored as its xdata string and read back from it; the style comes back
+        // from the document's style set by its ID, as when a drawing is opened.
+        [Fact]
+        public void NewEntitiesAndStylesSurviveXDataRoundTrip()
+        {
+            var host = new Host(TextWriter.Null);
+            host.Load(typeof(MainClass).Assembly.Location);
+            var styles = MainClass.GetStylesByDoc(host.Document);
+            long id = 100;
+            foreach (BaseStyleClass s in new BaseStyleClass[] { new MultiTextLeaderStyleClass(), new LevelMarkStyleClass(), new HoleFillingStyleClass(),
+                         new NodalLeaderStyleClass(), new NodalSecantLeaderStyleClass(), new LevelPlanMarkStyleClass(), new FragmentMarkStyleClass() })
+            {
+                s.ID = id++;
+                styles.Items.Add(s);
+                styles.SetDefault(s);
+            }
+
+            var mtl = new MultiTextLeaderClass { ArrowSize = 4.5, Orientation = OrientationSideEnum.Left };
+            mtl.Texts.AddRange(new[] { "A", "", "B" });
+            var lm = new LevelMarkClass { Point0 = new Point3d(1, 2, 0), Value = 3.25, Comments = "c", NewTextValue = "n" };
+            var hf = new HoleFillingClass { Diameter = 12, Rotation = 0.5, Quardant2 = true, Thread = true };
+            var nl = new NodalLeaderClass { RadiusH = 7, RadiusV = 3, NodeNumber = "5", SheetNumber = "2", NodeAddress = "x" };
+            var nsl = new NodalSecantLeaderClass { HatchOffset = 4, LeaderLen = 9, TextAlignment = AlignmentSideEnum.Left };
+            var lpm = new LevelPlanMarkerClass { Value = -1.5, BorderType = BorderTypeEnum.Bottom };
+            lpm.Nodes.Add(new Vector2d(3, -4));
+            var fm = new FragmentMarkClass { FragmentValue = "F1", Radius = 2, Point4 = new Vector2d(0, 3) };
+
+            foreach (BaseEntityClass e in new BaseEntityClass[] { mtl, lm, hf, nl, nsl, lpm, fm })
+            {
+                var text = e.ToXDataString();
+                var back = (BaseEntityClass)Activator.CreateInstance(e.GetType());
+                back.FromXDataString(text.Split('|'));
+                Assert.True(back.Correct, e.GetType().Name);
+                Assert.Equal(e.EntityType, back.EntityType);
+                Assert.Equal(text, back.ToXDataString());
+            }
+            Assert.Equal(9, ((NodalSecantLeaderClass)Read(nsl)).LeaderLen);
+            Assert.Same(styles.GetDefaultStyle(EntityTypeEnum.LevelMark), ((LevelMarkClass)Read(lm)).Style);
+
+            foreach (BaseStyleClass s in new BaseStyleClass[] { new WeldJointStyleClass { GapLen = 3.5, WeldType = WeldTypeEnum.ButtMountingSolidInvisible },
+                         new WeldLegStyleClass { CathLen = 6 }, new WeldAssemblyStyleClass { Name = "w" }, new ViewStyleClass { ArrowLenght = 12 },
+                         new ViewLabelStyleClass { SmallTextHeight = 4 }, new TechnicalNotesStyleClass { TextHeight = 3 } })
+            {
+                s.ID = id++;
+                var back = (BaseStyleClass)Activator.CreateInstance(s.GetType());
+                back.Init(s.XDataString().Split('|'));
+                Assert.True(back.Correct, s.GetType().Name);
+                Assert.Equal(s.XDataString(), back.XDataString());
+            }
+        }
+
+        static BaseEntityClass Read(BaseEntityClass e)
+        {
+            var back = (BaseEntityClass)Activator.CreateInstance(e.GetType());
+            back.FromXDataString(e.ToXDataString().Split('|'));
+            return back;
+        }
+    }
+}
