@@ -13,7 +13,7 @@ namespace SPDS.NET.Entities
     /// Grip that opens a menu of the three text alignments; the chosen one is written to the
     /// entity's data.
     /// </summary>
-    public class NodalSecantLeaderAlignmentGrip : NodalSecantLeaderGrip
+    public class NodalSecantLeaderAlignmentGrip : NodalSecantLeaderGripClass
     {
         private ObjectId _entid;
 

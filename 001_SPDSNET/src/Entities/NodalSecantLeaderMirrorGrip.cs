@@ -8,7 +8,7 @@ namespace SPDS.NET.Entities
     /// <summary>
     /// Grip that flips the leader side at once on a click, with no drag.
     /// </summary>
-    public class NodalSecantLeaderMirrorGrip : NodalSecantLeaderGrip
+    public class NodalSecantLeaderMirrorGrip : NodalSecantLeaderGripClass
     {
         public NodalSecantLeaderMirrorGrip(Point3d point, GripTypeEnum type = GripTypeEnum.None)
             : base(point, type)

@@ -12,7 +12,7 @@ namespace SPDS.NET.Entities
     /// Square grip that starts the drag jig and writes back only the value that belongs to its grip
     /// type.
     /// </summary>
-    public class NodalSecantLeaderMoveGrip : NodalSecantLeaderGrip
+    public class NodalSecantLeaderMoveGrip : NodalSecantLeaderGripClass
     {
         private double angle;
 

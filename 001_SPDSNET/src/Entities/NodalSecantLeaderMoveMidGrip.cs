@@ -12,7 +12,7 @@ namespace SPDS.NET.Entities
     /// Rectangular grip that runs the same jig but saves no leader data; only the polyline vertices
     /// edited by the jig are committed.
     /// </summary>
-    public class NodalSecantLeaderMoveMidGrip : NodalSecantLeaderGrip
+    public class NodalSecantLeaderMoveMidGrip : NodalSecantLeaderGripClass
     {
         private double _angle;
 
