@@ -61,7 +61,7 @@ namespace SPDS.NET
 
             var pointBase = ppr.Value;
 
-            using (var jig = new NodalSecantLeaderJig(ls, pointBase))
+            using (var jig = new NodalSecantLeaderJigClass(ls, pointBase))
             {
                 // The jig is dragged twice: the first drag fixes one point, then Current is
                 // advanced so the second drag collects the next input.

@@ -129,7 +129,7 @@ internal class BaseDrawOverrule : DrawableOverrule
                     ChainLeaderDrawOverrule.ViewportDraw(d, vd);
                     break;
                 case XDataTypeEnum.NodalSecantLeader:
-                    NodalSecantLeaderDrawOverrule.ViewportDraw(d, vd);
+                    NodalSecantLeaderDrawOverruleClass.ViewportDraw(d, vd);
                     break;
                 case XDataTypeEnum.LevelMark:
                     LevelMarkDrawOverrule.ViewportDraw(d, vd);
@@ -212,6 +212,6 @@ internal class BaseDrawOverrule : DrawableOverrule
         var xDataType = ((Entity)d).GetXDataType();
         // The && stops evaluation early, so FormatDrawOverrule.WorldDraw runs only for Format
         // entities.
-        return xDataType == XDataTypeEnum.Format && FormatDrawOverrule.WorldDraw(d, wd);
+        return xDataType == XDataTypeEnum.Format && FormatDrawOverruleClass.Instance.WorldDraw(d, wd);
     }
 }

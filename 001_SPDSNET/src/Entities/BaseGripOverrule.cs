@@ -199,7 +199,7 @@ namespace SPDS.NET.Entities
                             curViewDir, bitFlags);
                         break;
                     case XDataTypeEnum.Format:
-                        FormatGripOverrule.Instance.GetGripPoints(entity, grips, curViewUnitSize, gripSize,
+                        FormatGripOverruleClass.Instance.GetGripPoints(entity, grips, curViewUnitSize, gripSize,
                             curViewDir, bitFlags);
                         break;
                     case XDataTypeEnum.BasicInscription:
@@ -257,7 +257,7 @@ namespace SPDS.NET.Entities
                         BreakGripOverrule.Instance.MoveGripPointsAt(entity, grips, offset, bitFlags);
                         break;
                     case XDataTypeEnum.Format:
-                        FormatGripOverrule.Instance.MoveGripPointsAt(entity, grips, offset, bitFlags);
+                        FormatGripOverruleClass.Instance.MoveGripPointsAt(entity, grips, offset, bitFlags);
                         break;
                     default:
                         base.MoveGripPointsAt(entity, grips, offset, bitFlags);

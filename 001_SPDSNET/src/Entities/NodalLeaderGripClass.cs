@@ -351,7 +351,7 @@ namespace SPDS.NET.Entities
     /// <summary>
     /// Drag & Drop for Secant Leader
     /// </summary>
-    public class NodalSecantLeaderJigClass : DrawJig
+    public class NodalSecantLeaderJigClass : DrawJig, IDisposable
     {
         private Point3d pnt1;
         internal Point3d pnt2;
@@ -368,8 +368,20 @@ namespace SPDS.NET.Entities
             get { return p_curinput; }
             set { p_curinput = value; }
         }
+        /// <summary>
+        /// The name the create command uses for CuurentInput.
+        /// </summary>
+        public int Current
+        {
+            get { return p_curinput; }
+            set { p_curinput = value; }
+        }
         private NodalSecantLeaderClass nsl;
         internal Polyline pline;
+        public Polyline Pline
+        {
+            get { return pline; }
+        }
         internal OrientationSideEnum side;
         private Editor _ed;
         private Point3d _position;
@@ -379,9 +391,12 @@ namespace SPDS.NET.Entities
             pnt1 = _p1;
             nsl = _nsl;
             _ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            // The handler is added in the constructor and is never removed in this class, so it
-            // stays attached to the editor after the jig ends.
+            // The handler is added in the constructor and removed in Dispose.
             _ed.PointMonitor += ed_PointMonitor;
+        }
+        public void Dispose()
+        {
+            _ed.PointMonitor -= ed_PointMonitor;
         }
         private void ed_PointMonitor(object sender, PointMonitorEventArgs e)
         {
@@ -437,21 +452,28 @@ namespace SPDS.NET.Entities
             if (draw.Geometry != null)
             {
                 pline = new Polyline();
+                // The leader keeps only the cut start and a unit step towards the second point;
+                // the cut length goes to HatchOffset and the leader length to LeaderLen (the model
+                // the grips, the drawing and the conversion use).
+                if (pnt2.DistanceTo(pnt1) < Tolerance.Global.EqualPoint)
+                    return true;
+                Vector3d dir = pnt1.GetVectorTo(pnt2).GetNormal();
+                pline.AddVertexAt(0, SupportClass.Point3dTo2d(pnt1), 0, 0, 0);
+                pline.AddVertexAt(1, SupportClass.Point3dTo2d(pnt1 + dir), 0, 0, 0);
                 switch (p_curinput)
                 {
                     case 0:
-                        // During the first input the third vertex is put on the second, so the
-                        // preview is a three-vertex polyline with a zero-length last segment.
-                        // GetEntities always gets the same vertex count.
-                        pnt3 = pnt2;
-                        pline.AddVertexAt(0, SupportClass.Point3dTo2d(pnt1), 0, 0, 0);
-                        pline.AddVertexAt(1, SupportClass.Point3dTo2d(pnt2), 0, 0, 0);
-                        pline.AddVertexAt(2, SupportClass.Point3dTo2d(pnt3), 0, 0, 0);
+                        nsl.HatchOffset = pnt1.DistanceTo(pnt2);
                         break;
                     case 1:
-                        pline.AddVertexAt(0, SupportClass.Point3dTo2d(pnt1), 0, 0, 0);
-                        pline.AddVertexAt(1, SupportClass.Point3dTo2d(pnt2), 0, 0, 0);
-                        pline.AddVertexAt(2, SupportClass.Point3dTo2d(pnt3), 0, 0, 0);
+                        // The third point counts only along the cut, and the leader must stay
+                        // longer than the hatch overhang plus the gap, as in NodalSecantLeaderMoveJig.
+                        using (var builder = new NodalSecantLeaderBuilder(nsl, SPDS.NET.Helpers.DatabaseHelper.GetConversionFactor()))
+                        {
+                            double len = pnt2.GetVectorTo(pnt3).DotProduct(dir);
+                            if (len > (nsl.HatchOut + nsl.OffsetLeader) * builder.Scale)
+                                nsl.LeaderLen = len / builder.Scale;
+                        }
                         break;
                 }
                 // The preview is rebuilt from a new polyline on every redraw, using the same
@@ -537,6 +559,27 @@ namespace SPDS.NET.Entities
             // Polylines without secant leader data, or whose data fails to read, fall back to
             // normal polyline drawing.
             return base.WorldDraw(_d, _wd);
+        }
+
+        /// <summary>
+        /// Form called by BaseDrawOverrule: draws the leader rebuilt from its data, or, while it is
+        /// dragged, from the data being edited, so the preview follows the change.
+        /// </summary>
+        public static void ViewportDraw(Drawable _d, ViewportDraw _vd)
+        {
+            if (!(_d is Polyline _pl) || !_pl.IsReadEnabled)
+                return;
+            var _ld = _vd.IsDragging ? BaseDrawOverrule.DraggingEntity as NodalSecantLeaderClass : null;
+            if (_ld == null && !XDataClass.XDataRead(_pl.Id, out _ld))
+                return;
+            using (var _b = new NodalSecantLeaderBuilder(_ld, SPDS.NET.Helpers.DatabaseHelper.GetConversionFactor()))
+            {
+                foreach (var _ent in _b.GetEntities(_pl))
+                {
+                    if (!(_ent is DBText _t) || _t.TextString != "null")
+                        _vd.Geometry.Draw(_ent);
+                }
+            }
         }
     }
     /// <summary>
