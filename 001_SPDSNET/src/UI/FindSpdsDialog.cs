@@ -561,6 +561,40 @@ namespace SPDS.NET.UI
             return FindObjects(_selectedObjects, text);
         }
 
+        /// <summary>
+        /// Readers of the annotation classes that Replace writes back, tried in turn on each object.
+        /// </summary>
+        private static readonly Func<ObjectId, BaseEntityClass>[] Readers =
+        {
+            Read<PositionalLeaderClass>, Read<MultiTextLeaderClass>, Read<ConstructionMarkLineClass>, Read<NodalLeaderClass>,
+            Read<CrestedLeaderClass>, Read<ChainLeaderClass>, Read<NodalSecantLeaderClass>, Read<NodeMarkClass>, Read<DipKeyClass>,
+            Read<HoleFillingClass>, Read<FragmentMarkClass>, Read<AreaMarkerClass>, Read<PositionalMarkClass>,
+            Read<AllocationRangeClass>, Read<RevisionMarkClass>, Read<EndMarkerClass>
+        };
+
+        private static BaseEntityClass Read<T>(ObjectId id) where T : BaseEntityClass, new() => XDataClass.XDataRead(id, out T obj) ? obj : null;
+
+        /// <summary>
+        /// One row for each searchable property of each annotation among ids that matches text.
+        /// Location is the layout of the object's space: the current layout for the current space,
+        /// otherwise the name of the owning block.
+        /// </summary>
+        private List<FindObject> FindObjects(ObjectId[] ids, string text)
+        {
+            var list = new List<FindObject>();
+            var db = AcSys.Core.Application.DocumentManager.MdiActiveDocument.Database;
+            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
+                foreach (var id in ids.Where(i => !i.IsErased))
+                {
+                    var ent = Readers.Select(r => r(id)).FirstOrDefault(e => e != null);
+                    if (ent == null || !(tr.GetObject(id, OpenMode.ForRead, false, true) is Entity dbent)) continue;
+                    string location = dbent.BlockId == db.CurrentSpaceId ? LayoutManager.Current.CurrentLayout : ((BlockTableRecord)tr.GetObject(dbent.BlockId, OpenMode.ForRead)).Name;
+                    string name = typeof(LanguageStylesClass).GetProperty(ent.EntityType.ToString(), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)?.GetValue(MainClass.lang.Styles) as string ?? ent.EntityType.ToString();
+                    list.AddRange(FindProperties(ent, text).Select(p => new FindObject { FindProperty = p, Location = location, Entity = ent, ObjectName = name, ObjectId = id }));
+                }
+            return list;
+        }
+
         private void _cmb_whatfind_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Return)
