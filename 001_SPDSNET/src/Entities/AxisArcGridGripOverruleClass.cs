@@ -21,10 +21,10 @@ namespace SPDS.NET.Entities
         public override void GetGripPoints(Entity entity, GripDataCollection grips, double curViewUnitSize, int gripSize, Vector3d curViewDir, GetGripPointsFlags bitFlags)
         {
             Polyline poly = (Polyline)entity;
-            AxisArcGridClass gAxisArcGrid = new AxisArcGridClass();
+            Ver2019.AxisArcGridClass gAxisArcGrid = new Ver2019.AxisArcGridClass();
             // A grid needs at least two vertices: vertex 0 is the grid centre and vertex 1 fixes
             // the radial reference direction.
-            if ((poly.NumberOfVertices > 1) && (XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && XDataClass.XDataRead(poly, out gAxisArcGrid)))
+            if ((poly.NumberOfVertices > 1) && (XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && (gAxisArcGrid = new Ver2019.AxisArcGridClass(XDataClass.XDataRead(poly.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisArcGridClass>()))).Correct))
             {
                 // Refreshes the stored coordinates from the current vertices before any grip
                 // position is derived from them.
@@ -40,7 +40,7 @@ namespace SPDS.NET.Entities
                 grips.Add(gripAxisArcGridMove);
 
                 double rMax = gAxisArcGrid.GridRadial.Last().Offset;
-                foreach (AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridPolar)
+                foreach (Ver2019.AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridPolar)
                 {
                     // The start grip lies EndOffset (times Scale) behind the centre along the
                     // unrotated X axis and is then turned by the axis angle. For example,
@@ -99,7 +99,7 @@ namespace SPDS.NET.Entities
 
             Polyline poly = (Polyline)_ent;
 
-            AxisArcGridClass gAxisArcGrid = new AxisArcGridClass();
+            Ver2019.AxisArcGridClass gAxisArcGrid = new Ver2019.AxisArcGridClass();
 
             // Only the first grip's type is checked; every grip in the collection is then iterated
             // as this type.
@@ -108,7 +108,7 @@ namespace SPDS.NET.Entities
             {
                 // Same checks as in GetGripPoints, so a grip is never moved on data that could not
                 // have produced it.
-                if ((XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && XDataClass.XDataRead(poly, out gAxisArcGrid)) && poly.NumberOfVertices > 1)
+                if ((XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && (gAxisArcGrid = new Ver2019.AxisArcGridClass(XDataClass.XDataRead(poly.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisArcGridClass>()))).Correct) && poly.NumberOfVertices > 1)
                 {
                     gAxisArcGrid.UpdateCoords(poly);
 
@@ -125,7 +125,7 @@ namespace SPDS.NET.Entities
                                 poly.SetPointAt(1, SupportClass.Point3dTo2d(poly.GetPoint3dAt(1) + offset));
                                 break;
                             case GripTypeEnum.OffsetStart:
-                                foreach (AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridPolar)
+                                foreach (Ver2019.AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridPolar)
                                 {
                                     Point3d grip1 = SupportClass.Point3dIncrease(poly.StartPoint, -gridPolar.EndOffset * gAxisArcGrid.Scale, 0, 0);
                                     grip1 = grip1.TransformBy(Matrix3d.Rotation(gridPolar.Offset * Math.PI / 180, Vector3d.ZAxis, poly.StartPoint));
@@ -167,7 +167,7 @@ namespace SPDS.NET.Entities
                                 }
                                 break;
                             case GripTypeEnum.OffsetEnd:
-                                foreach (AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridPolar)
+                                foreach (Ver2019.AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridPolar)
                                 {
                                     // Rebuilds the end grip position exactly as GetGripPoints
                                     // placed it, so equality can find the dragged axis.
@@ -201,7 +201,7 @@ namespace SPDS.NET.Entities
 
                                 // Radial entries are also matched by end point here, and only the
                                 // Y component of the drag is applied.
-                                foreach (AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridRadial)
+                                foreach (Ver2019.AxisArcGridClass.AxisGridClass gridPolar in gAxisArcGrid.GridRadial)
                                 {
                                     if (gridPolar.EndPoint == grip.GripPoint)
                                     {

@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.ApplicationServices;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
-
 namespace SPDS.NET.Entities
 {
     /// <summary>
@@ -36,9 +35,9 @@ namespace SPDS.NET.Entities
             Polyline pline = (Polyline)entity;
             // A polyline needs at least two vertices and readable grid data to get grid grips;
             // otherwise the standard polyline grips are used.
-            AxisLineGridClass grid = new AxisLineGridClass();
+            Ver2019.AxisLineGridClass grid = new Ver2019.AxisLineGridClass();
             // Проверка - был ли объект уже отрисован ранее
-            if (pline.NumberOfVertices > 1 && XDataClass.IsEntHasXData(pline,XDataClass.XDataKeyAxisLineGrid) && XDataClass.XDataRead(pline,out grid))
+            if (pline.NumberOfVertices > 1 && XDataClass.IsEntHasXData(pline,XDataClass.XDataKeyAxisLineGrid) && (grid = new Ver2019.AxisLineGridClass(XDataClass.XDataRead(pline.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisLineGridClass>()))).Correct)
             {
                 // Axis start and end points are recomputed from the polyline before grips are
                 // placed, since the grip positions are derived from them.
@@ -49,7 +48,7 @@ namespace SPDS.NET.Entities
                 // Основная точка сетки
                 AxisLineGridMoveGripClass gripmove = new AxisLineGridMoveGripClass(pline.StartPoint, GripTypeEnum.Point1);
                 grips.Add(gripmove);
-                foreach (AxisLineGridClass.AxisGridClass item in grid.GridHor)
+                foreach (Ver2019.AxisLineGridClass.AxisGridClass item in grid.GridHor)
                 {
                     // Точки выносов начала горизонтальных осей
                     AxisLineGridStretchEndGripClass gripstretch1 =
@@ -77,7 +76,7 @@ namespace SPDS.NET.Entities
                     AxisLineGridMoveMidGripClass gripmovemid = new AxisLineGridMoveMidGripClass(pt, GripTypeEnum.MainMid);
                     grips.Add(gripmovemid);
                 }
-                foreach (AxisLineGridClass.AxisGridClass item in grid.GridVert)
+                foreach (Ver2019.AxisLineGridClass.AxisGridClass item in grid.GridVert)
                 {
                     // Точки выносов начала вертикальных осей
                     AxisLineGridVertStretchEndGripClass gripstretch1 =
@@ -126,14 +125,14 @@ namespace SPDS.NET.Entities
             double offsetx = offset.X;
             double offsety = offset.Y;
             Polyline pline = (Polyline)_ent;
-            AxisLineGridClass grid = new AxisLineGridClass();
+            Ver2019.AxisLineGridClass grid = new Ver2019.AxisLineGridClass();
             // Grips not made by this overrule are not AxisLineGridGripClass, so standard polyline
             // handling takes them.
             AxisLineGridGripClass gripp = grips[0] as AxisLineGridGripClass;
             if (gripp != null)
             {
                 if (XDataClass.IsEntHasXData(pline, XDataClass.XDataKeyAxisLineGrid) &&
-                    XDataClass.XDataRead(pline, out grid) && pline.NumberOfVertices > 1)
+                    (grid = new Ver2019.AxisLineGridClass(XDataClass.XDataRead(pline.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisLineGridClass>()))).Correct && pline.NumberOfVertices > 1)
                 {
                     grid.UpdateCoords(pline);
                     // Обработка перемещения ручек сетки
@@ -148,7 +147,7 @@ namespace SPDS.NET.Entities
                                 pline.SetPointAt( 1, SupportClass.Point3dTo2d( pline.GetPoint3dAt( 1 ) + offset ) );
                                 break;
                             case GripTypeEnum.OffsetStart:
-                                foreach (AxisLineGridClass.AxisGridClass axis in grid.GridHor)
+                                foreach (Ver2019.AxisLineGridClass.AxisGridClass axis in grid.GridHor)
                                 {
                                     // The dragged grip is found by recomputing each grip's
                                     // position and matching it exactly; this only matches while
@@ -164,7 +163,7 @@ namespace SPDS.NET.Entities
                                         break;
                                     }
                                 }
-                                foreach (AxisLineGridClass.AxisGridClass axis in grid.GridVert)
+                                foreach (Ver2019.AxisLineGridClass.AxisGridClass axis in grid.GridVert)
                                 {
                                     if (SupportClass.Point3dIncrease(axis.StartPoint, 0, axis.EndOffset * grid.Scale) == item.GripPoint)
                                     {
@@ -176,7 +175,7 @@ namespace SPDS.NET.Entities
                                 }
                                 break;
                             case GripTypeEnum.OffsetEnd:
-                                foreach (AxisLineGridClass.AxisGridClass axis in grid.GridHor)
+                                foreach (Ver2019.AxisLineGridClass.AxisGridClass axis in grid.GridHor)
                                 {
                                     if (SupportClass.Point3dIncrease(axis.EndPoint, -(axis.StartOffset + grid.Style.DimOffset + grid.Style.DimStep) * grid.Scale) == item.GripPoint)
                                     {
@@ -189,7 +188,7 @@ namespace SPDS.NET.Entities
                                         break;
                                     }
                                 }
-                                foreach (AxisLineGridClass.AxisGridClass axis in grid.GridVert)
+                                foreach (Ver2019.AxisLineGridClass.AxisGridClass axis in grid.GridVert)
                                 {
                                     if (SupportClass.Point3dIncrease(axis.EndPoint, 0, -(axis.StartOffset + grid.Style.DimOffset + grid.Style.DimStep) * grid.Scale) == item.GripPoint)
                                     {
