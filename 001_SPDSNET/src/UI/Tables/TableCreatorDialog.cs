@@ -8,6 +8,9 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.Interop.Common;
 using SPDS.NET.Entities;
 using SPDS.NET.Tables;
+using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
+using PropertyDataClass = SPDS.NET.Tables.PropertyDataClass;
+using ObjectDataClass = SPDS.NET.Tables.ObjectDataClass;
 
 namespace SPDS.NET.UI.Tables
 {
