@@ -13,7 +13,6 @@ using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using SPDS.NET.Language;
 using SPDS.NET.Tables;
-using ObjectTypeEnum = SPDS.NET.Entities.ObjectTypeEnum;
 using System.Windows.Forms;
 using System.IO;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;

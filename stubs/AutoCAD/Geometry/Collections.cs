@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Autodesk.AutoCAD.Geometry
 {
-    public partial class Point3dCollection : IEnumerable<Point3d>
+    public partial class Point3dCollection : Runtime.DisposableWrapper, IEnumerable<Point3d>
     {
         internal readonly List<Point3d> Items = new List<Point3d>();
         public Point3dCollection() { }
@@ -16,7 +16,7 @@ namespace Autodesk.AutoCAD.Geometry
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class Point2dCollection : IEnumerable<Point2d>
+    public partial class Point2dCollection : Runtime.DisposableWrapper, IEnumerable<Point2d>
     {
         internal readonly List<Point2d> Items = new List<Point2d>();
         public Point2dCollection() { }
@@ -27,7 +27,7 @@ namespace Autodesk.AutoCAD.Geometry
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class DoubleCollection : IEnumerable<double>
+    public partial class DoubleCollection : Runtime.DisposableWrapper, IEnumerable<double>
     {
         internal readonly List<double> Items = new List<double>();
         public DoubleCollection() { }
@@ -42,7 +42,7 @@ namespace Autodesk.AutoCAD.Geometry
     }
 
     // Filled by the rest of the stand-in through Items (the code only reads it).
-    public partial class IntegerCollection : IEnumerable<int>
+    public partial class IntegerCollection : Runtime.DisposableWrapper, IEnumerable<int>
     {
         internal readonly List<int> Items = new List<int>();
         public IEnumerator<int> GetEnumerator() => Items.GetEnumerator();

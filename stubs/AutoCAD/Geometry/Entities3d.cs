@@ -3,7 +3,7 @@ using System;
 
 namespace Autodesk.AutoCAD.Geometry
 {
-    public abstract partial class Entity3d
+    public abstract partial class Entity3d : Runtime.RXObject
     {
         // Transforms the entity in place and returns it.
         public virtual Entity3d TransformBy(Matrix3d m) { Transform(m); return this; }
