@@ -49,7 +49,7 @@ namespace SPDS.NET.Entities
                     var norm = line2.StartPoint.GetVectorTo(line2.EndPoint).GetNormal();
                     // The marker select grip sits 2 drawing units back from the shelf start, along
                     // the shelf.
-                    grips.Add(new LevelMarkMarkerSelectGrip(line2.StartPoint - norm*2));
+                    grips.Add(new LevelMarkMarkerSelectGripClass(line2.StartPoint - norm*2));
                     i++;
                 }
             }

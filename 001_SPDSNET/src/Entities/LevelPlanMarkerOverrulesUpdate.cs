@@ -1,4 +1,5 @@
 using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
@@ -81,5 +82,154 @@ namespace SPDS.NET.Entities
             this.PointType = type;
         }
         public GripTypeEnum PointType { get; set; }
+
+        /// <summary>
+        /// Square, plus and minus grips are drawn filled and then outlined in the border colour.
+        /// </summary>
+        protected static void DrawShape(ViewportDraw wd, Point3dCollection pts)
+        {
+            using (pts)
+            {
+                wd.SubEntityTraits.FillType = FillType.FillAlways;
+                wd.Geometry.Polygon(pts);
+                wd.SubEntityTraits.FillType = FillType.FillNever;
+                wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
+                wd.Geometry.Polygon(pts);
+            }
+        }
+
+        /// <summary>
+        /// Drags with LevelPlanMarkerMoveJig inside a locked document and an open-close
+        /// transaction. On OK the nodes edited by the jig are written with the polyline vertices it
+        /// moved; a cancel aborts, so the polyline keeps its geometry.
+        /// </summary>
+        protected ReturnValue Drag(ObjectId entid, int index)
+        {
+            if (!XDataClass.XDataRead(entid, out LevelPlanMarkerClass mark))
+                return ReturnValue.GripHotToWarm;
+            using (Application.DocumentManager.MdiActiveDocument.LockDocument())
+            using (var tr = entid.Database.TransactionManager.StartOpenCloseTransaction())
+            {
+                if (!(tr.GetObject(entid, OpenMode.ForWrite, false, true) is Polyline pline))
+                {
+                    tr.Abort();
+                    return ReturnValue.Failure;
+                }
+                using (var jig = new LevelPlanMarkerMoveJig(pline, mark, DatabaseHelper.GetConversionFactor(), PointType, GripPoint, index))
+                {
+                    if (jig.Editor.Drag(jig).Status != PromptStatus.OK)
+                    {
+                        tr.Abort();
+                        return ReturnValue.GripHotToWarm;
+                    }
+                    mark.Nodes.Clear();
+                    mark.Nodes.AddRange(jig.LevelPlanMarker.Nodes);
+                    XDataClass.XDataUpdate(pline, mark);
+                    Autodesk.AutoCAD.Internal.Utils.RegenEntity(entid);
+                    tr.Commit();
+                    return ReturnValue.GetNewGripPoints;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Moves the whole mark (index -1; the nodes stay where they are) or one node (its index).
+    /// </summary>
+    public class LevelPlanMarkerMoveGrip : LevelPlanMarkerGrip
+    {
+        private readonly double _angle;
+        private readonly int _index;
+
+        public LevelPlanMarkerMoveGrip(Point3d point, double angle, GripTypeEnum type, int index) : base(point, type)
+        {
+            _angle = angle;
+            _index = index;
+        }
+
+        public override bool ViewportDraw(ViewportDraw wd, ObjectId entid, DrawType type, Point3d? imageGripPoint, int gripSizeInPixels)
+        {
+            DrawShape(wd, GripGeometryClass.GripSquare(wd, entid, gripSizeInPixels, GripPoint, _angle));
+            return true;
+        }
+
+        public override ReturnValue OnHotGrip(ObjectId entid, Context contextFlags) => Drag(entid, _index);
+    }
+
+    /// <summary>
+    /// Plus grip: drags out a new node.
+    /// </summary>
+    public class LevelPlanMarkerAddGrip : LevelPlanMarkerGrip
+    {
+        public LevelPlanMarkerAddGrip(Point3d point, GripTypeEnum type) : base(point, type)
+        {
+        }
+
+        public override bool ViewportDraw(ViewportDraw wd, ObjectId entid, DrawType type, Point3d? imageGripPoint, int gripSizeInPixels)
+        {
+            DrawShape(wd, GripGeometryClass.GripPlus(wd, entid, gripSizeInPixels, GripPoint));
+            return true;
+        }
+
+        // Index -1: the jig appends the node on its first redraw.
+        public override ReturnValue OnHotGrip(ObjectId entid, Context contextFlags) => Drag(entid, -1);
+    }
+
+    /// <summary>
+    /// Minus grip next to a node: a click removes that node.
+    /// </summary>
+    public class LevelPlanMarkerRemoveGrip : LevelPlanMarkerGrip
+    {
+        private readonly int _index;
+
+        public LevelPlanMarkerRemoveGrip(int index, Point3d point, GripTypeEnum type) : base(point, type)
+        {
+            _index = index;
+        }
+
+        public override bool ViewportDraw(ViewportDraw wd, ObjectId entid, DrawType type, Point3d? imageGripPoint, int gripSizeInPixels)
+        {
+            DrawShape(wd, GripGeometryClass.GripMinus(wd, entid, gripSizeInPixels, GripPoint));
+            return true;
+        }
+
+        public override ReturnValue OnHotGrip(ObjectId entid, Context contextFlags)
+        {
+            if (XDataClass.XDataRead(entid, out LevelPlanMarkerClass mark) && _index < mark.Nodes.Count)
+            {
+                mark.Nodes.RemoveAt(_index);
+                XDataClass.XDataUpdate(entid, mark);
+                Autodesk.AutoCAD.Internal.Utils.RegenEntity(entid);
+            }
+            return ReturnValue.GetNewGripPoints;
+        }
+    }
+
+    /// <summary>
+    /// Opens the mark's dialog; the data is written back on OK.
+    /// </summary>
+    public class LevelPlanMarkEditGrip : LevelPlanMarkerGrip
+    {
+        public LevelPlanMarkEditGrip(Point3d point) : base(point, GripTypeEnum.None)
+        {
+        }
+
+        public override bool ViewportDraw(ViewportDraw wd, ObjectId entid, DrawType type, Point3d? imageGripPoint, int gripSizeInPixels)
+        {
+            DrawShape(wd, GripGeometryClass.GripEdit(wd, entid, gripSizeInPixels, GripPoint));
+            return true;
+        }
+
+        public override ReturnValue OnHotGrip(ObjectId entid, Context contextFlags)
+        {
+            if (entid.IsNull || !XDataClass.XDataRead(entid, out LevelPlanMarkerClass mark))
+                return ReturnValue.Failure;
+            var dlg = new SPDS.NET.UI.Marks.LevelPlanMarkDialog(mark);
+            if (Application.ShowModalDialog(dlg) != System.Windows.Forms.DialogResult.OK)
+                return ReturnValue.GripHotToWarm;
+            XDataClass.XDataUpdate(entid, dlg.Mark);
+            Autodesk.AutoCAD.Internal.Utils.RegenEntity(entid);
+            return ReturnValue.GetNewGripPoints;
+        }
     }
 }

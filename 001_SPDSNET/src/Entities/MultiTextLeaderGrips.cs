@@ -40,11 +40,11 @@ namespace SPDS.NET.Entities
                         Polyline mlLine = (Polyline)entities[k];
                         // The grips sit on the builder's main line, while their angle comes from
                         // the polyline's own start and end.
-                        grips.Add(new MTextLeaderMoveGrip(mlLine.StartPoint, ln.Angle, GripTypeEnum.MainStart));
-                        grips.Add(new MTextLeaderMoveGrip(mlLine.EndPoint, ln.Angle, GripTypeEnum.MainEnd));
+                        grips.Add(new MTextLeaderMoveGripClass(mlLine.StartPoint, ln.Angle, GripTypeEnum.MainStart));
+                        grips.Add(new MTextLeaderMoveGripClass(mlLine.EndPoint, ln.Angle, GripTypeEnum.MainEnd));
                         // Placed 2 drawing units, scaled, to the left of the main line start; at
                         // scale 100 that is 200 units.
-                        grips.Add(new MTextLeaderEditGrip(
+                        grips.Add(new MultiTextLeaderEditGrip(
                             new Point3d(mlLine.StartPoint.X - 2 * builder.Scale, mlLine.StartPoint.Y, 0),
                             GripTypeEnum.MarkerSelection));
                         k++;
@@ -106,8 +106,8 @@ namespace SPDS.NET.Entities
                     Polyline mlLine1 = (Polyline)entities[k];
                     // Raised one line height above the first text's baseline, measured from the
                     // shelf line's end.
-                    grips.Add(new MTextLeaderAlignmentGrip(SupportClass.Point3dIncrease(mlLine1.EndPoint, 0, stepBetweenLines + backText.Position.Y - mlLine1.EndPoint.Y, 0), GripTypeEnum.Alignment));
-                    grips.Add(new MTextLeaderMirrorGrip(mlLine1.EndPoint, GripTypeEnum.Mirror));
+                    grips.Add(new MTextLeaderAlignmentGripClass(SupportClass.Point3dIncrease(mlLine1.EndPoint, 0, stepBetweenLines + backText.Position.Y - mlLine1.EndPoint.Y, 0), 0, GripTypeEnum.Alignment));
+                    grips.Add(new MTextLeaderMirrorGripClass(mlLine1.EndPoint, 0, GripTypeEnum.Mirror));
                     k++;
                 }
             }
@@ -134,14 +134,14 @@ namespace SPDS.NET.Entities
                 Polyline pline = (Polyline)ent;
                 // Only the first grip's type is checked; if it is a leader grip every grip in the
                 // set is cast as one.
-                if (grips[0] is MTextLeaderGrip mtlGrip)
+                if (grips[0] is MTextLeaderGripClass mtlGrip)
                 {
                     if (pline.NumberOfVertices > 0)
                     {
                         if (XDataClass.XDataRead(pline, out MultiTextLeaderClass ac))
                         {
                             MultiTextLeaderBuilder builder = new MultiTextLeaderBuilder(ac, DatabaseHelper.GetConversionFactor());
-                            foreach (var gr in grips.Cast<MTextLeaderGrip>())
+                            foreach (var gr in grips.Cast<MTextLeaderGripClass>())
                             {
                                 switch (gr.PointType)
                                 {
