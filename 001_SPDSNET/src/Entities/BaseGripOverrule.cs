@@ -256,6 +256,9 @@ namespace SPDS.NET.Entities
                     case XDataTypeEnum.Breaking:
                         BreakGripOverrule.Instance.MoveGripPointsAt(entity, grips, offset, bitFlags);
                         break;
+                    case XDataTypeEnum.FragmentMark:
+                        FragmentGripOverrule.Instance.MoveGripPointsAt(entity, grips, offset, bitFlags);
+                        break;
                     case XDataTypeEnum.Format:
                         FormatGripOverruleClass.Instance.MoveGripPointsAt(entity, grips, offset, bitFlags);
                         break;

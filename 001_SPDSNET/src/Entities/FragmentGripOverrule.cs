@@ -36,6 +36,36 @@ public class FragmentGripOverrule : GripOverrule
     }
 
     /// <summary>
+    /// Chord ends move their vertex; the label grip moves Point4, its offset from the chord
+    /// midpoint.
+    /// </summary>
+    public override void MoveGripPointsAt(Entity entity, GripDataCollection grips, Vector3d offset, MoveGripPointsFlags bitFlags)
+    {
+        var pline = (Polyline)entity;
+        if (grips.Count == 0 || !(grips[0] is FragmentGrip) || !XDataClass.XDataRead(pline, out FragmentMarkClass fm))
+        {
+            base.MoveGripPointsAt(entity, grips, offset, bitFlags);
+            return;
+        }
+        foreach (var grip in grips.OfType<FragmentGrip>())
+        {
+            switch (grip.PointType)
+            {
+                case GripTypeEnum.MainStart:
+                    pline.SetPointAt(0, SupportClass.Point3dTo2d(pline.GetPoint3dAt(0) + offset));
+                    break;
+                case GripTypeEnum.MainEnd:
+                    pline.SetPointAt(1, SupportClass.Point3dTo2d(pline.GetPoint3dAt(1) + offset));
+                    break;
+                case GripTypeEnum.Text1:
+                    fm.Point4 = SupportClass.Point3dTo2d(SupportClass.Point2dTo3d(fm.Point4) + offset);
+                    XDataClass.XDataUpdate(pline, fm);
+                    break;
+            }
+        }
+    }
+
+    /// <summary>
     /// Rebuilds the entities to find where the text lies. It returns null when the mark has no
     /// label.
     /// </summary>
