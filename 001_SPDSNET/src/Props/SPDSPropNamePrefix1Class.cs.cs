@@ -134,6 +134,13 @@ namespace SPDS.NET.Props
         {
             bReadonly = 0;
         }
+        /// <summary>
+        /// The value is shown as it is, without a display name.
+        /// </summary>
+        public void GetCurrentValueName(out string szName)
+        {
+            szName = null;
+        }
 
         public void MapPropertyToCategory(int dispid, out int propcat)
         {
