@@ -1,0 +1,77 @@
+using System.IO;
+using AcadHost;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using SPDS.NET.Entities;
+using Xunit;
+
+namespace SPDS.NET.Tests
+{
+    public class SupportRulesTests
+    {
+        // Sides are taken in the direction of the line or of the polyline's nearest segment;
+        // builders and jigs place marks, hatches and welds by them.
+        [Fact]
+        public void SideMidpointAndPointOnPolyline()
+        {
+            using (var line = new Line(new Point3d(0, 0, 0), new Point3d(10, 0, 0)))
+            using (var pl = new Polyline())
+            {
+                Assert.Equal(OrientationSideEnum.Left, SupportClass.GetSide(new Point3d(5, 1, 0), line));
+                Assert.Equal(OrientationSideEnum.Rigth, SupportClass.GetSide(new Point3d(5, -1, 0), line));
+                Assert.Equal(new Point3d(5, 0, 0), SupportClass.GetMidPoint3D(line));
+                Assert.Equal(new Point2d(5, 0), SupportClass.GetMidPoint2D(line));
+
+                pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
+                pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
+                pl.AddVertexAt(2, new Point2d(10, 10), 0, 0, 0);
+                // Beside the second segment (going up), x > 10 is its right side.
+                Assert.Equal(OrientationSideEnum.Rigth, new Point3d(12, 5, 0).GetSide(pl));
+                Assert.Equal(OrientationSideEnum.Left, new Point3d(8, 5, 0).GetSide(pl));
+                Assert.True(SupportClass.IsPointOnPline(pl, new Point3d(10, 4, 0)));
+                Assert.False(SupportClass.IsPointOnPline(pl, new Point3d(9, 4, 0)));
+            }
+        }
+
+        // Axis names continue from the last one: numbers count up, letters step through the
+        // axis alphabet and carry over.
+        [Fact]
+        public void AutoNumeratorContinuesNames()
+        {
+            var an = SupportClass.GetAutoNumerator("9");
+            Assert.Equal("10", an.NextNumber);
+            Assert.Equal("11", an.NextNumber);
+            Assert.Equal("Б", SupportClass.GetAutoNumerator("А").NextNumber);
+            Assert.Equal("АА", SupportClass.GetAutoNumerator("Я").NextNumber);
+        }
+
+        // What XDataWrite stores under the object's key, XDataRead gives back, also when the
+        // cache is cleared (as after reopening a drawing).
+        [Fact]
+        public void XDataRoundTrip()
+        {
+            var host = new Host(TextWriter.Null);
+            host.Load(typeof(MainClass).Assembly.Location);
+            var db = host.Document.Database;
+            ObjectId id;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                var pl = new Polyline();
+                pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
+                pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
+                id = ms.AppendEntity(pl);
+                tr.AddNewlyCreatedDBObject(pl, true);
+                pl.XDataWrite(new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.None });
+                Assert.True(pl.IsEntHasXData(XDataClass.XDataKeyEndMarker));
+                tr.Commit();
+            }
+            XDataClass.RemoveCache(id);
+            Assert.True(id.XDataRead(out EndMarkerClass back));
+            Assert.Equal(7.5, back.A1);
+            Assert.True(id.IsEntHasAnyXData(EntityTypeEnum.EndMarker));
+            Assert.False(id.IsEntHasAnyXData(EntityTypeEnum.AxisLine));
+            host.Quit();
+        }
+    }
+}
