@@ -211,7 +211,7 @@ namespace SPDS.NET.Entities
 
             var marker =
                 obj is AxisArcGridLine gridLine
-                    ? gridLine.Text2
+                    ? (IMarkerName)gridLine.Text2
                     : ((AxisPolarGridLine)obj).Text2;
             using (var form = new FormAxisLineEditMarker(marker, true))
                 if (Application.ShowModalDialog(form) == DialogResult.OK)

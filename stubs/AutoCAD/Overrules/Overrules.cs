@@ -99,11 +99,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual bool Focal { get; set; }
     }
 
-    public class DynamicDimensionDataCollection : DisposableWrapper, IEnumerable
+    public class DynamicDimensionDataCollection : DisposableWrapper, IEnumerable<DynamicDimensionData>
     {
         private readonly List<DynamicDimensionData> items = new List<DynamicDimensionData>();
         public int Add(DynamicDimensionData d) { items.Add(d); return items.Count - 1; }
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
+        public IEnumerator<DynamicDimensionData> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
         public DynamicDimensionData this[int i] => items[i];
         internal int Count => items.Count;
     }
