@@ -91,7 +91,7 @@ namespace SPDS.NET.Entities
                         {
                             newpline.AddVertexAt(newpline.NumberOfVertices, SupportClass.Point3dTo2d(point), 0, 0, 0);
                         }
-                        am.TotalArea = newpline.Area;
+                        am.TotalArea = newpline.Area.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         XDataClass.XDataUpdate(ref _pline, am);
                         open.Commit();
                     }

@@ -154,7 +154,7 @@ namespace SPDS.NET.Entities
                                     {
                                         test.AddVertexAt(test.NumberOfVertices, SupportClass.Point3dTo2d(testPoint), 0, 0, 0);
                                     }
-                                    item.TotalArea = test.Area;
+                                    item.TotalArea = test.Area.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                     XDataClass.XDataUpdate(ref _pline, item);
                                     octr.Commit();
                                     // Returning GripHotToWarm ends the hot state without starting
