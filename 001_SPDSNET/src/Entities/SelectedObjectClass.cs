@@ -179,7 +179,7 @@ namespace SPDS.NET.Entities
                         var ent = (Entity)_trans.GetObject(_id, OpenMode.ForRead, false, true);
                         // Filters out polylines or circles that match the DXF name but are not
                         // this annotation kind.
-                        if (SupportClass.IsEntityTableObject(ent, this.Object.Type) == true)
+                        if (SupportClass.IsEntityTableObject(ent, (ObjectTypeEnum)this.Object.Type) == true)
                         {
                             _col.Add(ent);
                         }

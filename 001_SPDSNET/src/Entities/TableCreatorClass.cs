@@ -125,7 +125,7 @@ namespace SPDS.NET.Entities
                     // type, leaves the cell empty, so a table mixing kinds shows blanks in other
                     // kinds' columns.
                     var obj = tc.GetObject(_table.Properties[ii].ObjectID);
-                    switch (obj.Type)
+                    switch ((ObjectTypeEnum)obj.Type)
                     {
                         case ObjectTypeEnum.AllocationRange:
                             var al = (AllocationRangeObjectClass) obj;
