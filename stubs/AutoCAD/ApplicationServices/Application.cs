@@ -1,8 +1,10 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.ApplicationServices.Application and .Core.Application: the open
-// documents, the system variables and modal dialogs (driven by the host's "@Name=value" / "@Name" input lines).
+// documents, the system variables and modal forms (driven by the host's "@Name=value" / "@Name" input lines).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Runtime;
 
@@ -49,21 +51,50 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static void UpdateScreen() => System.Windows.Forms.Application.DoEvents();
 
-        /// <summary>
-        /// Shows the form modally. While it is open, each next input line "@Name=value" sets the control named Name and
-        /// "@Name" clicks it; at the first other line the form is closed as its AcceptButton would (ESC: as Cancel).
-        /// </summary>
+        /// <summary>Shows the form modally; the host drives it as every other modal form (see DriveModalForms).</summary>
         public static DialogResult ShowModalDialog(Form form)
         {
-            EventHandler shown = null;
-            shown = (s, e) => { form.Shown -= shown; form.BeginInvoke((Action)(() => Drive(form))); };
-            form.Shown += shown;
+            DriveModalForms();
             form.StartPosition = FormStartPosition.CenterScreen;
-            HostIO.Out.WriteLine("[dialog " + form.Name + ": " + form.Text + "]");
-            var r = form.ShowDialog();
-            HostIO.Out.WriteLine("[dialog " + form.Name + " closed: " + r + "]");
-            return r;
+            return form.ShowDialog();
         }
+
+        static readonly HashSet<Form> driven = new HashSet<Form>();
+
+        /// <summary>
+        /// From now on every modal form (ShowModalDialog, a plain Form.ShowDialog, MessageBox.Show) is driven by the input
+        /// lines: once its modal loop is idle, each next line "@Name=value" sets the control named Name and "@Name" clicks
+        /// it (a control without that name: the button with that text, e.g. "@OK", "@Yes"); at the first other line the
+        /// form is closed as its AcceptButton would (ESC: as Cancel).
+        /// </summary>
+        internal static void DriveModalForms()
+        {
+            System.Windows.Forms.Application.Idle -= FindModalForms;
+            System.Windows.Forms.Application.Idle += FindModalForms;
+        }
+
+        static void FindModalForms(object sender, EventArgs e)
+        {
+            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal && Open(f) && driven.Add(f)).ToList())
+            {
+                var text = Message(form);
+                HostIO.Out.WriteLine(text == null ? "[dialog " + form.Name + ": " + form.Text + "]" : "[message " + form.Text + ": " + text + "]");
+                form.FormClosed -= Closed;
+                form.FormClosed += Closed;
+                form.BeginInvoke((Action)(() => Drive(form)));
+            }
+        }
+
+        static void Closed(object sender, FormClosedEventArgs e)
+        {
+            var form = (Form)sender;
+            driven.Remove(form);
+            // A message box keeps its result to itself (the clicked button shows it).
+            HostIO.Out.WriteLine(Message(form) == null ? "[dialog " + form.Name + " closed: " + form.DialogResult + "]" : "[message closed]");
+        }
+
+        /// <summary>The text of a message box, which draws it itself; Mono keeps it in a field of the box.</summary>
+        static string Message(Form form) => form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string;
 
         static bool Open(Form f) => !f.IsDisposed && f.Visible && f.DialogResult == DialogResult.None;
 
@@ -98,6 +129,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             int eq = cmd.IndexOf('=');
             string name = eq < 0 ? cmd.Trim() : cmd.Substring(0, eq).Trim(), value = eq < 0 ? null : cmd.Substring(eq + 1);
             var found = form.Controls.Find(name, true);
+            if (found.Length == 0) found = All(form).Where(x => x is IButtonControl && x.Text.Replace("&", "").Equals(name, StringComparison.OrdinalIgnoreCase)).ToArray();
             if (found.Length == 0) throw new ArgumentException("no control named " + name + " in " + form.Name);
             var c = found[0];
             if (value == null)
@@ -127,6 +159,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 default: c.Text = value; break;
             }
         }
+
+        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
 
         static int Find(System.Collections.IList items, Func<object, string> text, string value)
         {
