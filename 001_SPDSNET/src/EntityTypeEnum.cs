@@ -104,6 +104,12 @@ namespace SPDS.NET
 
         AxisLineGrid = 36,
 
-        AxisArcGrid = 37
+        AxisArcGrid = 37,
+
+        // Классы AutoCAD, несущие объекты (Props.EntityClass2Str)
+
+        AcDbPolyline = 100,
+
+        AcDbCircle = 101
     }
 }

@@ -38,4 +38,10 @@ namespace SPDS.NET.Props
     internal enum varEnum : ushort { VT_R8 = 5, VT_USERDEFINED = 29 }
 
     internal enum VarType : ushort { VT_R8 = 5 }
+
+    /// <summary>COM entity name (AcadEntity.EntityName) of an AutoCAD class in EntityTypeEnum; empty for the plug-in's own types.</summary>
+    internal static class EntityClass2Str
+    {
+        internal static string GetEntityStringName(EntityTypeEnum type) => type == EntityTypeEnum.AcDbPolyline || type == EntityTypeEnum.AcDbCircle ? type.ToString() : "";
+    }
 }

@@ -16,7 +16,7 @@ namespace SPDS.NET.Props
     /// data; it is shown only for the factory joint types checked in IsPropertyEnabled.
     /// </summary>
     [
-        Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF"),
+        Guid("4C702063-81D6-4BED-BF4D-8BEB2ABAC897"),
         ProgId("SPDS.Property.SmallStripHeight"),
         ClassInterface(ClassInterfaceType.None),
         ComDefaultInterface(typeof(IDynamicProperty2)),
@@ -31,7 +31,7 @@ namespace SPDS.NET.Props
 
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF");
+            propGUID = new Guid("4C702063-81D6-4BED-BF4D-8BEB2ABAC897");
         }
 
         public void GetDisplayName(out string szName)
@@ -77,7 +77,7 @@ namespace SPDS.NET.Props
                     {
                         // Only the factory joint types listed here show the small strip height;
                         // every other joint type keeps bEnabled at 0.
-                        if(pWeldJoint.JointType == WeldTypeEnum.Factory || 
+                        if(pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidVisible || 
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidInvisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteVisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteInvisible)
@@ -259,7 +259,7 @@ namespace SPDS.NET.Props
     /// types and the butt factory types checked in IsPropertyEnabled.
     /// </summary>
     [
-        Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF"),
+        Guid("856A12F6-B25E-44E9-96BC-17610FDFD15B"),
         ProgId("SPDS.Property.SmallStripStep"),
         ClassInterface(ClassInterfaceType.None),
         ComDefaultInterface(typeof(IDynamicProperty2)),
@@ -271,7 +271,7 @@ namespace SPDS.NET.Props
 
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF");
+            propGUID = new Guid("856A12F6-B25E-44E9-96BC-17610FDFD15B");
         }
 
         public void GetDisplayName(out string szName)
@@ -309,7 +309,7 @@ namespace SPDS.NET.Props
                     {
                         // This list adds the four butt factory types to the four types that the
                         // small strip height accepts.
-                        if (pWeldJoint.JointType == WeldTypeEnum.Factory || 
+                        if (pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidVisible || 
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidInvisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteVisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteInvisible || 

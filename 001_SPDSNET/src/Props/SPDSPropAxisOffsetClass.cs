@@ -20,7 +20,7 @@ namespace SPDS.NET.Props
     /// </summary>
     [ClassInterface(ClassInterfaceType.None)]
     [ComDefaultInterface(typeof(IDynamicProperty2))]
-    [Guid("88D4581E-618A-4A79-B4A1-90AB043D67B2")]
+    [Guid("A2369D00-0F1E-4B34-BDFE-20447B904CC2")]
     [ProgId("SPDS.Property.AxisOffset")]
     [ComVisible(true)]
     public class SPDSPropAxisOffsetClass : IDynamicProperty2, ICategorizeProperties
@@ -30,7 +30,7 @@ namespace SPDS.NET.Props
         public void GetGUID(out Guid propGUID)
         {
             // Must stay identical to the class's Guid attribute.
-            propGUID = new Guid("88D4581E-618A-4A79-B4A1-90AB043D67B2");
+            propGUID = new Guid("A2369D00-0F1E-4B34-BDFE-20447B904CC2");
         }
 
         public void GetDisplayName(out string szName)
@@ -206,7 +206,7 @@ namespace SPDS.NET.Props
                             {
                                 AxisLineClass spdsdata;
                                 XDataClass.XDataRead(pl, out spdsdata);
-                                pVarData = spdsdata.StartOffset;
+                                pVarData = spdsdata.BeginOffset;
                             }
                             // If a polyline carries both keys, the axis-arc value is read last and
                             // is the one shown.
@@ -214,7 +214,7 @@ namespace SPDS.NET.Props
                             {
                                 AxisArcClass spdsdata;
                                 XDataClass.XDataRead(pl, out spdsdata);
-                                pVarData = spdsdata.StartOffset;
+                                pVarData = spdsdata.BeginOffset;
                             }
                             tr.Commit();
                         }
@@ -286,8 +286,8 @@ namespace SPDS.NET.Props
                                 XDataClass.XDataRead(pl, out spdsdata);
                                 // A non-double varData throws here. The catch swallows it, and the
                                 // transaction is disposed without Commit, so nothing is written.
-                                spdsdata.StartOffset = (double)varData;
-                                XDataClass.XDataUpdate(ref pl, spdsdata);
+                                spdsdata.BeginOffset = (double)varData;
+                                XDataClass.XDataUpdate(pl, spdsdata);
                             }
                             // A polyline with both keys gets the same value written to both
                             // records.
@@ -295,8 +295,8 @@ namespace SPDS.NET.Props
                             {
                                 AxisArcClass spdsdata;
                                 XDataClass.XDataRead(pl, out spdsdata);
-                                spdsdata.StartOffset = (double)varData;
-                                XDataClass.XDataUpdate(ref pl, spdsdata);
+                                spdsdata.BeginOffset = (double)varData;
+                                XDataClass.XDataUpdate(pl, spdsdata);
                             }
                             tr.Commit();
                         }
@@ -328,7 +328,7 @@ namespace SPDS.NET.Props
                                 HoleFillingClass spdsdata;
                                 XDataClass.XDataRead(circle1, out spdsdata);
                                 spdsdata.AxisOffset = (double)varData;
-                                XDataClass.XDataUpdate(ref circle1, spdsdata);
+                                XDataClass.XDataUpdate(circle1, spdsdata);
                             }
                             tr.Commit();
                         }

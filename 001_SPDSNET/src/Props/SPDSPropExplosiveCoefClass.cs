@@ -110,7 +110,7 @@ namespace SPDS.NET.Props
                         // Set before the switch so a value matched by no case still shows as an
                         // empty string rather than the incoming value.
                         pVarData = "";
-                        switch (ac.ExplosiveType)
+                        switch ((ExplosiveCoefTypeEnum)ac.RoomCategory)
                         {
                             case ExplosiveCoefTypeEnum.A:
                                 pVarData = lang.AreaMarker.ExplosiveType1;

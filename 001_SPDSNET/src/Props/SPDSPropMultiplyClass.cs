@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Windows.OPM;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using System;

@@ -28,7 +28,7 @@ namespace SPDS.NET.Props
         
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("20070048-B071-40F3-AEA5-57CECD366C24");
+            propGUID = new Guid("3C4A5B83-FA1E-4AE7-9BFA-AF2134D23700");
         }
 
         public void GetDisplayName(out string szName)

@@ -14,7 +14,7 @@ namespace SPDS.NET.Props
     /// extended data.
     /// </summary>
     [ComVisible(true)]
-    [Guid("93BE1D0C-460D-47DC-ABFC-0FC681F14398")]
+    [Guid("3773B67F-1151-42F1-B0CF-830C51A6DDA0")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComDefaultInterface(typeof(IDynamicProperty2))]
     [ProgId("SPDS.Property.RoomCategory")]
@@ -30,7 +30,7 @@ namespace SPDS.NET.Props
 
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("93BE1D0C-460D-47DC-ABFC-0FC681F14398");
+            propGUID = new Guid("3773B67F-1151-42F1-B0CF-830C51A6DDA0");
         }
 
         void IDynamicProperty2.GetDisplayName(out string name) => GetDisplayName(out name);

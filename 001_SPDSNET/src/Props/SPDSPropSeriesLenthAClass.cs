@@ -15,7 +15,7 @@ namespace SPDS.NET.Props
     /// angular weld joints stored as data on lightweight polylines. The Guid here must match the
     /// one returned by GetGUID.
     /// </summary>
-    [Guid("F99378F4-99A2-4FE3-9762-062C7198F4AA")]
+    [Guid("A61E3CD8-9D5A-4C2C-BC24-11B8126C0C40")]
     [ProgId("SPDS.Property.SeriesLenthA")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComDefaultInterface(typeof(IDynamicProperty2))]
@@ -33,7 +33,7 @@ namespace SPDS.NET.Props
         {
             // Must stay identical to the class Guid attribute, or the panel cannot tie this
             // property to its registration.
-            propGUID = new Guid("F99378F4-99A2-4FE3-9762-062C7198F4AA");
+            propGUID = new Guid("A61E3CD8-9D5A-4C2C-BC24-11B8126C0C40");
         }
 
         public void GetDisplayName(out string szName)

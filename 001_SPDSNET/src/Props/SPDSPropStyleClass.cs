@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
         /// </summary>
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("4365D119-FE1F-412C-9BB0-1111345CB4F7");
+            propGUID = new Guid("E89BDC6A-DD86-4BAA-A4D6-628164BF8447");
         }
 
         /// <summary>

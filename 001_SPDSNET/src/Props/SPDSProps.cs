@@ -5,6 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows.OPM;
+using Exception = System.Exception;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 
 namespace SPDS.NET.Props
