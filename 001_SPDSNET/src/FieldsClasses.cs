@@ -372,7 +372,7 @@ namespace SPDS.NET
                                                                 case "style":
                                                                     return lfc.Style;
                                                                 case "format":
-                                                                    return lfc.FormatValue;
+                                                                    return lfc.Format;
                                                                 case "orientf":
                                                                     return lfc.Orientation;
                                                                 case "multi":
@@ -418,7 +418,7 @@ namespace SPDS.NET
                                                                                 case "floortype":
                                                                                     return mc.FloorType;
                                                                                 case "measurementscale":
-                                                                                    return mc.MeasurementScale;
+                                                                                    return MainClass.lang.Props.MeasurementScale;
                                                                                 case "showborder":
                                                                                     return mc.ShowBorder;
 

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Internal;
+using Autodesk.AutoCAD.Runtime;
 using SPDS.NET.Entities;
 using SPDS.NET.Language;
 using SPDS.NET.Properties;

@@ -464,6 +464,17 @@ namespace SPDS.NET.UI
             public Autodesk.AutoCAD.DatabaseServices.ObjectId ObjectId { get; set; }
         }
         /// <summary>
+        /// The annotation types among objectIds, one entry per class: a class is offered when the
+        /// search with SelectAll finds one of its objects there.
+        /// </summary>
+        private List<IObjectType> FindObjects(IEnumerable<Autodesk.AutoCAD.DatabaseServices.ObjectId> objectIds)
+        {
+            var ids = objectIds.ToList();
+            return typeof(BaseEntityClass).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseEntityClass)) && !t.IsAbstract)
+                .Select(t => (IObjectType)Activator.CreateInstance(typeof(ObjectType<>).MakeGenericType(t)))
+                .Where(t => FindObjects(ids, t, new PropertyItem(), OperatorEnum.SelectAll, null).Count > 0).ToList();
+        }
+        /// <summary>
         /// Returns the objects among objectIds whose annotation class fits findType and whose
         /// property passes the operator test against value. A null id list gives an empty result.
         /// </summary>

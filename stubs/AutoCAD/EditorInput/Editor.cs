@@ -110,6 +110,11 @@ namespace Autodesk.AutoCAD.EditorInput
                 return null;
             }, "");
 
+        /// <summary>One of the keywords (status OK); Enter takes the default keyword, else gives None when allowed.</summary>
+        public PromptResult GetKeywords(PromptKeywordOptions o)
+            => Ask(o, o.AllowNone || o.Keywords.Default != null, (s, k) => s == PromptStatus.None && o.Keywords.Default != null ? new PromptResult(PromptStatus.OK, o.Keywords.Default)
+                : new PromptResult(s == PromptStatus.Keyword ? PromptStatus.OK : s, k), l => null, "Invalid option keyword.");
+
         // ---- jigs ----
         internal PromptPointResult AcquirePoint(JigPromptPointOptions o)
         {

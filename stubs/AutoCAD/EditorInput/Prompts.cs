@@ -31,7 +31,9 @@ namespace Autodesk.AutoCAD.EditorInput
             var starts = names.Where(n => n.StartsWith(input, StringComparison.OrdinalIgnoreCase)).ToList();
             return starts.Count == 1 ? starts[0] : null;
         }
-        internal string Display => names.Count == 0 ? "" : " [" + string.Join("/", names) + "]";
+        /// <summary>The keyword that Enter takes.</summary>
+        public virtual string Default { get; set; }
+        internal string Display => (names.Count == 0 ? "" : " [" + string.Join("/", names) + "]") + (Default == null ? "" : " <" + Default + ">");
     }
 
     public abstract class PromptOptions
@@ -50,6 +52,12 @@ namespace Autodesk.AutoCAD.EditorInput
         public virtual Point3d BasePoint { get; set; }
         public virtual bool UseBasePoint { get; set; }
         public virtual bool UseDashedLine { get; set; }
+        public virtual bool AllowNone { get; set; }
+    }
+
+    public class PromptKeywordOptions : PromptEditorOptions
+    {
+        public PromptKeywordOptions(string message) : base(message) { }
         public virtual bool AllowNone { get; set; }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.Runtime command registration (CommandMethod, ExtensionApplication) and
-// its exception type, plus the host's input/output channel (HostIO) that the editor and dialogs read from.
+// its exception type, the units converter, plus the host's input/output channel (HostIO) that the editor and dialogs read from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +45,15 @@ namespace Autodesk.AutoCAD.Runtime
         AlreadyInDb = 200, BadDxfSequence, DuplicateRecordName, FileNotFound, HandleInUse, InvalidObjectId, IsReadOnly, KeyNotFound, NoActiveTransactions,
         NoDatabase, NotOpenForRead, NotOpenForWrite, NotTopTransaction, NullObjectId, NullObjectPointer, OnLockedLayer, TransactionEnded, UndefinedLineType,
         UnknownHandle, WasErased, WasOpenedForWrite, WrongDatabase, WrongObjectType }
+
+    public static class UnitsConverter
+    {
+        /// <summary>Metres in one unit of each UnitsValue (by its number); Undefined converts unchanged.</summary>
+        static readonly double[] metres = { 1, 0.0254, 0.3048, 1609.344, 1e-3, 1e-2, 1, 1e3, 2.54e-8, 2.54e-5, 0.9144, 1e-10, 1e-9, 1e-6, 0.1, 10, 100, 1e9, 1.495978707e11, 9.4607304725808e15, 3.0856775814913673e16 };
+        /// <summary>The factor that turns a length in <paramref name="from"/> units into <paramref name="to"/> units.</summary>
+        public static double GetConversionFactor(DatabaseServices.UnitsValue from, DatabaseServices.UnitsValue to)
+            => from == DatabaseServices.UnitsValue.Undefined || to == DatabaseServices.UnitsValue.Undefined ? 1.0 : metres[(int)from] / metres[(int)to];
+    }
 
     public class Exception : System.Exception
     {
