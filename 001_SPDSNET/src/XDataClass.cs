@@ -882,6 +882,8 @@ namespace SPDS.NET
                 }
             }
         }
+        /// <summary>Update the xdata of an entity held by the caller in a variable (callers pass it by ref)</summary>
+        internal static void XDataUpdate<TE, T>(ref TE entity, T obj) where TE : Entity where T : BaseEntityClass => entity.XDataUpdate(obj);
         /// <summary>
         /// Изменить расширение XData-данными
         /// </summary>

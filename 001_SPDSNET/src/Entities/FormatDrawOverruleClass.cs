@@ -24,7 +24,7 @@ namespace SPDS.NET.Entities {
                     FormatClass fc = new FormatClass();
                     if (XDataClass.XDataRead(pline, out fc)) {
                         List<Entity> Ents = new List<Entity>();
-                        fc.GetEntities(pline, out Ents);
+                        Ents = new FormatBuilder(fc, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
 
                         // The trait colour is saved and set to the polyline's colour while the
                         // parts draw, then restored, so later geometry is unaffected.

@@ -57,7 +57,7 @@ public class FragmentGripOverrule : GripOverrule
                     pline.SetPointAt(1, SupportClass.Point3dTo2d(pline.GetPoint3dAt(1) + offset));
                     break;
                 case GripTypeEnum.Text1:
-                    fm.Point4 = SupportClass.Point3dTo2d(SupportClass.Point2dTo3d(fm.Point4) + offset);
+                    fm.Point4 = new Vector2d(fm.Point4.X + offset.X, fm.Point4.Y + offset.Y);
                     XDataClass.XDataUpdate(pline, fm);
                     break;
             }

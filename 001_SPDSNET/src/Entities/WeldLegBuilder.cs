@@ -10,7 +10,7 @@ namespace SPDS.NET.Entities
     /// </summary>
     public class WeldLegBuilder : BaseEntityBuilder<WeldLegClass>
     {
-        public WeldLegBuilder(WeldLegClass ent) : base(ent)
+        public WeldLegBuilder(WeldLegClass ent) : base(ent, ent.UserScale)
         {
             // The user scale acts as the drawing factor, so the leg length is multiplied by it.
             _cf = ent.UserScale;

@@ -49,7 +49,7 @@ namespace Autodesk.AutoCAD.Geometry
         // A zero vector has no direction and is returned as it is.
         public Vector3d GetNormal() { double l = Length; return l > 0 ? this / l : this; }
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
-        internal double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
+        public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
         // Unsigned angle between the vectors, 0..pi.
         public double GetAngleTo(Vector3d v) => Math.Atan2(CrossProduct(v).Length, DotProduct(v));
         // Angle of the vector's projection onto the plane, from the plane's X axis counterclockwise about its normal, 0..2pi.
@@ -71,7 +71,7 @@ namespace Autodesk.AutoCAD.Geometry
             return this * c + k.CrossProduct(this) * s + k * (k.DotProduct(this) * (1 - c));
         }
         public bool IsCodirectionalTo(Vector3d v) => (GetNormal() - v.GetNormal()).Length <= Tolerance.Global.EqualVector;
-        internal Vector3d TransformBy(Matrix3d m) => m.Apply(this);
+        public Vector3d TransformBy(Matrix3d m) => m.Apply(this);
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
