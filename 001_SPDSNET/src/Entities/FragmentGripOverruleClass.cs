@@ -121,7 +121,7 @@ namespace SPDS.NET.Entities
                                 // The label position lives in the metadata, not in an entity, so
                                 // it must be written back with XDataUpdate for the move to
                                 // persist.
-                                Inst.Point4 = SupportClass.Point3dTo2d(SupportClass.Point2dTo3d(Inst.Point4) + offset);
+                                Inst.Point4 = new Vector2d(Inst.Point4.X + offset.X, Inst.Point4.Y + offset.Y);
                                 XDataClass.XDataUpdate(ref PL, Inst);
                                 break;
                         }
