@@ -71,7 +71,7 @@ namespace Autodesk.AutoCAD.Geometry
             return this * c + k.CrossProduct(this) * s + k * (k.DotProduct(this) * (1 - c));
         }
         public bool IsCodirectionalTo(Vector3d v) => (GetNormal() - v.GetNormal()).Length <= Tolerance.Global.EqualVector;
-        internal Vector3d TransformBy(Matrix3d m) => m.Apply(this);
+        public Vector3d TransformBy(Matrix3d m) => m.Apply(this);
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
