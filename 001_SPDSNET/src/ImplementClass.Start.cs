@@ -49,7 +49,7 @@ public partial class ImplementClass
         }
         Overrule.Overruling = true;
         var propertyTypes = GetType().Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(IDynamicProperty2).IsAssignableFrom(t)).GroupBy(t => t.GUID).Select(g => g.First()).ToArray();
-        properties = entityTypes.SelectMany(e => propertyTypes.Select(t => (xOPM.xGetPropertyManager(RXClass.GetClass(e)), Activator.CreateInstance(t)))).ToArray();
+        properties = entityTypes.SelectMany(e => propertyTypes.SelectMany(Instances).Select(p => (xOPM.xGetPropertyManager(RXClass.GetClass(e)), p))).ToArray();
         foreach (var (manager, property) in properties)
         {
             manager.AddProperty(property);
@@ -61,6 +61,21 @@ public partial class ImplementClass
             doc_DocumentCreated(Application.DocumentManager, new DocumentCollectionEventArgs(doc));
         }
         init = false;
+    }
+
+    /// <summary>
+    /// A property class bound to a kind (grid type, marker side) takes it in its constructor:
+    /// one instance is made for each combination of those values.
+    /// </summary>
+    private static IEnumerable<object> Instances(Type type)
+    {
+        var ctor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
+        IEnumerable<object[]> args = new[] { new object[0] };
+        foreach (var p in ctor.GetParameters())
+        {
+            args = args.SelectMany(a => Enum.GetValues(p.ParameterType).Cast<object>().Select(v => a.Append(v).ToArray())).ToArray();
+        }
+        return args.Select(a => ctor.Invoke(a));
     }
 
     /// <summary>

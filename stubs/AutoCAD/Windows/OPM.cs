@@ -41,17 +41,16 @@ namespace Autodesk.AutoCAD.Windows.OPM
         internal RXClass Class { get; }
         private readonly List<IDynamicProperty2> props = new List<IDynamicProperty2>();
         public IReadOnlyList<IDynamicProperty2> Properties => props;
-        /// <summary>Adds a property (replacing one with the same GUID) and connects it to the palette.</summary>
+        /// <summary>Adds a property object (once) and connects it to the palette.</summary>
         public void AddProperty(object property)
         {
-            var p = (IDynamicProperty2)property; var g = Guid(p);
-            props.RemoveAll(x => Guid(x) == g);
-            props.Add(p); p.Connect(this);
+            var p = (IDynamicProperty2)property;
+            if (!props.Contains(p)) { props.Add(p); p.Connect(this); }
         }
         public void RemoveProperty(object property)
         {
-            var p = (IDynamicProperty2)property; var g = Guid(p);
-            foreach (var x in props.Where(x => Guid(x) == g).ToList()) { x.Disconnect(); props.Remove(x); }
+            var p = (IDynamicProperty2)property;
+            if (props.Remove(p)) p.Disconnect();
         }
         internal static Guid Guid(IDynamicProperty2 p) { p.GetGUID(out var g); return g; }
         /// <summary>Properties whose values changed since the palette last read them.</summary>
