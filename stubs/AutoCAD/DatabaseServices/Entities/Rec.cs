@@ -60,18 +60,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (t == typeof(short)) return short.Parse(s, Inv);
             if (t == typeof(bool)) return bool.Parse(s);
             if (t.IsEnum) return Enum.Parse(t, s);
+            if (t == typeof(double[])) return s.Length == 0 ? new double[0] : s.Split(';').Select(x => double.Parse(x, Inv)).ToArray();
+            if (t == typeof(string[])) return s.Length == 0 ? new string[0] : s.Split(';').Select(Unesc).ToArray();
+            if (t == typeof(Color))
+            {   // "method,index,red,green,blue": the first part is the method's name
+                var c = s.Split(','); var m = (ColorMethod)Enum.Parse(typeof(ColorMethod), c[0]);
+                return m == ColorMethod.ByAci || m == ColorMethod.ByLayer || m == ColorMethod.ByBlock
+                    ? Color.FromColorIndex(m, short.Parse(c[1], Inv)) : Color.FromRgb(byte.Parse(c[2], Inv), byte.Parse(c[3], Inv), byte.Parse(c[4], Inv));
+            }
             var d = s.Split(',').Select(x => x.Length == 0 ? 0 : double.Parse(x, Inv)).ToArray();
             if (t == typeof(Point3d)) return new Point3d(d[0], d[1], d[2]);
             if (t == typeof(Vector3d)) return new Vector3d(d[0], d[1], d[2]);
             if (t == typeof(Point2d)) return new Point2d(d[0], d[1]);
-            if (t == typeof(double[])) return s.Length == 0 ? new double[0] : s.Split(';').Select(x => double.Parse(x, Inv)).ToArray();
-            if (t == typeof(string[])) return s.Length == 0 ? new string[0] : s.Split(';').Select(Unesc).ToArray();
-            if (t == typeof(Color))
-            {
-                var m = (ColorMethod)Enum.Parse(typeof(ColorMethod), s.Split(',')[0]);
-                return m == ColorMethod.ByAci || m == ColorMethod.ByLayer || m == ColorMethod.ByBlock
-                    ? Color.FromColorIndex(m, (short)d[1]) : Color.FromRgb((byte)d[2], (byte)d[3], (byte)d[4]);
-            }
             throw new FormatException("Cannot read " + t.Name + " from '" + s + "'");
         }
 
