@@ -18,7 +18,14 @@ namespace SPDS.NET.Tests
         {
             get
             {
-                if (host == null) { host = new Host(output); host.Load(typeof(SPDS.NET.Properties.Resources).Assembly.Location); }
+                if (host == null)
+                {
+                    // A fresh user folder, so the plug-in copies its shipped files as on a first start.
+                    var config = Path.Combine(Path.GetTempPath(), "spds-tests-" + System.Guid.NewGuid().ToString("N"));
+                    System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                    host = new Host(output);
+                    host.Load(typeof(SPDS.NET.Properties.Resources).Assembly.Location);
+                }
                 return host;
             }
         }
