@@ -288,7 +288,7 @@ namespace SPDS.NET
         /// <summary>
         /// Name of the style that the properties' handle names; the stored name when the handle is stale.
         /// </summary>
-        public static string GetTextStyleNameFromHandle(TextPropClass props) => RecordName(IdFromHandle(props.StyleHandle)) ?? props.Name;
+        public static string GetTextStyleNameFromHandle(this TextPropClass props) => RecordName(IdFromHandle(props.StyleHandle)) ?? props.Name;
         /// <summary>
         /// The style of the properties (by handle, else by name); ObjectId.Null when neither is in the drawing.
         /// </summary>

@@ -62,7 +62,7 @@ namespace SPDS.NET.Tests
                 pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
                 id = ms.AppendEntity(pl);
                 tr.AddNewlyCreatedDBObject(pl, true);
-                pl.XDataWrite(new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.None });
+                pl.XDataWrite(new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.Hoop });
                 Assert.True(pl.IsEntHasXData(XDataClass.XDataKeyEndMarker));
                 tr.Commit();
             }

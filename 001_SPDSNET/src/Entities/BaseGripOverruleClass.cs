@@ -146,7 +146,7 @@ namespace SPDS.NET.Entities
                     var viewGrip = new ViewGripOverruleClass();
                     viewGrip.GetGripPoints(_ent, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
                     break;
-                case (XDataTypeEnum.ViewLable):
+                case (XDataTypeEnum.ViewLabel):
                     var viewLableGrip = new ViewLabelGripOverruleClass();
                     viewLableGrip.GetGripPoints(_ent, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
                     break;
@@ -296,7 +296,7 @@ namespace SPDS.NET.Entities
                     var viewGrip = new ViewGripOverruleClass();
                     viewGrip.MoveGripPointsAt(_ent, grips, offset, bitFlags);
                     break;
-                case (XDataTypeEnum.ViewLable):
+                case (XDataTypeEnum.ViewLabel):
                     var viewLableGrip = new ViewLabelGripOverruleClass();
                     viewLableGrip.MoveGripPointsAt(_ent, grips, offset, bitFlags);
                     break;

@@ -39,7 +39,7 @@ namespace SPDS.NET.Entities
                 var entType = XDataClass.GetXDataType(_ent);
                 // An entity with no recognised kind gets the default explode. No case matches
                 // Undefined, so the switch below adds nothing more for it.
-                if (entType == XDataTypeEnum.Undefined)
+                if (entType == XDataTypeEnum.None)
                 {
                     base.Explode(_ent, _ents);
                 }
@@ -136,7 +136,7 @@ namespace SPDS.NET.Entities
                         var endMarkTrans = new EndMarkerTransformOverruleClass();
                         endMarkTrans.Explode(_ent, _ents);
                         break;
-                    case (XDataTypeEnum.DeadJoin):
+                    case (XDataTypeEnum.DeadJoint):
                         var deadJointTrans = new DeadJointTransformOverruleClass();
                         deadJointTrans.Explode(_ent, _ents);
                         break;
@@ -148,7 +148,7 @@ namespace SPDS.NET.Entities
                         var viewTrans = new ViewTransformOverruleClass();
                         viewTrans.Explode(_ent, _ents);
                         break;
-                    case (XDataTypeEnum.ViewLable):
+                    case (XDataTypeEnum.ViewLabel):
                         var viewLabelTrans = new ViewLabelTransformOverruleClass();
                         viewLabelTrans.Explode(_ent, _ents);
                         break;

@@ -55,7 +55,7 @@ namespace SPDS.NET.Entities
             _ents.Add(newPl);
             #endregion
 
-            if (_ent.FormType == BoundingFormTypeEnum.CastIronRadiator)
+            if (_ent.FormType == BoundingFormTypeEnum.BoundingForm)
             {
                 // Only the first offset curve is used. If the offset yields several pieces, the
                 // rest are disposed unused.

@@ -99,7 +99,7 @@ namespace SPDS.NET.Entities
                     // vertex grip.
                     grips.Add(new EndMarkerMirrorGrip(offsetMirroringX, GripTypeEnum.Mirror));
                     // начало - настройки отметки
-                    if (m.StartType != EndMarkerTypeEnum.None)
+                    if (m.StartType != EndMarkerTypeEnum.Simple)
                     {
                         // The small downward shift keeps the edit triangle apart from the mirror
                         // grip drawn at the same height.
@@ -116,7 +116,7 @@ namespace SPDS.NET.Entities
                         SupportClass.Point3dIncrease(pnt3, gripOffset * 3, 0, 0);
                     grips.Add(new EndMarkerMirrorGrip(offsetMirroringY, GripTypeEnum.Mirror));
                     // конец - настройки отметки
-                    if (m.EndType != EndMarkerTypeEnum.None)
+                    if (m.EndType != EndMarkerTypeEnum.Simple)
                     {
                         var offset = gripOffset * 0.15;
                         var offsetEdit =

@@ -235,7 +235,7 @@ namespace SPDS.NET.Entities
                                 if (_nl.TextAlignment != AlignmentSideEnum.Center)
                                 {
                                     _nl.TextAlignment = (_nl.TextAlignment == AlignmentSideEnum.Left)
-                                        ? AlignmentSideEnum.Right
+                                        ? AlignmentSideEnum.Rigth
                                         : AlignmentSideEnum.Left;
                                 }
                             }

@@ -129,7 +129,7 @@ namespace SPDS.NET.Entities
             // side of the shelf; Center is never changed.
             if (dir != _positionalLeader.Orientation && _positionalLeader.TextAlignment != AlignmentSideEnum.Center)
                 _positionalLeader.TextAlignment = _positionalLeader.TextAlignment == AlignmentSideEnum.Left
-                    ? AlignmentSideEnum.Right
+                    ? AlignmentSideEnum.Rigth
                     : AlignmentSideEnum.Left;
             #endregion//Orientation
             using (var b = new PositionalLeaderBuilder(_positionalLeader, _cf))

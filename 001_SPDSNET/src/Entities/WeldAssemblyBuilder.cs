@@ -28,7 +28,7 @@ namespace SPDS.NET.Entities
 
       #region УГЛОВОЙ ЗАКРЫТЫЙ ШОВ (тип = 0)
 
-      if (_ent.WeldType == WeldAssemblyTypeEnum.AngularClosed)
+      if (_ent.WeldType == WeldAssemblyTypeEnum.LapBoltBolt)
       {
         // Stores the circle through vertices 0 and 1, and then the one through 2 and 3, on the
         // entity. This means the outline must have at least four vertices.

@@ -113,7 +113,7 @@ namespace SPDS.NET.Entities
                 if (pLine.NumberOfVertices > 1)
                 {
                     // Only these joint types get a mirror handle.
-                    if (id.JointType == WeldTypeEnum.Linear ||
+                    if (id.JointType == WeldTypeEnum.AngularFactorySolidVisible ||
                         id.JointType == WeldTypeEnum.AngularFactorySolidInvisible ||
                         id.JointType == WeldTypeEnum.AngularFactoryDiscreteVisible ||
                         id.JointType == WeldTypeEnum.AngularFactoryDiscreteInvisible ||

@@ -77,7 +77,7 @@ namespace SPDS.NET.Props
                     {
                         // Only the factory joint types listed here show the small strip height;
                         // every other joint type keeps bEnabled at 0.
-                        if(pWeldJoint.JointType == WeldTypeEnum.Factory || 
+                        if(pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidVisible || 
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidInvisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteVisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteInvisible)
@@ -309,7 +309,7 @@ namespace SPDS.NET.Props
                     {
                         // This list adds the four butt factory types to the four types that the
                         // small strip height accepts.
-                        if (pWeldJoint.JointType == WeldTypeEnum.Factory || 
+                        if (pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidVisible || 
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactorySolidInvisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteVisible ||
                         pWeldJoint.JointType == WeldTypeEnum.AngularFactoryDiscreteInvisible || 

@@ -172,7 +172,7 @@ namespace SPDS.NET.Props
                     formClass.Orientation = (FormatOrientationTypeEnum)(int)varData;
                     // A portrait frame always has its multiplier reset to 1, whatever value it
                     // held before.
-                    if (formClass.Orientation == FormatOrientationTypeEnum.Protrait)
+                    if (formClass.Orientation == FormatOrientationTypeEnum.portrait)
                         formClass.Multi = 1;
                     // The xdata is written before the geometry is changed, so GetSize below reads
                     // the new orientation.

@@ -49,7 +49,7 @@ namespace SPDS.NET.Props {
             try {
                WeldAssemblyClass wa;
                if(XDataClass.XDataRead(acObjId, out wa)) {
-                  if(wa.WeldType == WeldAssemblyTypeEnum.TavrDistanceToZeroLine
+                  if(wa.WeldType == WeldAssemblyTypeEnum.TavrPlatePlate
                   || wa.WeldType == WeldAssemblyTypeEnum.TavrPlatePlate) { bEnabled= 1; }
                }
             } catch { bEnabled= 0;}

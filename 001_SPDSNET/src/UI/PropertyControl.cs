@@ -108,7 +108,7 @@ namespace SPDS.NET.UI
                     oPoly.RecordGraphicsModified(true);
                     break;
                 }
-                case EntityTypeEnum.ConstructionLineMark:{
+                case EntityTypeEnum.ConstructionMarkLine:{
                     Polyline oPoly = (Polyline)tr.GetObject(selres.Value[0].ObjectId, OpenMode.ForWrite);
                     ConstructionMarkLineClass consLine = (ConstructionMarkLineClass)curbec;
                     MainClass.allstyles.UpdateStyleID(ref consLine);
