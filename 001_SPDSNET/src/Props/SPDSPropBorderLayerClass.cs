@@ -72,7 +72,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     bEnabled =
-                        IsEntHasAnyXData(id,
+                        XDataClass.IsEntHasAnyXData(id,
                             new[] { EntityTypeEnum.AreaMark }) ? 1 : 0;
                     // The layer list is refreshed only when the property is shown, so the enum
                     // values always match the drawing's layers at selection time.
@@ -141,7 +141,7 @@ namespace SPDS.NET.Props
                 var id = new ObjectId((IntPtr)curPline.ObjectID);
                 try
                 {
-                    if (XDataRead<AreaMarkerClass>(id, out var am))
+                    if (XDataClass.XDataRead<AreaMarkerClass>(id, out var am))
                     {
                         // FindIndex gives -1 when the stored layer name is no longer in the list,
                         // and that -1 is passed to the palette as is.
@@ -171,7 +171,7 @@ namespace SPDS.NET.Props
                 var id = new ObjectId((IntPtr)curPline.ObjectID);
                 try
                 {
-                    if (XDataRead<AreaMarkerClass>(id, out var am))
+                    if (XDataClass.XDataRead<AreaMarkerClass>(id, out var am))
                     {
                         // Index 0 stores handle 0 with the current-layer caption, so no real layer
                         // is bound.
@@ -179,7 +179,7 @@ namespace SPDS.NET.Props
                         {
                             am.BorderLayer.Handle = 0;
                             am.BorderLayer.Name = lang.Common.CurrentLayer;
-                            XDataUpdate(id, am);
+                            XDataClass.XDataUpdate(id, am);
                         }
                         else
                         {
@@ -190,7 +190,7 @@ namespace SPDS.NET.Props
                             {
                                 am.BorderLayer.Handle = handle;
                                 am.BorderLayer.Name = _items[(int)varData];
-                                XDataUpdate(id, am);
+                                XDataClass.XDataUpdate(id, am);
                             }
                         }
                     }

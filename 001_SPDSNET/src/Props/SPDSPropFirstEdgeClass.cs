@@ -65,7 +65,7 @@ namespace SPDS.NET.Props
                 var curPline = (AcadLWPolyline)obj;
                 var id = new ObjectId((IntPtr)curPline.ObjectID);
                 bEnabled =
-                    IsEntHasAnyXData(id,
+                    XDataClass.IsEntHasAnyXData(id,
                         new[] { EntityTypeEnum.AllocationRange }) ? 1 : 0;
             }
         }
@@ -125,7 +125,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     // If the data cannot be read, pVarData keeps whatever the palette passed in.
-                    if (XDataRead<AllocationRangeClass>(id, out var arc))
+                    if (XDataClass.XDataRead<AllocationRangeClass>(id, out var arc))
                         pVarData = arc.FirstEdge;
                 }
                 catch
@@ -149,7 +149,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     var doc = Acap.DocumentManager.MdiActiveDocument;
-                    if (XDataRead<AllocationRangeClass>(id, out var arc))
+                    if (XDataClass.XDataRead<AllocationRangeClass>(id, out var arc))
                     {
                         arc.FirstEdge = (double)varData;
                         // The palette calls in outside a command, so the document must be locked
@@ -170,7 +170,7 @@ namespace SPDS.NET.Props
 
                         // The attached data is written after the geometry transaction has been
                         // committed and the lock released.
-                        XDataUpdate(id, arc);
+                        XDataClass.XDataUpdate(id, arc);
                     }
                 }
                 catch (Exception)

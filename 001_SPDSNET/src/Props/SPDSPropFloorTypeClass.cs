@@ -63,7 +63,7 @@ namespace SPDS.NET.Props
                 var curPline = (AcadLWPolyline)obj;
                 var id = new ObjectId((IntPtr)curPline.ObjectID);
                 bEnabled =
-                    IsEntHasAnyXData(id,
+                    XDataClass.IsEntHasAnyXData(id,
                         new[] { EntityTypeEnum.AreaMark }) ? 1 : 0;
             }
         }
@@ -123,7 +123,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     // If the data cannot be read, pVarData keeps whatever the palette passed in.
-                    if (XDataRead<AreaMarkerClass>(id, out var am))
+                    if (XDataClass.XDataRead<AreaMarkerClass>(id, out var am))
                         pVarData = am.FloorType;
                 }
                 catch
@@ -146,12 +146,12 @@ namespace SPDS.NET.Props
                 var id = new ObjectId((IntPtr)curPline.ObjectID);
                 try
                 {
-                    if (XDataRead<AreaMarkerClass>(id, out var am))
+                    if (XDataClass.XDataRead<AreaMarkerClass>(id, out var am))
                     {
                         // Whatever text the palette sends is stored as is, an empty string
                         // included.
                         am.FloorType = (string)varData;
-                        XDataUpdate(id, am);
+                        XDataClass.XDataUpdate(id, am);
                     }
                 }
                 catch (Exception)
