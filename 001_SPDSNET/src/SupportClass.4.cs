@@ -13,7 +13,7 @@ using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using SPDS.NET.Language;
 using SPDS.NET.Tables;
-using ObjectTypeEnum = SPDS.NET.Entities.ObjectTypeEnum;
+using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
 using System.Windows.Forms;
 using System.IO;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;

@@ -9,6 +9,7 @@ using Table = Autodesk.AutoCAD.DatabaseServices.Table;
 using Data = System.Data;
 namespace SPDS.NET.Entities
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
     /// <summary>
     /// Builds a drawing table from the annotations gathered by SelectedObjects, using the columns,
     /// header, numbering and sort settings held in the TableClass passed to the constructor.

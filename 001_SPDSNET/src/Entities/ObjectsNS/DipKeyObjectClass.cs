@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Класс описывающий операции над ключом уклонов
     /// </summary>

@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Describes the start and end markers of a line and its four Linear dimensions A1, A2, B1 and
     /// B2.

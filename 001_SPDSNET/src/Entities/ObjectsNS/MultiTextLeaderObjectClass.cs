@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Describes a leader whose text is made up of several lines.
     /// </summary>

@@ -7,6 +7,8 @@ using SPDS.NET.Tables;
 
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Property list for an axis line: four markers with full text, prefix, name and suffix each,
     /// then the start and end coordinates.

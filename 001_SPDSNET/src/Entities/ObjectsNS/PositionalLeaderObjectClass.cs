@@ -4,6 +4,8 @@ using SPDS.NET.Language;
 using SPDS.NET.Tables;
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Property set for positional leaders. Each entry's first argument is the id that GetValue
     /// switches on, so the two must stay in step.

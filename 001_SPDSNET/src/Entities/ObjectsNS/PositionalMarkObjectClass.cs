@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Property set for positional marks: text, shape and size, with ids 0 to 2 matching GetValue.
     /// </summary>

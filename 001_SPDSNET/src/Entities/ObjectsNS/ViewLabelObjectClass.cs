@@ -4,6 +4,8 @@ using SPDS.NET.Language;
 using SPDS.NET.Tables;
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Property set for view labels: prefix, name, sheet number and the View2 flag, ids 0 to 3.
     /// </summary>

@@ -4,6 +4,8 @@ using SPDS.NET.Language;
 using SPDS.NET.Tables;
 namespace SPDS.NET.Entities.ObjectsNS
 {
+    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+    using PropertyUnitTypeEnum = SPDS.NET.Tables.PropertyUnitTypeEnum;
     /// <summary>
     /// Property set for weld legs, with a single length property at id 0.
     /// </summary>
