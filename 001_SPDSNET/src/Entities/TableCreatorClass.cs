@@ -9,7 +9,6 @@ using Table = Autodesk.AutoCAD.DatabaseServices.Table;
 using Data = System.Data;
 namespace SPDS.NET.Entities
 {
-    using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
     /// <summary>
     /// Builds a drawing table from the annotations gathered by SelectedObjects, using the columns,
     /// header, numbering and sort settings held in the TableClass passed to the constructor.
@@ -128,7 +127,7 @@ namespace SPDS.NET.Entities
                     var obj = tc.GetObject(_table.Properties[ii].ObjectID);
                     switch (obj.Type)
                     {
-                        case ObjectTypeEnum.AllocationRange:
+                        case Tables.ObjectTypeEnum.AllocationRange:
                             var al = (AllocationRangeObjectClass) obj;
                             if (ents[i] is Polyline alPl)
                             {
@@ -141,7 +140,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.AreaMark:
+                        case Tables.ObjectTypeEnum.AreaMark:
                             var ar = (AreaMarkObjectClass) obj;
                             if (ents[i] is Polyline arPl)
                             {
@@ -164,7 +163,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.BoundingForm:
+                        case Tables.ObjectTypeEnum.BoundingForm:
                             var bf = (BoundingFormObjectClass) obj;
                             if (ents[i] is Polyline bfPl)
                             {
@@ -175,7 +174,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.Breaking:
+                        case Tables.ObjectTypeEnum.Breaking:
                             var bs = (BreakObjectClass) obj;
                             if (ents[i] is Polyline bsPl)
                             {
@@ -186,7 +185,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.ChainLeader:
+                        case Tables.ObjectTypeEnum.ChainLeader:
                             var cl = (ChainLeaderObjectClass) obj;
                             if (ents[i] is Polyline clPl)
                             {
@@ -197,7 +196,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.CrestedLeader:
+                        case Tables.ObjectTypeEnum.CrestedLeader:
                             var cr = (CrestedLeaderObjectClass) obj;
                             if (ents[i] is Polyline crPl)
                             {
@@ -209,7 +208,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.DeadJoin:
+                        case Tables.ObjectTypeEnum.DeadJoin:
                             var dj = (DeadJointObjectClass) obj;
                             if (ents[i] is Polyline djPl)
                             {
@@ -220,7 +219,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.DipMark:
+                        case Tables.ObjectTypeEnum.DipMark:
                             var di = (DipKeyObjectClass) obj;
                             if (ents[i] is Polyline diPl)
                             {
@@ -231,7 +230,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.EndMarker:
+                        case Tables.ObjectTypeEnum.EndMarker:
                             var em = (EndMarkerObjectClass) obj;
                             if (ents[i] is Polyline emPl)
                             {
@@ -242,7 +241,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.Format:
+                        case Tables.ObjectTypeEnum.Format:
                             var fr = (FormatObjectClass) obj;
                             if (ents[i] is Polyline frPl)
                             {
@@ -253,7 +252,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.FragmentMark:
+                        case Tables.ObjectTypeEnum.FragmentMark:
                             var fm = (FragmentMarkObjectClass) obj;
                             if (ents[i] is Polyline fmPl)
                             {
@@ -264,7 +263,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.HoleFilling:
+                        case Tables.ObjectTypeEnum.HoleFilling:
                             var hf = (HoleFillingObjectClass) obj;
                             // Hole fillings and positional marks are Circles, and the XData is
                             // read from the circle; every other kind here is matched on a
@@ -278,7 +277,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.LevelMark:
+                        case Tables.ObjectTypeEnum.LevelMark:
                             var lm = (LevelMarkObjectClass) obj;
                             if (ents[i] is Polyline lmPl)
                             {
@@ -289,7 +288,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.LevelMarkOnPlan:
+                        case Tables.ObjectTypeEnum.LevelMarkOnPlan:
                             var pl = (LevelPlanMarkObjectClass) obj;
                             if (ents[i] is Polyline plPl)
                             {
@@ -301,7 +300,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.LineConstructionMark:
+                        case Tables.ObjectTypeEnum.LineConstructionMark:
                             var po = (ConstructionMarkLineObjectClass) obj;
                             if (ents[i] is Polyline poPl)
                             {
@@ -313,7 +312,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.MultiTextLeader:
+                        case Tables.ObjectTypeEnum.MultiTextLeader:
                             var mu = (MultiTextLeaderObjectClass) obj;
                             if (ents[i] is Polyline muPl)
                             {
@@ -325,7 +324,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.NodalLeader:
+                        case Tables.ObjectTypeEnum.NodalLeader:
                             var no = (NodalLeaderObjectClass) obj;
                             if (ents[i] is Polyline noPl)
                             {
@@ -336,7 +335,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.NodalSecantLeader:
+                        case Tables.ObjectTypeEnum.NodalSecantLeader:
                             var na = (NodalSecantLeaderObjectClass) obj;
                             if (ents[i] is Polyline naPl)
                             {
@@ -348,7 +347,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.NodeMark:
+                        case Tables.ObjectTypeEnum.NodeMark:
                             var nm = (NodeMarkObjectClass) obj;
                             if (ents[i] is Polyline nmPl)
                             {
@@ -359,7 +358,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.PositionalLeader:
+                        case Tables.ObjectTypeEnum.PositionalLeader:
                             var pn = (PositionalLeaderObjectClass) obj;
                             if (ents[i] is Polyline pnPl)
                             {
@@ -371,7 +370,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.PositionalMark:
+                        case Tables.ObjectTypeEnum.PositionalMark:
                             var prm = (PositionalMarkObjectClass) obj;
                             if (ents[i] is Circle prmPl)
                             {
@@ -383,7 +382,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.RevisionMark:
+                        case Tables.ObjectTypeEnum.RevisionMark:
                             var orm = (RevisionMarkObjectClass) obj;
                             if (ents[i] is Polyline ormPl)
                             {
@@ -394,7 +393,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.Section:
+                        case Tables.ObjectTypeEnum.Section:
                             var sn = (SectionObjectClass) obj;
                             if (ents[i] is Polyline snPl)
                             {
@@ -406,7 +405,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.SeparateAxis:
+                        case Tables.ObjectTypeEnum.SeparateAxis:
                             var sr = (AxisObjectClass) obj;
                             // Unlike the other branches, the axis data is read by ObjectId, and a
                             // failed read falls through to break rather than continue. Either way
@@ -417,7 +416,7 @@ namespace SPDS.NET.Entities
                                     _table.Properties[ii].Precision);
                             break;
 
-                        case ObjectTypeEnum.View:
+                        case Tables.ObjectTypeEnum.View:
                             var vr = (ViewObjectClass) obj;
                             if (ents[i] is Polyline vrPl)
                             {
@@ -428,7 +427,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.ViewLabel:
+                        case Tables.ObjectTypeEnum.ViewLabel:
                             var vl = (ViewLabelObjectClass) obj;
                             if (ents[i] is Polyline vlPl)
                             {
@@ -439,7 +438,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.WeldAssembly:
+                        case Tables.ObjectTypeEnum.WeldAssembly:
                             var wa = (WeldAssemblyObjectClass) obj;
                             if (ents[i] is Polyline waPl)
                             {
@@ -450,7 +449,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.WeldJoint:
+                        case Tables.ObjectTypeEnum.WeldJoint:
                             var wj = (WeldJointObjectClass)obj;
                             if (ents[i] is Polyline wjPl)
                             {
@@ -461,7 +460,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case ObjectTypeEnum.WeldLeg:
+                        case Tables.ObjectTypeEnum.WeldLeg:
                             var wlg = (WeldLegObjectClass)obj;
                             if (ents[i] is Polyline wlgPl)
                             {
