@@ -279,14 +279,14 @@ namespace SPDS.NET.Props
                                 axisLine.Text1.Prefix = varData.ToString();
                                 // Passed by ref so the update works on the polyline already opened
                                 // for write in this transaction.
-                                XDataClass.XDataUpdate(ref acPoly, axisLine);
+                                XDataClass.XDataUpdate(acPoly, axisLine);
                             }
                             if (XDataClass.IsEntHasXData(acPoly, XDataClass.XDataKeyAxisArc))
                             {
                                 AxisArcClass axisArc;
                                 XDataClass.XDataRead(acPoly, out axisArc);
                                 axisArc.Text1.Prefix = varData.ToString();
-                                XDataClass.XDataUpdate(ref acPoly, axisArc);
+                                XDataClass.XDataUpdate(acPoly, axisArc);
                             }
 
                             acTrans.Commit();

@@ -272,14 +272,14 @@ namespace SPDS.NET.Props
                                 axisLine.Text2.Prefix = varData.ToString();
                                 // The ref argument lets the update act on the polyline opened for
                                 // write in this transaction.
-                                XDataClass.XDataUpdate(ref acPoly, axisLine);
+                                XDataClass.XDataUpdate(acPoly, axisLine);
                             }
                             if (XDataClass.IsEntHasXData(acPoly, XDataClass.XDataKeyAxisArc))
                             {
                                 AxisArcClass axisArc;
                                 XDataClass.XDataRead(acPoly, out axisArc);
                                 axisArc.Text2.Prefix = varData.ToString();
-                                XDataClass.XDataUpdate(ref acPoly, axisArc);
+                                XDataClass.XDataUpdate(acPoly, axisArc);
                             }
 
                             // Committing saves the updated extended data; an exception before this
