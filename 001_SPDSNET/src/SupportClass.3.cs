@@ -158,7 +158,7 @@ namespace SPDS.NET
         /// Returns the polyline with the largest Area, or null for an empty list. When two areas
         /// are equal, the earlier one wins because the comparison is strict.
         /// </summary>
-        public static Polyline GetMaxArea(List<Polyline> plines)
+        public static Polyline GetMaxArea(this List<Polyline> plines)
         {
             if (plines.Count > 0)
             {

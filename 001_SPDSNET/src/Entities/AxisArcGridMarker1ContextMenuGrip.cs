@@ -8,7 +8,7 @@ using SPDS.NET.Interfaces;
 using SPDS.NET.UI.Axis;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Utils = Autodesk.AutoCAD.Internal.Utils;
-using AcDbEx = Autodesk.AutoCAD.DatabaseServices.Exception;
+using AcDbEx = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace SPDS.NET.Entities
 {

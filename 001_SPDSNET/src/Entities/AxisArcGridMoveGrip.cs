@@ -8,7 +8,7 @@ using Utils = Autodesk.AutoCAD.Internal.Utils;
 using AcIntCr = Autodesk.AutoCAD.Internal.Core;
 using AcRtEx = Autodesk.AutoCAD.Runtime.Exception;
 using AcGi = Autodesk.AutoCAD.GraphicsInterface;
-using AcDbEx = Autodesk.AutoCAD.DatabaseServices.Exception;
+using AcDbEx = Autodesk.AutoCAD.Runtime.Exception;
 namespace SPDS.NET.Entities
 {
     /// <summary>

@@ -7,7 +7,7 @@ using static Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using AcIntCr = Autodesk.AutoCAD.Internal.Core;
 using AcRtEx = Autodesk.AutoCAD.Runtime.Exception;
 using AcGi = Autodesk.AutoCAD.GraphicsInterface;
-using AcDbEx = Autodesk.AutoCAD.DatabaseServices.Exception;
+using AcDbEx = Autodesk.AutoCAD.Runtime.Exception;
 namespace SPDS.NET.Entities
 {
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using AcGi = Autodesk.AutoCAD.GraphicsInterface;
-using AcDbEx = Autodesk.AutoCAD.DatabaseServices.Exception;
+using AcDbEx = Autodesk.AutoCAD.Runtime.Exception;
 namespace SPDS.NET.Entities
 {
     /// <summary>

@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Helpers;
 using SPDS.NET.UI;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SPDS.NET.Entities;
 

@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Colors;
-using Autodesk.AutoCAD.DatabaseServices.GripData;
+using static Autodesk.AutoCAD.DatabaseServices.GripData;
 using SPDS.NET.Helpers;
 
 namespace SPDS.NET.Entities

@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Internal;
 using System;
 using Autodesk.AutoCAD.Colors;
-using Autodesk.AutoCAD.DatabaseServices.GripData;
+using static Autodesk.AutoCAD.DatabaseServices.GripData;
 using SPDS.NET.Helpers;
 
 namespace SPDS.NET.Entities

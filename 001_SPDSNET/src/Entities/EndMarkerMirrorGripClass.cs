@@ -1,6 +1,6 @@
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.DatabaseServices.GripData;
+using static Autodesk.AutoCAD.DatabaseServices.GripData;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Geometry;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;

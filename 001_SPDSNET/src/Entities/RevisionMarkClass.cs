@@ -462,7 +462,7 @@ namespace SPDS.NET.Entities
                 NoteProp.Name = value;
 
                 long handle = -1;
-                if (SupportClass.GetTextStylesHandle(TextProp.Name, out handle))
+                if (SupportClass.GetTextStylesHandle(TextProp.Name, ref handle))
                 {
                     TextProp.StyleHandle = handle;
                     NoteProp.StyleHandle = handle;

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using SPDS.NET.Entities;
 
 using Autodesk.AutoCAD.ApplicationServices;
+using Core = Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;

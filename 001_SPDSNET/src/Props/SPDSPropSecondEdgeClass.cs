@@ -79,7 +79,7 @@ namespace SPDS.NET.Props
         {
             // VT_R8 tells the property manager to edit the value as a double, so
             // SetCurrentValueData receives a boxed double.
-            varType = (UInt16)Microsoft.VisualStudio.OLE.Interop.VARENUM.VT_R8;
+            varType = (UInt16)System.Runtime.InteropServices.VarEnum.VT_R8;
         }
 
         /// <summary>

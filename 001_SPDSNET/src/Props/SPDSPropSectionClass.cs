@@ -78,7 +78,7 @@ namespace SPDS.NET.Props
         {
             // VT_BOOL makes the property manager show a true/false choice for the second-view
             // flag.
-            varType = (UInt16)Microsoft.VisualStudio.OLE.Interop.VARENUM.VT_BOOL;
+            varType = (UInt16)System.Runtime.InteropServices.VarEnum.VT_BOOL;
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace SPDS.NET.Props
         {
             // VT_USERDEFINED together with IDynamicEnumProperty makes the cell a drop-down of
             // enumerated values.
-            varType = (UInt16)Microsoft.VisualStudio.OLE.Interop.VARENUM.VT_USERDEFINED;
+            varType = (UInt16)System.Runtime.InteropServices.VarEnum.VT_USERDEFINED;
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out UInt16 varType)
         {
             // VT_R8 makes the interval editable as a double.
-            varType = (UInt16)Microsoft.VisualStudio.OLE.Interop.VARENUM.VT_R8;
+            varType = (UInt16)System.Runtime.InteropServices.VarEnum.VT_R8;
         }
 
         /// <summary>

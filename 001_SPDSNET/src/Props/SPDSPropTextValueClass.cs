@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 using Autodesk.AutoCAD.ApplicationServices;
+using Core = Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;

@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows.OPM;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
+using Exception = System.Exception;
 
 namespace SPDS.NET.Props
 {

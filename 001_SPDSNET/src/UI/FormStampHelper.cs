@@ -13,7 +13,7 @@ internal static class FormStampHelper
   /// Returns null when bn is null, its StampId is null, or the ID matches none of SPDS_TB_00
   /// through SPDS_TB_19. Callers must handle null.
   /// </summary>
-  public static Form GetFormStamp(BasicNotesClass bn)
+  public static Form GetFormStamp(this BasicNotesClass bn)
   {
     // Cyrillic "ТВ" is normalised to Latin "TB", so IDs written with either spelling open the same
     // form.

@@ -632,7 +632,7 @@ namespace SPDS.NET.Entities.Ver2019
             {
                 TextProps.Name = value;
                 long _handle = -1;
-                if (SupportClass.GetTextStylesHandle(TextProps.Name, out _handle))
+                if (SupportClass.GetTextStylesHandle(TextProps.Name, ref _handle))
                 {
                     TextProps.StyleHandle = _handle;
                 }
