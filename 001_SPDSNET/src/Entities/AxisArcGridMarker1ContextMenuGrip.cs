@@ -209,7 +209,7 @@ namespace SPDS.NET.Entities
             else
                 ((AxisPolarGridLine)obj).Marker2 = true;
 
-            var marker =
+            IMarkerName marker =
                 obj is AxisArcGridLine gridLine
                     ? gridLine.Text2
                     : ((AxisPolarGridLine)obj).Text2;

@@ -83,7 +83,7 @@ namespace SPDS.NET.Entities
             if (!XDataClass.XDataRead<AxisLineClass>(Polyline.ObjectId, out var axis))
                 return;
 
-            using (var form = new FormAxisLineEditMarker(axis.Text0) { })
+            using (var form = new FormAxisLineEditMarker(axis.Text0, false) { })
                 if (Application.ShowModalDialog(form) == DialogResult.OK)
                     XDataClass.XDataUpdate(Polyline.ObjectId, axis);
 

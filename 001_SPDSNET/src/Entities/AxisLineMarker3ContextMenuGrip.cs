@@ -70,7 +70,7 @@ namespace SPDS.NET.Entities
             if (!XDataClass.XDataRead<AxisLineClass>(Polyline.ObjectId, out var axis))
                 return;
 
-            using (var form = new FormAxisLineEditMarker(axis.Text3) { })
+            using (var form = new FormAxisLineEditMarker(axis.Text3, false) { })
                 if (Application.ShowModalDialog(form) == DialogResult.OK)
                     XDataClass.XDataUpdate(Polyline.ObjectId, axis);
 

@@ -122,7 +122,7 @@ namespace SPDS.NET.Entities
                                             {
                                                 using (var lin = new Autodesk.AutoCAD.DatabaseServices.Line(lns.Pl2.StartPoint, lns.Pl2.EndPoint))
                                                 {
-                                                    if (brkd.FormLine == BreakLinesEnum.None ||
+                                                    if (brkd.FormLine == BreakLinesEnum.Second ||
                                                         brkd.FormLine == BreakLinesEnum.Both)
                                                     {
                                                         // The moved start is projected onto the second
@@ -162,7 +162,7 @@ namespace SPDS.NET.Entities
                                             {
                                                 using (var lin = new Autodesk.AutoCAD.DatabaseServices.Line(lns.Pl2.StartPoint, lns.Pl2.EndPoint))
                                                 {
-                                                    if (brkd.FormLine == BreakLinesEnum.None ||
+                                                    if (brkd.FormLine == BreakLinesEnum.Second ||
                                                         brkd.FormLine == BreakLinesEnum.Both)
                                                     {
                                                         // Only the length changes, measured from the second

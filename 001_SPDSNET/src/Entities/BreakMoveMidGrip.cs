@@ -139,7 +139,7 @@ namespace SPDS.NET.Entities
                                                 // With both lines or none, the hatch height follows
                                                 // the second line's start moved by the drag delta;
                                                 // otherwise it comes from the jig's own start point.
-                                                if (brkd.FormLine == BreakLinesEnum.None ||
+                                                if (brkd.FormLine == BreakLinesEnum.Second ||
                                                     brkd.FormLine == BreakLinesEnum.Both)
                                                 {
                                                     var mid = lns.Pl2.StartPoint + delta;

@@ -421,7 +421,7 @@ namespace SPDS.NET.Entities
                 return ReturnValue.GripHotToWarm;
             // The id is kept because the menu click handlers run after this method has returned.
             _entid = entid;
-            if (!XDataClass.XDataRead(_entid, out var spds))
+            if (!XDataClass.XDataRead(_entid, out NodalLeaderClass spds))
                 return ReturnValue.GripHotToWarm;
             ContextMenuStrip contextMenuStripShape = new ContextMenuStrip();
             contextMenuStripShape.MouseLeave += ContextMenuHelper.MouseLeaveHandler;
@@ -486,7 +486,7 @@ namespace SPDS.NET.Entities
         {
             // The data is read again at click time so the update starts from the stored state and
             // not from what was shown when the menu opened.
-            if (XDataClass.XDataRead(_entid, out var spds))
+            if (XDataClass.XDataRead(_entid, out NodalLeaderClass spds))
             {
                 spds.TextAlignment = AlignmentSideEnum.Left;
                 XDataClass.XDataUpdate(_entid, spds);
@@ -496,7 +496,7 @@ namespace SPDS.NET.Entities
 
         private void item_aligncenter_click(object sender, EventArgs e)
         {
-            if (XDataClass.XDataRead(_entid, out var spds))
+            if (XDataClass.XDataRead(_entid, out NodalLeaderClass spds))
             {
                 spds.TextAlignment = AlignmentSideEnum.Center;
 
@@ -507,7 +507,7 @@ namespace SPDS.NET.Entities
 
         private void item_alignright_click(object sender, EventArgs e)
         {
-            if (XDataClass.XDataRead(_entid, out var spds))
+            if (XDataClass.XDataRead(_entid, out NodalLeaderClass spds))
             {
                 spds.TextAlignment = AlignmentSideEnum.Rigth;
 

@@ -508,7 +508,7 @@ namespace SPDS.NET.Entities
             {
                 // Returning NoChange for a point within tolerance avoids a redraw when the cursor
                 // has not moved.
-                if (pnt1.DistanceTo(PP.Value) < Tolerance.Global.EqualPoint)
+                if (pnt1.DistanceTo(PP.Value) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
 
                 pnt1 = PP.Value;
@@ -700,7 +700,7 @@ namespace SPDS.NET.Entities
             var pp = prompts.AcquirePoint(opts);
             if (pp.Status == PromptStatus.OK)
             {
-                if (_pnt1.DistanceTo(pp.Value) < Tolerance.Global.EqualPoint)
+                if (_pnt1.DistanceTo(pp.Value) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
 
                 _pnt1 = pp.Value;
