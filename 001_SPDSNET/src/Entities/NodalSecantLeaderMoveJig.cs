@@ -133,7 +133,7 @@ namespace SPDS.NET.Entities
 
                                         var direction = _pline.StartPoint.GetVectorTo(_pline.EndPoint).GetNormal();
 
-                                        var basePnt = _pline.StartPoint;
+                                        basePnt = _pline.StartPoint;
 
                                         // A projection behind the start point is ignored, so the
                                         // leader cannot be dragged to the opposite side.
