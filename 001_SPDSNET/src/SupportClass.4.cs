@@ -13,12 +13,12 @@ using SPDS.NET.Entities;
 using SPDS.NET.Helpers;
 using SPDS.NET.Language;
 using SPDS.NET.Tables;
-using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
 using System.Windows.Forms;
 using System.IO;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
+using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
 
 namespace SPDS.NET
 {

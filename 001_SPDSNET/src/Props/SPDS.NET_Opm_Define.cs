@@ -16,7 +16,7 @@ namespace SPDS.NET.Props
     /// data; it is shown only for the factory joint types checked in IsPropertyEnabled.
     /// </summary>
     [
-        Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF"),
+        Guid("4C702063-81D6-4BED-BF4D-8BEB2ABAC897"),
         ProgId("SPDS.Property.SmallStripHeight"),
         ClassInterface(ClassInterfaceType.None),
         ComDefaultInterface(typeof(IDynamicProperty2)),
@@ -31,7 +31,7 @@ namespace SPDS.NET.Props
 
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF");
+            propGUID = new Guid("4C702063-81D6-4BED-BF4D-8BEB2ABAC897");
         }
 
         public void GetDisplayName(out string szName)
@@ -259,7 +259,7 @@ namespace SPDS.NET.Props
     /// types and the butt factory types checked in IsPropertyEnabled.
     /// </summary>
     [
-        Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF"),
+        Guid("856A12F6-B25E-44E9-96BC-17610FDFD15B"),
         ProgId("SPDS.Property.SmallStripStep"),
         ClassInterface(ClassInterfaceType.None),
         ComDefaultInterface(typeof(IDynamicProperty2)),
@@ -271,7 +271,7 @@ namespace SPDS.NET.Props
 
         public void GetGUID(out Guid propGUID)
         {
-            propGUID = new Guid("EA18569F-74E1-4F4F-AF93-21038D0005AF");
+            propGUID = new Guid("856A12F6-B25E-44E9-96BC-17610FDFD15B");
         }
 
         public void GetDisplayName(out string szName)
