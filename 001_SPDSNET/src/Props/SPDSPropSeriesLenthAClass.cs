@@ -63,7 +63,7 @@ namespace SPDS.NET.Props
 
             // Only lightweight polylines can carry a weld joint; every other entity type leaves
             // the property disabled.
-            if (object1.EntityName == "AcDbPolyline")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
@@ -158,7 +158,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbPolyline")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
@@ -191,7 +191,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbPolyline")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);

@@ -60,7 +60,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbPolyline")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
@@ -153,7 +153,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbPolyline")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
@@ -185,7 +185,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbPolyline")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);

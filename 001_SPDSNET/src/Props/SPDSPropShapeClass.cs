@@ -63,7 +63,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbCircle")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)circle.ObjectID);
@@ -173,7 +173,7 @@ namespace SPDS.NET.Props
             // Unlike the other handlers there is no null check on pUnk before this cast.
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbCircle")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)circle.ObjectID);
@@ -217,7 +217,7 @@ namespace SPDS.NET.Props
 
             Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == "AcDbCircle")
+            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
             {
                 Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)object1;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)circle.ObjectID);
