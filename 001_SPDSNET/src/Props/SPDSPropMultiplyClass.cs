@@ -1,5 +1,4 @@
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;

@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows.OPM;
 using Exception = System.Exception;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
-using Exception = System.Exception;
 
 namespace SPDS.NET.Props
 {
