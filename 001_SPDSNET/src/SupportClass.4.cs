@@ -18,7 +18,7 @@ using System.IO;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
-using ObjectTypeEnum = SPDS.NET.Tables.ObjectTypeEnum;
+using ObjectTypeEnum = SPDS.NET.Entities.ObjectTypeEnum;
 
 namespace SPDS.NET
 {

@@ -127,7 +127,7 @@ namespace SPDS.NET.Entities
                     var obj = tc.GetObject(_table.Properties[ii].ObjectID);
                     switch ((ObjectTypeEnum)obj.Type)
                     {
-                        case Tables.ObjectTypeEnum.AllocationRange:
+                        case ObjectTypeEnum.AllocationRange:
                             var al = (AllocationRangeObjectClass) obj;
                             if (ents[i] is Polyline alPl)
                             {
@@ -140,7 +140,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.AreaMark:
+                        case ObjectTypeEnum.AreaMark:
                             var ar = (AreaMarkObjectClass) obj;
                             if (ents[i] is Polyline arPl)
                             {
@@ -163,7 +163,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.BoundingForm:
+                        case ObjectTypeEnum.BoundingForm:
                             var bf = (BoundingFormObjectClass) obj;
                             if (ents[i] is Polyline bfPl)
                             {
@@ -174,7 +174,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.Breaking:
+                        case ObjectTypeEnum.Breaking:
                             var bs = (BreakObjectClass) obj;
                             if (ents[i] is Polyline bsPl)
                             {
@@ -185,7 +185,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.ChainLeader:
+                        case ObjectTypeEnum.ChainLeader:
                             var cl = (ChainLeaderObjectClass) obj;
                             if (ents[i] is Polyline clPl)
                             {
@@ -196,7 +196,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.CrestedLeader:
+                        case ObjectTypeEnum.CrestedLeader:
                             var cr = (CrestedLeaderObjectClass) obj;
                             if (ents[i] is Polyline crPl)
                             {
@@ -208,7 +208,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.DeadJoin:
+                        case ObjectTypeEnum.DeadJoin:
                             var dj = (DeadJointObjectClass) obj;
                             if (ents[i] is Polyline djPl)
                             {
@@ -219,7 +219,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.DipMark:
+                        case ObjectTypeEnum.DipMark:
                             var di = (DipKeyObjectClass) obj;
                             if (ents[i] is Polyline diPl)
                             {
@@ -230,7 +230,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.EndMarker:
+                        case ObjectTypeEnum.EndMarker:
                             var em = (EndMarkerObjectClass) obj;
                             if (ents[i] is Polyline emPl)
                             {
@@ -241,7 +241,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.Format:
+                        case ObjectTypeEnum.Format:
                             var fr = (FormatObjectClass) obj;
                             if (ents[i] is Polyline frPl)
                             {
@@ -252,7 +252,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.FragmentMark:
+                        case ObjectTypeEnum.FragmentMark:
                             var fm = (FragmentMarkObjectClass) obj;
                             if (ents[i] is Polyline fmPl)
                             {
@@ -263,7 +263,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.HoleFilling:
+                        case ObjectTypeEnum.HoleFilling:
                             var hf = (HoleFillingObjectClass) obj;
                             // Hole fillings and positional marks are Circles, and the XData is
                             // read from the circle; every other kind here is matched on a
@@ -277,7 +277,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.LevelMark:
+                        case ObjectTypeEnum.LevelMark:
                             var lm = (LevelMarkObjectClass) obj;
                             if (ents[i] is Polyline lmPl)
                             {
@@ -288,7 +288,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.LevelMarkOnPlan:
+                        case ObjectTypeEnum.LevelMarkOnPlan:
                             var pl = (LevelPlanMarkObjectClass) obj;
                             if (ents[i] is Polyline plPl)
                             {
@@ -300,7 +300,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.LineConstructionMark:
+                        case ObjectTypeEnum.LineConstructionMark:
                             var po = (ConstructionMarkLineObjectClass) obj;
                             if (ents[i] is Polyline poPl)
                             {
@@ -312,7 +312,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.MultiTextLeader:
+                        case ObjectTypeEnum.MultiTextLeader:
                             var mu = (MultiTextLeaderObjectClass) obj;
                             if (ents[i] is Polyline muPl)
                             {
@@ -324,7 +324,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.NodalLeader:
+                        case ObjectTypeEnum.NodalLeader:
                             var no = (NodalLeaderObjectClass) obj;
                             if (ents[i] is Polyline noPl)
                             {
@@ -335,7 +335,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.NodalSecantLeader:
+                        case ObjectTypeEnum.NodalSecantLeader:
                             var na = (NodalSecantLeaderObjectClass) obj;
                             if (ents[i] is Polyline naPl)
                             {
@@ -347,7 +347,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.NodeMark:
+                        case ObjectTypeEnum.NodeMark:
                             var nm = (NodeMarkObjectClass) obj;
                             if (ents[i] is Polyline nmPl)
                             {
@@ -358,7 +358,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.PositionalLeader:
+                        case ObjectTypeEnum.PositionalLeader:
                             var pn = (PositionalLeaderObjectClass) obj;
                             if (ents[i] is Polyline pnPl)
                             {
@@ -370,7 +370,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.PositionalMark:
+                        case ObjectTypeEnum.PositionalMark:
                             var prm = (PositionalMarkObjectClass) obj;
                             if (ents[i] is Circle prmPl)
                             {
@@ -382,7 +382,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.RevisionMark:
+                        case ObjectTypeEnum.RevisionMark:
                             var orm = (RevisionMarkObjectClass) obj;
                             if (ents[i] is Polyline ormPl)
                             {
@@ -393,7 +393,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.Section:
+                        case ObjectTypeEnum.Section:
                             var sn = (SectionObjectClass) obj;
                             if (ents[i] is Polyline snPl)
                             {
@@ -405,7 +405,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.SeparateAxis:
+                        case ObjectTypeEnum.SeparateAxis:
                             var sr = (AxisObjectClass) obj;
                             // Unlike the other branches, the axis data is read by ObjectId, and a
                             // failed read falls through to break rather than continue. Either way
@@ -416,7 +416,7 @@ namespace SPDS.NET.Entities
                                     _table.Properties[ii].Precision);
                             break;
 
-                        case Tables.ObjectTypeEnum.View:
+                        case ObjectTypeEnum.View:
                             var vr = (ViewObjectClass) obj;
                             if (ents[i] is Polyline vrPl)
                             {
@@ -427,7 +427,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.ViewLabel:
+                        case ObjectTypeEnum.ViewLabel:
                             var vl = (ViewLabelObjectClass) obj;
                             if (ents[i] is Polyline vlPl)
                             {
@@ -438,7 +438,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.WeldAssembly:
+                        case ObjectTypeEnum.WeldAssembly:
                             var wa = (WeldAssemblyObjectClass) obj;
                             if (ents[i] is Polyline waPl)
                             {
@@ -449,7 +449,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.WeldJoint:
+                        case ObjectTypeEnum.WeldJoint:
                             var wj = (WeldJointObjectClass)obj;
                             if (ents[i] is Polyline wjPl)
                             {
@@ -460,7 +460,7 @@ namespace SPDS.NET.Entities
 
                             break;
 
-                        case Tables.ObjectTypeEnum.WeldLeg:
+                        case ObjectTypeEnum.WeldLeg:
                             var wlg = (WeldLegObjectClass)obj;
                             if (ents[i] is Polyline wlgPl)
                             {
