@@ -108,7 +108,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 HostIO.Out.WriteLine(next);
                 try { Act(form, next.Substring(1)); }
                 catch (System.Exception ex) { HostIO.Out.WriteLine("  " + (ex.InnerException ?? ex).Message); }
-                if (Open(form)) form.BeginInvoke((Action)(() => Drive(form)));
+                // The next line waits for the form's idle time, as a user's next click does (Idle handlers update the form).
+                EventHandler idle = null;
+                idle = (s, e) => { System.Windows.Forms.Application.Idle -= idle; if (Open(form)) form.BeginInvoke((Action)(() => Drive(form))); };
+                if (Open(form)) System.Windows.Forms.Application.Idle += idle;
                 return;
             }
             if (next != null && next.Trim().Equals("ESC", StringComparison.OrdinalIgnoreCase))
@@ -156,9 +159,13 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                     int j = Find(lb.Items, lb.GetItemText, value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
+                case TreeView tv:
+                    tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.FullPath == value || n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
                 default: c.Text = value; break;
             }
         }
+
+        static IEnumerable<TreeNode> Nodes(TreeNodeCollection ns) => ns.Cast<TreeNode>().SelectMany(n => Nodes(n.Nodes).Prepend(n));
 
         static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
 
