@@ -133,6 +133,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             string name = eq < 0 ? cmd.Trim() : cmd.Substring(0, eq).Trim(), value = eq < 0 ? null : cmd.Substring(eq + 1);
             var found = form.Controls.Find(name, true);
             if (found.Length == 0) found = All(form).Where(x => x is IButtonControl && x.Text.Replace("&", "").Equals(name, StringComparison.OrdinalIgnoreCase)).ToArray();
+            // A tool strip button is an item of its strip, not a control.
+            var item = found.Length == 0 && value == null ? All(form).OfType<ToolStrip>().SelectMany(t => t.Items.Find(name, true)).FirstOrDefault() : null;
+            if (item != null) { item.PerformClick(); return; }
             if (found.Length == 0) throw new ArgumentException("no control named " + name + " in " + form.Name);
             var c = found[0];
             if (value == null)
@@ -159,6 +162,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                     int j = Find(lb.Items, lb.GetItemText, value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
+                case DataGridView g:
+                    // "row,column=text": the cell of that row in the column with that Name (or index).
+                    int k = value.IndexOf('='); var rc = value.Substring(0, k).Split(','); var row = g.Rows[int.Parse(rc[0], CultureInfo.InvariantCulture)];
+                    (int.TryParse(rc[1], out int ci) ? row.Cells[ci] : row.Cells[rc[1].Trim()]).Value = value.Substring(k + 1); break;
                 case TreeView tv:
                     tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.FullPath == value || n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
                 default: c.Text = value; break;
