@@ -153,13 +153,13 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 case NumericUpDown nu: nu.Value = decimal.Parse(value, CultureInfo.InvariantCulture); break;
                 case TrackBar tb: tb.Value = int.Parse(value, CultureInfo.InvariantCulture); break;
                 case ComboBox co:
-                    int i = Find(co.Items, co.GetItemText, value);
+                    int i = Find(co.Items, x => ItemText(co, x), value);
                     if (i >= 0) co.SelectedIndex = i;
                     else if (co.DropDownStyle != ComboBoxStyle.DropDownList) co.Text = value;
                     else throw new ArgumentException("no item " + value + " in " + name);
                     break;
                 case ListBox lb:
-                    int j = Find(lb.Items, lb.GetItemText, value);
+                    int j = Find(lb.Items, x => ItemText(lb, x), value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
                 case DataGridView g:
@@ -175,6 +175,13 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         static IEnumerable<TreeNode> Nodes(TreeNodeCollection ns) => ns.Cast<TreeNode>().SelectMany(n => Nodes(n.Nodes).Prepend(n));
 
         static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
+
+        /// <summary>An item's text as the list shows it; Mono reads DisplayMember through the first item's type, so items of other types are read through their own.</summary>
+        static string ItemText(ListControl c, object item)
+        {
+            try { return c.GetItemText(item); }
+            catch (TargetInvocationException) { return Convert.ToString(System.ComponentModel.TypeDescriptor.GetProperties(item).Find(c.DisplayMember, true)?.GetValue(item), CultureInfo.CurrentCulture); }
+        }
 
         static int Find(System.Collections.IList items, Func<object, string> text, string value)
         {

@@ -43,7 +43,9 @@ namespace Autodesk.AutoCAD.Windows
                 form.Controls.AddRange(new Control[] { list, ok, cancel });
                 form.AcceptButton = ok; form.CancelButton = cancel;
                 var r = Application.ShowModalDialog(form);
-                if (r == DialogResult.OK && list.SelectedIndex >= 0) Linetype = ids[list.SelectedIndex];
+                // OK with no linetype highlighted chooses nothing.
+                if (r == DialogResult.OK && list.SelectedIndex < 0) r = DialogResult.Cancel;
+                if (r == DialogResult.OK) Linetype = ids[list.SelectedIndex];
                 return r;
             }
         }
