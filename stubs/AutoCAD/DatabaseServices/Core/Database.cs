@@ -69,6 +69,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 _dimstyle = Record(_dimStyleTable, new DimStyleTableRecord { Dimtxsty = _textstyle }, "Standard");
                 Record(_regAppTable, new RegAppTableRecord(), "ACAD");
                 foreach (var name in new[] { "ACAD_GROUP", "ACAD_LAYOUT", "ACAD_MLEADERSTYLE", "ACAD_TABLESTYLE" }) ((DBDictionary)_nod.Target).SetAtBuild(name, new DBDictionary());
+                _tablestyle = TableStyles.SetAtBuild("Standard", new TableStyle());
             }
             Dbmod = 0;
             if (!noDocument && HostApplicationServices.WorkingDatabase == null) HostApplicationServices.WorkingDatabase = this;

@@ -98,7 +98,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal List<List<CellData>> Data = new List<List<CellData>>();
         internal List<int[]> Merged = new List<int[]>();
         bool breakEnabled; TableBreakOptions breakOptions; readonly Dictionary<int, double> breaks = new Dictionary<int, double>(); ObjectId style;
-        public Table() { }
+        /// <summary>A new table has one row and one column.</summary>
+        public Table() { SetSize(1, 1); }
         public virtual bool BreakEnabled { get => breakEnabled; set => breakEnabled = value; }
         public virtual TableBreakOptions BreakOptions { get => breakOptions; set => breakOptions = value; }
         public virtual ObjectId TableStyle { get => style; set => style = value; }
@@ -205,11 +206,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Cell : CellRange
     {
-        internal Cell(Table t, int r, int c) : base(t, r, c, r, c) { if (r < 0 || r >= t.RowH.Count || c < 0 || c >= t.ColW.Count) throw new ArgumentOutOfRangeException("eInvalidIndex: cell " + r + "," + c); }
+        /// <summary>A cell; index -1 for the row or the column addresses the whole column or row.</summary>
+        internal Cell(Table t, int r, int c) : base(t, Math.Max(r, 0), Math.Max(c, 0), r < 0 ? t.RowH.Count - 1 : r, c < 0 ? t.ColW.Count - 1 : c) { if (r < -1 || r >= t.RowH.Count || c < -1 || c >= t.ColW.Count || r + c == -2) throw new ArgumentOutOfRangeException("eInvalidIndex: cell " + r + "," + c); }
         internal CellData D => T.Data[Top][Left];
+        IEnumerable<CellData> All => Enumerable.Range(Top, Bottom - Top + 1).SelectMany(i => Enumerable.Range(Left, Right - Left + 1).Select(j => T.Data[i][j]));
         public virtual CellBorders Borders => new CellBorders(D);
         public virtual CellContentsCollection Contents => new CellContentsCollection(D);
-        public virtual string Style { get => D.Style; set => D.Style = value ?? ""; }
+        public virtual string Style { get => D.Style; set { foreach (var d in All) d.Style = value ?? ""; } }
         public virtual void SetValue(object value, ParseOption parseOption) => D.Text = Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture) ?? "";
         public virtual string TextString { get => D.Text; set => D.Text = value ?? ""; }
         public virtual double TextHeight { get => D.TH; set => D.TH = value; }

@@ -1,0 +1,131 @@
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using SPDS.NET.Entities;
+using Xunit;
+
+namespace SPDS.NET.Tests
+{
+    /// <summary>Sheets, stamps, tables and notes (jobs.md 1.H), run through the host as a user types them.</summary>
+    public class SheetJobTests
+    {
+        /// <summary>Runs the lines and returns the entities they added to model space.</summary>
+        internal static ObjectId[] Added(params string[] lines)
+        {
+            var before = TestHost.ModelSpace();
+            TestHost.Run(lines);
+            return TestHost.ModelSpace().Except(before).ToArray();
+        }
+
+        internal static T Open<T>(ObjectId id) where T : DBObject
+        {
+            using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction())
+                return (T)tr.GetObject(id, OpenMode.ForRead);
+        }
+
+        [Fact]
+        public void FormatBase_DrawsTheChosenSheetAndKeepsItsStampHandles()
+        {
+            var ids = Added("SPDSNET_FormatBase_Create", "@cb_template=Чертежи - A3 альбомный", "@button_ok", "1000,0");
+            var frame = ids.Single(id => XDataClass.XDataRead(id, out FormatClass _));
+            XDataClass.XDataRead(frame, out FormatClass format);
+            Assert.Equal(FormatTypeEnum.A3, format.FormatValue);
+            Assert.Equal(new Point3d(1420, 297, 0), Open<Polyline>(frame).GetPoint3dAt(2));
+            Assert.Contains(format.Handle_Bottom, ids.Where(id => Open<DBObject>(id) is BlockReference).Select(id => id.Handle.Value));
+        }
+
+        [Fact]
+        public void BasicInscription_PlacesTheChosenStamp()
+        {
+            var id = Added("SPDSNET_BasicInscription_Create", "@tv_bi=Форма 3. Чертежи, первый лист", "@button_ok", "0,-100").Single();
+            Assert.True(XDataClass.XDataRead(id, out BasicNotesClass stamp));
+            Assert.Equal((0, "SPDS_TB_00"), (stamp.ID, stamp.StampId));
+            Assert.Equal(new Point3d(0, -100, 0), Open<BlockReference>(id).Position);
+        }
+
+        [Fact]
+        public void BasicInscriptionAdd_RegistersAPlainBlockAsStamp()
+        {
+            var db = TestHost.Host.Document.Database;
+            ObjectId brId;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var def = new BlockTableRecord { Name = "OWNSTAMP" };
+                bt.Add(def);
+                tr.AddNewlyCreatedDBObject(def, true);
+                var line = new Line(Point3d.Origin, new Point3d(50, 20, 0));
+                def.AppendEntity(line);
+                tr.AddNewlyCreatedDBObject(line, true);
+                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+                brId = ms.AppendEntity(new BlockReference(new Point3d(0, -300, 0), def.ObjectId));
+                tr.AddNewlyCreatedDBObject(Open<BlockReference>(brId), true);
+                tr.Commit();
+            }
+            TestHost.Run("SPDSNET_BasicInscription_Add", TestHost.Hex(brId), "@cb_cat=Свои", "@tb_name=Мой штамп", "@button_ok");
+            Assert.True(XDataClass.XDataRead(brId, out BasicNotesClass stamp));
+            Assert.Contains(SupportClass.GetStamps(), s => s.ID == stamp.ID && s.Name == "Мой штамп" && s.Category == "Свои");
+        }
+
+        [Fact]
+        public void Tables_ClonesTheChosenTemplateTable()
+        {
+            var table = Open<Table>(Added("SPDSNET_Tables_Create", "@tv_bi=Ведомость ссылочных и прилагаемых документов", "@button_ok", "100,-500").Single());
+            Assert.Equal(new Point3d(100, -500, 0), table.Position);
+            Assert.Equal((60.0, "Обозначение"), (table.Columns[0].Width, table.Cells[0, 0].TextString));
+        }
+
+        [Fact]
+        public void TableCreator_BuildsTheDesignedTable()
+        {
+            var table = Open<Table>(Added("SPDSNET_TableCreator_Create", "@button_add", "@tb_name=Ведомость осей", "@button_ok", "300,-500").Single());
+            Assert.Equal(new Point3d(300, -500, 0), table.Position);
+            Assert.Contains(Enumerable.Range(0, table.Rows.Cast<object>().Count()), r => table.Cells[r, 0].TextString == "Ведомость осей");
+        }
+
+        [Fact]
+        public void ConvertToTable_RecognisesGridAndTexts()
+        {
+            var db = TestHost.Host.Document.Database;
+            var parts = new Entity[]
+            {
+                new Line(new Point3d(0, -800, 0), new Point3d(40, -800, 0)), new Line(new Point3d(0, -790, 0), new Point3d(40, -790, 0)),
+                new Line(new Point3d(0, -780, 0), new Point3d(40, -780, 0)), new Line(new Point3d(0, -800, 0), new Point3d(0, -780, 0)),
+                new Line(new Point3d(20, -800, 0), new Point3d(20, -780, 0)), new Line(new Point3d(40, -800, 0), new Point3d(40, -780, 0)),
+                new DBText { TextString = "A", Position = new Point3d(5, -786, 0), Height = 2.5 },
+                new DBText { TextString = "D", Position = new Point3d(25, -796, 0), Height = 2.5 },
+            };
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+                foreach (var e in parts) { ms.AppendEntity(e); tr.AddNewlyCreatedDBObject(e, true); }
+                tr.Commit();
+            }
+            var table = Open<Table>(Added("SPDSNET_ConvertToTable_Create", string.Join(" ", parts.Select(e => TestHost.Hex(e.ObjectId))), "").Single());
+            Assert.Equal((2, 2), (table.Rows.Cast<object>().Count(), table.Columns.Cast<object>().Count()));
+            Assert.Equal(("A", "D"), (table.Cells[0, 0].TextString, table.Cells[1, 1].TextString));
+        }
+
+        [Fact]
+        public void InsertTechNote_WritesTheChosenNote()
+        {
+            var text = Open<MText>(Added("SPDSNET_InsertTechNote_Create", "@tv_notes=Размеры для справок", "@button_ok", "0,-1000").Single());
+            Assert.Equal(("* Размеры для справок.", new Point3d(0, -1000, 0)), (text.Contents, text.Location));
+        }
+
+        [Fact]
+        public void EditTechNote_SavesANewNoteToTheUserDictionary()
+        {
+            TestHost.Run("SPDSNET_EditTechNote_Create", "@tv_folders=Технические требования", "@tsb_textadd", "@tb_name=Моя запись", "@tb_text=Текст записи", "@button_ok", "");
+            var dic = TechnicalDictionary.LoadDictionary(ConstantClass.FilePathsClass.TechNotesUser);
+            Assert.Contains(dic.NodeList, n => n.Text?.DisplayText == "Моя запись" && n.Text.MTextContent == "Текст записи");
+        }
+
+        [Fact]
+        public void Fields_SavesTheRowsTheStampsFillIn()
+        {
+            TestHost.Run("SPDSNET_Fields_Start", "@button_add", "@dgv_fields=0,c_name=Обозначение", "@dgv_fields=0,c_code=ОБОЗНАЧЕНИЕ_ДОКУМЕНТА", "@dgv_fields=0,c_value=ДОК-1", "@button_ok");
+            Assert.Contains(SupportClass.GetCustomProperties(), p => (string)p.Key == "ОБОЗНАЧЕНИЕ_ДОКУМЕНТА" && (string)p.Value == "ДОК-1");
+        }
+    }
+}
