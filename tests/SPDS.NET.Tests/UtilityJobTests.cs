@@ -1,0 +1,66 @@
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using SPDS.NET.Entities;
+using Xunit;
+using static SPDS.NET.Tests.SheetJobTests;
+
+namespace SPDS.NET.Tests
+{
+    /// <summary>Utilities (jobs.md 1.I), run through the host as a user types them.</summary>
+    public class UtilityJobTests
+    {
+        static ObjectId NodalLeader(string address, string x) =>
+            Added("SPDSNET_NodalLeader_Create", "@_txtNode=1", "@_txtSheet=2", "@_txtAddress=" + address, "@_button_ok", x + ",2000", x + "0,2010", x + "5,2010").Single();
+
+        static NodalLeaderClass Leader(ObjectId id) => XDataClass.XDataRead(id, out NodalLeaderClass l) ? l : null;
+
+        [Fact]
+        public void Find_ReplacesTextInSpdsObjects()
+        {
+            var id = NodalLeader("QX-3", "1");
+            TestHost.Run("SPDSNET_Find", "@_cmb_whatfind=QX", "@_cmb_replace=ZW", "@button_replaceall", "@OK", "@button_done");
+            Assert.Equal("ZW-3", Leader(id).NodeAddress);
+        }
+
+        [Fact]
+        public void Select_SelectsTheObjectsWhosePropertyMatches()
+        {
+            NodalLeader("SEL-1", "3");
+            var id = NodalLeader("SEL-2", "5");
+            TestHost.Run("SPDSNET_Select", "@_cmb_objtype=Узловая выноска", "@_lst_properties=Адрес узла", "@_cmb_operator== Равно", "@_txt_value=SEL-2", "@button_ok");
+            Assert.Equal(new[] { id }, TestHost.Host.Document.Editor.SelectImplied().Value.GetObjectIds());
+        }
+
+        [Fact]
+        public void Lines_MakesTheChosenLinetypeCurrent()
+        {
+            TestHost.Run("SPDSNET_Lines", "@linetypes=DASHED", "@ok");
+            Assert.Equal("DASHED", Open<LinetypeTableRecord>(TestHost.Host.Document.Database.Celtype).Name);
+        }
+
+        [Fact]
+        public void StyleEditor_SavesANewStyleToTheDrawing()
+        {
+            int before = MainClass.GetStylesByDoc(null).GetAxisStyles().Count;
+            TestHost.Run("SPDSNET_StyleEditor", "@tv_styles=Отдельная ось", "@tsb_newstyle", "@button_ok");
+            Assert.Equal(before + 1, MainClass.GetStylesByDoc(null).GetAxisStyles().Count);
+        }
+
+        [Fact]
+        public void ExportACAD_TurnsSpdsObjectsIntoPlainEntities()
+        {
+            var id = NodalLeader("EXP-1", "7");
+            var added = Added("SPDSNET_ExportACAD", "@Yes");
+            Assert.True(id.IsErased);
+            Assert.Contains(added, a => Open<DBObject>(a) is DBText t && t.TextString == "EXP-1");
+        }
+
+        [Fact]
+        public void About_ShowsItsDialog()
+        {
+            var output = TestHost.Run("SPDSNET_About", "@button_ok");
+            Assert.Contains("[dialog AboutDialog: ", output);
+            Assert.DoesNotContain("Error in", output);
+        }
+    }
+}
