@@ -69,7 +69,7 @@ namespace SPDS.NET.Entities
                     {
                         BasePoint = pnts.Last(),
                         UseBasePoint = true,
-                        UserInputControls = UserInputControls.GovernedByUCSDetect | UserInputControls.GovernedByOrthoMode,
+                        UserInputControls = UserInputControls.GovernedByUCSDetect | UserInputControls.GovernedByOrthoMode | UserInputControls.NullResponseAccepted,
                     };
                     var ppr_next = prompts.AcquirePoint(jppo);
                     // The value is compared before the status is checked, so a cursor that has not

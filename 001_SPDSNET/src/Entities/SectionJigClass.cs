@@ -62,7 +62,7 @@ namespace SPDS.NET.Entities
                     {
                         BasePoint = pnts.Last(),
                         UseBasePoint = true,
-                        UserInputControls = (UserInputControls.GovernedByUCSDetect | UserInputControls.GovernedByOrthoMode)
+                        UserInputControls = (UserInputControls.GovernedByUCSDetect | UserInputControls.GovernedByOrthoMode | UserInputControls.NullResponseAccepted)
                     };
                     pr = prompts.AcquirePoint(jigOpts);
                     if (pr.Status == PromptStatus.OK)

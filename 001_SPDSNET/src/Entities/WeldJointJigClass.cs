@@ -62,7 +62,7 @@ namespace SPDS.NET.Entities
             {
                 BasePoint = Pnts.Last(),
                 UseBasePoint = true,
-                UserInputControls = UserInputControls.GovernedByOrthoMode |
+                UserInputControls = UserInputControls.GovernedByOrthoMode | UserInputControls.NullResponseAccepted |
                                     UserInputControls.GovernedByUCSDetect
             };
             

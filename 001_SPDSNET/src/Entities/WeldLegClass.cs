@@ -48,9 +48,6 @@ namespace SPDS.NET.Entities
             {
                 Correct = false;
             }
-            // This runs after the catch as well, so Correct ends up true even when the conversion
-            // threw.
-            Correct = true;
         }
         /// <summary>
         /// Takes the leg length and scale from the default style; the constructors may replace them

@@ -162,6 +162,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptResult Drag(Jig jig)
         {
             var prompts = new EditorJigPrompts(this);
+            if (jig.Shown) jig.Update();
             while (true)
             {
                 prompts.Last = null;

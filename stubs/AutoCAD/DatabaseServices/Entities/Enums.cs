@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.Runtime;
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum Intersect { OnBothOperands = 0, ExtendArgument = 2, ExtendBoth = 3 }
-    public enum SegmentType { Line = 0, Arc = 1 }
+    public enum SegmentType { Line = 0, Arc = 1, Coincident = 2, Point = 3 }
     public enum LineWeight { ByLayer = -1, LineWeight015 = 15, LineWeight060 = 60 }
     public enum AttachmentPoint
     {

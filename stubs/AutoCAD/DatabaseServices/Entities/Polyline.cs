@@ -59,7 +59,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (i == v.Count - 1 && !closed || v.Count < 2) throw new ArgumentOutOfRangeException(nameof(i), "eInvalidIndex: no segment starts at vertex " + i);
             return Seg.Bulge(GetPoint3dAt(i), GetPoint3dAt(Next(i)), v[i].B, normal);
         }
-        public virtual SegmentType GetSegmentType(int index) => Piece(index).IsArc ? SegmentType.Arc : SegmentType.Line;
+        /// <summary>Point at the end vertex of an open polyline (no piece starts there), Coincident for a zero-length piece.</summary>
+        public virtual SegmentType GetSegmentType(int index)
+        {
+            At(index);
+            if (index == v.Count - 1 && !closed || v.Count < 2) return SegmentType.Point;
+            var s = Piece(index);
+            return s.Start.IsEqualTo(s.End) ? SegmentType.Coincident : s.IsArc ? SegmentType.Arc : SegmentType.Line;
+        }
         public virtual LineSegment3d GetLineSegmentAt(int index)
         {
             var s = Piece(index);
