@@ -156,6 +156,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                     int j = Find(lb.Items, lb.GetItemText, value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
+                case TreeView tv:
+                    tv.SelectedNode = tv.Nodes.Find(value, true).FirstOrDefault() ?? throw new ArgumentException("no node " + value + " in " + name);
+                    break;
                 default: c.Text = value; break;
             }
         }
