@@ -350,9 +350,9 @@ namespace SPDS.NET
             (typeof(BoundingFormHatchPatternEnum).GetField(pattern.ToString())?.GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute)?.Description ?? pattern.ToString();
         public static string GetHelpFileName() => Path.Combine(Path.GetDirectoryName(typeof(SupportClass).Assembly.Location) ?? "", "SPDSExtension.chm");
         /// <summary>
-        /// True inside a Civil host, recognised by its managed database module being loaded.
+        /// True inside a Civil host, recognised by a loaded module whose name says so.
         /// </summary>
-        public static bool IsCivilApplication() => AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name.StartsWith("AeccDbMgd", StringComparison.OrdinalIgnoreCase));
+        public static bool IsCivilApplication() => AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name.IndexOf("Civil", StringComparison.OrdinalIgnoreCase) >= 0);
         /// <summary>
         /// The user fields (code → value) that fill attributes of the same tag.
         /// </summary>
