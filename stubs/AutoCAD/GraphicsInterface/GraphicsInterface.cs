@@ -17,7 +17,8 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public void ViewportDraw(ViewportDraw vd) => Overrule.Dispatch<DrawableOverrule, bool>(this, o => { o.ViewportDraw(this, vd); return true; }, () => { SubViewportDraw(vd); return true; });
         /// <summary>Default: the drawable draws itself as one primitive.</summary>
         protected internal virtual bool SubWorldDraw(WorldDraw wd) => wd.Geometry.Draw(this);
-        protected internal virtual void SubViewportDraw(ViewportDraw vd) { }
+        /// <summary>Default: a drawable that its world draw left to the viewport draws itself as one primitive there.</summary>
+        protected internal virtual void SubViewportDraw(ViewportDraw vd) => vd.Geometry.Draw(this);
     }
 
     public abstract class Glyph : Drawable { public abstract void SetLocation(Point3d dcsPoint); }

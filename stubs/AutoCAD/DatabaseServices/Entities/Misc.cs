@@ -155,7 +155,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual ArrayList GetLeaderLineIndexes(int leaderIndex) => new ArrayList(Lines.Where(l => l.Value.Leader == leaderIndex).Select(l => l.Key).ToList());
         public virtual Point3d GetFirstVertex(int leaderLineIndex) => Lines.TryGetValue(leaderLineIndex, out var l) && l.Pts.Count > 0 ? l.Pts[0] : throw new ArgumentOutOfRangeException(nameof(leaderLineIndex), "eInvalidIndex: no leader line " + leaderLineIndex);
         /// <summary>Adds a leader line to a leader (created when new) and returns its index.</summary>
-        internal int AddLeaderLine(int leader, IEnumerable<Point3d> pts)
+        public int AddLeaderLine(int leader, IEnumerable<Point3d> pts)
         {
             if (!Leaders.Contains(leader)) Leaders.Add(leader);
             var i = Lines.Count == 0 ? 0 : Lines.Keys.Max() + 1;
