@@ -18,7 +18,7 @@ namespace AcadHost
         partial void AddHostCommands(IDictionary<string, Action<string[]>> commands)
         {
             commands["LIST"] = a => Command("LIST", () => ForEach(a.Length == 0 ? AllIds() : a.Select(Id), OpenMode.ForRead, (tr, e) => List(e)));
-            commands["PROPERTIES"] = a => Command("PROPERTIES", () => Properties(Id(Arg(a, 0, "Select object: ")), a.Skip(1).FirstOrDefault()));
+            commands["PROPERTIES"] = a => Command("PROPERTIES", () => Properties(Id(Arg(a, 0, "Select object: ")), a.Length > 1 ? string.Join(" ", a.Skip(1)) : null));
             commands["GRIPS"] = a => Command("GRIPS", () => ForEach(new[] { Id(Arg(a, 0, "Select object: ")) }, OpenMode.ForRead, (tr, e) =>
             {
                 var grips = Grips(e);

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET;
 using SPDS.NET.Entities;
 using Xunit;
@@ -15,17 +13,10 @@ namespace SPDS.NET.Tests
         [Fact]
         public void NodalLeaderDialogValuesReachTheLeader()
         {
-            var host = new AcadHost.Host(new StringWriter());
-            host.Load(typeof(MainClass).Assembly.Location);
-            host.Run("SPDSNET_NodalLeader_Create", "@_txtNode=7", "@_txtSheet=12", "@_txtAddress=A-3", "@_button_ok", "0,0", "10,10", "20,10");
-            var db = host.Document.Database;
-            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
-                var leader = ms.Cast<ObjectId>().Select(id => XDataClass.XDataRead(id, out NodalLeaderClass l) ? l : null).Single(l => l != null);
-                Assert.Equal(("7", "12", "A-3"), (leader.NodeNumber, leader.SheetNumber, leader.NodeAddress));
-            }
-            host.Quit();
+            var before = TestHost.ModelSpace();
+            TestHost.Run("SPDSNET_NodalLeader_Create", "@_txtNode=7", "@_txtSheet=12", "@_txtAddress=A-3", "@_button_ok", "0,0", "10,10", "20,10");
+            var leader = TestHost.ModelSpace().Except(before).Select(id => XDataClass.XDataRead(id, out NodalLeaderClass l) ? l : null).Single(l => l != null);
+            Assert.Equal(("7", "12", "A-3"), (leader.NodeNumber, leader.SheetNumber, leader.NodeAddress));
         }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using AcadHost;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using SPDS.NET.Styles;
@@ -15,17 +13,8 @@ namespace SPDS.NET.Tests
         [Fact]
         public void NewEntitiesAndStylesSurviveXDataRoundTrip()
         {
-            var host = new Host(TextWriter.Null);
-            host.Load(typeof(MainClass).Assembly.Location);
-            var styles = MainClass.GetStylesByDoc(host.Document);
+            var styles = MainClass.GetStylesByDoc(TestHost.Host.Document);
             long id = 100;
-            foreach (BaseStyleClass s in new BaseStyleClass[] { new MultiTextLeaderStyleClass(), new LevelMarkStyleClass(), new HoleFillingStyleClass(),
-                         new NodalLeaderStyleClass(), new NodalSecantLeaderStyleClass(), new LevelPlanMarkStyleClass(), new FragmentMarkStyleClass() })
-            {
-                s.ID = id++;
-                styles.Items.Add(s);
-                styles.SetDefault(s);
-            }
 
             var mtl = new MultiTextLeaderClass { ArrowSize = 4.5, Orientation = OrientationSideEnum.Left };
             mtl.Texts.AddRange(new[] { "A", "", "B" });

@@ -1,5 +1,3 @@
-using System.IO;
-using AcadHost;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
@@ -50,9 +48,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void XDataRoundTrip()
         {
-            var host = new Host(TextWriter.Null);
-            host.Load(typeof(MainClass).Assembly.Location);
-            var db = host.Document.Database;
+            var db = TestHost.Host.Document.Database;
             ObjectId id;
             using (var tr = db.TransactionManager.StartTransaction())
             {
@@ -71,7 +67,6 @@ namespace SPDS.NET.Tests
             Assert.Equal(7.5, back.A1);
             Assert.True(id.IsEntHasAnyXData(EntityTypeEnum.EndMarker));
             Assert.False(id.IsEntHasAnyXData(EntityTypeEnum.AxisLine));
-            host.Quit();
         }
     }
 }

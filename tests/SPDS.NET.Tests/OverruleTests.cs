@@ -1,0 +1,34 @@
+using System.Linq;
+using SPDS.NET.Entities;
+using Xunit;
+
+namespace SPDS.NET.Tests
+{
+    public class OverruleTests
+    {
+        // The palette sets an axis's text height through its property class, and the end stretch grip
+        // (through BaseGripOverrule) sets how far the axis runs on past its end.
+        [Fact]
+        public void PaletteAndGripChangeAnAxisLine()
+        {
+            var before = TestHost.ModelSpace();
+            TestHost.Run("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC");
+            var id = TestHost.ModelSpace().Except(before).Single();
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.Props.TextHeight + "=5");
+            TestHost.Run("GRIPMOVE " + TestHost.Hex(id) + " 4 0,5", "0,115");
+            Assert.True(XDataClass.XDataRead(id, out AxisLineClass axis));
+            Assert.Equal((5.0, 15.0), (axis.TextProps.Height, axis.EndOffset));
+        }
+
+        // A fragment mark's first grip (FragmentMoveGrip, given by FragmentGripOverrule) moves its first point.
+        [Fact]
+        public void FragmentMoveGripMovesTheMark()
+        {
+            var before = TestHost.ModelSpace();
+            TestHost.Run("SPDSNET_FragmentMarker_Create", "100,0", "110,10", "120,10");
+            var h = TestHost.Hex(TestHost.ModelSpace().Except(before).Single());
+            TestHost.Run("GRIPMOVE " + h + " 0 5,0");
+            Assert.Contains("Polyline (105,0,0) (110,10,0)", TestHost.Run("LIST " + h));
+        }
+    }
+}
