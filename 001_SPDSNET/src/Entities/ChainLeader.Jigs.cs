@@ -50,7 +50,7 @@ namespace SPDS.NET.Entities
                 {
                     BasePoint = _pnt1,
                     UseBasePoint = true,
-                    UserInputControls = UserInputControls.Accept3dCoordinates
+                    UserInputControls = UserInputControls.Accept3dCoordinates | UserInputControls.NullResponseAccepted
                 };
                 var rs1 = prompts.AcquirePoint(jigOpts);
                 if (rs1.Status == PromptStatus.OK)

@@ -168,7 +168,8 @@ namespace Autodesk.AutoCAD.EditorInput
                 var st = jig.Sample(prompts);
                 var r = prompts.Last;
                 if (r == null) return new PromptResult(PromptStatus.Error, null);
-                if (r.Status == PromptStatus.Cancel || st == SamplerStatus.Cancel)
+                // Enter (None) comes back as None even when the sampler gives up on it.
+                if (r.Status == PromptStatus.Cancel || st == SamplerStatus.Cancel && r.Status != PromptStatus.None)
                     return r is PromptPointResult pr ? new PromptPointResult(PromptStatus.Cancel, r.StringResult, pr.Value) : r is PromptDoubleResult dr ? new PromptDoubleResult(PromptStatus.Cancel, r.StringResult, dr.Value) : new PromptResult(PromptStatus.Cancel, r.StringResult);
                 if (r.Status == PromptStatus.OK) jig.Update();
                 return r;

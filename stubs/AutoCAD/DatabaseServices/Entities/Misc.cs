@@ -154,6 +154,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual ArrayList GetLeaderIndexes() => new ArrayList(Leaders);
         public virtual ArrayList GetLeaderLineIndexes(int leaderIndex) => new ArrayList(Lines.Where(l => l.Value.Leader == leaderIndex).Select(l => l.Key).ToList());
         public virtual Point3d GetFirstVertex(int leaderLineIndex) => Lines.TryGetValue(leaderLineIndex, out var l) && l.Pts.Count > 0 ? l.Pts[0] : throw new ArgumentOutOfRangeException(nameof(leaderLineIndex), "eInvalidIndex: no leader line " + leaderLineIndex);
+        public virtual int AddLeader() { var i = Leaders.Count == 0 ? 0 : Leaders.Max() + 1; Leaders.Add(i); return i; }
+        public virtual int AddLeaderLine(int leaderIndex) => AddLeaderLine(leaderIndex, new Point3d[0]);
+        public virtual void AddFirstVertex(int leaderLineIndex, Point3d point) => LineAt(leaderLineIndex).Pts.Insert(0, point);
+        public virtual void AddLastVertex(int leaderLineIndex, Point3d point) => LineAt(leaderLineIndex).Pts.Add(point);
+        LeaderLine LineAt(int i) => Lines.TryGetValue(i, out var l) ? l : throw new ArgumentOutOfRangeException(nameof(i), "eInvalidIndex: no leader line " + i);
+        public virtual MText MText { get => Text; set => Text = value; }
         /// <summary>Adds a leader line to a leader (created when new) and returns its index.</summary>
         internal int AddLeaderLine(int leader, IEnumerable<Point3d> pts)
         {
