@@ -117,12 +117,12 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute attr = (BrowsableAttribute)propt0.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute attr4 = (BrowsableAttribute)propt4.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute attr5 = (BrowsableAttribute)propt5.Attributes[typeof(BrowsableAttribute)];
-                // BrowsableAttribute has no public setter, so its private "browsable" field is
-                // overwritten through reflection. If GetField finds no such field it returns null,
-                // and the SetValue call below then throws a NullReferenceException.
-                System.Reflection.FieldInfo fld = attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo fld4 = attr4.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo fld5 = attr5.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                // BrowsableAttribute has no public setter, so its one private field (named
+                // "browsable" on .NET Framework, a backing field on Mono) is overwritten through
+                // reflection.
+                System.Reflection.FieldInfo fld = attr.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo fld4 = attr4.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo fld5 = attr5.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
                 fld.SetValue(attr, p_marker0);
                 fld4.SetValue(attr4, p_marker0);
                 fld5.SetValue(attr5, p_marker0);
