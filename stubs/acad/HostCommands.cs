@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Interop;
+using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows.OPM;
 
 namespace AcadHost
@@ -50,13 +51,8 @@ namespace AcadHost
             commands["ERASE"] = a => Command("ERASE", () => ForEach(a.Select(Id), OpenMode.ForWrite, (tr, e) => e.Erase()));
         }
 
-        /// <summary>Runs a host command between the document's CommandWillStart and CommandEnded.</summary>
-        private void Command(string name, Action body)
-        {
-            Document.OnCommandWillStart(name);
-            try { using (Document.LockDocument()) body(); }
-            finally { Document.OnCommandEnded(name); }
-        }
+        /// <summary>Runs a host command as a command (its events, the lock; an error is reported); the pickfirst set stays.</summary>
+        private void Command(string name, Action body) => InCommand(name, CommandFlags.UsePickSet | CommandFlags.Redraw, body);
 
         private void Edit(string name, string[] a, Func<List<string>, Matrix3d> matrix) => Command(name, () =>
         {

@@ -27,7 +27,6 @@ namespace Autodesk.AutoCAD.Colors
         public short ColorIndex => ColorMethod == ColorMethod.ByColor ? Aci.Nearest(rgb_) : aci;
         public ColorMethod ColorMethod { get; }
         public EntityColor EntityColor => rgb_;
-        internal bool IsByLayer => ColorMethod == ColorMethod.ByLayer;
         public static bool operator ==(Color a, Color b) => ReferenceEquals(a, b) || (a is object && b is object && a.ColorMethod == b.ColorMethod && a.ColorIndex == b.ColorIndex && a.rgb_.Equals(b.rgb_));
         public static bool operator !=(Color a, Color b) => !(a == b);
         public override bool Equals(object o) => o is Color c && this == c;

@@ -49,11 +49,12 @@ namespace Autodesk.AutoCAD.EditorInput
             if (!InLayout) throw new Runtime.Exception(ErrorStatus.NotInPaperspace, "the model tab is current");
             Application.SetSystemVariable("CVPORT", (short)1);
         }
-        /// <summary>Screen point of a world point in the given (current) viewport: one pixel a drawing unit, y downwards.</summary>
+        /// <summary>Screen point of a world point in the given (current) viewport: the view window spans the screen's pixels, y downwards.</summary>
         public System.Windows.Point PointToScreen(Point3d pt, int viewportNumber)
         {
             if (viewportNumber != Cvport) throw new Runtime.Exception(ErrorStatus.InvalidInput, "viewport " + viewportNumber + " is not current");
-            return new System.Windows.Point(pt.X, -pt.Y);
+            double px = Internal.DisplaySettings.ScreenPixels, s = px / Internal.DisplaySettings.ViewWidth; var c = Internal.DisplaySettings.ViewCenter;
+            return new System.Windows.Point(px / 2 + (pt.X - c.X) * s, px / 2 - (pt.Y - c.Y) * s);
         }
         public EditorUserInteraction StartUserInteraction(System.Windows.Forms.Control modalForm) => new EditorUserInteraction(modalForm);
 
@@ -387,20 +388,11 @@ namespace Autodesk.AutoCAD.EditorInput
         static bool Like(string s, string patterns)
             => patterns.Split(',').Any(p => Regex.IsMatch(s ?? "", "^" + Regex.Escape(p.Trim()).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase));
 
-        static readonly Dictionary<string, string> names = new Dictionary<string, string>
-        {
-            ["Polyline"] = "LWPOLYLINE", ["Polyline2d"] = "POLYLINE", ["Circle"] = "CIRCLE", ["Line"] = "LINE", ["Arc"] = "ARC",
-            ["DBText"] = "TEXT", ["MText"] = "MTEXT", ["BlockReference"] = "INSERT", ["Hatch"] = "HATCH", ["MLeader"] = "MULTILEADER",
-            ["DBPoint"] = "POINT", ["Table"] = "ACAD_TABLE", ["AttributeDefinition"] = "ATTDEF", ["AttributeReference"] = "ATTRIB",
-            ["AlignedDimension"] = "DIMENSION", ["RotatedDimension"] = "DIMENSION", ["Region"] = "REGION", ["Spline"] = "SPLINE",
-            ["Xline"] = "XLINE", ["Wipeout"] = "WIPEOUT", ["RasterImage"] = "IMAGE",
-        };
-
-        /// <summary>The DXF name of the nearest stand-in class of the entity's type.</summary>
+        /// <summary>The DXF name of the nearest concrete stand-in class of the entity's type.</summary>
         static string DxfName(Type t)
         {
             for (var x = t; x != null; x = x.BaseType)
-                if (x.Namespace == typeof(Entity).Namespace && names.TryGetValue(x.Name, out var n)) return n;
+                if (x.Namespace == typeof(Entity).Namespace && !x.IsAbstract) return RXClass.GetClass(x).DxfName;
             return t.Name.ToUpperInvariant();
         }
     }

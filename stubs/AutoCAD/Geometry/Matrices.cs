@@ -21,7 +21,6 @@ namespace Autodesk.AutoCAD.Geometry
     {
         readonly double[] m;
         internal Matrix3d(double[] rowMajor16) { m = rowMajor16; }
-        internal static Matrix3d Identity => new Matrix3d(null);
         internal double this[int row, int col] => m == null ? (row == col ? 1 : 0) : m[row * 4 + col];
         // Matrix whose columns are the axes and the origin: maps coordinates in that system to world.
         static Matrix3d FromAxes(Point3d o, Vector3d x, Vector3d y, Vector3d z) =>

@@ -15,14 +15,13 @@ namespace Autodesk.AutoCAD.Internal
 {
     public static class Utils
     {
-        /// <summary>Regenerates one entity: draws it again through its overrules; the lines are kept for the host.</summary>
+        /// <summary>Regenerates one entity: draws it again through its overrules; the host shows the lines as the last regen.</summary>
         public static void RegenEntity(ObjectId id)
         {
             if (id.IsNull || id.IsErased) return;
             using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction())
-                if (tr.GetObject(id, OpenMode.ForRead) is Entity e) LastRegen[id] = DrawRecorder.Record(e);
+                if (tr.GetObject(id, OpenMode.ForRead) is Entity e) Runtime.HostIO.LastRegen = DrawRecorder.Record(e);
         }
-        internal static readonly Dictionary<ObjectId, List<string>> LastRegen = new Dictionary<ObjectId, List<string>>();
 
         public static void FlushGraphics() => System.Windows.Forms.Application.DoEvents();
 
@@ -69,7 +68,6 @@ namespace Autodesk.AutoCAD.Internal
     /// <summary>The stand-in's display: a plan view window and the background colours, which the native accore library holds.</summary>
     internal static class DisplaySettings
     {
-        [DllImport("accore", EntryPoint = "standin_set_background")] static extern void SetBg(uint model, uint layout);
         [DllImport("accore", EntryPoint = "standin_get_background")] static extern uint GetBg(int layout);
         internal static Point3d ViewCenter = Point3d.Origin;
         internal static double ViewWidth = 1000, ScreenPixels = 1000;
@@ -78,8 +76,6 @@ namespace Autodesk.AutoCAD.Internal
             ViewCenter = new Point3d((min.X + max.X) / 2, (min.Y + max.Y) / 2, 0);
             ViewWidth = Math.Max(Math.Max(max.X - min.X, max.Y - min.Y), 1e-6);
         }
-        /// <summary>Sets the model and layout background colours (0x00BBGGRR).</summary>
-        internal static void SetBackground(uint model, uint layout) => SetBg(model, layout);
         internal static EntityColor Background(Database db)
         {
             uint c = GetBg(db != null && !db.TileMode ? 1 : 0);

@@ -13,7 +13,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             var clone = (DBObject)Clone();
             if (ownerObject is BlockTableRecord btr && clone is Entity e) btr.AppendEntity(e);
-            idMap?.Add(new IdPair(ObjectId, clone.ObjectId, true, isPrimary, true));
+            idMap?.Add(ObjectId, clone.ObjectId);
             return clone;
         }
     }

@@ -18,23 +18,15 @@ namespace Autodesk.AutoCAD.Runtime
             if (addAtLast) registry.Add(p); else registry.Insert(0, p);
         }
         public static void RemoveOverrule(RXClass targetClass, Overrule overrule) => registry.RemoveAll(p => Same(p.Key, targetClass) && p.Value == overrule);
-        public static bool HasOverrule(RXObject overruledSubject, RXClass overruleClass) =>
-            Chain<Overrule>(overruledSubject).Any(o => Applies(o.GetType(), overruleClass));
-
-        private string xdataApp; private ObjectId[] idFilter; private bool customFilter;
+        private string xdataApp;
         /// <summary>Only objects carrying xdata of this registered application are overruled.</summary>
         public virtual void SetXDataFilter(string regAppName) => xdataApp = regAppName;
-        /// <summary>Only the objects with these ids are overruled.</summary>
-        public virtual void SetIdFilter(ObjectId[] ids) => idFilter = ids;
-        /// <summary>IsApplicable decides for each object.</summary>
-        public virtual void SetCustomFilter() => customFilter = true;
-        public virtual bool IsApplicable(RXObject overruledSubject) => Accepts(overruledSubject, false);
 
-        private bool Accepts(RXObject o, bool custom)
+        private bool Accepts(RXObject o)
         {
-            if (xdataApp != null) { if (!(o is DBObject d)) return false; using (var rb = d.GetXDataForApplication(xdataApp)) if (rb == null) return false; }
-            if (idFilter != null && !(o is DBObject d2 && idFilter.Contains(d2.ObjectId))) return false;
-            return !custom || IsApplicable(o);
+            if (xdataApp == null) return true;
+            if (!(o is DBObject d)) return false;
+            using (var rb = d.GetXDataForApplication(xdataApp)) return rb != null;
         }
 
         private static bool Same(RXClass a, RXClass b) => a == b || (a != null && b != null && a.Name == b.Name);
@@ -43,7 +35,7 @@ namespace Autodesk.AutoCAD.Runtime
         /// <summary>The overrules of kind T that handle this object, in calling order.</summary>
         internal static List<Overrule> Chain<T>(RXObject subject) where T : Overrule =>
             !Overruling ? new List<Overrule>() : registry.Where(p => p.Value is T && Applies(subject.GetType(), p.Key)).Select(p => p.Value).Distinct()
-                .Where(o => o.Accepts(subject, o.customFilter)).ToList();
+                .Where(o => o.Accepts(subject)).ToList();
 
         private sealed class Frame { internal RXObject Subject; internal Type Kind; internal List<Overrule> Chain; internal int Index; }
         [ThreadStatic] private static List<Frame> frames;

@@ -32,9 +32,9 @@ namespace Autodesk.AutoCAD.Windows.OPM
         void GetCategoryName(int propcat, uint lcid, out string categoryName);
     }
     /// <summary>The palette's notification sink that properties are connected to.</summary>
-    public interface IDynamicPropertyNotify2 { void OnChanged(IDynamicProperty2 property); }
+    public interface IDynamicPropertyNotify2 { }
 
-    /// <summary>The properties registered for one RX class, one per GUID.</summary>
+    /// <summary>The properties registered for one RX class.</summary>
     public sealed class PropertyManager : IDynamicPropertyNotify2
     {
         internal PropertyManager(RXClass c) { Class = c; }
@@ -52,10 +52,6 @@ namespace Autodesk.AutoCAD.Windows.OPM
             var p = (IDynamicProperty2)property;
             if (props.Remove(p)) p.Disconnect();
         }
-        internal static Guid Guid(IDynamicProperty2 p) { p.GetGUID(out var g); return g; }
-        /// <summary>Properties whose values changed since the palette last read them.</summary>
-        internal readonly List<IDynamicProperty2> Changed = new List<IDynamicProperty2>();
-        public void OnChanged(IDynamicProperty2 property) => Changed.Add(property);
     }
 
     public static class xOPM

@@ -48,15 +48,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual bool IsNewObject => _db == null || _holds.Exists(h => h.Added);
         public virtual bool IsModified => _modified;
         public virtual bool IsUndoing => s_undoing;
-        /// <summary>Set by RecordGraphicsModified(true): the object's graphics need a redraw.</summary>
-        internal bool GraphicsModified => _graphicsModified;
         public virtual AnnotativeStates Annotative { get => _annotative; set { AssertWriteEnabled(); _annotative = value; } }
         public virtual ObjectId ExtensionDictionary => _extDict;
         public virtual bool HasFields => _extDict.Target is DBDictionary d && !d.IsErased && d.Contains("ACAD_FIELD");
 
         /// <summary>Throws unless the object is open for write; marks it modified. Mutators call it.</summary>
         protected internal void AssertWriteEnabled() { if (!IsWriteEnabled) throw DbError.Of("eNotOpenForWrite"); if (_db != null) _modified = true; }
-        protected internal void AssertReadEnabled() { if (!IsReadEnabled) throw DbError.Of("eNotOpenForRead"); }
 
         public virtual ResultBuffer XData
         {

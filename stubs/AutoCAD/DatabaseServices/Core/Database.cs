@@ -90,7 +90,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var holder = owner.Target?._holds.LastOrDefault()?.Tx ?? TransactionManager.TopTransaction;
             holder?.TrackAdded(o);
             Dbmod |= 1;
-            ObjectAppended?.Invoke(this, new ObjectEventArgs(o));
             return id;
         }
         /// <summary>Unappends o (undo of its creation): ObjectUnappended, then it leaves its owner and the registry.</summary>
@@ -102,12 +101,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _byHandle.Remove(o._handle); DBObject.Unregister(o._key);
             o._key = o._handle = 0; o._db = null; o.SetOwner(ObjectId.Null);
         }
-        internal IEnumerable<ObjectId> AllObjectIds => _byHandle.Values.ToList();
         internal void RaiseModified(DBObject o) { Dbmod |= 1; ObjectModified?.Invoke(this, new ObjectEventArgs(o)); }
         internal void RaiseErased(DBObject o, bool erased) { Dbmod |= 1; ObjectErased?.Invoke(this, new ObjectErasedEventArgs(o, erased)); }
         internal void RaiseVar(string name) => SystemVariableChanged?.Invoke(this, new ApplicationServices.SystemVariableChangedEventArgs(name));
 
-        public event ObjectEventHandler ObjectAppended;
         public event ObjectEventHandler ObjectModified;
         public event ObjectErasedEventHandler ObjectErased;
         public event ObjectEventHandler ObjectUnappended;
@@ -124,7 +121,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual ObjectId NamedObjectsDictionaryId => _nod;
         internal ObjectId ModelSpaceId => _modelSpace;
         internal ObjectId PaperSpaceId => _paperSpace;
-        internal ObjectId ContinuousId => ((SymbolTable)_linetypeTable.Target).Find("Continuous");
         public virtual ObjectId CurrentSpaceId => _tileMode ? _modelSpace : _paperSpace;
         public virtual ObjectId PaperSpaceVportId => _psVport;
         public virtual ObjectId Clayer { get => _clayer; set => SetId(ref _clayer, value, typeof(LayerTableRecord), "CLAYER"); }
@@ -239,11 +235,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 if (!match.IsMatch(n)) continue;
                 found = true;
                 if (table.Has(n)) { duplicate = true; continue; }
-                // Dashes after the alignment flag; complex elements [...] are left out.
-                var dashes = Regex.Replace(line.Substring(1), @"\[[^\]]*\]", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                    .Select(s => s.Trim()).Where(s => s.Length > 0).Select(s => double.Parse(s, CultureInfo.InvariantCulture));
                 var r = new LinetypeTableRecord { AsciiDescription = description };
-                r.SetDashes(dashes); r.SetName(n);
+                r.SetName(n);
                 table.Append(r);
             }
             if (!found) throw DbError.Of("eUndefinedLineType");

@@ -85,22 +85,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public struct IdPair
     {
-        internal IdPair(ObjectId key, ObjectId value, bool isCloned, bool isPrimary, bool isOwnerXlated) { Key = key; Value = value; IsCloned = isCloned; IsPrimary = isPrimary; IsOwnerXlated = isOwnerXlated; }
+        internal IdPair(ObjectId key, ObjectId value, bool isCloned) { Key = key; Value = value; IsCloned = isCloned; }
         public ObjectId Key { get; }
         public ObjectId Value { get; }
         public bool IsCloned { get; }
-        public bool IsPrimary { get; }
-        public bool IsOwnerXlated { get; }
     }
 
-    /// <summary>Source id -> clone id map filled by deep/wblock cloning (Assign).</summary>
+    /// <summary>Source id -> clone id map filled by deep/wblock cloning (Add).</summary>
     public class IdMapping : DisposableWrapper, IEnumerable
     {
         readonly Dictionary<ObjectId, IdPair> _map = new Dictionary<ObjectId, IdPair>();
         public IdMapping() { }
-        internal void Assign(IdPair pair) => _map[pair.Key] = pair;
-        internal void Add(IdPair pair) => Assign(pair);
-        internal void Add(ObjectId key, ObjectId value) => Assign(new IdPair(key, value, true, true, true));
+        internal void Add(IdPair pair) => _map[pair.Key] = pair;
+        internal void Add(ObjectId key, ObjectId value) => Add(new IdPair(key, value, true));
         public virtual IdPair Lookup(ObjectId key) => _map.TryGetValue(key, out var p) ? p : throw DbError.Of("eKeyNotFound");
         public virtual IEnumerator GetEnumerator() => _map.Values.GetEnumerator();
     }

@@ -101,41 +101,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         Color _color = Color.FromColorIndex(ColorMethod.ByAci, 7);
         LineWeight _lineWeight = (LineWeight)(-3);   // ByLineWeightDefault
-        bool _frozen, _locked, _off;
-        ObjectId _linetype;
+        bool _locked;
         public LayerTableRecord() { }
         public virtual Color Color { get => _color; set { AssertWriteEnabled(); _color = value; } }
         public virtual LineWeight LineWeight { get => _lineWeight; set { AssertWriteEnabled(); _lineWeight = value; } }
-        public virtual bool IsFrozen { get => _frozen; set { AssertWriteEnabled(); _frozen = value; } }
         public virtual bool IsLocked { get => _locked; set { AssertWriteEnabled(); _locked = value; } }
-        public virtual bool IsOff { get => _off; set { AssertWriteEnabled(); _off = value; } }
-        /// <summary>The layer's linetype; Continuous when none was set.</summary>
-        public virtual ObjectId LinetypeObjectId { get => _linetype.IsNull && Database != null ? Database.ContinuousId : _linetype; set { AssertWriteEnabled(); _linetype = value; } }
     }
 
     public class LinetypeTableRecord : SymbolTableRecord
     {
         string _description = "";
-        List<double> _dashes = new List<double>();
         public LinetypeTableRecord() { }
         public virtual string AsciiDescription { get => _description; set { AssertWriteEnabled(); _description = value ?? ""; } }
-        public virtual int NumDashes => _dashes.Count;
-        public virtual double DashLengthAt(int index) => _dashes[index];
-        public virtual double PatternLength => _dashes.Sum(Math.Abs);
-        internal void SetDashes(IEnumerable<double> dashes) { AssertWriteEnabled(); _dashes = dashes.ToList(); }
     }
 
     public class TextStyleTableRecord : SymbolTableRecord
     {
-        string _file = "", _bigFont = "";
-        double _size, _xScale = 1, _oblique;
+        string _file = "";
+        double _xScale = 1;
         FontDescriptor _font;
         public TextStyleTableRecord() { }
         public virtual string FileName { get => _file; set { AssertWriteEnabled(); _file = value ?? ""; } }
-        public virtual string BigFontFileName { get => _bigFont; set { AssertWriteEnabled(); _bigFont = value ?? ""; } }
-        public virtual double TextSize { get => _size; set { AssertWriteEnabled(); _size = value; } }
         public virtual double XScale { get => _xScale; set { AssertWriteEnabled(); _xScale = value; } }
-        public virtual double ObliquingAngle { get => _oblique; set { AssertWriteEnabled(); _oblique = value; } }
         public virtual FontDescriptor Font { get => _font; set { AssertWriteEnabled(); _font = value; } }
     }
 

@@ -116,7 +116,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal TransactionManager(Database db) { Database = db; }
         internal Database Database { get; }
         internal Transaction TopTransaction => _stack.Count == 0 ? null : _stack[_stack.Count - 1];
-        internal int NumberOfActiveTransactions => _stack.Count;
         internal void Pop() => _stack.RemoveAt(_stack.Count - 1);
         internal bool Contains(Transaction t) => _stack.Contains(t);
         public virtual Transaction StartTransaction() { var t = new Transaction(this); _stack.Add(t); return t; }

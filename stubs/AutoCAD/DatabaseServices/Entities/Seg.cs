@@ -8,22 +8,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     internal static class G
     {
-        internal const double Eps = 1e-9;
-        internal static double Dot(Vector3d a, Vector3d b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
-        internal static Vector3d Cross(Vector3d a, Vector3d b) => new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-        internal static Vector3d Unit(Vector3d v) { var l = v.Length; return l < 1e-300 ? v : v / l; }
-        internal static Vector3d V(Point3d p) => new Vector3d(p.X, p.Y, p.Z);
+        internal static double Dot(Vector3d a, Vector3d b) => a.DotProduct(b);
+        internal static Vector3d Cross(Vector3d a, Vector3d b) => a.CrossProduct(b);
+        internal static Vector3d Unit(Vector3d v) => v.GetNormal();
+        internal static Vector3d V(Point3d p) => p.GetAsVector();
         internal static Point3d P(Vector3d v) => new Point3d(v.X, v.Y, v.Z);
         internal static Point3d Mid(Point3d a, Point3d b) => new Point3d((a.X + b.X) / 2, (a.Y + b.Y) / 2, (a.Z + b.Z) / 2);
         /// <summary>Transforms a direction with the linear part of m.</summary>
-        internal static Vector3d TV(Matrix3d m, Vector3d v) => new Point3d(v.X, v.Y, v.Z).TransformBy(m) - new Point3d(0, 0, 0).TransformBy(m);
+        internal static Vector3d TV(Matrix3d m, Vector3d v) => v.TransformBy(m);
         /// <summary>The object coordinate system of a normal (arbitrary axis algorithm): x axis.</summary>
-        internal static Vector3d OcsX(Vector3d n)
-        {
-            n = Unit(n);
-            var a = Math.Abs(n.X) < 1.0 / 64 && Math.Abs(n.Y) < 1.0 / 64 ? Cross(new Vector3d(0, 1, 0), n) : Cross(new Vector3d(0, 0, 1), n);
-            return Unit(a);
-        }
+        internal static Vector3d OcsX(Vector3d n) => n.GetPerpendicularVector();
         internal static Vector3d OcsY(Vector3d n) => Unit(Cross(Unit(n), OcsX(n)));
         internal static Point3d FromOcs(Vector3d n, double x, double y, double z) => P(OcsX(n) * x + OcsY(n) * y + Unit(n) * z);
         internal static Point3d ToOcs(Vector3d n, Point3d p) { var v = V(p); return new Point3d(Dot(v, OcsX(n)), Dot(v, OcsY(n)), Dot(v, Unit(n))); }
@@ -102,14 +96,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             if (Math.Abs(t - 1) < 1e-9) t = 1;
             return t;
-        }
-        internal Seg Transformed(Matrix3d m)
-        {
-            if (!IsArc) return new Seg { A = A.TransformBy(m), B = B.TransformBy(m), PLen = PLen };
-            var c = C.TransformBy(m); var s = Start.TransformBy(m); var e = End.TransformBy(m);
-            var x = G.TV(m, X); var y = G.TV(m, Y); var n = G.Unit(G.Cross(x, y));
-            var r = (s - c).Length; var a0 = G.AngleIn(n, s - c);
-            return Arc(c, n, r, a0, Sw, PLen);
         }
         /// <summary>Sub-piece between local parameters t0 and t1.</summary>
         internal Seg Part(double t0, double t1) => IsArc ? Arc(C, N, R, A0 + Sw * t0, Sw * (t1 - t0), PLen * (t1 - t0)) : Line(At(t0), At(t1), PLen * (t1 - t0));

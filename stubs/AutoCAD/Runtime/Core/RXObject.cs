@@ -54,8 +54,6 @@ namespace Autodesk.AutoCAD.Runtime
         }
         /// <summary>DXF entity/object name; empty for abstract classes, which have none.</summary>
         public virtual string DxfName => ManagedType.IsAbstract || !IsDb ? "" : s_dxf.TryGetValue(ManagedType.Name, out var d) ? d : ManagedType.Name.EndsWith("Dimension") ? "DIMENSION" : ManagedType.Name.ToUpperInvariant();
-        public virtual RXClass MyParent => ManagedType.BaseType == null ? null : Of(ManagedType.BaseType);
-        public virtual bool IsDerivedFrom(RXClass other) => other != null && other.ManagedType.IsAssignableFrom(ManagedType);
         public override object Clone() => this;
         public override string ToString() => Name;
     }
