@@ -8,6 +8,5 @@ static int slot(void *db) { for (int i = 0; i < count; i++) if (dbs[i] == db) re
 static int set_dbmod(void *db, int v) { int i = db ? slot(db) : -1; if (i < 0) return 3; mods[i] = v; return 0; }
 int acdbSetDbmod_x86(void *db, int v) { return set_dbmod(db, v); }
 int acdbSetDbmod_x64(void *db, int v) { return set_dbmod(db, v); }
-/* The stand-in database reads its DBMOD here and adds bits when it changes. */
+/* The stand-in database reads its DBMOD here (and sets it through acdbSetDbmod). */
 int standin_get_dbmod(void *db) { int i = db ? slot(db) : -1; return i < 0 ? 0 : mods[i]; }
-int standin_or_dbmod(void *db, int bits) { int i = db ? slot(db) : -1; if (i < 0) return 0; return mods[i] |= bits; }

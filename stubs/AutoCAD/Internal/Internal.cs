@@ -87,14 +87,11 @@ namespace Autodesk.AutoCAD.Internal
     internal static class NativeDbmod
     {
         [DllImport("acdb24", EntryPoint = "standin_get_dbmod")] static extern int GetMod(IntPtr db);
-        [DllImport("acdb24", EntryPoint = "standin_or_dbmod")] static extern int OrMod(IntPtr db, int bits);
         [DllImport("acdb24", EntryPoint = "acdbSetDbmod_x64")] static extern int SetMod(IntPtr db, int value);
         /// <summary>Sets the database's DBMOD flags.</summary>
         internal static void Set(Database db, int value) => SetMod(db.UnmanagedObject, value);
         /// <summary>The database's DBMOD flags.</summary>
         internal static int Get(Database db) => GetMod(db.UnmanagedObject);
-        /// <summary>Marks the database as modified with the given DBMOD bits (1 = database changed); returns the new value.</summary>
-        internal static int Mark(Database db, int bits) => OrMod(db.UnmanagedObject, bits);
     }
 
     /// <summary>Text description of an object's own geometry (for LIST and for a primitive drawn as itself).</summary>
