@@ -45,7 +45,8 @@ namespace AcadHost
                 var set = new DBObjectCollection(); e.Explode(set);
                 var owner = (BlockTableRecord)tr.GetObject(e.BlockId, OpenMode.ForWrite);
                 foreach (Entity part in set) { owner.AppendEntity(part); tr.AddNewlyCreatedDBObject(part, true); Out.WriteLine("Exploded " + H(e.ObjectId) + " -> " + H(part.ObjectId) + " " + part.GetType().Name); }
-                e.Erase();
+                // The plug-in's explode may already have erased the original.
+                if (!e.IsErased) e.Erase();
             }));
             commands["ERASE"] = a => Command("ERASE", () => ForEach(a.Select(Id), OpenMode.ForWrite, (tr, e) => e.Erase()));
         }

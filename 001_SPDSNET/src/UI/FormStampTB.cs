@@ -52,6 +52,7 @@ namespace SPDS.NET.UI
             ResumeLayout(false);
             PerformLayout();
 
+            Name = GetType().Name;
             Text = name;
             button_ok.Text = MainClass.lang.Common.OK;
             button_cancel.Text = MainClass.lang.Common.Cancel;

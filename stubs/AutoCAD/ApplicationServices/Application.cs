@@ -130,6 +130,12 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             string name = eq < 0 ? cmd.Trim() : cmd.Substring(0, eq).Trim(), value = eq < 0 ? null : cmd.Substring(eq + 1);
             var found = form.Controls.Find(name, true);
             if (found.Length == 0) found = All(form).Where(x => x is IButtonControl && x.Text.Replace("&", "").Equals(name, StringComparison.OrdinalIgnoreCase)).ToArray();
+            // An unnamed box (as in the file dialogs) is found by its caption: the label with that text (':' ignored) on its left.
+            var caption = found.Length == 0 && value != null ? All(form).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':').Trim().Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
+            if (caption != null) found = caption.Parent.Controls.Cast<Control>().Where(x => !(x is Label) && x.Left > caption.Left && Math.Abs(x.Top - caption.Top) < x.Height).OrderBy(x => x.Left).Take(1).ToArray();
+            // A tool-strip or menu item is no control: it is found by its name among the form's strips and clicked.
+            var item = found.Length == 0 && value == null ? All(form).OfType<ToolStrip>().SelectMany(t => Items(t.Items)).FirstOrDefault(x => x.Name == name) : null;
+            if (item != null) { item.PerformClick(); return; }
             if (found.Length == 0) throw new ArgumentException("no control named " + name + " in " + form.Name);
             var c = found[0];
             if (value == null)
@@ -156,10 +162,19 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                     int j = Find(lb.Items, lb.GetItemText, value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
+                // "@grid=row,column" clicks that cell, as a user's click raises CellClick.
+                case DataGridView g:
+                    var rc = value.Split(',').Select(x => int.Parse(x.Trim(), CultureInfo.InvariantCulture)).ToArray();
+                    g.CurrentCell = g.Rows[rc[0]].Cells[rc[1]];
+                    typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(rc[1], rc[0]) });
+                    break;
+                case TreeView tv: tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
                 default: c.Text = value; break;
             }
         }
 
+        static IEnumerable<ToolStripItem> Items(ToolStripItemCollection c) => c.Cast<ToolStripItem>().SelectMany(x => (x is ToolStripDropDownItem d ? Items(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()).Prepend(x));
+        static IEnumerable<TreeNode> Nodes(TreeNodeCollection c) => c.Cast<TreeNode>().SelectMany(x => Nodes(x.Nodes).Prepend(x));
         static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
 
         static int Find(System.Collections.IList items, Func<object, string> text, string value)
