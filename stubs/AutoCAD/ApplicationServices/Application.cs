@@ -108,7 +108,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 HostIO.Out.WriteLine(next);
                 try { Act(form, next.Substring(1)); }
                 catch (System.Exception ex) { HostIO.Out.WriteLine("  " + (ex.InnerException ?? ex).Message); }
-                if (Open(form)) form.BeginInvoke((Action)(() => Drive(form)));
+                // The next line waits for the form's idle time, as a user's next click does (Idle handlers update the form).
+                EventHandler idle = null;
+                idle = (s, e) => { System.Windows.Forms.Application.Idle -= idle; if (Open(form)) form.BeginInvoke((Action)(() => Drive(form))); };
+                if (Open(form)) System.Windows.Forms.Application.Idle += idle;
                 return;
             }
             if (next != null && next.Trim().Equals("ESC", StringComparison.OrdinalIgnoreCase))
@@ -133,8 +136,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             // An unnamed box (as in the file dialogs) is found by its caption: the label with that text (':' ignored) on its left.
             var caption = found.Length == 0 && value != null ? All(form).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':').Trim().Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
             if (caption != null) found = caption.Parent.Controls.Cast<Control>().Where(x => !(x is Label) && x.Left > caption.Left && Math.Abs(x.Top - caption.Top) < x.Height).OrderBy(x => x.Left).Take(1).ToArray();
-            // A tool-strip or menu item is no control: it is found by its name among the form's strips and clicked.
-            var item = found.Length == 0 && value == null ? All(form).OfType<ToolStrip>().SelectMany(t => Items(t.Items)).FirstOrDefault(x => x.Name == name) : null;
+            // A tool strip button is an item of its strip, not a control.
+            var item = found.Length == 0 && value == null ? All(form).OfType<ToolStrip>().SelectMany(t => t.Items.Find(name, true)).FirstOrDefault() : null;
             if (item != null) { item.PerformClick(); return; }
             if (found.Length == 0) throw new ArgumentException("no control named " + name + " in " + form.Name);
             var c = found[0];
@@ -153,29 +156,40 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 case NumericUpDown nu: nu.Value = decimal.Parse(value, CultureInfo.InvariantCulture); break;
                 case TrackBar tb: tb.Value = int.Parse(value, CultureInfo.InvariantCulture); break;
                 case ComboBox co:
-                    int i = Find(co.Items, co.GetItemText, value);
+                    int i = Find(co.Items, x => ItemText(co, x), value);
                     if (i >= 0) co.SelectedIndex = i;
                     else if (co.DropDownStyle != ComboBoxStyle.DropDownList) co.Text = value;
                     else throw new ArgumentException("no item " + value + " in " + name);
                     break;
                 case ListBox lb:
-                    int j = Find(lb.Items, lb.GetItemText, value);
+                    int j = Find(lb.Items, x => ItemText(lb, x), value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
-                // "@grid=row,column" clicks that cell, as a user's click raises CellClick.
+                // "row,column" alone clicks that cell, as a user's click raises CellClick.
+                case DataGridView g when value.IndexOf('=') < 0:
+                    var cell = value.Split(',').Select(x => int.Parse(x.Trim(), CultureInfo.InvariantCulture)).ToArray();
+                    g.CurrentCell = g.Rows[cell[0]].Cells[cell[1]];
+                    typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(cell[1], cell[0]) }); break;
                 case DataGridView g:
-                    var rc = value.Split(',').Select(x => int.Parse(x.Trim(), CultureInfo.InvariantCulture)).ToArray();
-                    g.CurrentCell = g.Rows[rc[0]].Cells[rc[1]];
-                    typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(rc[1], rc[0]) });
-                    break;
-                case TreeView tv: tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
+                    // "row,column=text": the cell of that row in the column with that Name (or index).
+                    int k = value.IndexOf('='); var rc = value.Substring(0, k).Split(','); var row = g.Rows[int.Parse(rc[0], CultureInfo.InvariantCulture)];
+                    (int.TryParse(rc[1], out int ci) ? row.Cells[ci] : row.Cells[rc[1].Trim()]).Value = value.Substring(k + 1); break;
+                case TreeView tv:
+                    tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.FullPath == value || n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
                 default: c.Text = value; break;
             }
         }
 
-        static IEnumerable<ToolStripItem> Items(ToolStripItemCollection c) => c.Cast<ToolStripItem>().SelectMany(x => (x is ToolStripDropDownItem d ? Items(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()).Prepend(x));
-        static IEnumerable<TreeNode> Nodes(TreeNodeCollection c) => c.Cast<TreeNode>().SelectMany(x => Nodes(x.Nodes).Prepend(x));
+        static IEnumerable<TreeNode> Nodes(TreeNodeCollection ns) => ns.Cast<TreeNode>().SelectMany(n => Nodes(n.Nodes).Prepend(n));
+
         static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
+
+        /// <summary>An item's text as the list shows it; Mono reads DisplayMember through the first item's type, so items of other types are read through their own.</summary>
+        static string ItemText(ListControl c, object item)
+        {
+            try { return c.GetItemText(item); }
+            catch (TargetInvocationException) { return Convert.ToString(System.ComponentModel.TypeDescriptor.GetProperties(item).Find(c.DisplayMember, true)?.GetValue(item), CultureInfo.CurrentCulture); }
+        }
 
         static int Find(System.Collections.IList items, Func<object, string> text, string value)
         {
