@@ -90,7 +90,7 @@ namespace SPDS.NET.Tests
         {
             // An MLeader gets its leader lines only from a drawing file here, so the old axis is copied in from one.
             var file = Path.GetTempFileName();
-            File.WriteAllLines(file, new[] { "SPDS-DRAWING 1", "BLOCK *Model_Space",
+            File.WriteAllLines(file, new[] { "STANDIN-DRAWING 1", "BLOCK *Model_Space",
                 "ENT MLeader lines=0;1 line0.leader=0 line0=0;-200;0;5;-200;0 line1.leader=0 line1=0;-100;0;5;-100;0 leaders=0" });
             var db = TestHost.Host.Document.Database;
             var before = TestHost.ModelSpace();

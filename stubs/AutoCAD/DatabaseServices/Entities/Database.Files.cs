@@ -1,6 +1,6 @@
 // Stand-in for AutoCAD's database entities: the drawing files of the stand-in (ReadDwgFile, SaveAs,
 // CloseInput, WblockCloneObjects). A drawing is plain text, one line per object:
-//   SPDS-DRAWING 1
+//   STANDIN-DRAWING 1
 //   BLOCK <name>                      a block table record; the entities below belong to it
 //   ENT <Type> key=value ...          an entity with its properties (values escaped: %20 blank, %3D =, %3B ;)
 //   XDATA code:kind:value ...         xdata of the object above (kind s string, d double, h short, i int, l long, p point)
@@ -18,7 +18,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public partial class Database
     {
-        const string Magic = "SPDS-DRAWING 1";
+        const string Magic = "STANDIN-DRAWING 1";
         const string OwnerMark = "\u0001owner";
         string inputFile;
 
