@@ -57,9 +57,10 @@ namespace SPDS.NET
         }
         /// <summary>
         /// Side of the line (start → end) on which the point lies; a point on the line counts as right.
+        /// Right is the counter-clockwise side, as GetNormal turns the right normal (+90°) and the builders read it.
         /// </summary>
         public static OrientationSideEnum GetSide(this Point3d pt, Line line) =>
-            (line.EndPoint - line.StartPoint).CrossProduct(pt - line.StartPoint).Z > 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
+            (line.EndPoint - line.StartPoint).CrossProduct(pt - line.StartPoint).Z < 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
         /// <summary>
         /// Side of the polyline, taken at the segment nearest to the point, in the polyline's direction.
         /// </summary>
@@ -69,7 +70,7 @@ namespace SPDS.NET
             int last = pline.Closed ? pline.NumberOfVertices - 1 : pline.NumberOfVertices - 2;
             int i = Math.Max(0, Math.Min(last, (int)Math.Floor(pline.GetParameterAtPoint(cp))));
             Vector3d dir = pline.GetSegmentType(i) == SegmentType.Arc ? pline.GetArcSegmentAt(i).GetTangent(cp).Direction : pline.GetLineSegmentAt(i).Direction;
-            return dir.CrossProduct(pt - cp).Z > 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
+            return dir.CrossProduct(pt - cp).Z < 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
         }
         public static bool IsPointOnPline(Polyline pline, Point3d pt) => pline.GetClosestPointTo(pt, false).DistanceTo(pt) < ConstantClass.Approx;
         public static Point3d GetClosestPointTo(Curve curve, Point3d pt, bool extend) => curve.GetClosestPointTo(pt, extend);

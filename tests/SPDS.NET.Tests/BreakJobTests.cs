@@ -24,7 +24,7 @@ namespace SPDS.NET.Tests
             Assert.Contains("(100,-500,0) (103,-500,0)", TestHost.Run("LIST"));
         }
 
-        // The width point lies 10 above the break line.
+        // The width point lies 10 above the break line; a form with both lines draws the second line there.
         [Theory]
         [InlineData("SPDSNET_BreakLF_Create", BreakTypeEnum.Linear, BreakLinesEnum.First, -600)]
         [InlineData("SPDSNET_BreakLB_Create", BreakTypeEnum.Linear, BreakLinesEnum.Both, -700)]
@@ -35,6 +35,7 @@ namespace SPDS.NET.Tests
         {
             var b = Run(command, $"0,{y}", $"100,{y}", $"100,{y + 10}");
             Assert.Equal((type, lines, 10.0), (b.FormType, b.FormLine, b.HatchHeight));
+            if (lines == BreakLinesEnum.Both) Assert.Contains($"(0,{y + 10},0)", TestHost.Run("LIST"));
         }
     }
 }

@@ -59,7 +59,7 @@ namespace SPDS.NET.Tests
         {
             var a = Add(Bolt(0, 0, 10), Bolt(20, 0, 10));
             var (w, pts) = Weld("SPDSNET_WeldAssembly1_Create", a[0], a[1], "10,10");
-            Assert.Equal((WeldAssemblyTypeEnum.LapBoltBolt, true, false), (w.WeldType, w.LeftSide, w.RightSide));
+            Assert.Equal((WeldAssemblyTypeEnum.LapBoltBolt, false, true), (w.WeldType, w.LeftSide, w.RightSide));
             Assert.True(Has(pts, 10, 0));
         }
 

@@ -7,25 +7,26 @@ namespace SPDS.NET.Tests
 {
     public class SupportRulesTests
     {
-        // Sides are taken in the direction of the line or of the polyline's nearest segment;
-        // builders and jigs place marks, hatches and welds by them.
+        // Sides are taken in the direction of the line or of the polyline's nearest segment, the
+        // right one counter-clockwise (as GetNormal turns the right normal); builders and jigs
+        // place marks, hatches and welds by them.
         [Fact]
         public void SideMidpointAndPointOnPolyline()
         {
             using (var line = new Line(new Point3d(0, 0, 0), new Point3d(10, 0, 0)))
             using (var pl = new Polyline())
             {
-                Assert.Equal(OrientationSideEnum.Left, SupportClass.GetSide(new Point3d(5, 1, 0), line));
-                Assert.Equal(OrientationSideEnum.Rigth, SupportClass.GetSide(new Point3d(5, -1, 0), line));
+                Assert.Equal(OrientationSideEnum.Rigth, SupportClass.GetSide(new Point3d(5, 1, 0), line));
+                Assert.Equal(OrientationSideEnum.Left, SupportClass.GetSide(new Point3d(5, -1, 0), line));
                 Assert.Equal(new Point3d(5, 0, 0), SupportClass.GetMidPoint3D(line));
                 Assert.Equal(new Point2d(5, 0), SupportClass.GetMidPoint2D(line));
 
                 pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
                 pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
                 pl.AddVertexAt(2, new Point2d(10, 10), 0, 0, 0);
-                // Beside the second segment (going up), x > 10 is its right side.
-                Assert.Equal(OrientationSideEnum.Rigth, new Point3d(12, 5, 0).GetSide(pl));
-                Assert.Equal(OrientationSideEnum.Left, new Point3d(8, 5, 0).GetSide(pl));
+                // Beside the second segment (going up), x < 10 is its right side.
+                Assert.Equal(OrientationSideEnum.Left, new Point3d(12, 5, 0).GetSide(pl));
+                Assert.Equal(OrientationSideEnum.Rigth, new Point3d(8, 5, 0).GetSide(pl));
                 Assert.True(SupportClass.IsPointOnPline(pl, new Point3d(10, 4, 0)));
                 Assert.False(SupportClass.IsPointOnPline(pl, new Point3d(9, 4, 0)));
             }

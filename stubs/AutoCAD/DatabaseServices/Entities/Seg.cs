@@ -175,8 +175,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (d < 1e-12 || d > p.R + q.R + 1e-9 || d < Math.Abs(p.R - q.R) - 1e-9) yield break;
             var a = (p.R * p.R - q.R * q.R + d * d) / (2 * d); var h2 = p.R * p.R - a * a; var h = h2 > 0 ? Math.Sqrt(h2) : 0;
             var u = v / d; var m = p.C + u * a; var perp = G.Unit(G.Cross(p.N, u));
-            yield return m + perp * h;
-            if (h > 1e-12) yield return m - perp * h;
+            // The crossing clockwise of the line of centres comes first (the bolt lap outline starts on the left lobe there).
+            yield return m - perp * h;
+            if (h > 1e-12) yield return m + perp * h;
         }
         /// <summary>Points that bound the piece (ends and the arc's axis extremes).</summary>
         internal IEnumerable<Point3d> Bounds()
