@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Interop;
+using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows.OPM;
 
 namespace AcadHost
@@ -18,7 +19,7 @@ namespace AcadHost
         partial void AddHostCommands(IDictionary<string, Action<string[]>> commands)
         {
             commands["LIST"] = a => Command("LIST", () => ForEach(a.Length == 0 ? AllIds() : a.Select(Id), OpenMode.ForRead, (tr, e) => List(e)));
-            commands["PROPERTIES"] = a => Command("PROPERTIES", () => Properties(Id(Arg(a, 0, "Select object: ")), a.Skip(1).FirstOrDefault()));
+            commands["PROPERTIES"] = a => Command("PROPERTIES", () => Properties(Id(Arg(a, 0, "Select object: ")), a.Length > 1 ? string.Join(" ", a.Skip(1)) : null));
             commands["GRIPS"] = a => Command("GRIPS", () => ForEach(new[] { Id(Arg(a, 0, "Select object: ")) }, OpenMode.ForRead, (tr, e) =>
             {
                 var grips = Grips(e);
@@ -45,18 +46,14 @@ namespace AcadHost
                 var set = new DBObjectCollection(); e.Explode(set);
                 var owner = (BlockTableRecord)tr.GetObject(e.BlockId, OpenMode.ForWrite);
                 foreach (Entity part in set) { owner.AppendEntity(part); tr.AddNewlyCreatedDBObject(part, true); Out.WriteLine("Exploded " + H(e.ObjectId) + " -> " + H(part.ObjectId) + " " + part.GetType().Name); }
-                e.Erase();
+                // The plug-in's explode may already have erased the original.
+                if (!e.IsErased) e.Erase();
             }));
             commands["ERASE"] = a => Command("ERASE", () => ForEach(a.Select(Id), OpenMode.ForWrite, (tr, e) => e.Erase()));
         }
 
-        /// <summary>Runs a host command between the document's CommandWillStart and CommandEnded.</summary>
-        private void Command(string name, Action body)
-        {
-            Document.OnCommandWillStart(name);
-            try { using (Document.LockDocument()) body(); }
-            finally { Document.OnCommandEnded(name); }
-        }
+        /// <summary>Runs a host command as a command (its events, the lock; an error is reported); the pickfirst set stays.</summary>
+        private void Command(string name, Action body) => InCommand(name, CommandFlags.UsePickSet | CommandFlags.Redraw, body);
 
         private void Edit(string name, string[] a, Func<List<string>, Matrix3d> matrix) => Command(name, () =>
         {

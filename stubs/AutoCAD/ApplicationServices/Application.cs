@@ -133,6 +133,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             string name = eq < 0 ? cmd.Trim() : cmd.Substring(0, eq).Trim(), value = eq < 0 ? null : cmd.Substring(eq + 1);
             var found = form.Controls.Find(name, true);
             if (found.Length == 0) found = All(form).Where(x => x is IButtonControl && x.Text.Replace("&", "").Equals(name, StringComparison.OrdinalIgnoreCase)).ToArray();
+            // An unnamed box (as in the file dialogs) is found by its caption: the label with that text (':' ignored) on its left.
+            var caption = found.Length == 0 && value != null ? All(form).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':').Trim().Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
+            if (caption != null) found = caption.Parent.Controls.Cast<Control>().Where(x => !(x is Label) && x.Left > caption.Left && Math.Abs(x.Top - caption.Top) < x.Height).OrderBy(x => x.Left).Take(1).ToArray();
             // A tool strip button is an item of its strip, not a control.
             var item = found.Length == 0 && value == null ? All(form).OfType<ToolStrip>().SelectMany(t => t.Items.Find(name, true)).FirstOrDefault() : null;
             if (item != null) { item.PerformClick(); return; }
@@ -162,12 +165,17 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                     int j = Find(lb.Items, x => ItemText(lb, x), value);
                     if (j < 0) throw new ArgumentException("no item " + value + " in " + name);
                     lb.SelectedIndex = j; break;
+                // "row,column" alone clicks that cell, as a user's click raises CellClick.
+                case DataGridView g when value.IndexOf('=') < 0:
+                    var cell = value.Split(',').Select(x => int.Parse(x.Trim(), CultureInfo.InvariantCulture)).ToArray();
+                    g.CurrentCell = g.Rows[cell[0]].Cells[cell[1]];
+                    typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(cell[1], cell[0]) }); break;
                 case DataGridView g:
                     // "row,column=text": the cell of that row in the column with that Name (or index).
                     int k = value.IndexOf('='); var rc = value.Substring(0, k).Split(','); var row = g.Rows[int.Parse(rc[0], CultureInfo.InvariantCulture)];
                     (int.TryParse(rc[1], out int ci) ? row.Cells[ci] : row.Cells[rc[1].Trim()]).Value = value.Substring(k + 1); break;
                 case TreeView tv:
-                    tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.FullPath == value || n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
+                    tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.Name == value || n.FullPath == value || n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
                 default: c.Text = value; break;
             }
         }
