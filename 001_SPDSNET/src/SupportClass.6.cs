@@ -20,7 +20,6 @@ namespace SPDS.NET
         public static Point2d Point3DTo2D(this Point3d p) => new Point2d(p.X, p.Y);
         public static Point2d Point3dTo2d(this Point3d p) => new Point2d(p.X, p.Y);
         public static Point3d Point2DTo3D(this Point2d p) => new Point3d(p.X, p.Y, 0.0);
-        public static Point3d Point2dTo3d(this Point2d p) => new Point3d(p.X, p.Y, 0.0);
         /// <summary>
         /// A missing point gives the origin.
         /// </summary>
@@ -66,11 +65,15 @@ namespace SPDS.NET
         public static OrientationSideEnum GetSide(this Point3d pt, Polyline pline)
         {
             Point3d cp = pline.GetClosestPointTo(pt, false);
-            int last = pline.Closed ? pline.NumberOfVertices - 1 : pline.NumberOfVertices - 2;
-            int i = Math.Max(0, Math.Min(last, (int)Math.Floor(pline.GetParameterAtPoint(cp))));
+            int i = SegmentAt(pline, cp);
             Vector3d dir = pline.GetSegmentType(i) == SegmentType.Arc ? pline.GetArcSegmentAt(i).GetTangent(cp).Direction : pline.GetLineSegmentAt(i).Direction;
             return dir.CrossProduct(pt - cp).Z > 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
         }
+        /// <summary>
+        /// Index of the polyline segment that holds the point cp lying on it.
+        /// </summary>
+        private static int SegmentAt(Polyline pl, Point3d cp) =>
+            Math.Max(0, Math.Min(pl.Closed ? pl.NumberOfVertices - 1 : pl.NumberOfVertices - 2, (int)Math.Floor(pl.GetParameterAtPoint(cp))));
         public static bool IsPointOnPline(Polyline pline, Point3d pt) => pline.GetClosestPointTo(pt, false).DistanceTo(pt) < ConstantClass.Approx;
         public static Point3d GetClosestPointTo(Curve curve, Point3d pt, bool extend) => curve.GetClosestPointTo(pt, extend);
         /// <summary>
@@ -80,9 +83,7 @@ namespace SPDS.NET
         {
             if (ent is Line l) return new Line(l.StartPoint, l.EndPoint);
             if (!(ent is Polyline pl) || pl.NumberOfVertices < 2) return null;
-            Point3d cp = pl.GetClosestPointTo(pick, false);
-            int last = pl.Closed ? pl.NumberOfVertices - 1 : pl.NumberOfVertices - 2;
-            int i = Math.Max(0, Math.Min(last, (int)Math.Floor(pl.GetParameterAtPoint(cp))));
+            int i = SegmentAt(pl, pl.GetClosestPointTo(pick, false));
             if (pl.GetSegmentType(i) != SegmentType.Line) return null;
             LineSegment3d seg = pl.GetLineSegmentAt(i);
             return new Line(seg.StartPoint, seg.EndPoint);
@@ -183,7 +184,7 @@ namespace SPDS.NET
         private static Database ActiveDb => Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Database ?? HostApplicationServices.WorkingDatabase;
 
         /// <summary>
-        /// Name → id of every record of a symbol table, in table order.
+        /// Name → id of every record of a symbol table (erased ones left out), in table order.
         /// </summary>
         private static List<KeyValuePair<string, ObjectId>> GetRecords(Database db, ObjectId tableId)
         {
@@ -193,7 +194,10 @@ namespace SPDS.NET
             {
                 var table = (SymbolTable)tr.GetObject(tableId, OpenMode.ForRead);
                 foreach (ObjectId id in table)
-                    list.Add(new KeyValuePair<string, ObjectId>(((SymbolTableRecord)tr.GetObject(id, OpenMode.ForRead)).Name, id));
+                {
+                    var rec = (SymbolTableRecord)tr.GetObject(id, OpenMode.ForRead);
+                    if (!rec.IsErased) list.Add(new KeyValuePair<string, ObjectId>(rec.Name, id));
+                }
                 tr.Commit();
             }
             return list;

@@ -1,4 +1,3 @@
-using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using System;
@@ -8,7 +7,6 @@ using System.Drawing.Design;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SPDS.NET
 {
@@ -40,43 +38,22 @@ namespace SPDS.NET
   /// </summary>
   abstract class SymbolTableNameConverter : StringListConverter
   {
-    protected abstract ObjectId GetTableId(Database db);
-
     public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
     {
       if (value is string)
         return value;
       return base.ConvertFrom(context, culture, value);
     }
-
-    public override List<string> GetStringList(ITypeDescriptorContext context)
-    {
-      var names = new List<string>();
-      var doc = Application.DocumentManager.MdiActiveDocument;
-      if (doc == null)
-        return names;
-      using (var tr = doc.Database.TransactionManager.StartOpenCloseTransaction())
-      {
-        var table = (SymbolTable)tr.GetObject(GetTableId(doc.Database), OpenMode.ForRead);
-        foreach (ObjectId id in table)
-        {
-          var rec = (SymbolTableRecord)tr.GetObject(id, OpenMode.ForRead);
-          if (!rec.IsErased) names.Add(rec.Name);
-        }
-        tr.Commit();
-      }
-      return names;
-    }
   }
 
   class TextStyleNameConverter : SymbolTableNameConverter
   {
-    protected override ObjectId GetTableId(Database db) => db.TextStyleTableId;
+    public override List<string> GetStringList(ITypeDescriptorContext context) => SupportClass.GetActiveDocumentTextStyles();
   }
 
   class LayerNameConverter : SymbolTableNameConverter
   {
-    protected override ObjectId GetTableId(Database db) => db.LayerTableId;
+    public override List<string> GetStringList(ITypeDescriptorContext context) => SupportClass.GetActiveDocumentLayers(false);
   }
 
   /// <summary>

@@ -66,33 +66,20 @@ namespace SPDS.NET
         internal static string XDataKeyAxisArcGrid => XDataKey[typeof(AxisArcGridClass)];
         internal static string XDataKeyAxisLineGrid => XDataKey[typeof(AxisLineGridClass)];
         internal static string XDataKeyPosLeader => XDataKey[typeof(PositionalLeaderClass)];
-        internal static string XDataKeyCrestedLeader => XDataKey[typeof(CrestedLeaderClass)];
         internal static string XDataKeyNodalLeader => XDataKey[typeof(NodalLeaderClass)];
-        internal static string XDataKeyConstrLine => XDataKey[typeof(ConstructionMarkLineClass)];
         internal static string XDataKeyMTLeader => XDataKey[typeof(MultiTextLeaderClass)];
         internal static string XDataKeyEndMarker => XDataKey[typeof(EndMarkerClass)];
-        internal static string XDataKeyNodeMark => XDataKey[typeof(NodeMarkClass)];
         internal static string XDataKeyDipKey => XDataKey[typeof(DipKeyClass)];
         internal static string XDataKeyLevelPlanMark => XDataKey[typeof(LevelPlanMarkerClass)];
-        internal static string XDataKeyChainLeader => XDataKey[typeof(ChainLeaderClass)];
-        internal static string XDataKeyPosMark => XDataKey[typeof(PositionalMarkClass)];
         internal static string XDataKeyAreaMarker => XDataKey[typeof(AreaMarkerClass)];
         internal static string XDataKeyFragment => XDataKey[typeof(FragmentMarkClass)];
         internal static string XDataKeyHoleFilling => XDataKey[typeof(HoleFillingClass)];
         internal static string XDataKeyLevelMark => XDataKey[typeof(LevelMarkClass)];
         internal static string XDataKeyNodalSecantLeader => XDataKey[typeof(NodalSecantLeaderClass)];
-        internal static string XDataKeySection => XDataKey[typeof(SectionClass)];
-        internal static string XDataKeyRevisionMark => XDataKey[typeof(RevisionMarkClass)];
-        internal static string XDataKeyAllocationRange => XDataKey[typeof(AllocationRangeClass)];
         internal static string XDataKeyFormat => XDataKey[typeof(FormatClass)];
-        internal static string XDataKeyBoundingForm => XDataKey[typeof(BoundingFormClass)];
-        internal static string XDataKeyViewLabel => XDataKey[typeof(ViewLabelClass)];
-        internal static string XDataKeyView => XDataKey[typeof(ViewClass)];
         internal static string XDataKeyWeldLeg => XDataKey[typeof(WeldLegClass)];
         internal static string XDataKeyWeldJoint => XDataKey[typeof(WeldJointClass)];
-        internal static string XDataKeyBreak => XDataKey[typeof(BreakClass)];
         internal static string XDataKeyWeldAssembly => XDataKey[typeof(WeldAssemblyClass)];
-        internal static string XDataKeyDeadJoint => XDataKey[typeof(DeadJointClass)];
 
         /// <summary>
         /// Keys of the xdata records by entity type
