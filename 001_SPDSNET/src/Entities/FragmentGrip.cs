@@ -15,6 +15,19 @@ public class FragmentGrip : GripData
         GripPoint = point;
         PointType = type;
     }
+
+    /// <summary>
+    /// Fills the outline, then draws its border.
+    /// </summary>
+    protected static bool DrawFilled(Autodesk.AutoCAD.GraphicsInterface.ViewportDraw wd, Point3dCollection pts)
+    {
+        wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillAlways;
+        wd.Geometry.Polygon(pts);
+        wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillNever;
+        wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
+        wd.Geometry.Polygon(pts);
+        return true;
+    }
 }
 
 /// <summary>
@@ -33,12 +46,7 @@ public class FragmentMoveGrip : FragmentGrip
     public override bool ViewportDraw(Autodesk.AutoCAD.GraphicsInterface.ViewportDraw wd, ObjectId entid, DrawType type, Point3d? imageGripPoint, int gripSizeInPixels)
     {
         using var pts = GripGeometryClass.GripSquare(wd, entid, gripSizeInPixels, GripPoint, _angle);
-        wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillAlways;
-        wd.Geometry.Polygon(pts);
-        wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillNever;
-        wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
-        wd.Geometry.Polygon(pts);
-        return true;
+        return DrawFilled(wd, pts);
     }
 }
 
@@ -54,12 +62,7 @@ public class FragmentEditGrip : FragmentGrip
     public override bool ViewportDraw(Autodesk.AutoCAD.GraphicsInterface.ViewportDraw wd, ObjectId entid, DrawType type, Point3d? imageGripPoint, int gripSizeInPixels)
     {
         using var pts = GripGeometryClass.GripEdit(wd, entid, gripSizeInPixels, GripPoint);
-        wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillAlways;
-        wd.Geometry.Polygon(pts);
-        wd.SubEntityTraits.FillType = Autodesk.AutoCAD.GraphicsInterface.FillType.FillNever;
-        wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
-        wd.Geometry.Polygon(pts);
-        return true;
+        return DrawFilled(wd, pts);
     }
 
     public override ReturnValue OnHotGrip(ObjectId entid, Context contextFlags)
