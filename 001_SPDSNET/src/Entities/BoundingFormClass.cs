@@ -401,11 +401,10 @@ namespace SPDS.NET.Entities
                 // GetField returns null if the attribute type has no non-public instance field
                 // named "browsable". SetValue on that null result would throw inside the setter,
                 // and the throw would reach every constructor that assigns FormType.
-                // Mono keeps the flag in the backing field of its auto-property, so that name is tried next.
-                FieldInfo fieldBoundingForm_HatchPattern = attribBF_HatchPattern.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribBF_HatchPattern.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldBF_Height = attribBF_Height.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribBF_Height.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldBF_Step = attribBF_Step.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribBF_Step.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldBF_Angel = attribBF_Angel.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribBF_Angel.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fieldBoundingForm_HatchPattern = attribBF_HatchPattern.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldBF_Height = attribBF_Height.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldBF_Step = attribBF_Step.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldBF_Angel = attribBF_Angel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
 
                 // The hatch pattern, height, step and angle are shown only for the plain hatched
                 // edge. The pattern name has no Browsable toggle here and stays hidden in every
@@ -434,9 +433,9 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute attribWaterProofLineWidth = (BrowsableAttribute)descriptorWaterProofLineWidth.Attributes[typeof(BrowsableAttribute)];
                 
 
-                FieldInfo fieldWaterProofLineLenght = attribWaterProofLineLenght.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribWaterProofLineLenght.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldWaterProofSpaceLength = attribWaterProofSpaceLength.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribWaterProofSpaceLength.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldWaterProofLineWidth = attribWaterProofLineWidth.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribWaterProofLineWidth.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fieldWaterProofLineLenght = attribWaterProofLineLenght.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldWaterProofSpaceLength = attribWaterProofSpaceLength.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldWaterProofLineWidth = attribWaterProofLineWidth.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                 
 
                 // Waterproofing shows line length, gap length and line width.
@@ -463,9 +462,9 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute attribGroundBordersAngel = (BrowsableAttribute)descriptorGroundBordersAngel.Attributes[typeof(BrowsableAttribute)];
 
 
-                FieldInfo fieldGroundBordersHeight = attribGroundBordersHeight.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribGroundBordersHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldGroundBordersStep = attribGroundBordersStep.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribGroundBordersStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldGroundBordersAngel = attribGroundBordersAngel.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribGroundBordersAngel.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fieldGroundBordersHeight = attribGroundBordersHeight.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldGroundBordersStep = attribGroundBordersStep.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldGroundBordersAngel = attribGroundBordersAngel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
 
 
                 // The ground border uses its own height, step and angle. These are separate values
@@ -494,9 +493,9 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute attribThermoinsulationRadius = (BrowsableAttribute)descriptorThermoinsulationRadius.Attributes[typeof(BrowsableAttribute)];
 
 
-                FieldInfo fieldThermoinsulationHeight = attribThermoinsulationHeight.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribThermoinsulationHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldThermoinsulationStep = attribThermoinsulationStep.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribThermoinsulationStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldThermoinsulationRadius = attribThermoinsulationRadius.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribThermoinsulationRadius.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fieldThermoinsulationHeight = attribThermoinsulationHeight.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldThermoinsulationStep = attribThermoinsulationStep.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldThermoinsulationRadius = attribThermoinsulationRadius.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
 
 
                 // Thermal insulation shows an element height plus step and rounding values, which
@@ -524,8 +523,8 @@ namespace SPDS.NET.Entities
                 
 
 
-                FieldInfo fieldHatchStripeHeight = attribHHHatchStripeHeight.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribHHHatchStripeHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fieldHatchStripeStep = attribHatchStripeStep.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribHatchStripeStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fieldHatchStripeHeight = attribHHHatchStripeHeight.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fieldHatchStripeStep = attribHatchStripeStep.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                
 
                 // The hatch strip has only a height and a step, so this group has two properties.

@@ -367,8 +367,8 @@ namespace SPDS.NET.Entities
                 PropertyDescriptor prop1 = TypeDescriptor.GetProperties(GetType())["FormLine"];
                 BrowsableAttribute attrib = (BrowsableAttribute)prop.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute attrib1 = (BrowsableAttribute)prop1.Attributes[typeof(BrowsableAttribute)];
-                // The one private field (named "browsable" on .NET Framework, a backing field on
-                // Mono) is read from the shared BrowsableAttribute instance by reflection, so the change is seen by every BreakClass in the process, not
+                // The field named "browsable" is read from the shared BrowsableAttribute instance
+                // by reflection, so the change is seen by every BreakClass in the process, not
                 // just this one; the last IsRec assignment decides visibility for all of them.
                 var f1 = attrib.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 var f2 = attrib1.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];

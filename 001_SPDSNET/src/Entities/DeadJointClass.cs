@@ -414,42 +414,42 @@ namespace SPDS.NET.Entities
                     .Attributes[typeof(BrowsableAttribute)];
                 // The null check leaves the attribute unchanged if the runtime has no field named
                 // "browsable". In that case the property keeps its declared visibility.
-                FieldInfo fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["WeldMethod"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["LegSize"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["JointSize"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["JointKind"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["Step"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["SubSignExternal"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 
                 attr = (BrowsableAttribute)props["SubSignInternal"]
                     .Attributes[typeof(BrowsableAttribute)];
-                fi = attr.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attr.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
             }
         }

@@ -432,7 +432,7 @@ namespace SPDS.NET.Entities
                 p_onplan = value;
                 PropertyDescriptor propertyDescriptor   = TypeDescriptor.GetProperties(GetType())["ConeView"];
                 BrowsableAttribute attribute = (BrowsableAttribute)propertyDescriptor.Attributes[typeof(BrowsableAttribute)];
-                FieldInfo fieldToChange = attribute.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? attribute.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fieldToChange = attribute.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                 // If the private field is not found, the null-conditional leaves visibility
                 // unchanged instead of throwing.
                 fieldToChange?.SetValue(attribute, !p_onplan);

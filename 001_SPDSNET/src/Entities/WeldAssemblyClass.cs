@@ -382,11 +382,10 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute bTMP4 = (BrowsableAttribute)propTMP4.Attributes[typeof(BrowsableAttribute)];
 
 
-                // Mono keeps the flag in the backing field of its auto-property instead.
-                FieldInfo fTMP1 = bTMP1.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? bTMP1.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fTMP2 = bTMP2.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? bTMP2.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fTMP3 = bTMP3.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? bTMP3.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
-                FieldInfo fTMP4 = bTMP4.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic) ?? bTMP4.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo fTMP1 = bTMP1.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fTMP2 = bTMP2.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fTMP3 = bTMP3.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo fTMP4 = bTMP4.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                 // Visibility by type: LapBoltBolt shows left and right; LapPlatePlate shows
                 // opposite; TavrPlatePlate shows left, right and bevel; every other type hides all
                 // four.

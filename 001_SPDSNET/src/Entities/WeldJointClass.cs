@@ -312,7 +312,7 @@ namespace SPDS.NET.Entities
         public WeldTypeEnum JointType
         {
             get { return p_stripheight; }
-            // The setter flips the private "browsable" field (on Mono: the auto-property's backing field) of the BrowsableAttribute instances
+            // The setter flips the private "browsable" field of the BrowsableAttribute instances
             // that TypeDescriptor returns for this type. Those attribute instances belong to the
             // type, not to this object, so the visibility applies to every WeldJointClass shown
             // afterwards. It follows the seam type that was set last.
@@ -343,18 +343,18 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute attrBigStripStep = (BrowsableAttribute)propBigStripStep.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute attrBigCrossHeight = (BrowsableAttribute)propBigCrossHeight.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute attrBigCrossStep = (BrowsableAttribute)propBigCrossStep.Attributes[typeof(BrowsableAttribute)];
-                FieldInfo fieldSmallStripHeight = attrSmallStripHeight.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSmallStripHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSmallStripStep = attrSmallStripStep.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSmallStripStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSpaceLength = attrSpaceLength.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSpaceLength.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSeriesLengthB = attrSeriesLengthB.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSeriesLengthB.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSeriesLengthA = attrSeriesLengthA.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSeriesLengthA.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSeriesInterval = attrSeriesInterval.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSeriesInterval.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSmallCrossHeight = attrSmallCrossHeight.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSmallCrossHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldSmallCrossStep = attrSmallCrossStep.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrSmallCrossStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldBigStripHeight = attrBigStripHeight.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrBigStripHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldBigStripStep = attrBigStripStep.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrBigStripStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldBigCrossHeight = attrBigCrossHeight.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrBigCrossHeight.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                FieldInfo fieldBigCrossStep = attrBigCrossStep.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance) ?? attrBigCrossStep.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fieldSmallStripHeight = attrSmallStripHeight.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSmallStripStep = attrSmallStripStep.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSpaceLength = attrSpaceLength.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSeriesLengthB = attrSeriesLengthB.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSeriesLengthA = attrSeriesLengthA.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSeriesInterval = attrSeriesInterval.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSmallCrossHeight = attrSmallCrossHeight.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldSmallCrossStep = attrSmallCrossStep.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldBigStripHeight = attrBigStripHeight.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldBigStripStep = attrBigStripStep.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldBigCrossHeight = attrBigCrossHeight.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
+                FieldInfo fieldBigCrossStep = attrBigCrossStep.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 // All twelve settings are hidden first, so a seam type only shows what its own
                 // case turns back on. A value with no case below leaves all of them hidden.
                 fieldSmallStripHeight.SetValue(attrSmallStripHeight, false);

@@ -736,12 +736,12 @@ namespace SPDS.NET.Entities.Ver2019
 
                 // This relies on the framework's private field name "browsable". If that field is
                 // absent, GetField returns null and SetValue throws.
-                System.Reflection.FieldInfo browsableField1 = Marker1browsable.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? Marker1browsable.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo browsableField2 = Marker2browsable.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? Marker2browsable.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo browsableField3 = Marker3browsable.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? Marker3browsable.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo browsableField4 = Marker1Typebrowsable.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? Marker1Typebrowsable.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo browsableField5 = Marker2Typebrowsable.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? Marker2Typebrowsable.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                System.Reflection.FieldInfo browsableField6 = Marker3Typebrowsable.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? Marker3Typebrowsable.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                System.Reflection.FieldInfo browsableField1 = Marker1browsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo browsableField2 = Marker2browsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo browsableField3 = Marker3browsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo browsableField4 = Marker1Typebrowsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo browsableField5 = Marker2Typebrowsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
+                System.Reflection.FieldInfo browsableField6 = Marker3Typebrowsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
 
                 browsableField1.SetValue(Marker1browsable, this.Marker1);
                 browsableField2.SetValue(Marker2browsable, this.Marker2);
