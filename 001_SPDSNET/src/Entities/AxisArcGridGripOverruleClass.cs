@@ -23,7 +23,7 @@ namespace SPDS.NET.Entities
             Ver2019.AxisArcGridClass gAxisArcGrid = new Ver2019.AxisArcGridClass();
             // A grid needs at least two vertices: vertex 0 is the grid centre and vertex 1 fixes
             // the radial reference direction.
-            if ((poly.NumberOfVertices > 1) && (XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && (gAxisArcGrid = new Ver2019.AxisArcGridClass(XDataClass.XDataRead(poly.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisArcGridClass>()))).Correct))
+            if ((poly.NumberOfVertices > 1) && (XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && (gAxisArcGrid = new Ver2019.AxisArcGridClass(XDataClass.XDataRead<AxisArcGridClass>(poly.ObjectId))).Correct))
             {
                 // Refreshes the stored coordinates from the current vertices before any grip
                 // position is derived from them.
@@ -107,7 +107,7 @@ namespace SPDS.NET.Entities
             {
                 // Same checks as in GetGripPoints, so a grip is never moved on data that could not
                 // have produced it.
-                if ((XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && (gAxisArcGrid = new Ver2019.AxisArcGridClass(XDataClass.XDataRead(poly.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisArcGridClass>()))).Correct) && poly.NumberOfVertices > 1)
+                if ((XDataClass.IsEntHasXData(poly, XDataClass.XDataKeyAxisArcGrid) && (gAxisArcGrid = new Ver2019.AxisArcGridClass(XDataClass.XDataRead<AxisArcGridClass>(poly.ObjectId))).Correct) && poly.NumberOfVertices > 1)
                 {
                     gAxisArcGrid.UpdateCoords(poly);
 

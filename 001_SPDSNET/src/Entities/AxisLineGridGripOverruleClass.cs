@@ -7,6 +7,7 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.ApplicationServices;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
+
 namespace SPDS.NET.Entities
 {
     /// <summary>
@@ -37,7 +38,7 @@ namespace SPDS.NET.Entities
             // otherwise the standard polyline grips are used.
             Ver2019.AxisLineGridClass grid = new Ver2019.AxisLineGridClass();
             // Проверка - был ли объект уже отрисован ранее
-            if (pline.NumberOfVertices > 1 && XDataClass.IsEntHasXData(pline,XDataClass.XDataKeyAxisLineGrid) && (grid = new Ver2019.AxisLineGridClass(XDataClass.XDataRead(pline.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisLineGridClass>()))).Correct)
+            if (pline.NumberOfVertices > 1 && XDataClass.IsEntHasXData(pline,XDataClass.XDataKeyAxisLineGrid) && (grid = new Ver2019.AxisLineGridClass(XDataClass.XDataRead<AxisLineGridClass>(pline.ObjectId))).Correct)
             {
                 // Axis start and end points are recomputed from the polyline before grips are
                 // placed, since the grip positions are derived from them.
@@ -132,7 +133,7 @@ namespace SPDS.NET.Entities
             if (gripp != null)
             {
                 if (XDataClass.IsEntHasXData(pline, XDataClass.XDataKeyAxisLineGrid) &&
-                    (grid = new Ver2019.AxisLineGridClass(XDataClass.XDataRead(pline.ObjectId, XDataClass.GetXDataKey<SPDS.NET.Entities.AxisLineGridClass>()))).Correct && pline.NumberOfVertices > 1)
+                    (grid = new Ver2019.AxisLineGridClass(XDataClass.XDataRead<AxisLineGridClass>(pline.ObjectId))).Correct && pline.NumberOfVertices > 1)
                 {
                     grid.UpdateCoords(pline);
                     // Обработка перемещения ручек сетки
