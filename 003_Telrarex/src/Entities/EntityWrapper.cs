@@ -65,4 +65,38 @@ namespace Telrarex.Entities
 
         public MLeader BaseEntity => (MLeader)Entity;
     }
+
+    /// <summary>
+    /// Reader of an older leader whose record holds an arrow, a rotated two-line text and its position:
+    ///   [4] 1070 ArrowHeadType   [5] 1040 ContentsRotation   [6] 1040 ArrowHeadSize   [7] 1070 TextAlignment (TextAlignmentType)
+    ///   [8] 1000 MainText   [9] 1000 SecondaryText   [10] 1010 ContentsPosition
+    /// </summary>
+    public abstract class TextLeaderWrapper : MLeaderWrapper
+    {
+        protected TextLeaderWrapper(MLeader ml) : base(ml) { }
+
+        public ArrowHeadType ArrowHeadType => E<ArrowHeadType>(4);
+        public double ContentsRotation => D(5);
+        public double ArrowHeadSize => D(6);
+        public TextAlignmentType TextAlignment => E<TextAlignmentType>(7);
+        public string MainText => S(8);
+        public string SecondaryText => S(9);
+        public Point3d ContentsPosition => P(10);
+    }
+
+    /// <summary>
+    /// Reader of an older view, section or label mark, named by a prefix, number and sheet:
+    ///   [4] 1000 TextStyleName   [5] 1040 TextHeight   [6] 1040 TextHeightSmall   [7] 1000 Prefix   [8] 1000 Number   [9] 1000 SheetNumber
+    /// </summary>
+    public abstract class NamedMarkWrapper : EntityWrapper
+    {
+        protected NamedMarkWrapper(Entity ent) : base(ent) { }
+
+        public string TextStyleName => S(4);
+        public double TextHeight => D(5);
+        public double TextHeightSmall => D(6);
+        public string Prefix => S(7);
+        public string Number => S(8);
+        public string SheetNumber => S(9);
+    }
 }

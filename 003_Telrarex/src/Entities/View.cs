@@ -4,18 +4,10 @@ namespace Telrarex.Entities
 {
     /// <summary>
     /// View mark (arrow with the view's name) of the older product.
-    /// Xdata after the common [0]..[3] (see EntityWrapper):
-    ///   [4] 1000 TextStyleName   [5] 1040 TextHeight   [6] 1040 TextHeightSmall   [7] 1000 Prefix   [8] 1000 Number   [9] 1000 SheetNumber
+    /// Xdata after the common [0]..[3]: [4]..[9] as NamedMarkWrapper reads them.
     /// </summary>
-    public class View : EntityWrapper
+    public class View : NamedMarkWrapper
     {
         public View(Entity ent) : base(ent) { }
-
-        public string TextStyleName => S(4);
-        public double TextHeight => D(5);
-        public double TextHeightSmall => D(6);
-        public string Prefix => S(7);
-        public string Number => S(8);
-        public string SheetNumber => S(9);
     }
 }

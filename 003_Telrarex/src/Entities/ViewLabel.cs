@@ -4,20 +4,13 @@ namespace Telrarex.Entities
 {
     /// <summary>
     /// Label of a view or section (its title on the drawing) of the older product.
-    /// Xdata after the common [0]..[3] (see EntityWrapper):
-    ///   [4] 1000 TextStyleName   [5] 1040 TextHeight   [6] 1040 TextHeightSmall   [7] 1000 Prefix   [8] 1000 Number   [9] 1000 SheetNumber
+    /// Xdata after the common [0]..[3]: [4]..[9] as NamedMarkWrapper reads them, then
     ///   [10] 1070 IsSectionLabel (0/1)
     /// </summary>
-    public class ViewLabel : EntityWrapper
+    public class ViewLabel : NamedMarkWrapper
     {
         public ViewLabel(Entity ent) : base(ent) { }
 
-        public string TextStyleName => S(4);
-        public double TextHeight => D(5);
-        public double TextHeightSmall => D(6);
-        public string Prefix => S(7);
-        public string Number => S(8);
-        public string SheetNumber => S(9);
         public bool IsSectionLabel => B(10);
     }
 }
