@@ -369,7 +369,7 @@ namespace SPDS.NET.Entities
                                             // The handle is read first and the style name is then
                                             // derived from it, so the name follows the handle
                                             // stored in the drawing.
-                                            TextProps1.Name = SupportClass.GetTextStyleNameFromHandle(TextProps1);
+                                            TextProps1.Name = TextProps1.GetTextStyleNameFromHandle();
                                             break;
                                         case "tr1":
                                             TextProps1.Rotation =
@@ -381,7 +381,7 @@ namespace SPDS.NET.Entities
                                         case "ts2":
                                             TextProps2.StyleHandle =
                                                 Convert.ToInt64(item.Substring(current, item.Length - current), CultureInfo.InvariantCulture);
-                                            TextProps2.Name = SupportClass.GetTextStyleNameFromHandle(TextProps2);
+                                            TextProps2.Name = TextProps2.GetTextStyleNameFromHandle();
                                             break;
                                         case "tr2":
                                             TextProps2.Rotation =
