@@ -56,9 +56,10 @@ namespace SPDS.NET
         }
         /// <summary>
         /// Side of the line (start → end) on which the point lies; a point on the line counts as right.
+        /// Right is the counter-clockwise side, as GetNormal turns the right normal (+90°) and the builders read it.
         /// </summary>
         public static OrientationSideEnum GetSide(this Point3d pt, Line line) =>
-            (line.EndPoint - line.StartPoint).CrossProduct(pt - line.StartPoint).Z > 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
+            (line.EndPoint - line.StartPoint).CrossProduct(pt - line.StartPoint).Z < 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
         /// <summary>
         /// Side of the polyline, taken at the segment nearest to the point, in the polyline's direction.
         /// </summary>
@@ -67,7 +68,7 @@ namespace SPDS.NET
             Point3d cp = pline.GetClosestPointTo(pt, false);
             int i = SegmentAt(pline, cp);
             Vector3d dir = pline.GetSegmentType(i) == SegmentType.Arc ? pline.GetArcSegmentAt(i).GetTangent(cp).Direction : pline.GetLineSegmentAt(i).Direction;
-            return dir.CrossProduct(pt - cp).Z > 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
+            return dir.CrossProduct(pt - cp).Z < 0 ? OrientationSideEnum.Left : OrientationSideEnum.Rigth;
         }
         /// <summary>
         /// Index of the polyline segment that holds the point cp lying on it.
