@@ -287,7 +287,7 @@ namespace SPDS.NET.Props
                                 // A non-double varData throws here. The catch swallows it, and the
                                 // transaction is disposed without Commit, so nothing is written.
                                 spdsdata.BeginOffset = (double)varData;
-                                XDataClass.XDataUpdate(pl, spdsdata);
+                                XDataClass.XDataUpdate(ref pl, spdsdata);
                             }
                             // A polyline with both keys gets the same value written to both
                             // records.
@@ -296,7 +296,7 @@ namespace SPDS.NET.Props
                                 AxisArcClass spdsdata;
                                 XDataClass.XDataRead(pl, out spdsdata);
                                 spdsdata.BeginOffset = (double)varData;
-                                XDataClass.XDataUpdate(pl, spdsdata);
+                                XDataClass.XDataUpdate(ref pl, spdsdata);
                             }
                             tr.Commit();
                         }
@@ -328,7 +328,7 @@ namespace SPDS.NET.Props
                                 HoleFillingClass spdsdata;
                                 XDataClass.XDataRead(circle1, out spdsdata);
                                 spdsdata.AxisOffset = (double)varData;
-                                XDataClass.XDataUpdate(circle1, spdsdata);
+                                XDataClass.XDataUpdate(ref circle1, spdsdata);
                             }
                             tr.Commit();
                         }

@@ -251,13 +251,13 @@ namespace SPDS.NET.Props
                                 G.Text3.Prefix = varData.ToString();
                                 // The whole record is read, one field is changed, then it is
                                 // written back, so all other stored fields keep their values.
-                                XDataClass.XDataUpdate(pLine, G);
+                                XDataClass.XDataUpdate(ref pLine, G);
                             }
                             if (XDataClass.IsEntHasXData(pLine, XDataClass.XDataKeyAxisArc))
                             {
                                 XDataClass.XDataRead(pLine, out AxisArcClass G2);
                                 G2.Text3.Prefix = varData.ToString();
-                                XDataClass.XDataUpdate(pLine, G2);
+                                XDataClass.XDataUpdate(ref pLine, G2);
                             }
                             // Without this commit the OpenCloseTransaction discards the updated
                             // data when it is disposed.
@@ -481,13 +481,13 @@ namespace SPDS.NET.Props
                                 // Same read, modify, write-back sequence as the prefix setter; a
                                 // null varData also ends in the empty catch.
                                 G.Text1.Suffix = varData.ToString();
-                                XDataClass.XDataUpdate(pLine, G);
+                                XDataClass.XDataUpdate(ref pLine, G);
                             }
                             if (XDataClass.IsEntHasXData(pLine, XDataClass.XDataKeyAxisArc))
                             {
                                 XDataClass.XDataRead(pLine, out AxisArcClass G2);
                                 G2.Text1.Suffix = varData.ToString();
-                                XDataClass.XDataUpdate(pLine, G2);
+                                XDataClass.XDataUpdate(ref pLine, G2);
                             }
                             tr.Commit();
                         }

@@ -279,14 +279,14 @@ namespace SPDS.NET.Props
                                 axisLine.Text1.Prefix = varData.ToString();
                                 // Passed by ref so the update works on the polyline already opened
                                 // for write in this transaction.
-                                XDataClass.XDataUpdate(acPoly, axisLine);
+                                XDataClass.XDataUpdate(ref acPoly, axisLine);
                             }
                             if (XDataClass.IsEntHasXData(acPoly, XDataClass.XDataKeyAxisArc))
                             {
                                 AxisArcClass axisArc;
                                 XDataClass.XDataRead(acPoly, out axisArc);
                                 axisArc.Text1.Prefix = varData.ToString();
-                                XDataClass.XDataUpdate(acPoly, axisArc);
+                                XDataClass.XDataUpdate(ref acPoly, axisArc);
                             }
 
                             acTrans.Commit();

@@ -272,14 +272,14 @@ namespace SPDS.NET.Props
                                 axisLine.Text2.Prefix = varData.ToString();
                                 // The ref argument lets the update act on the polyline opened for
                                 // write in this transaction.
-                                XDataClass.XDataUpdate(acPoly, axisLine);
+                                XDataClass.XDataUpdate(ref acPoly, axisLine);
                             }
                             if (XDataClass.IsEntHasXData(acPoly, XDataClass.XDataKeyAxisArc))
                             {
                                 AxisArcClass axisArc;
                                 XDataClass.XDataRead(acPoly, out axisArc);
                                 axisArc.Text2.Prefix = varData.ToString();
-                                XDataClass.XDataUpdate(acPoly, axisArc);
+                                XDataClass.XDataUpdate(ref acPoly, axisArc);
                             }
 
                             // Committing saves the updated extended data; an exception before this

@@ -292,7 +292,7 @@ namespace SPDS.NET.Props
                                 AxisLine.Text2.Suffix = varData.ToString();
                                 // Writing back is needed because XDataRead returns a copy built
                                 // from the attached data.
-                                XDataClass.XDataUpdate(acPoly, AxisLine);
+                                XDataClass.XDataUpdate(ref acPoly, AxisLine);
                             }
 
                             if (acPoly.IsEntHasXData(XDataClass.XDataKeyAxisArc))
@@ -300,7 +300,7 @@ namespace SPDS.NET.Props
                                 // Раздел данных по выноске в XData
                                 acPoly.XDataRead(out Entities.AxisArcClass AxisArc);
                                 AxisArc.Text2.Suffix = varData.ToString();
-                                XDataClass.XDataUpdate(acPoly, AxisArc);
+                                XDataClass.XDataUpdate(ref acPoly, AxisArc);
                             }
 
                             // Nothing reaches the drawing unless the transaction is committed.

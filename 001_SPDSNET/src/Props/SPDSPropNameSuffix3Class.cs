@@ -287,7 +287,7 @@ namespace SPDS.NET.Props
                                 AxisLine.Text3.Suffix = varData.ToString();
                                 // XDataRead gives a copy, so the change only lands once it is
                                 // written back to the polyline.
-                                XDataClass.XDataUpdate(acPoly, AxisLine);
+                                XDataClass.XDataUpdate(ref acPoly, AxisLine);
                             }
 
                             if (acPoly.IsEntHasXData(XDataClass.XDataKeyAxisArc))
@@ -295,7 +295,7 @@ namespace SPDS.NET.Props
                                 // Раздел данных по выноске в XData
                                 acPoly.XDataRead(out Entities.AxisArcClass AxisArc);
                                 AxisArc.Text3.Suffix = varData.ToString();
-                                XDataClass.XDataUpdate(acPoly, AxisArc);
+                                XDataClass.XDataUpdate(ref acPoly, AxisArc);
                             }
 
                             // Nothing reaches the drawing unless the transaction is committed.
