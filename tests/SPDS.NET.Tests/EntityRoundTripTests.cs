@@ -1,4 +1,5 @@
 using System;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using SPDS.NET.Styles;
@@ -28,12 +29,10 @@ namespace SPDS.NET.Tests
 
             foreach (BaseEntityClass e in new BaseEntityClass[] { mtl, lm, hf, nl, nsl, lpm, fm })
             {
-                var text = e.ToXDataString();
-                var back = (BaseEntityClass)Activator.CreateInstance(e.GetType());
-                back.FromXDataString(text.Split('|'));
+                BaseEntityClass back = Read((dynamic)e);
                 Assert.True(back.Correct, e.GetType().Name);
                 Assert.Equal(e.EntityType, back.EntityType);
-                Assert.Equal(text, back.ToXDataString());
+                Assert.Equal(e.ToXDataString(), back.ToXDataString());
             }
             Assert.Equal(9, ((NodalSecantLeaderClass)Read(nsl)).LeaderLen);
             Assert.Same(styles.GetDefaultStyle(EntityTypeEnum.LevelMark), ((LevelMarkClass)Read(lm)).Style);
@@ -50,10 +49,25 @@ namespace SPDS.NET.Tests
             }
         }
 
-        static BaseEntityClass Read(BaseEntityClass e)
+        // Written onto a polyline of the drawing with XDataWrite, read back with XDataRead after the
+        // cache is cleared, as after reopening the drawing.
+        static T Read<T>(T e) where T : BaseEntityClass, new()
         {
-            var back = (BaseEntityClass)Activator.CreateInstance(e.GetType());
-            back.FromXDataString(e.ToXDataString().Split('|'));
+            var db = TestHost.Host.Document.Database;
+            ObjectId id;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                var pl = new Polyline();
+                pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
+                pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
+                id = ms.AppendEntity(pl);
+                tr.AddNewlyCreatedDBObject(pl, true);
+                pl.XDataWrite(e);
+                tr.Commit();
+            }
+            XDataClass.RemoveCache(id);
+            Assert.True(id.XDataRead(out T back), typeof(T).Name);
             return back;
         }
     }
