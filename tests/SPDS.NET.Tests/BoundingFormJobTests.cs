@@ -9,6 +9,7 @@ namespace SPDS.NET.Tests
     public class BoundingFormJobTests
     {
         // The five commands share one flow: three picks, Enter, the side; each presets its own kind of form.
+        // The side is picked above the first leg (running +X), so the strip lies above it, inside the corner.
         [Theory]
         [InlineData("SPDSNET_BoundingForm_Create", BoundingFormTypeEnum.BoundingForm)]
         [InlineData("SPDSNET_WaterProffing_Create", BoundingFormTypeEnum.WaterProofing)]
@@ -18,10 +19,11 @@ namespace SPDS.NET.Tests
         public void BoundingFormCreate(string command, BoundingFormTypeEnum type)
         {
             var before = TestHost.ModelSpace();
-            TestHost.Run(command, "@_button_ok", "0,2000", "100,2000", "100,2100", "", "50,2050");
+            TestHost.Run(command, "@_button_ok", "0,2000", "100,2000", "100,2100", "", "50,2010");
             var id = Assert.Single(TestHost.ModelSpace().Except(before));
             Assert.True(XDataClass.XDataRead(id, out BoundingFormClass bf));
             Assert.Equal(type, bf.FormType);
+            if (type == BoundingFormTypeEnum.HatchStrip) Assert.Contains("| Polyline (0,2010,0) (90,2010,0) (90,2100,0)", TestHost.Run("LIST", TestHost.Hex(id)));
             using (var tr = TestHost.Host.Document.Database.TransactionManager.StartOpenCloseTransaction())
                 Assert.Equal(3, ((Polyline)tr.GetObject(id, OpenMode.ForRead)).NumberOfVertices);
         }

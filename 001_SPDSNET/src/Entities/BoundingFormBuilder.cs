@@ -38,7 +38,7 @@ namespace SPDS.NET.Entities
             var sign = 1;
             // With a negative offset distance GetOffsetCurves offsets to the opposite side. The
             // same sign also mirrors the bulges and rotations of the insulation waves.
-            if (_ent.Side == OrientationSideEnum.Left) sign = -1;
+            if (_ent.Side == OrientationSideEnum.Rigth) sign = -1;
 
             #region Копируем полилинию
             var newPl = new Polyline();
