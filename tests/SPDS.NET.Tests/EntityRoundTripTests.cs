@@ -68,6 +68,12 @@ namespace SPDS.NET.Tests
             }
             XDataClass.RemoveCache(id);
             Assert.True(id.XDataRead(out T back), typeof(T).Name);
+            // The carrier is no real object of that kind (a hole filling is a circle): it leaves the shared drawing.
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                tr.GetObject(id, OpenMode.ForWrite).Erase();
+                tr.Commit();
+            }
             return back;
         }
     }
