@@ -5,6 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -20,69 +21,37 @@ namespace SPDS.NET.Tests
             new TypedValue(1070, (short)0), new TypedValue(1070, (short)0), new TypedValue(1070, (short)0), new TypedValue(1070, (short)0),
         };
 
-        static ObjectId Add(Entity e, params TypedValue[] xdata)
-        {
-            var db = TestHost.Host.Document.Database;
-            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                ms.AppendEntity(e);
-                tr.AddNewlyCreatedDBObject(e, true);
-                if (xdata.Length > 0) e.XData = new ResultBuffer(xdata);
-                tr.Commit();
-                return e.ObjectId;
-            }
-        }
-
-        static ObjectId[] Run(params string[] lines)
-        {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(lines);
-            return TestHost.ModelSpace().Except(before).ToArray();
-        }
-
-        static T Read<T>(ObjectId id) where T : BaseEntityClass, new()
-        {
-            Assert.True(XDataClass.XDataRead(id, out T x));
-            return x;
-        }
-
-        static Polyline Pline(ObjectId id)
-        {
-            using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction()) return (Polyline)tr.GetObject(id, OpenMode.ForRead);
-        }
-
         [Fact]
         public void AxisLineCreateNumbersEachFurtherAxis()
         {
-            var ids = Run("SPDSNET_AxisLine_Create", "@_txtMarkerName=5", "@_button_ok", "0,0", "0,100", "100,0", "ESC");
+            var ids = Added("SPDSNET_AxisLine_Create", "@_txtMarkerName=5", "@_button_ok", "0,0", "0,100", "100,0", "ESC");
             Assert.Equal(new[] { "5", "6" }, ids.Select(id => Read<AxisLineClass>(id).Text1.Name));
-            Assert.Equal(new Point3d(100, 0, 0), Pline(ids[1]).GetPoint3dAt(1));
+            Assert.Equal(new Point3d(100, 0, 0), Open<Polyline>(ids[1]).GetPoint3dAt(1));
         }
 
         [Fact]
         public void AxisArcCreateDrawsTheArcAroundTheCentre()
         {
-            var ids = Run("SPDSNET_AxisArc_Create", "@_txtMarkerName=7", "@_button_ok", "0,0", "100,0", "0,100", "0,150", "ESC");
+            var ids = Added("SPDSNET_AxisArc_Create", "@_txtMarkerName=7", "@_button_ok", "0,0", "100,0", "0,100", "0,150", "ESC");
             Assert.Equal(new[] { "7", "8" }, ids.Select(id => Read<AxisArcClass>(id).Text1.Name));
-            Assert.Equal(Math.Tan(Math.PI / 8), Pline(ids[0]).GetBulgeAt(0), 6);
-            Assert.True(Pline(ids[1]).GetPoint3dAt(1).IsEqualTo(new Point3d(0, 150, 0)));
+            Assert.Equal(Math.Tan(Math.PI / 8), Open<Polyline>(ids[0]).GetBulgeAt(0), 6);
+            Assert.True(Open<Polyline>(ids[1]).GetPoint3dAt(1).IsEqualTo(new Point3d(0, 150, 0)));
         }
 
         [Fact]
         public void CoordGridCreatePlacesTheGridAtThePickedPoint()
         {
-            var id = Run("SPDSNET_AxisCoordGrid_Create", "500,500").Single();
+            var id = Added("SPDSNET_AxisCoordGrid_Create", "500,500").Single();
             Assert.True(Read<AxisLineGridClass>(id).GridAlph.Count > 1);
-            Assert.Equal(new Point3d(500, 500, 0), Pline(id).GetPoint3dAt(0));
+            Assert.Equal(new Point3d(500, 500, 0), Open<Polyline>(id).GetPoint3dAt(0));
         }
 
         [Fact]
         public void PolarGridCreatePlacesTheGridAtThePickedPoint()
         {
-            var id = Run("SPDSNET_AxisPolarGrid_Create", "1000,1000").Single();
+            var id = Added("SPDSNET_AxisPolarGrid_Create", "1000,1000").Single();
             Assert.True(Read<AxisArcGridClass>(id).GridDigt.Count > 1);
-            Assert.Equal(new Point3d(1000, 1000, 0), Pline(id).GetPoint3dAt(0));
+            Assert.Equal(new Point3d(1000, 1000, 0), Open<Polyline>(id).GetPoint3dAt(0));
         }
 
         [Fact]
@@ -108,8 +77,8 @@ namespace SPDS.NET.Tests
                 tr.GetObject(oldId, OpenMode.ForWrite).XData = new ResultBuffer(OldAxis("AxisLine", "Г"));
                 tr.Commit();
             }
-            var made = Run("SPDSNET_AxisLine_Convert", TestHost.Hex(oldId));
-            var pl = Pline(made.Single());
+            var made = Added("SPDSNET_AxisLine_Convert", TestHost.Hex(oldId));
+            var pl = Open<Polyline>(made.Single());
             Assert.Equal((new Point3d(0, -200, 0), new Point3d(0, -100, 0)), (pl.GetPoint3dAt(0), pl.GetPoint3dAt(1)));
             Assert.Equal("Г", Read<AxisLineClass>(pl.ObjectId).Text1.Name);
             Assert.True(oldId.IsErased);
@@ -121,30 +90,30 @@ namespace SPDS.NET.Tests
             var old = new Polyline();
             old.AddVertexAt(0, new Point2d(300, 0), 0.5, 0, 0);
             old.AddVertexAt(1, new Point2d(400, 0), 0, 0, 0);
-            var oldId = Add(old, OldAxis("AxisArc", "Д"));
-            var pl = Pline(Run("SPDSNET_AxisArc_Convert", TestHost.Hex(oldId)).Single());
+            old.XData = new ResultBuffer(OldAxis("AxisArc", "Д"));
+            var pl = Open<Polyline>(Added("SPDSNET_AxisArc_Convert", Add(old)).Single());
             Assert.Equal((0.5, "Д"), (pl.GetBulgeAt(0), Read<AxisArcClass>(pl.ObjectId).Text1.Name));
-            Assert.True(oldId.IsErased);
+            Assert.True(old.ObjectId.IsErased);
         }
 
         [Fact]
         public void AxisLineConvertEntityKeepsTheLine()
         {
-            var lineId = Add(new Line(new Point3d(0, 300, 0), new Point3d(50, 300, 0)));
-            var pl = Pline(Run("SPDSNET_AxisLine_Convert_Entity", TestHost.Hex(lineId)).Single());
+            var line = new Line(new Point3d(0, 300, 0), new Point3d(50, 300, 0));
+            var pl = Open<Polyline>(Added("SPDSNET_AxisLine_Convert_Entity", Add(line)).Single());
             Assert.True(Read<AxisLineClass>(pl.ObjectId).Correct);
             Assert.Equal(new Point3d(50, 300, 0), pl.GetPoint3dAt(1));
-            Assert.False(lineId.IsErased);
+            Assert.False(line.ObjectId.IsErased);
         }
 
         [Fact]
         public void AxisArcConvertEntityReplacesTheArc()
         {
-            var arcId = Add(new Arc(new Point3d(0, 400, 0), 10, 0, Math.PI));
-            var pl = Pline(Run("SPDSNET_AxisArc_Convert_Entity", TestHost.Hex(arcId)).Single());
+            var arc = new Arc(new Point3d(0, 400, 0), 10, 0, Math.PI);
+            var pl = Open<Polyline>(Added("SPDSNET_AxisArc_Convert_Entity", Add(arc)).Single());
             Assert.True(Read<AxisArcClass>(pl.ObjectId).Correct);
             Assert.Equal(1.0, pl.GetBulgeAt(0), 6);
-            Assert.True(arcId.IsErased);
+            Assert.True(arc.ObjectId.IsErased);
         }
     }
 }

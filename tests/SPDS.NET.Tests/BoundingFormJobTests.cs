@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -18,38 +19,22 @@ namespace SPDS.NET.Tests
         [InlineData("SPDSNET_HatchStrip_Create", BoundingFormTypeEnum.HatchStrip)]
         public void BoundingFormCreate(string command, BoundingFormTypeEnum type)
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(command, "@_button_ok", "0,2000", "100,2000", "100,2100", "", "50,2010");
-            var id = Assert.Single(TestHost.ModelSpace().Except(before));
-            Assert.True(XDataClass.XDataRead(id, out BoundingFormClass bf));
-            Assert.Equal(type, bf.FormType);
+            var id = Assert.Single(Added(command, "@_button_ok", "0,2000", "100,2000", "100,2100", "", "50,2010"));
+            Assert.Equal(type, Read<BoundingFormClass>(id).FormType);
             if (type == BoundingFormTypeEnum.HatchStrip) Assert.Contains("| Polyline (0,2010,0) (90,2010,0) (90,2100,0)", TestHost.Run("LIST", TestHost.Hex(id)));
-            using (var tr = TestHost.Host.Document.Database.TransactionManager.StartOpenCloseTransaction())
-                Assert.Equal(3, ((Polyline)tr.GetObject(id, OpenMode.ForRead)).NumberOfVertices);
+            Assert.Equal(3, Open<Polyline>(id).NumberOfVertices);
         }
 
         // A picked polyline whose end meets its start is closed (the duplicate vertex dropped) and tagged in place.
         [Fact]
         public void BoundingFormConvert()
         {
-            var db = TestHost.Host.Document.Database;
-            var pl = new Polyline();
-            foreach (var p in new[] { new Point2d(0, 2200), new Point2d(100, 2200), new Point2d(100, 2300), new Point2d(0, 2200) })
-                pl.AddVertexAt(pl.NumberOfVertices, p, 0, 0, 0);
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite)).AppendEntity(pl);
-                tr.AddNewlyCreatedDBObject(pl, true);
-                tr.Commit();
-            }
-            TestHost.Run("SPDSNET_BoundingForm_Convert", TestHost.Hex(pl.ObjectId), "@_button_ok");
-            Assert.True(XDataClass.XDataRead(pl.ObjectId, out BoundingFormClass bf));
-            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
-            {
-                var res = (Polyline)tr.GetObject(pl.ObjectId, OpenMode.ForRead);
-                Assert.True(res.Closed);
-                Assert.Equal(3, res.NumberOfVertices);
-            }
+            var pl = Pline(new Point2d(0, 2200), new Point2d(100, 2200), new Point2d(100, 2300), new Point2d(0, 2200));
+            TestHost.Run("SPDSNET_BoundingForm_Convert", Add(pl), "@_button_ok");
+            Read<BoundingFormClass>(pl.ObjectId);
+            var res = Open<Polyline>(pl.ObjectId);
+            Assert.True(res.Closed);
+            Assert.Equal(3, res.NumberOfVertices);
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -9,10 +10,7 @@ namespace SPDS.NET.Tests
     {
         static BreakClass Run(params string[] lines)
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(lines);
-            Assert.True(XDataClass.XDataRead(TestHost.ModelSpace().Except(before).Single(), out BreakClass b));
-            return b;
+            return Read<BreakClass>(Added(lines).Single());
         }
 
         [Fact]

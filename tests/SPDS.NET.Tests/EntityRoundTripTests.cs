@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using SPDS.NET.Styles;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -53,23 +54,10 @@ namespace SPDS.NET.Tests
         // cache is cleared, as after reopening the drawing.
         static T Read<T>(T e) where T : BaseEntityClass, new()
         {
-            var db = TestHost.Host.Document.Database;
-            ObjectId id;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
-                var pl = new Polyline();
-                pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-                pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
-                id = ms.AppendEntity(pl);
-                tr.AddNewlyCreatedDBObject(pl, true);
-                pl.XDataWrite(e);
-                tr.Commit();
-            }
-            XDataClass.RemoveCache(id);
-            Assert.True(id.XDataRead(out T back), typeof(T).Name);
+            var id = Write(e);
+            var back = TestHost.Read<T>(id);
             // The carrier is no real object of that kind (a hole filling is a circle): it leaves the shared drawing.
-            using (var tr = db.TransactionManager.StartTransaction())
+            using (var tr = id.Database.TransactionManager.StartTransaction())
             {
                 tr.GetObject(id, OpenMode.ForWrite).Erase();
                 tr.Commit();

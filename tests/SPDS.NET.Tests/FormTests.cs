@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -15,18 +16,12 @@ namespace SPDS.NET.Tests
         [Fact]
         public void StampFormFromTheGripWritesTheTypedValueIntoTheStamp()
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run("SPDSNET_FormatBase_Create", "100,0");
-            var stamp = TestHost.ModelSpace().Except(before).Single(id => id.XDataRead(out BasicNotesClass b) && b.StampId == "SPDS_TB_00");
+            var stamp = Added("SPDSNET_FormatBase_Create", "100,0").Single(id => id.XDataRead(out BasicNotesClass b) && b.StampId == "SPDS_TB_00");
             var grip = "GRIPMOVE " + TestHost.Hex(stamp) + " 0 0,0";
             Assert.Contains("[dialog FormStampTB00 closed: OK]", TestHost.Run(grip, "@ОБОЗНАЧЕНИЕ_ДОКУМЕНТА=АБВ.123", "@button_ok"));
             TestHost.Run(grip, "@button_ok");
-            using (var tr = stamp.Database.TransactionManager.StartOpenCloseTransaction())
-            {
-                var bref = (BlockReference)tr.GetObject(stamp, OpenMode.ForRead);
-                var attr = bref.AttributeCollection.Cast<ObjectId>().Select(a => (AttributeReference)tr.GetObject(a, OpenMode.ForRead)).Single(a => a.Tag == "ОБОЗНАЧЕНИЕ_ДОКУМЕНТА");
-                Assert.Equal("АБВ.123", attr.TextString);
-            }
+            var attr = Open<BlockReference>(stamp).AttributeCollection.Cast<ObjectId>().Select(Open<AttributeReference>).Single(a => a.Tag == "ОБОЗНАЧЕНИЕ_ДОКУМЕНТА");
+            Assert.Equal("АБВ.123", attr.TextString);
         }
     }
 }

@@ -3,53 +3,30 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
     public class JointJobTests
     {
         // Draws the bolts and plates in model space, as a user would before the command, and returns their handles.
-        static string[] Add(params Entity[] ents)
-        {
-            var db = TestHost.Host.Document.Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                var r = ents.Select(e => { ms.AppendEntity(e); tr.AddNewlyCreatedDBObject(e, true); return TestHost.Hex(e.ObjectId); }).ToArray();
-                tr.Commit();
-                return r;
-            }
-        }
+        static string[] Add(params Entity[] ents) => ents.Select(TestHost.Add).ToArray();
 
         static Circle Bolt(double x, double y, double r) => new Circle(new Point3d(x, y, 0), Vector3d.ZAxis, r);
 
         static Polyline Plate(double x0, double y0, double x1, double y1)
         {
-            var p = new Polyline();
-            foreach (var v in new[] { new Point2d(x0, y0), new Point2d(x1, y0), new Point2d(x1, y1), new Point2d(x0, y1) })
-                p.AddVertexAt(p.NumberOfVertices, v, 0, 0, 0);
+            var p = Pline(new Point2d(x0, y0), new Point2d(x1, y0), new Point2d(x1, y1), new Point2d(x0, y1));
             p.Closed = true;
             return p;
-        }
-
-        // Runs the command and returns the entities it added.
-        static ObjectId[] Added(params string[] lines)
-        {
-            var before = TestHost.ModelSpace().Length;
-            TestHost.Run(lines);
-            return TestHost.ModelSpace().Skip(before).ToArray();
         }
 
         // Runs the command and returns the one weld assembly it added with its outline.
         static (WeldAssemblyClass, Point2d[]) Weld(params string[] lines)
         {
             var id = Assert.Single(Added(lines));
-            Assert.True(XDataClass.XDataRead(id, out WeldAssemblyClass w));
-            using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction())
-            {
-                var p = (Polyline)tr.GetObject(id, OpenMode.ForRead);
-                return (w, Enumerable.Range(0, p.NumberOfVertices).Select(p.GetPoint2dAt).ToArray());
-            }
+            var p = Open<Polyline>(id);
+            return (Read<WeldAssemblyClass>(id), Enumerable.Range(0, p.NumberOfVertices).Select(p.GetPoint2dAt).ToArray());
         }
 
         static bool Has(Point2d[] pts, double x, double y) => pts.Any(p => p.GetDistanceTo(new Point2d(x, y)) < 1e-3);
@@ -143,7 +120,7 @@ namespace SPDS.NET.Tests
         public void DeadJointCarriesTheDialogValues(int n, int kind)
         {
             var id = Assert.Single(Added("SPDSNET_DeadJoint" + n + "_Create", "@tb_index=7", "@tb_gostname_external=ГОСТ 5264-80", "@button_ok", "700," + n * 30, "720," + (n * 30 + 10)));
-            Assert.True(XDataClass.XDataRead(id, out DeadJointClass dj));
+            var dj = Read<DeadJointClass>(id);
             Assert.Equal((kind, "7", "ГОСТ 5264-80"), (dj.ObjectType, dj.Number, dj.GOST));
             Assert.Contains("(720," + (n * 30 + 10) + ",0)", TestHost.Run("LIST " + TestHost.Hex(id)));
         }

@@ -3,54 +3,35 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
     /// <summary>The leader jobs (jobs.md 1.B): each create command run as typed, each convert command on an older-product MLeader.</summary>
     public class LeaderJobTests
     {
-        /// <summary>Runs the lines and returns the entities the run added to model space (an erased one drops out).</summary>
-        static ObjectId[] Added(params string[] lines)
-        {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(lines);
-            return TestHost.ModelSpace().Except(before).ToArray();
-        }
-
-        static T Data<T>(ObjectId id) where T : BaseEntityClass, new() { Assert.True(XDataClass.XDataRead(id, out T x)); return x; }
-
         static Point2d[] Vertices(ObjectId id)
         {
-            using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction())
-            {
-                var pl = (Polyline)tr.GetObject(id, OpenMode.ForRead);
-                return Enumerable.Range(0, pl.NumberOfVertices).Select(pl.GetPoint2dAt).ToArray();
-            }
+            var pl = Open<Polyline>(id);
+            return Enumerable.Range(0, pl.NumberOfVertices).Select(pl.GetPoint2dAt).ToArray();
         }
 
         /// <summary>An MLeader of the older product: one leader line per arrow, and its "Telrarex" xdata
         /// ([1] kind, [2] style name, [3] overall scale 2, then the kind's own values).</summary>
         static ObjectId OldLeader(string kind, Point3d[] arrows, params TypedValue[] own)
         {
-            var db = TestHost.Host.Document.Database;
-            using (var tr = db.TransactionManager.StartTransaction())
+            var ml = new MLeader();
+            int leader = ml.AddLeader();
+            foreach (var p in arrows)
             {
-                var ml = new MLeader();
-                int leader = ml.AddLeader();
-                foreach (var p in arrows)
-                {
-                    int line = ml.AddLeaderLine(leader);
-                    ml.AddFirstVertex(line, p);
-                    ml.AddLastVertex(line, p + new Vector3d(5, 5, 0));
-                }
-                ml.MText = new MText { Contents = kind };
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                ms.AppendEntity(ml);
-                tr.AddNewlyCreatedDBObject(ml, true);
-                ml.XData = new ResultBuffer(new[] { new TypedValue(1001, "Telrarex"), new TypedValue(1000, kind), new TypedValue(1000, "old"), new TypedValue(1040, 2.0) }.Concat(own).ToArray());
-                tr.Commit();
-                return ml.ObjectId;
+                int line = ml.AddLeaderLine(leader);
+                ml.AddFirstVertex(line, p);
+                ml.AddLastVertex(line, p + new Vector3d(5, 5, 0));
             }
+            ml.MText = new MText { Contents = kind };
+            ml.XData = new ResultBuffer(new[] { new TypedValue(1001, "Telrarex"), new TypedValue(1000, kind), new TypedValue(1000, "old"), new TypedValue(1040, 2.0) }.Concat(own).ToArray());
+            Add(ml);
+            return ml.ObjectId;
         }
 
         /// <summary>Converts the MLeader and returns the one new entity; the MLeader is gone.</summary>
@@ -67,7 +48,7 @@ namespace SPDS.NET.Tests
         public void PosLeaderCreateStoresDialogTexts()
         {
             var id = Assert.Single(Added("SPDSNET_PosLeader_Create", "@_txtText1=П1", "@_txtText2=2 шт.", "0,0", "10,10"));
-            var ld = Data<PositionalLeaderClass>(id);
+            var ld = Read<PositionalLeaderClass>(id);
             Assert.Equal(("П1", "2 шт."), (ld.Text1, ld.Text2));
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(10, 10) }, Vertices(id));
         }
@@ -79,7 +60,7 @@ namespace SPDS.NET.Tests
                 new TypedValue(1070, 0), new TypedValue(1040, 0.0), new TypedValue(1040, 5.0), new TypedValue(1040, 2.5),
                 new TypedValue(1070, 1), new TypedValue(1000, "П7"), new TypedValue(1000, ""), Pt(10, 10));
             var id = Convert("SPDSNET_PosLeader_Convert", old);
-            var ld = Data<PositionalLeaderClass>(id);
+            var ld = Read<PositionalLeaderClass>(id);
             Assert.Equal(("П7", 2.0), (ld.Text1, ld.UserScale));
             Assert.Equal(new Vector2d(-6, -10), Assert.Single(ld.ArrowPoints));
         }
@@ -88,7 +69,7 @@ namespace SPDS.NET.Tests
         public void MTextLeaderCreateRunsFromPointToText()
         {
             var id = Assert.Single(Added("SPDSNET_MTextLeader_Create", "0,0", "10,10"));
-            Assert.NotEmpty(Data<MultiTextLeaderClass>(id).Texts);
+            Assert.NotEmpty(Read<MultiTextLeaderClass>(id).Texts);
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(10, 10) }, Vertices(id));
         }
 
@@ -96,7 +77,7 @@ namespace SPDS.NET.Tests
         public void MTextLeaderConvertTakesContentsPositionAndScale()
         {
             var id = Convert("SPDSNET_MTextLeader_Convert", OldLeader("MultiTextLeader", new[] { new Point3d(1, 2, 0) }, Pt(30, 20)));
-            Assert.Equal(2.0, Data<MultiTextLeaderClass>(id).UserScale);
+            Assert.Equal(2.0, Read<MultiTextLeaderClass>(id).UserScale);
             Assert.Equal(new[] { new Point2d(1, 2), new Point2d(30, 20) }, Vertices(id));
         }
 
@@ -104,7 +85,7 @@ namespace SPDS.NET.Tests
         public void CLineMarkCreateComputesStartOffset()
         {
             var id = Assert.Single(Added("SPDSNET_CLineMark_Create", "@_txtText1=КМ-1", "0,0", "200,0", "50,5"));
-            var mark = Data<ConstructionMarkLineClass>(id);
+            var mark = Read<ConstructionMarkLineClass>(id);
             Assert.Equal(("КМ-1", 25.0), (mark.Text1, mark.StartOffset));
         }
 
@@ -112,7 +93,7 @@ namespace SPDS.NET.Tests
         public void NodalLeaderCreateStoresDialogValues()
         {
             var id = Assert.Single(Added("SPDSNET_NodalLeader_Create", "@_txtNode=7", "@_txtSheet=12", "@_txtAddress=A-3", "@_button_ok", "0,0", "10,10", "20,10"));
-            var leader = Data<NodalLeaderClass>(id);
+            var leader = Read<NodalLeaderClass>(id);
             Assert.Equal(("7", "12", "A-3"), (leader.NodeNumber, leader.SheetNumber, leader.NodeAddress));
         }
 
@@ -120,7 +101,7 @@ namespace SPDS.NET.Tests
         public void NodalLeaderConvertStartsAtNodeCentre()
         {
             var id = Convert("SPDSNET_NodalLeader_Convert", OldLeader("NodalLeader", new[] { new Point3d(3, 0, 0) }, Pt(0, 0), Pt(20, 10)));
-            Assert.Equal(2.0, Data<NodalLeaderClass>(id).UserScale);
+            Assert.Equal(2.0, Read<NodalLeaderClass>(id).UserScale);
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(20, 10) }, Vertices(id));
         }
 
@@ -128,7 +109,7 @@ namespace SPDS.NET.Tests
         public void CrestedLeaderCreateKeepsExtraArrows()
         {
             var id = Assert.Single(Added("SPDSNET_CrestedLeader_Create", "@_txtText1=Г1", "0,0", "10,10", "5,0", ""));
-            var ld = Data<CrestedLeaderClass>(id);
+            var ld = Read<CrestedLeaderClass>(id);
             Assert.Equal("Г1", ld.Text1);
             Assert.Single(ld.ArrowPoints);
         }
@@ -142,7 +123,7 @@ namespace SPDS.NET.Tests
             var id = Convert("SPDSNET_CrestedLeader_Convert", old);
             var crest = Vertices(id);
             Assert.True(crest.Length == 3 && crest[1].GetDistanceTo(new Point2d(5, 5)) < 1e-9 && crest[2] == new Point2d(20, 5));
-            var ld = Data<CrestedLeaderClass>(id);
+            var ld = Read<CrestedLeaderClass>(id);
             Assert.Equal(("Г2", new Vector2d(3, -2)), (ld.Text1, Assert.Single(ld.ArrowPoints)));
         }
 
@@ -150,7 +131,7 @@ namespace SPDS.NET.Tests
         public void ChainLeaderCreateAddsArrowsAlongTheLine()
         {
             var id = Assert.Single(Added("SPDSNET_ChainLeader_Create", "@_txtText1=Ц1", "0,0", "10,0", "14,0", "", "25,5"));
-            var ld = Data<ChainLeaderClass>(id);
+            var ld = Read<ChainLeaderClass>(id);
             Assert.Equal(("Ц1", "10 14"), (ld.Text1, string.Join(" ", ld.ArrowPoints)));
         }
 
@@ -160,7 +141,7 @@ namespace SPDS.NET.Tests
             var old = OldLeader("ChainLeader", new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0) },
                 new TypedValue(1070, 1), new TypedValue(1040, 0.0), new TypedValue(1040, 3.0), new TypedValue(1070, 1),
                 new TypedValue(1000, "Ц2"), new TypedValue(1000, ""), Pt(10, 0));
-            var ld = Data<ChainLeaderClass>(Convert("SPDSNET_ChainLeader_Convert", old));
+            var ld = Read<ChainLeaderClass>(Convert("SPDSNET_ChainLeader_Convert", old));
             Assert.Equal(("Ц2", 4.0), (ld.Text1, Assert.Single(ld.ArrowPoints)));
         }
 
@@ -168,7 +149,7 @@ namespace SPDS.NET.Tests
         public void NodalSecantLeaderCreateStoresCutLength()
         {
             var id = Assert.Single(Added("SPDSNET_NodalSecantLeader_Create", "@_txtNode=5", "0,0", "10,0", "30,5"));
-            var ld = Data<NodalSecantLeaderClass>(id);
+            var ld = Read<NodalSecantLeaderClass>(id);
             Assert.Equal(("5", 10.0), (ld.NodeNumber, ld.HatchOffset));
         }
 
@@ -177,7 +158,7 @@ namespace SPDS.NET.Tests
         {
             var old = OldLeader("NodalSecantLeader", new[] { new Point3d(0, 0, 0), new Point3d(0, 12, 0) });
             var id = Convert("SPDSNET_NodalSecantLeader_Convert", old);
-            Assert.Equal(12.0, Data<NodalSecantLeaderClass>(id).HatchOffset);
+            Assert.Equal(12.0, Read<NodalSecantLeaderClass>(id).HatchOffset);
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(0, 1) }, Vertices(id));
         }
     }

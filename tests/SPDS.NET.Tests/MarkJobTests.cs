@@ -3,33 +3,12 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
     public class MarkJobTests
     {
-        /// <summary>Runs the lines and returns the entities of model space that they added.</summary>
-        static ObjectId[] Added(params string[] lines)
-        {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(lines);
-            return TestHost.ModelSpace().Except(before).ToArray();
-        }
-
-        /// <summary>Adds an entity to model space and returns its handle in hex.</summary>
-        static string Add(Entity e)
-        {
-            var db = TestHost.Host.Document.Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                ms.AppendEntity(e);
-                tr.AddNewlyCreatedDBObject(e, true);
-                tr.Commit();
-                return TestHost.Hex(e.ObjectId);
-            }
-        }
-
         /// <summary>An object of the older product: its Telrarex xdata (kind, style, scale, then the kind's own values).</summary>
         static string AddTelrarex(Entity e, string kind, params TypedValue[] values)
         {
@@ -42,12 +21,6 @@ namespace SPDS.NET.Tests
             var ml = new MLeader();
             foreach (var p in starts) ml.AddLeaderLine(0, new[] { p, p + new Vector3d(5, 5, 0) });
             return ml;
-        }
-
-        static T Read<T>(ObjectId id) where T : BaseEntityClass, new()
-        {
-            Assert.True(XDataClass.XDataRead(id, out T x));
-            return x;
         }
 
         static bool Erased(string hex)
@@ -72,8 +45,7 @@ namespace SPDS.NET.Tests
         {
             var ids = Added("SPDSNET_LevelMark_Create", "0,2000", "10,2010", "20,2010", "40,2050", "50,2050", "ESC");
             TestHost.Run("SPDSNET_LevelMark_BaseAlign", TestHost.Hex(ids[0]), TestHost.Hex(ids[1]), "");
-            using (var tr = TestHost.Host.Document.Database.TransactionManager.StartOpenCloseTransaction())
-                Assert.Equal(new Point3d(10, 2050, 0), ((Polyline)tr.GetObject(ids[1], OpenMode.ForRead)).StartPoint);
+            Assert.Equal(new Point3d(10, 2050, 0), Open<Polyline>(ids[1]).StartPoint);
         }
 
         // A mark aligned to a base mark is re-valued by the offset between their base points.
@@ -221,8 +193,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void AreaMarkerPointCreate()
         {
-            var pl = new Polyline();
-            foreach (var p in new[] { new Point2d(0, 16000), new Point2d(200, 16000), new Point2d(200, 16100), new Point2d(0, 16100) }) pl.AddVertexAt(pl.NumberOfVertices, p, 0, 0, 0);
+            var pl = Pline(new Point2d(0, 16000), new Point2d(200, 16000), new Point2d(200, 16100), new Point2d(0, 16100));
             pl.Closed = true;
             Add(pl);
             var id = Added("SPDSNET_AreaMarkerPoint_Create", "50,16050", "60,16060").Single();

@@ -1,6 +1,7 @@
 using System.Linq;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -11,12 +12,10 @@ namespace SPDS.NET.Tests
         [Fact]
         public void PaletteAndGripChangeAnAxisLine()
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC");
-            var id = TestHost.ModelSpace().Except(before).Single();
+            var id = Added("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC").Single();
             TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.Props.TextHeight + "=5");
             TestHost.Run("GRIPMOVE " + TestHost.Hex(id) + " 4 0,5", "0,115");
-            Assert.True(XDataClass.XDataRead(id, out AxisLineClass axis));
+            var axis = Read<AxisLineClass>(id);
             Assert.Equal((5.0, 15.0), (axis.TextProps.Height, axis.EndOffset));
         }
 
@@ -24,9 +23,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void FragmentMoveGripMovesTheMark()
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run("SPDSNET_FragmentMarker_Create", "100,0", "110,10", "120,10");
-            var h = TestHost.Hex(TestHost.ModelSpace().Except(before).Single());
+            var h = TestHost.Hex(Added("SPDSNET_FragmentMarker_Create", "100,0", "110,10", "120,10").Single());
             TestHost.Run("GRIPMOVE " + h + " 0 5,0");
             Assert.Contains("Polyline (105,0,0) (110,10,0)", TestHost.Run("LIST " + h));
         }

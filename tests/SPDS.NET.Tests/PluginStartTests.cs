@@ -1,5 +1,6 @@
 using System.Linq;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -10,9 +11,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void AxisLineIsDrawnAndShownUntilTerminate()
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC");
-            var h = TestHost.Hex(TestHost.ModelSpace().Except(before).Single());
+            var h = TestHost.Hex(Added("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC").Single());
             Assert.Contains("| Circle (0,125,0) r=5", TestHost.Run("LIST " + h));
             Assert.Contains(MainClass.lang.Props.TextHeight + " = 3.5", TestHost.Run("PROPERTIES " + h));
             var plugin = TestHost.Host.Plugin;

@@ -3,32 +3,19 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
     /// <summary>Sheets, stamps, tables and notes (jobs.md 1.H), run through the host as a user types them.</summary>
     public class SheetJobTests
     {
-        /// <summary>Runs the lines and returns the entities they added to model space.</summary>
-        internal static ObjectId[] Added(params string[] lines)
-        {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(lines);
-            return TestHost.ModelSpace().Except(before).ToArray();
-        }
-
-        internal static T Open<T>(ObjectId id) where T : DBObject
-        {
-            using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction())
-                return (T)tr.GetObject(id, OpenMode.ForRead);
-        }
-
         [Fact]
         public void FormatBase_DrawsTheChosenSheetAndKeepsItsStampHandles()
         {
             var ids = Added("SPDSNET_FormatBase_Create", "@cb_template=Чертежи - A3 альбомный", "@button_ok", "1000,0");
             var frame = ids.Single(id => XDataClass.XDataRead(id, out FormatClass _));
-            XDataClass.XDataRead(frame, out FormatClass format);
+            var format = Read<FormatClass>(frame);
             Assert.Equal(FormatTypeEnum.A3, format.FormatValue);
             Assert.Equal(new Point3d(1420, 297, 0), Open<Polyline>(frame).GetPoint3dAt(2));
             Assert.Contains(format.Handle_Bottom, ids.Where(id => Open<DBObject>(id) is BlockReference).Select(id => id.Handle.Value));
@@ -38,7 +25,7 @@ namespace SPDS.NET.Tests
         public void BasicInscription_PlacesTheChosenStamp()
         {
             var id = Added("SPDSNET_BasicInscription_Create", "@tv_bi=Форма 3. Чертежи, первый лист", "@button_ok", "0,-100").Single();
-            Assert.True(XDataClass.XDataRead(id, out BasicNotesClass stamp));
+            var stamp = Read<BasicNotesClass>(id);
             Assert.Equal((0, "SPDS_TB_00"), (stamp.ID, stamp.StampId));
             Assert.Equal(new Point3d(0, -100, 0), Open<BlockReference>(id).Position);
         }
@@ -63,7 +50,7 @@ namespace SPDS.NET.Tests
                 tr.Commit();
             }
             TestHost.Run("SPDSNET_BasicInscription_Add", TestHost.Hex(brId), "@cb_cat=Свои", "@tb_name=Мой штамп", "@button_ok");
-            Assert.True(XDataClass.XDataRead(brId, out BasicNotesClass stamp));
+            var stamp = Read<BasicNotesClass>(brId);
             Assert.Contains(SupportClass.GetStamps(), s => s.ID == stamp.ID && s.Name == "Мой штамп" && s.Category == "Свои");
         }
 
@@ -86,7 +73,6 @@ namespace SPDS.NET.Tests
         [Fact]
         public void ConvertToTable_RecognisesGridAndTexts()
         {
-            var db = TestHost.Host.Document.Database;
             var parts = new Entity[]
             {
                 new Line(new Point3d(0, -800, 0), new Point3d(40, -800, 0)), new Line(new Point3d(0, -790, 0), new Point3d(40, -790, 0)),
@@ -95,13 +81,7 @@ namespace SPDS.NET.Tests
                 new DBText { TextString = "A", Position = new Point3d(5, -786, 0), Height = 2.5 },
                 new DBText { TextString = "D", Position = new Point3d(25, -796, 0), Height = 2.5 },
             };
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                foreach (var e in parts) { ms.AppendEntity(e); tr.AddNewlyCreatedDBObject(e, true); }
-                tr.Commit();
-            }
-            var table = Open<Table>(Added("SPDSNET_ConvertToTable_Create", string.Join(" ", parts.Select(e => TestHost.Hex(e.ObjectId))), "").Single());
+            var table = Open<Table>(Added("SPDSNET_ConvertToTable_Create", string.Join(" ", parts.Select(Add)), "").Single());
             Assert.Equal((2, 2), (table.Rows.Cast<object>().Count(), table.Columns.Cast<object>().Count()));
             Assert.Equal(("A", "D"), (table.Cells[0, 0].TextString, table.Cells[1, 1].TextString));
         }

@@ -2,6 +2,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -49,23 +50,11 @@ namespace SPDS.NET.Tests
         [Fact]
         public void XDataRoundTrip()
         {
-            var db = TestHost.Host.Document.Database;
-            ObjectId id;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
-                var pl = new Polyline();
-                pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-                pl.AddVertexAt(1, new Point2d(10, 0), 0, 0, 0);
-                id = ms.AppendEntity(pl);
-                tr.AddNewlyCreatedDBObject(pl, true);
-                pl.XDataWrite(new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.Hoop });
-                Assert.True(pl.IsEntHasXData(XDataClass.XDataKeyEndMarker));
-                tr.Commit();
-            }
-            XDataClass.RemoveCache(id);
-            Assert.True(id.XDataRead(out EndMarkerClass back));
-            Assert.Equal(7.5, back.A1);
+            var db = TestHost.Host.Document.Database; // loads the plug-in: a new object takes its style from the document
+            var id = Write(new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.Hoop });
+            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
+                Assert.True(tr.GetObject(id, OpenMode.ForRead).IsEntHasXData(XDataClass.XDataKeyEndMarker));
+            Assert.Equal(7.5, Read<EndMarkerClass>(id).A1);
             Assert.True(id.IsEntHasAnyXData(EntityTypeEnum.EndMarker));
             Assert.False(id.IsEntHasAnyXData(EntityTypeEnum.AxisLine));
         }

@@ -2,7 +2,7 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET.Entities;
 using Xunit;
-using static SPDS.NET.Tests.SheetJobTests;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -12,14 +12,12 @@ namespace SPDS.NET.Tests
         static ObjectId NodalLeader(string address, string x) =>
             Added("SPDSNET_NodalLeader_Create", "@_txtNode=1", "@_txtSheet=2", "@_txtAddress=" + address, "@_button_ok", x + ",2000", x + "0,2010", x + "5,2010").Single();
 
-        static NodalLeaderClass Leader(ObjectId id) => XDataClass.XDataRead(id, out NodalLeaderClass l) ? l : null;
-
         [Fact]
         public void Find_ReplacesTextInSpdsObjects()
         {
             var id = NodalLeader("QX-3", "1");
             TestHost.Run("SPDSNET_Find", "@_cmb_whatfind=QX", "@_cmb_replace=ZW", "@button_replaceall", "@OK", "@button_done");
-            Assert.Equal("ZW-3", Leader(id).NodeAddress);
+            Assert.Equal("ZW-3", Read<NodalLeaderClass>(id).NodeAddress);
         }
 
         [Fact]

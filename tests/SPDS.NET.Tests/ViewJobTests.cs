@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
+using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -11,12 +12,9 @@ namespace SPDS.NET.Tests
         /// <summary>Runs the lines and returns the one polyline of model space that they added, with its data of type T.</summary>
         static Polyline Added<T>(out T data, params string[] lines) where T : BaseEntityClass, new()
         {
-            var before = TestHost.ModelSpace();
-            TestHost.Run(lines);
-            var id = Assert.Single(TestHost.ModelSpace().Except(before));
-            Assert.True(XDataClass.XDataRead(id, out data));
-            using (var tr = TestHost.Host.Document.Database.TransactionManager.StartOpenCloseTransaction())
-                return (Polyline)tr.GetObject(id, OpenMode.ForRead);
+            var id = Assert.Single(TestHost.Added(lines));
+            data = Read<T>(id);
+            return Open<Polyline>(id);
         }
 
         // Enter ends the vertex loop; the section keeps every picked vertex (not the cursor's) and the dialog's name.
