@@ -137,16 +137,16 @@ namespace SPDS.NET
                         // polyline is made and no message is shown.
                         if (!dk.IsOnPlan)
                         {
-                            // The three vertices are the arrow start, the projection point and the
-                            // text position, in that order.
+                            // As the create command stores it, the two vertices are the slope line:
+                            // the arrow start and the projection point.
                             Polyline markleader = new Polyline();
                             markleader.AddVertexAt(0, SupportClass.Point3DTo2D(pnts.First()), 0, 0, 0);
                             markleader.AddVertexAt(1, SupportClass.Point3DTo2D(dk.ProjectionPoint), 0, 0, 0);
-                            markleader.AddVertexAt(2, SupportClass.Point3DTo2D(dk.ContentsPosition), 0, 0, 0);
                             curspace.AppendEntity(markleader);
                             otr.AddNewlyCreatedDBObject(markleader, true);
 
                             DipKeyClass dkp = new DipKeyClass(dk);
+                            dkp.Skew = markleader.GetPoint2dAt(0).GetVectorTo(markleader.GetPoint2dAt(1));
 
                             // Correct comes from DipKeyClass built out of the multileader data. If
                             // it is false, the temporary polyline is erased and the multileader is
@@ -155,18 +155,18 @@ namespace SPDS.NET
                             {
                                 XDataClass.XDataWrite(markleader, dkp);
                                 mld.Erase(true);
-                                ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertOK);
+                                ed.WriteMessage(MainClass.lang.DipKey.ConvertOK);
                             }
                             else
                             {
                                 markleader.Erase(true);
-                                ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                                ed.WriteMessage(MainClass.lang.DipKey.ConvertError);
                             }
                         }
                     }
-                    else ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                    else ed.WriteMessage(MainClass.lang.DipKey.ConvertError);
                 }
-                else ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                else ed.WriteMessage(MainClass.lang.DipKey.ConvertError);
 
                 // Commit runs on every path. The failure branches erase only the polyline they
                 // created.

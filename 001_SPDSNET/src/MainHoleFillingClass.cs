@@ -89,17 +89,17 @@ namespace SPDS.NET
                         // The old circle is erased only after the new one carries its data, so a
                         // failed conversion never loses the original mark.
                         c.Erase(true);
-                        ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertOK);
+                        ed.WriteMessage(MainClass.lang.HoleFilling.ConvertOK);
                     }
                     else
                     {
                         c2.Erase(true);
-                        ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                        ed.WriteMessage(MainClass.lang.HoleFilling.ConvertError);
                     }
                 }
                 else
                 {
-                    ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                    ed.WriteMessage(MainClass.lang.HoleFilling.ConvertError);
                 }
 
                 // Commit runs on every branch, including the error ones; the erase calls above
@@ -133,11 +133,11 @@ namespace SPDS.NET
                 if (item.Correct)
                 {
                     c.XDataWrite(item);
-                    ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertOK);
+                    ed.WriteMessage(MainClass.lang.HoleFilling.ConvertOK);
                 }
                 else
                 {
-                    ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                    ed.WriteMessage(MainClass.lang.HoleFilling.ConvertError);
                 }
 
                 tr.Commit();

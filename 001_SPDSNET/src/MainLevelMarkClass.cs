@@ -276,10 +276,10 @@ namespace SPDS.NET
                 }
                 var ml = trans.GetObject(per.ObjectId, OpenMode.ForWrite, false, true) as MLeader;
                 // Only multileaders tagged as level marks are converted; other objects report the
-                // shared conversion error.
+                // conversion error.
                 if (ml == null || !XDataClass.IsEntIsTelrarex(ml, ConstantClass.SPDSNamesClass.LevelMark))
                 {
-                    ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                    ed.WriteMessage(MainClass.lang.LevelMark.ConvertError);
                     trans.Commit();
                     return;
                 }
@@ -301,12 +301,12 @@ namespace SPDS.NET
                 {
                     XDataClass.XDataWrite<LevelMarkClass>(pli, lmConv);
                     ml.Erase(true);
-                    ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertOK);
+                    ed.WriteMessage(MainClass.lang.LevelMark.ConvertOK);
                 }
                 else
                 {
                     pli.Erase(true);
-                    ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                    ed.WriteMessage(MainClass.lang.LevelMark.ConvertError);
                 }
                 trans.Commit();
             }

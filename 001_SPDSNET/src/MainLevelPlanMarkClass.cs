@@ -137,19 +137,19 @@ namespace SPDS.NET
                                 // written. If the conversion fails, the temporary polyline is
                                 // erased and the original stays.
                                 mld.Erase(true);
-                                ed.WriteMessage(MainClass.lang.PositionalLeader.ConvertOK);
+                                ed.WriteMessage(MainClass.lang.LevelPlanMark.ConvertOK);
                             }
                             else
                             {
                                 markleader.Erase(true);
-                                ed.WriteMessage(MainClass.lang.PositionalLeader.ConvertError);
+                                ed.WriteMessage(MainClass.lang.LevelPlanMark.ConvertError);
                             }
                         }
-                        else ed.WriteMessage(MainClass.lang.PositionalLeader.ConvertError);
+                        else ed.WriteMessage(MainClass.lang.LevelPlanMark.ConvertError);
                     }
-                    else ed.WriteMessage(MainClass.lang.PositionalLeader.ConvertError);
+                    else ed.WriteMessage(MainClass.lang.LevelPlanMark.ConvertError);
                 }
-                else ed.WriteMessage(MainClass.lang.PositionalLeader.ConvertError);
+                else ed.WriteMessage(MainClass.lang.LevelPlanMark.ConvertError);
 
                 // Commit also runs on the error branches, which erase only what they created, so
                 // the drawing is left unchanged.

@@ -577,9 +577,10 @@ namespace SPDS.NET
                     NodalLeaderClass newLeader = new NodalLeaderClass(leader);
 
                     Polyline newPolyline = new Polyline();
-                    // Unlike the other conversions, the start vertex is the node centre, not a
-                    // leader line vertex. Vertex 1 is again the contents position.
-                    newPolyline.AddVertexAt(0, leader.NodeCenter.Point3DTo2D(), 0.0, 0.0, 0.0);
+                    // As the create command stores it, the start vertex is where the line from the
+                    // node centre to the contents position leaves the marker. Vertex 1 is again
+                    // the contents position.
+                    newPolyline.AddVertexAt(0, (leader.NodeCenter + (leader.ContentsPosition - leader.NodeCenter).GetNormal() * newLeader.RadiusH * Helpers.DatabaseHelper.GetConversionFactor()).Point3DTo2D(), 0.0, 0.0, 0.0);
                     newPolyline.AddVertexAt(1, leader.ContentsPosition.Point3DTo2D(), 0.0, 0.0, 0.0);
                     curSpace.AppendEntity(newPolyline);
                     tr.AddNewlyCreatedDBObject(newPolyline, true);

@@ -161,17 +161,17 @@ namespace SPDS.NET
                         {
                             XDataClass.XDataWrite(markleader, nmp);
                             mld.Erase(true);
-                            ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertOK);
+                            ed.WriteMessage(MainClass.lang.NodeMark.ConvertOK);
                         }
                         else
                         {
                             markleader.Erase(true);
-                            ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                            ed.WriteMessage(MainClass.lang.NodeMark.ConvertError);
                         }
                     }
-                    else ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                    else ed.WriteMessage(MainClass.lang.NodeMark.ConvertError);
                 }
-                else ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+                else ed.WriteMessage(MainClass.lang.NodeMark.ConvertError);
                 // Commit also runs on the error branches, which erase only what they created.
                 otr.Commit();
             }

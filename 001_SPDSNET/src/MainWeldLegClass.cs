@@ -153,7 +153,7 @@ namespace SPDS.NET
 			Database db = doc.Database;
 			Editor ed = doc.Editor;
 			//
-			PromptEntityOptions peo = new PromptEntityOptions(MainClass.lang.NodeMark.SelectEntToConvert)
+			PromptEntityOptions peo = new PromptEntityOptions(MainClass.lang.WeldLeg.SelectEntToConvert)
 			{
 				AllowNone = true
 			};
@@ -214,16 +214,16 @@ namespace SPDS.NET
 							// The source polyline is erased only once the new one carries its
 							// XData.
 							leg.Erase(true);
-							ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertOK);
+							ed.WriteMessage(MainClass.lang.WeldLeg.ConvertOK);
 						}
 						else
 						{
 							newPl.Erase(true);
-							ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+							ed.WriteMessage(MainClass.lang.WeldLeg.ConvertError);
 						}
 					}
 					else
-						ed.WriteMessage(MainClass.lang.NodalSecantLeader.ConvertError);
+						ed.WriteMessage(MainClass.lang.WeldLeg.ConvertError);
 					// The commit runs on every path, so a failed conversion still commits, with
 					// the erased new polyline and the original left untouched.
 					tr.Commit();

@@ -16,9 +16,9 @@ namespace SPDS.NET.Tests
             return Enumerable.Range(0, pl.NumberOfVertices).Select(pl.GetPoint2dAt).ToArray();
         }
 
-        /// <summary>An MLeader of the older product: one leader line per arrow, and its "Telrarex" xdata
+        /// <summary>An MLeader of the older product: one leader line per arrow, its text, and its "Telrarex" xdata
         /// ([1] kind, [2] style name, [3] overall scale 2, then the kind's own values).</summary>
-        static ObjectId OldLeader(string kind, Point3d[] arrows, params TypedValue[] own)
+        static ObjectId OldLeader(string kind, string text, Point3d[] arrows, params TypedValue[] own)
         {
             var ml = new MLeader();
             int leader = ml.AddLeader();
@@ -28,7 +28,7 @@ namespace SPDS.NET.Tests
                 ml.AddFirstVertex(line, p);
                 ml.AddLastVertex(line, p + new Vector3d(5, 5, 0));
             }
-            ml.MText = new MText { Contents = kind };
+            ml.MText = new MText { Contents = text };
             ml.XData = new ResultBuffer(new[] { new TypedValue(1001, "Telrarex"), new TypedValue(1000, kind), new TypedValue(1000, "old"), new TypedValue(1040, 2.0) }.Concat(own).ToArray());
             Add(ml);
             return ml.ObjectId;
@@ -56,7 +56,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void PosLeaderConvertKeepsTextAndExtraArrows()
         {
-            var old = OldLeader("PositionalLeader", new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0) },
+            var old = OldLeader("PositionalLeader", "П7", new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0) },
                 new TypedValue(1070, 0), new TypedValue(1040, 0.0), new TypedValue(1040, 5.0), new TypedValue(1040, 2.5),
                 new TypedValue(1070, 1), new TypedValue(1000, "П7"), new TypedValue(1000, ""), Pt(10, 10));
             var id = Convert("SPDSNET_PosLeader_Convert", old);
@@ -74,10 +74,11 @@ namespace SPDS.NET.Tests
         }
 
         [Fact]
-        public void MTextLeaderConvertTakesContentsPositionAndScale()
+        public void MTextLeaderConvertTakesTextsContentsPositionAndScale()
         {
-            var id = Convert("SPDSNET_MTextLeader_Convert", OldLeader("MultiTextLeader", new[] { new Point3d(1, 2, 0) }, Pt(30, 20)));
-            Assert.Equal(2.0, Read<MultiTextLeaderClass>(id).UserScale);
+            var id = Convert("SPDSNET_MTextLeader_Convert", OldLeader("MultiTextLeader", "LAYER-ONE\\PLAYER-TWO", new[] { new Point3d(1, 2, 0) }, Pt(30, 20)));
+            var ld = Read<MultiTextLeaderClass>(id);
+            Assert.Equal((2.0, "LAYER-ONE|LAYER-TWO"), (ld.UserScale, string.Join("|", ld.Texts)));
             Assert.Equal(new[] { new Point2d(1, 2), new Point2d(30, 20) }, Vertices(id));
         }
 
@@ -98,11 +99,16 @@ namespace SPDS.NET.Tests
         }
 
         [Fact]
-        public void NodalLeaderConvertStartsAtNodeCentre()
+        public void NodalLeaderConvertKeepsNodeCentreRadiusAndNumber()
         {
-            var id = Convert("SPDSNET_NodalLeader_Convert", OldLeader("NodalLeader", new[] { new Point3d(3, 0, 0) }, Pt(0, 0), Pt(20, 10)));
-            Assert.Equal(2.0, Read<NodalLeaderClass>(id).UserScale);
-            Assert.Equal(new[] { new Point2d(0, 0), new Point2d(20, 10) }, Vertices(id));
+            // The old leader starts on the node's circle of radius 5 around (100,10).
+            var id = Convert("SPDSNET_NodalLeader_Convert", OldLeader("NodalLeader", "N4", new[] { new Point3d(105, 10, 0) }, Pt(100, 10), Pt(130, 25)));
+            var ld = Read<NodalLeaderClass>(id);
+            Assert.Equal((2.0, "N4", 5.0, 5.0), (ld.UserScale, ld.NodeNumber, ld.RadiusH, ld.RadiusV));
+            // The marker is drawn around the old centre, the leader runs from its outline to the label.
+            var list = TestHost.Run("LIST " + TestHost.Hex(id));
+            Assert.Contains("| Polyline (100,5,0) b=-1 (100,15,0)", list);
+            Assert.Contains("| Line (104.4721,12.2361,0) (130,25,0)", list);
         }
 
         [Fact]
@@ -117,7 +123,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void CrestedLeaderConvertBuildsCrest()
         {
-            var old = OldLeader("CrestedLeader", new[] { new Point3d(0, 0, 0), new Point3d(3, -2, 0) },
+            var old = OldLeader("CrestedLeader", "Г2", new[] { new Point3d(0, 0, 0), new Point3d(3, -2, 0) },
                 new TypedValue(1070, 1), new TypedValue(1040, 0.0), new TypedValue(1040, 3.0), new TypedValue(1070, 1),
                 new TypedValue(1000, "Г2"), new TypedValue(1000, ""), Pt(20, 5));
             var id = Convert("SPDSNET_CrestedLeader_Convert", old);
@@ -138,7 +144,7 @@ namespace SPDS.NET.Tests
         [Fact]
         public void ChainLeaderConvertStoresArrowDistances()
         {
-            var old = OldLeader("ChainLeader", new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0) },
+            var old = OldLeader("ChainLeader", "Ц2", new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0) },
                 new TypedValue(1070, 1), new TypedValue(1040, 0.0), new TypedValue(1040, 3.0), new TypedValue(1070, 1),
                 new TypedValue(1000, "Ц2"), new TypedValue(1000, ""), Pt(10, 0));
             var ld = Read<ChainLeaderClass>(Convert("SPDSNET_ChainLeader_Convert", old));
@@ -156,9 +162,10 @@ namespace SPDS.NET.Tests
         [Fact]
         public void NodalSecantLeaderConvertStoresCutLength()
         {
-            var old = OldLeader("NodalSecantLeader", new[] { new Point3d(0, 0, 0), new Point3d(0, 12, 0) });
+            var old = OldLeader("NodalSecantLeader", "6", new[] { new Point3d(0, 0, 0), new Point3d(0, 12, 0) });
             var id = Convert("SPDSNET_NodalSecantLeader_Convert", old);
-            Assert.Equal(12.0, Read<NodalSecantLeaderClass>(id).HatchOffset);
+            var ld = Read<NodalSecantLeaderClass>(id);
+            Assert.Equal((12.0, "6"), (ld.HatchOffset, ld.NodeNumber));
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(0, 1) }, Vertices(id));
         }
     }

@@ -29,6 +29,15 @@ namespace SPDS.NET.Tests
             return db.GetObjectId(false, new Handle(System.Convert.ToInt64(hex, 16)), 0).IsErased;
         }
 
+        /// <summary>Converts the older object: the command reports the message given, the old object is gone, and the one new entity is returned.</summary>
+        static ObjectId Converted(string command, string hex, string message)
+        {
+            var before = ModelSpace();
+            Assert.Contains(message, TestHost.Run(command, hex));
+            Assert.True(Erased(hex));
+            return ModelSpace().Except(before).Single();
+        }
+
         // Each pass of two drags places one mark from the shared base point; its value is the height above it.
         [Fact]
         public void LevelMarkCreate()
@@ -60,15 +69,16 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(0, 3000, 0), lm.Point0);
         }
 
-        // The older level mark becomes a polyline mark with its value; the MLeader goes.
+        // The older level mark becomes a polyline mark with its value, measured from the base point that far below it; the MLeader goes.
         [Fact]
         public void LevelMarkConvert()
         {
-            var h = AddTelrarex(Leader(new Point3d(0, 4000, 0)), "LevelMark", new TypedValue(1010, new Point3d(20, 4010, 0)), new TypedValue(1040, 3.0), new TypedValue(1040, 1.5));
-            var ids = Added("SPDSNET_LevelMark_Convert", h);
-            Assert.Single(ids);
-            Assert.Equal(1.5, Read<LevelMarkClass>(ids[0]).Value, 6);
-            Assert.True(Erased(h));
+            var h = AddTelrarex(Leader(new Point3d(0, 4000, 0)), "LevelMark", new TypedValue(1010, new Point3d(20, 4010, 0)), new TypedValue(1040, 3.0), new TypedValue(1040, 1500.0));
+            var id = Converted("SPDSNET_LevelMark_Convert", h, MainClass.lang.LevelMark.ConvertOK);
+            var lm = Read<LevelMarkClass>(id);
+            Assert.Equal((1500.0, new Point3d(0, 2500, 0)), (lm.Value, lm.Point0));
+            TestHost.Run("MOVE " + TestHost.Hex(id) + " 0,100");
+            Assert.Contains("'+1,600'", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         // Anything but an older level mark is refused and kept.
@@ -76,7 +86,9 @@ namespace SPDS.NET.Tests
         public void LevelMarkConvertRefusesOtherObjects()
         {
             var h = Add(new Circle(new Point3d(0, 4100, 0), Vector3d.ZAxis, 5));
-            Assert.Empty(Added("SPDSNET_LevelMark_Convert", h));
+            var before = ModelSpace();
+            Assert.Contains(MainClass.lang.LevelMark.ConvertError, TestHost.Run("SPDSNET_LevelMark_Convert", h));
+            Assert.Equal(before, ModelSpace());
             Assert.False(Erased(h));
         }
 
@@ -89,14 +101,17 @@ namespace SPDS.NET.Tests
             Assert.Contains("'0,000'", TestHost.Run("LIST", TestHost.Hex(ids[0])));
         }
 
-        // Every leader line of the older mark becomes a node of the new mark.
+        // Every leader line of the older mark becomes a node of the new mark, which shows the older mark's level.
         [Fact]
         public void LevelPlanMarkConvert()
         {
-            var h = AddTelrarex(Leader(new Point3d(0, 6000, 0), new Point3d(30, 6000, 0)), "LevelPlanMark", new TypedValue(1010, new Point3d(10, 6020, 0)));
-            var ids = Added("SPDSNET_LevelPlanMark_Convert", h);
-            Assert.Equal(new[] { new Vector2d(-10, -20), new Vector2d(20, -20) }, Read<LevelPlanMarkerClass>(ids.Single()).Nodes);
-            Assert.True(Erased(h));
+            var old = Leader(new Point3d(0, 6000, 0), new Point3d(30, 6000, 0));
+            old.MText = new MText { Contents = "+12.500" };
+            var h = AddTelrarex(old, "LevelPlanMark", new TypedValue(1010, new Point3d(10, 6020, 0)));
+            var id = Converted("SPDSNET_LevelPlanMark_Convert", h, MainClass.lang.LevelPlanMark.ConvertOK);
+            var mark = Read<LevelPlanMarkerClass>(id);
+            Assert.Equal((12.5, "(-10,-20) (20,-20)"), (mark.Value, string.Join(" ", mark.Nodes)));
+            Assert.Contains("'12,500'", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         // Marks are placed until cancelled, numbered on from the dialog's number.
@@ -112,10 +127,9 @@ namespace SPDS.NET.Tests
         {
             var h = AddTelrarex(Leader(new Point3d(0, 8000, 0)), "NodeMark", new TypedValue(1010, new Point3d(10, 8010, 0)), new TypedValue(1040, 12.0),
                 new TypedValue(1000, "7"), new TypedValue(1000, "3"), new TypedValue(1040, 3.5), new TypedValue(1040, 2.5));
-            var nm = Read<NodeMarkClass>(Added("SPDSNET_NodeMark_Convert", h).Single());
+            var nm = Read<NodeMarkClass>(Converted("SPDSNET_NodeMark_Convert", h, MainClass.lang.NodeMark.ConvertOK));
             Assert.Equal("7", nm.NodeNumber);
             Assert.Equal("3", nm.SheetNumber);
-            Assert.True(Erased(h));
         }
 
         // The slope mark is put on the picked line segment.
@@ -128,14 +142,18 @@ namespace SPDS.NET.Tests
             Read<DipKeyClass>(ids[0]);
         }
 
+        // The slope line runs from the older mark's arrow to its projection point and gives the slope.
         [Fact]
         public void DipKeyConvert()
         {
-            var h = AddTelrarex(Leader(new Point3d(0, 10000, 0)), "DipKey", new TypedValue(1070, 0), new TypedValue(1010, new Point3d(20, 10000, 0)),
-                new TypedValue(1010, new Point3d(30, 10010, 0)), new TypedValue(1040, 2.0), new TypedValue(1070, 2), new TypedValue(1070, 1), new TypedValue(1070, 0));
-            var dk = Read<DipKeyClass>(Added("SPDSNET_DipKey_Convert", h).Single());
-            Assert.Equal(new Point3d(32, 10012, 0), dk.TextPoint);
-            Assert.True(Erased(h));
+            var h = AddTelrarex(Leader(new Point3d(0, 10000, 0)), "DipKey", new TypedValue(1070, 0), new TypedValue(1010, new Point3d(40, 10010, 0)),
+                new TypedValue(1010, new Point3d(50, 10030, 0)), new TypedValue(1040, 2.0), new TypedValue(1070, 2), new TypedValue(1070, 1), new TypedValue(1070, 0));
+            var id = Converted("SPDSNET_DipKey_Convert", h, MainClass.lang.DipKey.ConvertOK);
+            var dk = Read<DipKeyClass>(id);
+            Assert.Equal((new Point3d(52, 10032, 0), new Vector2d(40, 10)), (dk.TextPoint, dk.Skew));
+            Assert.Equal(new Point3d(40, 10010, 0), Open<Polyline>(id).EndPoint);
+            // The slope 10 in 40 is shown after the slope sign.
+            Assert.Contains("0.25'", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         // The circle is drawn as the hole filling: a four-arc outline of the default diameter with its axes.
@@ -151,8 +169,7 @@ namespace SPDS.NET.Tests
         public void HoleFillingConvert()
         {
             var h = AddTelrarex(new Circle(new Point3d(0, 12000, 0), Vector3d.ZAxis, 8), "HoleFilling");
-            Assert.Equal(16, Read<HoleFillingClass>(Added("SPDSNET_HoleFilling_Convert", h).Single()).Diameter, 6);
-            Assert.True(Erased(h));
+            Assert.Equal(16, Read<HoleFillingClass>(Converted("SPDSNET_HoleFilling_Convert", h, MainClass.lang.HoleFilling.ConvertOK)).Diameter, 6);
         }
 
         // A plain circle gets the hole filling data in place, with its own diameter.
@@ -161,7 +178,7 @@ namespace SPDS.NET.Tests
         {
             var c = new Circle(new Point3d(0, 13000, 0), Vector3d.ZAxis, 3);
             Add(c);
-            TestHost.Run("SPDSNET_HoleFilling_Convert_Entity", TestHost.Hex(c.ObjectId));
+            Assert.Contains(MainClass.lang.HoleFilling.ConvertOK, TestHost.Run("SPDSNET_HoleFilling_Convert_Entity", TestHost.Hex(c.ObjectId)));
             Assert.Equal(6, Read<HoleFillingClass>(c.ObjectId).Diameter, 6);
         }
 

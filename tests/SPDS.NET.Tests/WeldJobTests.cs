@@ -55,7 +55,10 @@ namespace SPDS.NET.Tests
         public void WeldLegConvert()
         {
             var old = OldLeg(3600, new TypedValue(1040, 4.0));
-            var id = Assert.Single(Added("SPDSNET_WeldLeg_Convert", Add(old)));
+            var before = ModelSpace();
+            var said = TestHost.Run("SPDSNET_WeldLeg_Convert", Add(old));
+            Assert.True(said.Contains(MainClass.lang.WeldLeg.SelectEntToConvert) && said.Contains(MainClass.lang.WeldLeg.ConvertOK));
+            var id = Assert.Single(ModelSpace().Except(before));
             Assert.True(old.ObjectId.IsErased);
             var wl = Read<WeldLegClass>(id);
             Assert.Equal(4.0, wl.CathLen);

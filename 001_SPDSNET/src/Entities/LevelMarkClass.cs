@@ -44,8 +44,9 @@ namespace SPDS.NET.Entities
         }
 
         /// <summary>
-        /// Imports a mark from a Telrarex entity: its value, its symbol height as the arrow height,
-        /// the style of the same name if this document has one, and the overall scale.
+        /// Imports a mark from a Telrarex entity: its value, the base point that value lies above,
+        /// its symbol height as the arrow height, the style of the same name if this document has
+        /// one, and the overall scale.
         /// </summary>
         public LevelMarkClass(Telrarex.Entities.LevelMark ent)
         {
@@ -55,6 +56,7 @@ namespace SPDS.NET.Entities
                 var style = MainClass.GetStylesByDoc().GetLevelMarkStyles().FirstOrDefault(s => s.Name.Equals(ent.StyleName));
                 if (style != null) ChangeStyle(style);
                 Value = ent.Value;
+                Point0 = ent.InsertionPoint - Vector3d.YAxis * ent.Value;
                 ArrowHeight = ent.SymbolHeight;
                 UserScale = ent.OverallScale;
                 Correct = true;

@@ -42,7 +42,7 @@ namespace SPDS.NET.Entities
 
         /// <summary>
         /// Imports a mark from a Telrarex entity: the style of the same name if this document has
-        /// one, and the overall scale. The caller adds the nodes.
+        /// one, the overall scale and its value. The caller adds the nodes.
         /// </summary>
         public LevelPlanMarkerClass(Telrarex.Entities.LevelMarkOnPlan ent)
         {
@@ -52,6 +52,7 @@ namespace SPDS.NET.Entities
                 var style = MainClass.GetStylesByDoc().GetLevelPlanMarkStyles().FirstOrDefault(s => s.Name.Equals(ent.StyleName));
                 if (style != null) ChangeStyle(style);
                 UserScale = ent.OverallScale;
+                Value = ent.Value;
                 Correct = true;
             }
             catch

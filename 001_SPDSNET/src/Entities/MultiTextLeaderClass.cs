@@ -41,7 +41,7 @@ namespace SPDS.NET.Entities
 
         /// <summary>
         /// Imports a leader from a Telrarex entity: style defaults first, then the style of the same
-        /// name if this document has one, and the overall scale. Texts are not carried over.
+        /// name if this document has one, the overall scale, and its texts, one a line of its content.
         /// </summary>
         public MultiTextLeaderClass(Telrarex.Entities.StageLeader ent)
         {
@@ -51,6 +51,7 @@ namespace SPDS.NET.Entities
                 var style = MainClass.GetStylesByDoc().GetMTextLeadStyles().FirstOrDefault(s => s.Name.Equals(ent.StyleName));
                 if (style != null) ChangeStyle(style);
                 UserScale = ent.OverallScale;
+                Texts = ent.Texts.ToList();
                 Correct = true;
             }
             catch

@@ -41,7 +41,7 @@ namespace SPDS.NET.Entities
 
         /// <summary>
         /// Imports a leader from a Telrarex entity: the style of the same name if this document has
-        /// one, and the overall scale.
+        /// one, the overall scale, the node number and the node's radius.
         /// </summary>
         public NodalLeaderClass(Telrarex.Entities.NodalLeader ent)
         {
@@ -51,6 +51,8 @@ namespace SPDS.NET.Entities
                 var style = MainClass.GetStylesByDoc().GetNodalLeaderStyles().FirstOrDefault(s => s.Name.Equals(ent.StyleName));
                 if (style != null) ChangeStyle(style);
                 UserScale = ent.OverallScale;
+                NodeNumber = ent.NodeNumber;
+                RadiusH = RadiusV = ent.NodeRadius;
                 Correct = true;
             }
             catch

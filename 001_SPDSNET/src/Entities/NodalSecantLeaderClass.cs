@@ -43,7 +43,7 @@ namespace SPDS.NET.Entities
 
         /// <summary>
         /// Imports a leader from a Telrarex entity: the style of the same name if this document has
-        /// one, and the overall scale.
+        /// one, the overall scale and the node number.
         /// </summary>
         public NodalSecantLeaderClass(Telrarex.Entities.NodalSecantLeader ent)
         {
@@ -53,6 +53,7 @@ namespace SPDS.NET.Entities
                 var style = MainClass.GetStylesByDoc().GetNodalSecantLeaderStyles().FirstOrDefault(s => s.Name.Equals(ent.StyleName));
                 if (style != null) ChangeStyle(style);
                 UserScale = ent.OverallScale;
+                NodeNumber = ent.NodeNumber;
                 Correct = true;
             }
             catch

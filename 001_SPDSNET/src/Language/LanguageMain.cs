@@ -694,6 +694,8 @@ namespace SPDS.NET.Language
 			p_notline.Add("\nEntity is not linear");
 			p_cantcreate.Add("\nНевозможно создать сварной катет");
 			p_cantcreate.Add("\nUnable create weld leg");
+			p_pickenttoconvert.Add("\nВыберите объект 'Сварной катет':");
+			p_pickenttoconvert.Add("\nSelect 'Weld Leg' entity:");
 			p_converterror.Add("\nНе удалось преобразовать объект 'Сварной катет'");
 			p_converterror.Add("\nFailed to convert entity 'Weld Leg'");
 			p_convertok.Add("\nОбъект 'Сварной катет' успешно преобразован.");
@@ -724,6 +726,10 @@ namespace SPDS.NET.Language
 		{
 			get { return p_cantcreate[p_li]; }
 		}
+		internal string SelectEntToConvert
+		{
+			get { return p_pickenttoconvert[p_li]; }
+		}
 		internal string ConvertError
 		{
 			get { return p_converterror[p_li]; }
@@ -745,6 +751,7 @@ namespace SPDS.NET.Language
 		private List<string> p_picksecondent = new List<string>();
 		private List<string> p_notline = new List<string>();
 		private List<string> p_cantcreate = new List<string>();
+		private List<string> p_pickenttoconvert = new List<string>();
 		private List<string> p_converterror = new List<string>();
 		private List<string> p_convertok = new List<string>();
 		private List<string> p_style = new List<string>();

@@ -64,6 +64,9 @@ namespace Telrarex.Entities
         protected MLeaderWrapper(MLeader ml) : base(ml) { }
 
         public MLeader BaseEntity => (MLeader)Entity;
+
+        /// <summary>The lines of the MLeader's text, one per paragraph; none when it has no text.</summary>
+        protected string[] TextLines => BaseEntity.MText?.Text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None) ?? new string[0];
     }
 
     /// <summary>
