@@ -11,7 +11,8 @@ namespace SPDS.NET.Tests
     public class EntityRoundTripTests
     {
         // Every object is stored as its xdata string and read back from it; the style comes back
-        // from the document's style set by its ID, as when a drawing is opened.
+        // from the document's style set by its ID, as when a drawing is opened. Its kind is found
+        // under its own key (the cache cleared), and no other kind is.
         [Fact]
         public void NewEntitiesAndStylesSurviveXDataRoundTrip()
         {
@@ -27,8 +28,9 @@ namespace SPDS.NET.Tests
             var lpm = new LevelPlanMarkerClass { Value = -1.5, BorderType = BorderTypeEnum.Bottom };
             lpm.Nodes.Add(new Vector2d(3, -4));
             var fm = new FragmentMarkClass { FragmentValue = "F1", Radius = 2, Point4 = new Vector2d(0, 3) };
+            var em = new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.Hoop };
 
-            foreach (BaseEntityClass e in new BaseEntityClass[] { mtl, lm, hf, nl, nsl, lpm, fm })
+            foreach (BaseEntityClass e in new BaseEntityClass[] { mtl, lm, hf, nl, nsl, lpm, fm, em })
             {
                 BaseEntityClass back = Read((dynamic)e);
                 Assert.True(back.Correct, e.GetType().Name);
@@ -55,6 +57,8 @@ namespace SPDS.NET.Tests
         static T Read<T>(T e) where T : BaseEntityClass, new()
         {
             var id = Write(e);
+            Assert.True(id.IsEntHasAnyXData(e.EntityType), e.GetType().Name);
+            Assert.False(id.IsEntHasAnyXData(EntityTypeEnum.AxisLine));
             var back = TestHost.Read<T>(id);
             // The carrier is no real object of that kind (a hole filling is a circle): it leaves the shared drawing.
             using (var tr = id.Database.TransactionManager.StartTransaction())

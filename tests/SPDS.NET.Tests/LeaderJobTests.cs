@@ -7,7 +7,7 @@ using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
-    /// <summary>The leader jobs (jobs.md 1.B): each create command run as typed, each convert command on an older-product MLeader.</summary>
+    /// <summary>The leader jobs: each create command run as typed, each convert command on an older-product MLeader.</summary>
     public class LeaderJobTests
     {
         static Point2d[] Vertices(ObjectId id)

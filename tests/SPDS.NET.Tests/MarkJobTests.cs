@@ -80,13 +80,16 @@ namespace SPDS.NET.Tests
             Assert.False(Erased(h));
         }
 
+        // The typed value (comma decimal, group space) is drawn with its plus and the style's three decimals at the
+        // picked point, framed 0.9 around the text (9 characters of height 3.5: 31.5 wide).
         [Fact]
         public void LevelPlanMarkCreate()
         {
-            var ids = Added("SPDSNET_LevelPlanMark_Create", "100,5000");
-            Assert.Single(ids);
-            Read<LevelPlanMarkerClass>(ids[0]);
-            Assert.Contains("'0,000'", TestHost.Run("LIST", TestHost.Hex(ids[0])));
+            var id = Added("SPDSNET_LevelPlanMark_Create", "@_txtValue=1 234,5", "@_ch_plus=true", "@_button_ok", "100,5000").Single();
+            Assert.Equal(1234.5, Read<LevelPlanMarkerClass>(id).Value, 6);
+            var list = TestHost.Run("LIST " + TestHost.Hex(id));
+            Assert.Contains("| Text (100,5000,0) h=3.5 '+1234,500'", list);
+            Assert.Contains("| Polyline (99.1,4999.1,0) (99.1,5004.4,0) (132.4,5004.4,0) (132.4,4999.1,0) (99.1,4999.1,0)", list);
         }
 
         // Every leader line of the older mark becomes a node of the new mark.
@@ -118,14 +121,18 @@ namespace SPDS.NET.Tests
             Assert.True(Erased(h));
         }
 
-        // The slope mark is put on the picked line segment.
+        // The slope of the picked segment (run 100, rise 50) is written 1:2.00 after the rising sign, on a shelf
+        // from the dragged point (offsets 1.5 and 0.9, 7 characters of 3.5); the leader comes from its foot on the segment.
         [Fact]
         public void DipKeyCreate()
         {
             var line = Add(new Line(new Point3d(0, 9000, 0), new Point3d(100, 9050, 0)));
-            var ids = Added("SPDSNET_DipKey_Create", line + " 50,9025", "50,9040");
-            Assert.Single(ids);
-            Read<DipKeyClass>(ids[0]);
+            var id = Added("SPDSNET_DipKey_Create", line + " 50,9025", "60,9010").Single();
+            Assert.Equal(new Point3d(60, 9010, 0), Read<DipKeyClass>(id).TextPoint);
+            var list = TestHost.Run("LIST " + TestHost.Hex(id));
+            Assert.Contains("| Line (52,9026,0) (60,9010,0)", list);
+            Assert.Contains("| Line (60,9010,0) (86,9010,0)", list);
+            Assert.Contains("| Text (61.5,9010.9,0) h=3.5 '\uE9491:2.00'", list);
         }
 
         [Fact]
@@ -219,20 +226,28 @@ namespace SPDS.NET.Tests
             Assert.Equal(50, ar.SecondEdge, 6);
         }
 
+        // The leader runs from the base point to the dragged point; there the frame starts, a 60° parallelogram whose
+        // edges are the text's width (3 characters of 3.5) plus 1.5 * 3.5 * tan 30°, with the typed text in its middle.
         [Fact]
         public void RevisionMarkCreate()
         {
-            var id = Added("SPDSNET_RevisionMark_Create", "0,19000", "30,19030").Single();
-            Read<RevisionMarkClass>(id);
+            var id = Added("SPDSNET_RevisionMark_Create", "@_txtText1=2.4", "@_button_ok", "0,19000", "30,19030").Single();
+            Assert.Equal("2.4", Read<RevisionMarkClass>(id).TextValue);
+            var list = TestHost.Run("LIST " + TestHost.Hex(id));
+            Assert.Contains("| Line (0,19000,0) (30,19030,0)", list);
+            Assert.Contains("| Polyline (30,19030,0) (43.5311,19030,0) (50.2966,19041.7183,0) (36.7655,19041.7183,0) (30,19030,0)", list);
+            Assert.Contains("| Text (34.8983,19034.1091,0) h=3.5 '2.4'", list);
         }
 
-        // A picked line is replaced by a polyline end marker.
+        // A picked line is replaced by a polyline end marker on its two points, both ends plain as the dialog starts.
         [Fact]
         public void EndMarkerCreate()
         {
             var line = Add(new Line(new Point3d(0, 20000, 0), new Point3d(100, 20000, 0)));
             var id = Added("SPDSNET_EndMarker_Create", line + " 50,20000").Single();
-            Read<EndMarkerClass>(id);
+            var em = Read<EndMarkerClass>(id);
+            Assert.Equal((EndMarkerTypeEnum.Simple, EndMarkerTypeEnum.Simple), (em.StartType, em.EndType));
+            Assert.Contains("| Polyline (0,20000,0) (100,20000,0)", TestHost.Run("LIST " + TestHost.Hex(id)));
             Assert.True(Erased(line));
         }
     }

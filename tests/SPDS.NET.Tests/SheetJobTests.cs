@@ -7,7 +7,7 @@ using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
-    /// <summary>Sheets, stamps, tables and notes (jobs.md 1.H), run through the host as a user types them.</summary>
+    /// <summary>Sheets, stamps, tables and notes, run through the host as a user types them.</summary>
     public class SheetJobTests
     {
         [Fact]
@@ -30,6 +30,8 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(0, -100, 0), Open<BlockReference>(id).Position);
         }
 
+        // A plain block becomes the stamp numbered one past the last, with the category, name, side and corner
+        // chosen, saved with its drawing; the block reference is tagged with it.
         [Fact]
         public void BasicInscriptionAdd_RegistersAPlainBlockAsStamp()
         {
@@ -49,9 +51,21 @@ namespace SPDS.NET.Tests
                 tr.AddNewlyCreatedDBObject(Open<BlockReference>(brId), true);
                 tr.Commit();
             }
-            TestHost.Run("SPDSNET_BasicInscription_Add", TestHost.Hex(brId), "@cb_cat=Свои", "@tb_name=Мой штамп", "@button_ok");
+            int next = SupportClass.GetStamps().Max(s => s.ID) + 1;
+            TestHost.Run("SPDSNET_BasicInscription_Add", TestHost.Hex(brId), "@cb_cat=Свои", "@tb_name=Мой штамп", "@rb_side_right", "@cb_point=Сверху справа", "@button_ok");
             var stamp = Read<BasicNotesClass>(brId);
-            Assert.Contains(SupportClass.GetStamps(), s => s.ID == stamp.ID && s.Name == "Мой штамп" && s.Category == "Свои");
+            Assert.Equal((next, SideTypeEnum.Right, SidePointTypeEnum.TopRight), (stamp.ID, stamp.Side, stamp.Point));
+            Assert.Contains(SupportClass.GetStamps(), s => s.ID == next && s.Name == "Мой штамп" && s.Category == "Свои" && s.Point == SidePointTypeEnum.TopRight);
+            // The stamp's drawing holds the block's line.
+            using (var saved = new Database(false, true))
+            {
+                saved.ReadDwgFile(stamp.File, System.IO.FileShare.Read, true, null);
+                using (var tr = saved.TransactionManager.StartOpenCloseTransaction())
+                {
+                    var line = (Line)tr.GetObject(((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(saved), OpenMode.ForRead)).Cast<ObjectId>().Single(), OpenMode.ForRead);
+                    Assert.Equal((Point3d.Origin, new Point3d(50, 20, 0)), (line.StartPoint, line.EndPoint));
+                }
+            }
         }
 
         [Fact]

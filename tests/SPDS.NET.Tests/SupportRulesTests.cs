@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using SPDS.NET.Entities;
 using Xunit;
-using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
@@ -43,20 +42,6 @@ namespace SPDS.NET.Tests
             Assert.Equal("11", an.NextNumber);
             Assert.Equal("Б", SupportClass.GetAutoNumerator("А").NextNumber);
             Assert.Equal("АА", SupportClass.GetAutoNumerator("Я").NextNumber);
-        }
-
-        // What XDataWrite stores under the object's key, XDataRead gives back, also when the
-        // cache is cleared (as after reopening a drawing).
-        [Fact]
-        public void XDataRoundTrip()
-        {
-            var db = TestHost.Host.Document.Database; // loads the plug-in: a new object takes its style from the document
-            var id = Write(new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.Hoop });
-            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
-                Assert.True(tr.GetObject(id, OpenMode.ForRead).IsEntHasXData(XDataClass.XDataKeyEndMarker));
-            Assert.Equal(7.5, Read<EndMarkerClass>(id).A1);
-            Assert.True(id.IsEntHasAnyXData(EntityTypeEnum.EndMarker));
-            Assert.False(id.IsEntHasAnyXData(EntityTypeEnum.AxisLine));
         }
     }
 }

@@ -6,7 +6,7 @@ using static SPDS.NET.Tests.TestHost;
 
 namespace SPDS.NET.Tests
 {
-    /// <summary>Utilities (jobs.md 1.I), run through the host as a user types them.</summary>
+    /// <summary>Utilities (find, select, linetypes, style editor, export to plain entities, about), run through the host as a user types them.</summary>
     public class UtilityJobTests
     {
         static ObjectId NodalLeader(string address, string x) =>
@@ -53,12 +53,18 @@ namespace SPDS.NET.Tests
             Assert.Contains(added, a => Open<DBObject>(a) is DBText t && t.TextString == "EXP-1");
         }
 
+        // The dialog shows the plug-in's name, its assembly's version and its description in the plug-in's language.
         [Fact]
-        public void About_ShowsItsDialog()
+        public void About_ShowsNameVersionAndDescription()
         {
-            var output = TestHost.Run("SPDSNET_About", "@button_ok");
-            Assert.Contains("[dialog AboutDialog: ", output);
-            Assert.DoesNotContain("Error in", output);
+            string[] shown = null;
+            // Read while the dialog is open, as the user sees it.
+            System.EventHandler look = (s, e) => shown = System.Windows.Forms.Application.OpenForms["AboutDialog"]?.Controls.Cast<System.Windows.Forms.Control>().Select(c => c.Text).ToArray() ?? shown;
+            System.Windows.Forms.Application.Idle += look;
+            try { Assert.Contains("[dialog AboutDialog: О программе]", TestHost.Run("SPDSNET_About", "@button_ok")); }
+            finally { System.Windows.Forms.Application.Idle -= look; }
+            Assert.Equal(new[] { "Модуль СПДС", typeof(MainClass).Assembly.GetName().Version.ToString() }, shown.Take(2));
+            Assert.StartsWith("Модуль СПДС Extension для AutoCAD", shown[2]);
         }
     }
 }
