@@ -169,7 +169,7 @@ namespace SPDS.NET.Tests
         {
             var id = Added("SPDSNET_HoleFilling_Create", "0,11000").Single();
             Assert.Equal(10, Read<HoleFillingClass>(id).Diameter, 6);
-            Assert.Contains("| Polyline (5,11000,0) b=0.4142", TestHost.Run("LIST", TestHost.Hex(id)));
+            Assert.Contains("| Polyline (5,11000,0) b=0.4142", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         [Fact]
@@ -203,7 +203,7 @@ namespace SPDS.NET.Tests
         {
             var id = Added("SPDSNET_AreaMarker_Create", "0,15000", "100,15000", "100,15100", "0,15100", "ESC", "50,15050").Single();
             Assert.Equal(new Vector3d(50, 50, 0), Read<AreaMarkerClass>(id).MarkOffset);
-            Assert.Contains("(0,15100,0) closed", TestHost.Run("LIST", TestHost.Hex(id)));
+            Assert.Contains("(0,15100,0) closed", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         // Cancelling the dialog takes the new mark away again.
@@ -222,7 +222,7 @@ namespace SPDS.NET.Tests
             Add(pl);
             var id = Added("SPDSNET_AreaMarkerPoint_Create", "50,16050", "60,16060").Single();
             Read<AreaMarkerClass>(id);
-            Assert.Contains("(0,16100,0) closed", TestHost.Run("LIST", TestHost.Hex(id)));
+            Assert.Contains("(0,16100,0) closed", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         // Circles are placed until cancelled, numbered on from the dialog's number.
