@@ -136,9 +136,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             // An unnamed box (as in the file dialogs) is found by its caption: the label with that text (':' ignored) on its left.
             var caption = found.Length == 0 && value != null ? All(form).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':').Trim().Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
             if (caption != null) found = caption.Parent.Controls.Cast<Control>().Where(x => !(x is Label) && x.Left > caption.Left && Math.Abs(x.Top - caption.Top) < x.Height).OrderBy(x => x.Left).Take(1).ToArray();
-            // A tool strip button is an item of its strip, not a control.
+            // A tool strip button is an item of its strip, not a control; so is an item of an open context menu.
             var item = found.Length == 0 && value == null ? All(form).OfType<ToolStrip>().SelectMany(t => t.Items.Find(name, true)).FirstOrDefault() : null;
-            if (item != null) { item.PerformClick(); return; }
+            if (found.Length == 0) item = item ?? MenuItem(name, value);
+            if (item != null) { Click(item); return; }
             if (found.Length == 0) throw new ArgumentException("no control named " + name + " in " + form.Name);
             var c = found[0];
             if (value == null)
@@ -174,11 +175,57 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                     // "row,column=text": the cell of that row in the column with that Name (or index).
                     int k = value.IndexOf('='); var rc = value.Substring(0, k).Split(','); var row = g.Rows[int.Parse(rc[0], CultureInfo.InvariantCulture)];
                     (int.TryParse(rc[1], out int ci) ? row.Cells[ci] : row.Cells[rc[1].Trim()]).Value = value.Substring(k + 1); break;
+                // "Property=text": the row of that property (its name as the grid shows it, or its own) takes the text as typed:
+                // the property's converter parses it and the grid raises PropertyValueChanged (Mono: GridEntry.SetValue).
+                case PropertyGrid pg:
+                    int q = value.IndexOf('='); string prop = q < 0 ? value : value.Substring(0, q).Trim();
+                    var root = pg.SelectedGridItem; while (root?.Parent != null) root = root.Parent;
+                    var gi = (root == null ? Enumerable.Empty<GridItem>() : GridItems(root)).FirstOrDefault(x => x.PropertyDescriptor != null && (x.Label == prop || x.PropertyDescriptor.Name == prop)) ?? throw new ArgumentException("no property " + prop + " in " + name);
+                    pg.SelectedGridItem = gi;
+                    var args = new object[] { q < 0 ? "" : value.Substring(q + 1), null };
+                    if (!(bool)gi.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() }).Invoke(gi, args)) throw new ArgumentException((string)args[1] ?? prop + " is read-only");
+                    break;
                 case TreeView tv:
                     tv.SelectedNode = Nodes(tv.Nodes).FirstOrDefault(n => n.Name == value || n.FullPath == value || n.Text == value) ?? throw new ArgumentException("no node " + value + " in " + name); break;
                 default: c.Text = value; break;
             }
         }
+
+        /// <summary>
+        /// An item of an open context menu (shown by a form, or by a grip from the command prompt): "Menu=item" names the
+        /// menu and its item by text or position from 0 (image-only items), "Item" alone an item of any open menu by its text.
+        /// </summary>
+        static ToolStripItem MenuItem(string name, string value)
+        {
+            // Mono keeps every tool strip in a list of weak references; an open menu is a visible drop-down of its own (the newest first).
+            var menus = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                .Select(w => w.Target).OfType<ToolStripDropDown>().Where(m => m.Visible && m.OwnerItem == null).Reverse().ToList();
+            if (value != null) menus = menus.Where(m => m.Name == name).ToList();
+            if (value != null && menus.Count > 0 && int.TryParse(value, out int i)) return menus[0].Items[i];
+            return menus.SelectMany(m => Items(m.Items)).FirstOrDefault(x => x.Text.Replace("&", "").Equals(value ?? name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>From the command prompt: "@Item" or "@Menu=item" clicks an item of an open context menu.</summary>
+        internal static void ClickMenuItem(string cmd)
+        {
+            int eq = cmd.IndexOf('=');
+            var item = eq < 0 ? MenuItem(cmd.Trim(), null) : MenuItem(cmd.Substring(0, eq).Trim(), cmd.Substring(eq + 1));
+            if (item == null) HostIO.Out.WriteLine("  no open menu item " + cmd);
+            else Click(item);
+        }
+
+        /// <summary>A user's click on an item: its strip raises ItemClicked, then the item its Click (a menu closes).</summary>
+        static void Click(ToolStripItem item)
+        {
+            if (!item.Enabled) { HostIO.Out.WriteLine("  " + item.Text + " is disabled"); return; }
+            typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
+            item.PerformClick();
+        }
+
+        static IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) =>
+            items.Cast<ToolStripItem>().SelectMany(x => (x is ToolStripDropDownItem d && d.HasDropDownItems ? Items(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()).Prepend(x));
+
+        static IEnumerable<GridItem> GridItems(GridItem g) => g.GridItems.Cast<GridItem>().SelectMany(x => GridItems(x).Prepend(x));
 
         static IEnumerable<TreeNode> Nodes(TreeNodeCollection ns) => ns.Cast<TreeNode>().SelectMany(n => Nodes(n.Nodes).Prepend(n));
 
