@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Telrarex;
 using Telrarex.Controls;
@@ -61,6 +62,40 @@ namespace Telrarex.Controls.Tests
                 Assert.Same(data[0].Children[1], picked);
                 Assert.Equal(new object[] { "A2" }, combo.Items.Cast<object>());
                 Assert.Equal("A2", combo.SelectedItem);
+            }
+        }
+
+        [Fact]
+        public void DataComboBox_OpensTheTreeOnDropDown_AndAClickedNodeIsPicked()
+        {
+            var data = Data();
+            using (var form = new Form { ClientSize = new Size(300, 200) })
+            {
+                var combo = new DataComboBox { Dock = DockStyle.Top };
+                combo.TreeView.ItemsSourcePath = "Children";
+                combo.TreeView.DataSource = data;
+                form.Controls.Add(combo);
+                form.Show();
+                object picked = null;
+                combo.SelectedNodeChanged += (s, tag) => picked = tag;
+
+                combo.DroppedDown = true;
+                Application.DoEvents();
+
+                // The tree stands in for the combo's own list, and opening it picks nothing.
+                Assert.True(combo.TreeView.Visible, "the tree drop-down is open");
+                Assert.False(combo.DroppedDown);
+                Assert.Null(picked);
+
+                DataTreeView tree = combo.TreeView;
+                tree.Nodes[0].Expand();
+                Rectangle a2 = tree.Nodes[0].Nodes[1].Bounds;
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, a2.X + 2, a2.Y + a2.Height / 2, 0) });
+
+                Assert.Same(data[0].Children[1], picked);
+                Assert.Equal("A2", combo.Text);
+                Assert.False(tree.Visible, "the pick closes the drop-down");
             }
         }
 

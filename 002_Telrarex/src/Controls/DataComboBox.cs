@@ -195,6 +195,22 @@ namespace Telrarex.Controls
             base.WndProc(ref m);
         }
 
+        protected override void OnDropDown(EventArgs e)
+        {
+            // Mono's ComboBox sends no CBN_DROPDOWN: it raises DropDown once its own list is shown
+            // (Windows never gets here, WndProc keeps CBN_DROPDOWN from base). That list is closed
+            // after this call returns and the same tree opens in its place; Mono's tree selects its
+            // first node when ShowDropDown focuses it, which is no pick.
+            base.OnDropDown(e);
+            BeginInvoke((MethodInvoker) delegate
+            {
+                DroppedDown = false;
+                TreeView.AfterSelect -= treeView_AfterSelect;
+                ShowDropDown();
+                TreeView.AfterSelect += treeView_AfterSelect;
+            });
+        }
+
         [DllImport("user32.dll",  EntryPoint = "mouse_event")]
         extern static private void mouse_event(uint dwFlags, uint dx, uint dy, uint dwData,
                                                int dwExtraInfo);
