@@ -80,6 +80,19 @@ namespace SPDS.NET
         internal static string XDataKeyWeldLeg => XDataKey[typeof(WeldLegClass)];
         internal static string XDataKeyWeldJoint => XDataKey[typeof(WeldJointClass)];
         internal static string XDataKeyWeldAssembly => XDataKey[typeof(WeldAssemblyClass)];
+        internal static string XDataKeyCrestedLeader => XDataKey[typeof(CrestedLeaderClass)];
+        internal static string XDataKeyConstrLine => XDataKey[typeof(ConstructionMarkLineClass)];
+        internal static string XDataKeyNodeMark => XDataKey[typeof(NodeMarkClass)];
+        internal static string XDataKeyChainLeader => XDataKey[typeof(ChainLeaderClass)];
+        internal static string XDataKeyPosMark => XDataKey[typeof(PositionalMarkClass)];
+        internal static string XDataKeySection => XDataKey[typeof(SectionClass)];
+        internal static string XDataKeyRevisionMark => XDataKey[typeof(RevisionMarkClass)];
+        internal static string XDataKeyAllocationRange => XDataKey[typeof(AllocationRangeClass)];
+        internal static string XDataKeyBoundingForm => XDataKey[typeof(BoundingFormClass)];
+        internal static string XDataKeyViewLabel => XDataKey[typeof(ViewLabelClass)];
+        internal static string XDataKeyView => XDataKey[typeof(ViewClass)];
+        internal static string XDataKeyBreak => XDataKey[typeof(BreakClass)];
+        internal static string XDataKeyDeadJoint => XDataKey[typeof(DeadJointClass)];
 
         /// <summary>
         /// Keys of the xdata records by entity type

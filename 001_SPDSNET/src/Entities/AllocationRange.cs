@@ -134,6 +134,11 @@ namespace SPDS.NET.Entities
             UserScale = style.UserScale;
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new AllocationRangeBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         public override void FromXDataString(string[] data)
         {
             try

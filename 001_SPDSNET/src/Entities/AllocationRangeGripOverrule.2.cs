@@ -97,7 +97,7 @@ namespace SPDS.NET.Entities
                                 Line line1 = new Line(startP, firstP);
                                 Point3d distancePoint = line1.GetClosestPointTo(
                                     startP + offset,
-                                    forceOnSegment: true);
+                                    extend: false);
                                 // Set pline point
                                 pline.SetPointAt(0, SupportClass.Point3dTo2d(distancePoint));
                                 // Update scope first edge
@@ -122,7 +122,7 @@ namespace SPDS.NET.Entities
                                 Line line2 = new Line(firstP, secondP);
                                 Point3d distancePoint2 = line2.GetClosestPointTo(
                                     secondP + offset,
-                                    forceOnSegment: true);
+                                    extend: false);
                                 // Set pline point
                                 pline.SetPointAt(2, SupportClass.Point3dTo2d(distancePoint2));
                                 // Update scope second edge

@@ -221,6 +221,11 @@ namespace SPDS.NET.Entities
             line.Append(Version.ToString(CultureInfo.InvariantCulture));
             return line.ToString();
         }
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new AreaMarkerBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Получает из строки XData данные и заполняет ими текущий экземпляр класса
         /// </summary>

@@ -656,6 +656,11 @@ namespace SPDS.NET.Entities
             return String.Join(delim, st);
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new AxisArcBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         public override void FromXDataString(string[] data)
         {
             // Null or empty data returns at once and leaves Correct unchanged.

@@ -276,6 +276,11 @@ namespace SPDS.NET.Entities
       return sb.ToString();
     }
 
+    public void GetEntities(Polyline pline, out List<Entity> ents)
+    {
+      ents = new AxisArcGridBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+    }
+
     public override void
     FromXDataString(string[] data)
     {

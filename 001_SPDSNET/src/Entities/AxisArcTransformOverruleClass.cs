@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SPDS.NET.Language;
 using System.Collections.Generic;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 
 namespace SPDS.NET.Entities
 {

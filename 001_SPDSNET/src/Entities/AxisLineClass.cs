@@ -150,6 +150,11 @@ namespace SPDS.NET.Entities
             }
         }
 
+        public void GetEntities(Polyline pline, out System.Collections.Generic.List<Entity> ents)
+        {
+            ents = new AxisLineBuilder(this, DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// A null or empty array returns early without touching Correct. A first element of exactly
         /// "ver2" selects the second format; anything else is read as the first format. A

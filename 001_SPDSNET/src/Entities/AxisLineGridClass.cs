@@ -208,6 +208,11 @@ namespace SPDS.NET.Entities
 			return xstr.ToString();
 		}
 
+		public void GetEntities(Polyline pline, out List<Entity> ents)
+		{
+			ents = new AxisLineGridBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+		}
+
 		public override void FromXDataString( string[] data )
 		{
 			try

@@ -233,6 +233,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Autodesk.AutoCAD.DatabaseServices.Polyline pline, out List<Autodesk.AutoCAD.DatabaseServices.Entity> ents)
+        {
+            ents = new BoundingFormBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Reads the entries written by ToXDataString, in any order. A key given twice keeps its
         /// last value, and unknown keys are ignored. Fields with no entry keep their current

@@ -204,6 +204,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new BreakBuilder(this, Helpers.DatabaseHelper.GetConversionFactor(), new Autodesk.AutoCAD.Colors.EntityColor(255, 255, 255)).GetEntities(pline);
+        }
+
         public override void FromXDataString(string[] data)
         {
             try

@@ -40,6 +40,11 @@ namespace SPDS.NET.Entities
             UserScale = copy.UserScale;
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new ChainLeaderBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         public override void FromXDataString(string[] data)
         {
             try

@@ -294,6 +294,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Polyline pline, out System.Collections.Generic.List<Entity> ents)
+        {
+            ents = new ConstructionMarkLineBuilder(this, DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Fields with unknown or missing tags leave their current values. Any parse error sets
         /// Correct false and the fields read so far keep their values.

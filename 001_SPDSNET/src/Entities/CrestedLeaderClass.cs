@@ -326,6 +326,11 @@ namespace SPDS.NET.Entities
       return sb.ToString();
     }
 
+    public void GetEntities(Polyline pline, out List<Entity> ents)
+    {
+      ents = new CrestedLeaderBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+    }
+
     /// <summary>
     /// Reads the fields written by ToXDataString in any order; fields missing from data keep their
     /// current values, except the two texts, which start empty. A single bad number stops the loop,

@@ -525,6 +525,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Polyline pline, out System.Collections.Generic.List<Entity> ents)
+        {
+            ents = new DeadJointBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Restores the fields from the records written by ToXDataString. Each record is a key
         /// followed directly by its value, for example "ls5" sets LegSize to "5" and "as2.5" sets

@@ -188,6 +188,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
         
+        public void GetEntities(Polyline pline, out System.Collections.Generic.List<Entity> ents)
+        {
+            ents = new DipKeyBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Rebuilds the object from tokens like "as3.5". Tokens that are missing keep the fallback
         /// values set here. If any token fails to parse, the object is marked incorrect instead of

@@ -167,6 +167,11 @@ namespace SPDS.NET.Entities
             return data.ToString();
         }
 
+        public void GetEntities(Autodesk.AutoCAD.DatabaseServices.Polyline pline, out List<Autodesk.AutoCAD.DatabaseServices.Entity> ents)
+        {
+            ents = new EndMarkerBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Rebuilds the marker from tokens split out of a ToXDataString record. Each token is a
         /// two-letter key and its value; tokens of two characters or fewer carry no value and are

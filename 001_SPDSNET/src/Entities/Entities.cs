@@ -282,6 +282,11 @@ namespace SPDS.NET.Entities
 
             return sb.ToString();
         }
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new SectionBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Создание класса из строки
         /// </summary>

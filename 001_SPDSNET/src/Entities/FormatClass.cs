@@ -291,6 +291,11 @@ namespace SPDS.NET.Entities
             return result.ToString();
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new FormatBuilder(this, DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <inheritdoc />
         public override void FromXDataString(string[] data)
         {

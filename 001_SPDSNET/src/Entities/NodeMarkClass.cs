@@ -58,6 +58,11 @@ namespace SPDS.NET.Entities
 			UserScale = Style.UserScale;
 		}
 
+		public void GetEntities(Polyline pline, out System.Collections.Generic.List<Entity> ents)
+		{
+			ents = new NodeMarkBuilder(this, DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+		}
+
 		/// <summary>
 		/// Parses "key+value" entries as written by ToXDataString. Two-letter keys are checked
 		/// first, then four-letter "tp*" keys. Any conversion failure leaves the fields parsed so

@@ -182,6 +182,11 @@ namespace SPDS.NET.Entities
                                                       pnt.Y.ToString(CultureInfo.InvariantCulture)));
             return string.Join("|", points);
         }
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new PositionalLeaderBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Fields missing from the data keep their current values, except the texts and arrow
         /// points, which are reset first. Any parse error sets Correct to false, and fields already

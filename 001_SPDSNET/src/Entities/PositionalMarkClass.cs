@@ -235,6 +235,11 @@ namespace SPDS.NET.Entities
             }
             return sb.ToString();
         }
+        public void GetEntities(Autodesk.AutoCAD.DatabaseServices.Circle circle, out List<Autodesk.AutoCAD.DatabaseServices.Entity> ents)
+        {
+            ents = new PositionalMarkBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(circle);
+        }
+
         public override void FromXDataString(string[] data)
         {
             try

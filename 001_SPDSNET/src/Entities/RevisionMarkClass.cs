@@ -255,6 +255,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new RevisionMarkBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Заполнение полей класса из XData строк
         /// </summary>

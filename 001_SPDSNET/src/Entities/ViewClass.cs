@@ -145,6 +145,11 @@ namespace SPDS.NET.Entities
             return ld.ToString();
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new ViewBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         public override void FromXDataString(string[] data)
         {
             try

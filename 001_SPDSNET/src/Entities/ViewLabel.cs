@@ -163,6 +163,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new ViewLabelBuilder(this, DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Получение информации из расширенных данных
         /// </summary>

@@ -217,6 +217,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Autodesk.AutoCAD.DatabaseServices.Polyline pline, out System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity> ents)
+        {
+            ents = new WeldAssemblyBuilder(this, Helpers.DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Reads the fields in any order; keys it does not know are ignored. The caller must
         /// already have split the text on '|'. Missing coordinates fall back to 0.

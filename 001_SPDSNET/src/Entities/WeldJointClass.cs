@@ -179,6 +179,11 @@ namespace SPDS.NET.Entities
             return sb.ToString();
         }
 
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new WeldJointBuilder(this, DatabaseHelper.GetConversionFactor()).GetEntities(pline);
+        }
+
         /// <summary>
         /// Reads items written by ToXDataString. The first two characters pick the field and the
         /// rest is the value. Unknown tags are ignored, and fields with no item keep their current

@@ -105,6 +105,11 @@ namespace SPDS.NET.Entities
             sb.Append(UserScale.ToString(CultureInfo.InvariantCulture));
             return sb.ToString();
         }
+        public void GetEntities(Polyline pline, out List<Entity> ents)
+        {
+            ents = new WeldLegBuilder(this).GetEntities(pline);
+        }
+
         public override void FromXDataString(string[] data)
         {
             try
