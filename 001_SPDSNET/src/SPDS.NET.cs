@@ -45,7 +45,7 @@ namespace SPDS.NET
 				do
 				{
 					// Keyword replies only change the jig's radius or angle and loop back to
-					// dragging, so the point is re-picked with the new value applied.
+					// dragging, so the point moves at once and is re-picked with the new value applied.
 					pr = ed.Drag(jig);
 					switch (pr.Status)
 					{
@@ -73,7 +73,7 @@ namespace SPDS.NET
 								Autodesk.AutoCAD.EditorInput.PromptDoubleResult pdr1 = ed.GetDouble(pdo1);
 								if (pdr1.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
 								{
-									jig.Angle = pdr1.Value;
+									jig.Angle = SupportClass.ToRadian(pdr1.Value);
 								}
 							}
 

@@ -44,12 +44,6 @@ namespace SPDS.NET
             // The point is projected onto the line without extending it, so a point beyond an end
             // maps to that end.
             Point3d last = line.GetClosestPointTo(pnt, false);
-            // A point lying on the line gives no side to measure from, so the angle is reported as
-            // 0.
-            if (last.IsEqualTo(pnt))
-            {
-                return 0;
-            }
 
             double parBase = line.GetDistAtPoint(last);
 

@@ -36,6 +36,9 @@ namespace SPDS.NET.Tests
             Assert.Equal(new[] { "7", "8" }, ids.Select(id => Read<AxisArcClass>(id).Text1.Name));
             Assert.Equal(Math.Tan(Math.PI / 8), Open<Polyline>(ids[0]).GetBulgeAt(0), 6);
             Assert.True(Open<Polyline>(ids[1]).GetPoint3dAt(1).IsEqualTo(new Point3d(0, 150, 0)));
+            // A typed radius and angle (in degrees) place the start point without a pick.
+            var typed = Added("SPDSNET_AxisArc_Create", "@_button_ok", "100,200", MainClass.lang.Common.Radius, "50", MainClass.lang.Common.Angle, "90", "50,200", "ESC");
+            Assert.True(Open<Polyline>(typed.Single()).GetPoint3dAt(0).IsEqualTo(new Point3d(100, 250, 0)));
         }
 
         [Fact]
@@ -44,6 +47,11 @@ namespace SPDS.NET.Tests
             var id = Added("SPDSNET_AxisCoordGrid_Create", "500,500").Single();
             Assert.True(Read<AxisLineGridClass>(id).GridAlph.Count > 1);
             Assert.Equal(new Point3d(500, 500, 0), Open<Polyline>(id).GetPoint3dAt(0));
+            // A bad X stays refused after a good Y; OK takes the point once X is mended.
+            var before = ModelSpace();
+            var o = TestHost.Run("SPDSNET_AxisCoordGrid_Create", "@chb_pickpoint=false", "@tb_x=abc", "@tb_y=520", "@button_ok", "@tb_x=700", "@button_ok");
+            Assert.DoesNotContain("Input string", o);
+            Assert.Equal(new Point3d(700, 520, 0), Open<Polyline>(ModelSpace().Except(before).Single()).GetPoint3dAt(0));
         }
 
         [Fact]
@@ -52,6 +60,10 @@ namespace SPDS.NET.Tests
             var id = Added("SPDSNET_AxisPolarGrid_Create", "1000,1000").Single();
             Assert.True(Read<AxisArcGridClass>(id).GridDigt.Count > 1);
             Assert.Equal(new Point3d(1000, 1000, 0), Open<Polyline>(id).GetPoint3dAt(0));
+            var before = ModelSpace();
+            var o = TestHost.Run("SPDSNET_AxisPolarGrid_Create", "@chb_pickpoint=false", "@tb_x=abc", "@tb_y=1020", "@button_ok", "@tb_x=1200", "@button_ok");
+            Assert.DoesNotContain("Input string", o);
+            Assert.Equal(new Point3d(1200, 1020, 0), Open<Polyline>(ModelSpace().Except(before).Single()).GetPoint3dAt(0));
         }
 
         [Fact]

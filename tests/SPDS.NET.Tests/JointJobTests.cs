@@ -69,17 +69,22 @@ namespace SPDS.NET.Tests
         }
 
         // Butt joints: the mark sits in the gap between the plates (x = 341), on the picked side (above).
+        // The palette names the form, and a form chosen there is the one stored.
         [Theory]
-        [InlineData("41", WeldAssemblyFormEnum.OneSideBevel, 351, 10)]
-        [InlineData("42", WeldAssemblyFormEnum.TwoSideBevel, 346, 0)]
-        [InlineData("43", WeldAssemblyFormEnum.OneSideNoBevel, 345.14, 10)]
-        [InlineData("44", WeldAssemblyFormEnum.TwoSideNoBevel, 343.07, 0)]
-        public void ButtPlatePlateMarksTheGap(string n, WeldAssemblyFormEnum form, double x, double y)
+        [InlineData("41", WeldAssemblyFormEnum.OneSideBevel, 351, 10, "Односторонний со скосом")]
+        [InlineData("42", WeldAssemblyFormEnum.TwoSideBevel, 346, 0, "Двусторонний со скосом")]
+        [InlineData("43", WeldAssemblyFormEnum.OneSideNoBevel, 345.14, 10, "Односторонний без скоса")]
+        [InlineData("44", WeldAssemblyFormEnum.TwoSideNoBevel, 343.07, 0, "Двусторонний без скоса")]
+        public void ButtPlatePlateMarksTheGap(string n, WeldAssemblyFormEnum form, double x, double y, string formName)
         {
             var a = Add(Plate(300, 0, 340, 10), Plate(342, 0, 382, 10));
             var (w, pts) = Weld("SPDSNET_WeldAssembly" + n + "_Create", a[0], a[1], "341,20");
             Assert.Equal((WeldAssemblyTypeEnum.ButtPlatePlate, form), (w.WeldType, w.WeldPPType));
             Assert.True(Has(pts, x, y));
+            var id = TestHost.ModelSpace().Last();
+            Assert.Contains(MainClass.lang.WeldAssembly.WeldForm + " = " + formName, TestHost.Run("PROPERTIES " + TestHost.Hex(id)));
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.WeldAssembly.WeldForm + "=" + MainClass.lang.WeldAssembly.TwoSideBevel);
+            Assert.Equal(WeldAssemblyFormEnum.TwoSideBevel, Read<WeldAssemblyClass>(id).WeldPPType);
         }
 
         [Fact]
@@ -89,6 +94,9 @@ namespace SPDS.NET.Tests
             var (w, pts) = Weld("SPDSNET_WeldAssembly5_Create", a[0], a[1], "410,20");
             Assert.Equal((WeldAssemblyTypeEnum.TavrPlatePlate, true, false), (w.WeldType, w.LeftSide, w.RightSide));
             Assert.True(Has(pts, 420, 10) && Has(pts, 430, 10));
+            // The fill lies at the picked (left) foot: out to 416 and not past the web's right face.
+            var fill = Open<Hatch>(Assert.Single(Added("EXPLODE " + TestHost.Hex(TestHost.ModelSpace().Last())))).GetLoopAt(0).Polyline.Cast<BulgeVertex>().Select(v => v.Vertex).ToArray();
+            Assert.True(Has(fill, 416, 10) && fill.All(p => p.X <= 430));
         }
 
         [Fact]
@@ -119,9 +127,11 @@ namespace SPDS.NET.Tests
         [InlineData(6, 5)]
         public void DeadJointCarriesTheDialogValues(int n, int kind)
         {
-            var id = Assert.Single(Added("SPDSNET_DeadJoint" + n + "_Create", "@tb_index=7", "@tb_gostname_external=ГОСТ 5264-80", "@button_ok", "700," + n * 30, "720," + (n * 30 + 10)));
+            // The designation chosen outlives switching the side there and back.
+            var id = Assert.Single(Added("SPDSNET_DeadJoint" + n + "_Create", "@tb_index=7", "@tb_gostname_external=ГОСТ 5264-80", "@cb_designation_external=Т1",
+                "@button_side_int", "@button_side_ext", "@button_ok", "700," + n * 30, "720," + (n * 30 + 10)));
             var dj = Read<DeadJointClass>(id);
-            Assert.Equal((kind, "7", "ГОСТ 5264-80"), (dj.ObjectType, dj.Number, dj.GOST));
+            Assert.Equal((kind, "7", "ГОСТ 5264-80", "Т1"), (dj.ObjectType, dj.Number, dj.GOST, dj.Designation));
             Assert.Contains("(720," + (n * 30 + 10) + ",0)", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 

@@ -40,8 +40,10 @@ namespace SPDS.NET.Tests
         public void StyleEditor_SavesANewStyleToTheDrawing()
         {
             int before = MainClass.GetStylesByDoc(null).GetAxisStyles().Count;
-            TestHost.Run("SPDSNET_StyleEditor", "@tv_styles=Отдельная ось", "@tsb_newstyle", "@button_ok");
+            var o = TestHost.Run("SPDSNET_StyleEditor", "@tv_styles=Отдельная ось", "@tsb_newstyle", "@button_ok");
             Assert.Equal(before + 1, MainClass.GetStylesByDoc(null).GetAxisStyles().Count);
+            // OK saves without asking whether to leave unsaved.
+            Assert.DoesNotContain("[message", o);
         }
 
         [Fact]

@@ -17,6 +17,8 @@ namespace SPDS.NET.Tests
             var wj = Read<WeldJointClass>(id);
             Assert.Equal((WeldTypeEnum)3, wj.JointType);
             Assert.Equal(new Point3d(100, 3050, 0), Open<Polyline>(id).EndPoint);
+            // The strokes stand square to the seam.
+            Assert.Contains("| Line (1,3000,0) (1,3002,0)", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
         // A plain polyline is tagged in place with the chosen seam type.
@@ -27,6 +29,7 @@ namespace SPDS.NET.Tests
             TestHost.Run("SPDSNET_WeldJoint_Convert", Add(pl), "@tv_weldjoints=item_5", "@button_ok");
             var wj = Read<WeldJointClass>(pl.ObjectId);
             Assert.Equal((WeldTypeEnum)5, wj.JointType);
+            Assert.Contains("| Line (0.25,3200,0) (1.75,3201.5,0)", TestHost.Run("LIST " + TestHost.Hex(pl.ObjectId)));
         }
 
         // Two picked lines give a triangle in their corner, its legs as long as the leg length, towards the picks.

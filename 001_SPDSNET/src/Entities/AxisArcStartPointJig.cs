@@ -69,11 +69,12 @@ namespace SPDS.NET.Entities
         public double Angle
         {
             get { return _angle; }
-            // Setting a value also locks it, so later cursor moves stop changing it.
+            // Setting a value also locks it, so later cursor moves stop changing it, and moves the point as a pick would.
             set
             {
                 _angle = value;
                 _angleLocked = true;
+                UpdatePoint();
             }
         }
 
@@ -84,6 +85,7 @@ namespace SPDS.NET.Entities
             {
                 _length = value;
                 _lengthLocked = true;
+                UpdatePoint();
             }
         }
 

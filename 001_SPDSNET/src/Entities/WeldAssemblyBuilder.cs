@@ -256,9 +256,10 @@ namespace SPDS.NET.Entities
         Point2d p5 = SupportClass.GetPoint2dMid(pline.GetPoint2dAt(0), pline.GetPoint2dAt(1));
         Point2d p6 = SupportClass.GetPoint2dMid(pline.GetPoint2dAt(2), pline.GetPoint2dAt(3));
 
-        // Vertices 1 and 2 are the joint edge. Grip points are pushed along this edge by a
-        // fraction of its length, then rotated about an end point by the edge angle, plus PI for
-        // the right side.
+        // Vertices 1 and 2 are the joint edge; LeftSide fills at vertex 1 (pointRight), as the
+        // command and the grip take it, RightSide at vertex 2. Grip points are pushed along this
+        // edge by a fraction of its length, then rotated about an end point by the edge angle,
+        // plus PI for the right side.
         double len = pointRight.GetDistanceTo(pointLeft);
 
         double angleLine;
@@ -272,7 +273,7 @@ namespace SPDS.NET.Entities
 
         if (!_ent.Bevel)
         {
-          if (_ent.LeftSide && !_ent.RightSide)
+          if (!_ent.LeftSide && _ent.RightSide)
           {
             // Single-sided fillets reach 0.4 of the edge length. With both sides on, each reaches
             // 0.2, so the two fillets together fit inside the edge.
@@ -297,7 +298,7 @@ namespace SPDS.NET.Entities
             _ents.Add(h1);
           }
 
-          if (!_ent.LeftSide && _ent.RightSide)
+          if (_ent.LeftSide && !_ent.RightSide)
           {
             gripRight = SupportClass.Point2dIncrease(pointRight, len * 0.4);
             gripRight = gripRight.TransformBy(Matrix2d.Rotation(angleLine + Math.PI, pointRight));
@@ -346,7 +347,7 @@ namespace SPDS.NET.Entities
         }
         else
         {
-          if (_ent.LeftSide)
+          if (_ent.RightSide)
           {
             gripLeft = SupportClass.Point2dIncrease(pointLeft, len);
             gripLeft = gripLeft.TransformBy(Matrix2d.Rotation(angleLine, pointLeft));
@@ -366,7 +367,7 @@ namespace SPDS.NET.Entities
             _ents.Add(h1);
           }
 
-          if (_ent.RightSide)
+          if (_ent.LeftSide)
           {
             gripRight = SupportClass.Point2dIncrease(pointRight, len);
             gripRight = gripRight.TransformBy(Matrix2d.Rotation(angleLine + Math.PI, pointRight));

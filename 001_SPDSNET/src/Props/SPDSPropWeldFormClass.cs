@@ -33,7 +33,7 @@ namespace SPDS.NET.Props
 
         /// <summary>
         /// Filled in IsPropertyEnabled and read by GetNumPropertyValues and GetPropValueName; the
-        /// array position of each label is the integer stored as the weld form.
+        /// array position of each label plus one is the integer stored as the weld form.
         /// </summary>
         private string[] items;
 
@@ -134,9 +134,8 @@ namespace SPDS.NET.Props
 
         public void GetPropValueData(int index, ref object valueData)
         {
-            // The value for each entry is its index, which must line up with the
-            // WeldAssemblyFormEnum integer values.
-            valueData = index;
+            // The value for each entry is its index plus one, as WeldAssemblyFormEnum starts at 1.
+            valueData = index + 1;
         }
 
         public void GetPropValueName(int i, out string valueName)

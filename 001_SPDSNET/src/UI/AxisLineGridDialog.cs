@@ -881,7 +881,7 @@ namespace SPDS.NET.UI
             }
 
             ep_pointx.Clear();
-            _wrongpoint = false;
+            _wrongpoint = !double.TryParse(tb_y.Text, out _);
         }
 
         private void tb_y_TextChanged(object sender, EventArgs e)
@@ -894,7 +894,7 @@ namespace SPDS.NET.UI
             }
 
             ep_pointy.Clear();
-            _wrongpoint = false;
+            _wrongpoint = !double.TryParse(tb_x.Text, out _);
         }
 
         private void tb_z_TextChanged(object sender, EventArgs e)

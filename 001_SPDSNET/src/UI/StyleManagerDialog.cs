@@ -1860,8 +1860,8 @@ namespace SPDS.NET.UI
         #region Кнопки
         private void button_ok_Click(object sender, EventArgs e)
         {
-            DialogResult = DialogResult.OK;
             saveall();
+            DialogResult = DialogResult.OK;
             Close();
         }
 

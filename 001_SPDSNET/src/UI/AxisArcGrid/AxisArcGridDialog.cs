@@ -23,7 +23,7 @@ namespace SPDS.NET.UI.AxisArcGrid
     internal class AxisArcGridDialog : Form
     {
         /// <summary>
-        /// Set by the tb_x and tb_y TextChanged handlers, which both write this one flag. While it
+        /// Set by the tb_x and tb_y TextChanged handlers while either box is not a number. While it
         /// is true, OK does nothing.
         /// </summary>
         private bool _wrongpoint = false;
@@ -1119,7 +1119,7 @@ namespace SPDS.NET.UI.AxisArcGrid
             else
             {
                 ep_pointx.Clear();
-                _wrongpoint = false;
+                _wrongpoint = !double.TryParse(tb_y.Text, out temp);
             }
         }
 
@@ -1135,7 +1135,7 @@ namespace SPDS.NET.UI.AxisArcGrid
             else
             {
                 ep_pointy.Clear();
-                _wrongpoint = false;
+                _wrongpoint = !double.TryParse(tb_x.Text, out temp);
             }
         }
 

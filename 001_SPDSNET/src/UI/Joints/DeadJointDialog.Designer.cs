@@ -314,6 +314,7 @@ namespace SPDS.NET.UI.Joints
             this.cb_designation_external.Name = "cb_designation_external";
             this.cb_designation_external.Size = new System.Drawing.Size(47, 21);
             this.cb_designation_external.TabIndex = 0;
+            this.cb_designation_external.TextChanged += new System.EventHandler(this.tb_designation_external_TextChanged);
             // 
             // tb_cathetlen_external
             // 
