@@ -44,8 +44,8 @@ namespace SPDS.NET
 				Autodesk.AutoCAD.EditorInput.PromptResult pr;
 				do
 				{
-					// Keyword replies only change the jig's radius or angle and loop back to
-					// dragging, so the point moves at once and is re-picked with the new value applied.
+					// Keyword replies set the jig's radius or angle, which moves its point at once,
+					// and loop back to dragging until both are set.
 					pr = ed.Drag(jig);
 					switch (pr.Status)
 					{

@@ -69,7 +69,8 @@ namespace SPDS.NET.Entities
         public double Angle
         {
             get { return _angle; }
-            // Setting a value also locks it, so later cursor moves stop changing it, and moves the point as a pick would.
+            // Setting a value also locks it, so later cursor moves stop changing it, and moves the
+            // point as a pick would.
             set
             {
                 _angle = value;
