@@ -44,8 +44,8 @@ namespace SPDS.NET
 				Autodesk.AutoCAD.EditorInput.PromptResult pr;
 				do
 				{
-					// Keyword replies only change the jig's radius or angle and loop back to
-					// dragging, so the point is re-picked with the new value applied.
+					// Keyword replies set the jig's radius or angle, which moves its point at once,
+					// and loop back to dragging until both are set.
 					pr = ed.Drag(jig);
 					switch (pr.Status)
 					{
@@ -73,7 +73,7 @@ namespace SPDS.NET
 								Autodesk.AutoCAD.EditorInput.PromptDoubleResult pdr1 = ed.GetDouble(pdo1);
 								if (pdr1.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
 								{
-									jig.Angle = pdr1.Value;
+									jig.Angle = SupportClass.ToRadian(pdr1.Value);
 								}
 							}
 
