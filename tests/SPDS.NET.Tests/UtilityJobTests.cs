@@ -40,8 +40,9 @@ namespace SPDS.NET.Tests
         public void StyleEditor_SavesANewStyleToTheDrawing()
         {
             int before = MainClass.GetStylesByDoc(null).GetAxisStyles().Count;
-            var o = TestHost.Run("SPDSNET_StyleEditor", "@tv_styles=Отдельная ось", "@tsb_newstyle", "@button_ok");
-            Assert.Equal(before + 1, MainClass.GetStylesByDoc(null).GetAxisStyles().Count);
+            var o = TestHost.Run("SPDSNET_StyleEditor", "@tv_styles=Отдельная ось", "@tsb_newstyle", "@pg_style=Radius=6.5", "@button_ok");
+            var styles = MainClass.GetStylesByDoc(null).GetAxisStyles();
+            Assert.Equal((before + 1, 6.5), (styles.Count, styles.Last().Radius));
             // OK saves without asking whether to leave unsaved.
             Assert.DoesNotContain("[message", o);
         }
