@@ -171,6 +171,9 @@ namespace SPDS.NET.Tests
         {
             var id = Added("SPDSNET_FragmentMarker_Create", "0,14000", "20,14000", "10,14030").Single();
             Assert.Equal(new Vector2d(0, 30), Read<FragmentMarkClass>(id).Point4);
+            // A label picked within two radii of the chord stays parked below the chord's middle.
+            id = Added("SPDSNET_FragmentMarker_Create", "0,14100", "20,14100", "10,14104").Single();
+            Assert.True(Read<FragmentMarkClass>(id).Point4 == new Vector2d(0, -10.9));
         }
 
         // The picked contour (ended by Esc) becomes a closed polyline; the dialog's OK keeps it.

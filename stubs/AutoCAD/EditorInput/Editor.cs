@@ -18,6 +18,9 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         readonly Document doc;
         ObjectId[] implied = new ObjectId[0];
+        // The cursor lies where the last point was entered; while hover is set, a jig's prompt is answered by it.
+        Point3d cursor;
+        string hover;
         static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
         internal Editor(Document doc) { this.doc = doc; CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(0, 0, 0)); }
@@ -77,18 +80,18 @@ namespace Autodesk.AutoCAD.EditorInput
         {
             while (true)
             {
-                var line = HostIO.Ask(o.Text);
+                var line = hover ?? HostIO.Ask(o.Text);
                 if (line == null) return make(PromptStatus.Cancel, null);
                 if (line.Length == 0) { if (allowNone) return make(PromptStatus.None, ""); if (again.Length > 0) HostIO.Out.WriteLine(again); continue; }
                 var kw = o.Keywords.Match(line);
                 if (kw != null) return make(PromptStatus.Keyword, kw);
                 var r = parse(line);
-                if (r != null) return r;
+                if (r != null || hover != null) return r ?? make(PromptStatus.None, "");
                 if (again.Length > 0) HostIO.Out.WriteLine(again);
             }
         }
 
-        void Monitor(Point3d wcs) => PointMonitor?.Invoke(this, new PointMonitorEventArgs(new InputPointContext(wcs)));
+        void Monitor(Point3d wcs) { cursor = wcs; PointMonitor?.Invoke(this, new PointMonitorEventArgs(new InputPointContext(wcs))); }
 
         PromptPointResult PointPrompt(PromptPointOptions o)
             => Ask(o, o.AllowNone, (s, k) => new PromptPointResult(s, k, o.BasePoint),
@@ -159,11 +162,14 @@ namespace Autodesk.AutoCAD.EditorInput
                 }, angle ? "Requires valid numeric angle or second point." : "Requires numeric distance or second point.");
         }
 
-        /// <summary>Samples the jig with the next input, shows it (WorldDraw), and returns the accepted input.</summary>
+        /// <summary>Samples the jig at the cursor and shows it (WorldDraw), then samples it with the next input, shows it, and returns the accepted input.</summary>
         public PromptResult Drag(Jig jig)
         {
             var prompts = new EditorJigPrompts(this);
-            if (jig.Shown) jig.Update();
+            var c = cursor.TransformBy(CurrentUserCoordinateSystem.Inverse());
+            hover = string.Format(inv, "{0:R},{1:R},{2:R}", c.X, c.Y, c.Z);
+            try { if (jig.Sample(prompts) != SamplerStatus.Cancel) jig.Update(); }
+            finally { hover = null; }
             while (true)
             {
                 prompts.Last = null;

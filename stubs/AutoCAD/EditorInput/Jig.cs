@@ -16,14 +16,12 @@ namespace Autodesk.AutoCAD.EditorInput
         internal SamplerStatus Sample(JigPrompts prompts) => Sampler(prompts);
         /// <summary>Shows the jig's current state after an accepted sample (for a DrawJig: its WorldDraw).</summary>
         internal virtual void Update() { }
-        /// <summary>True once the jig has been shown: a further drag of it shows it again before the first input, as the cursor moves on.</summary>
-        internal bool Shown;
     }
 
     public abstract class DrawJig : Jig
     {
         protected abstract bool WorldDraw(WorldDraw draw);
-        internal override void Update() { Shown = true; Runtime.HostIO.LastDrag = DrawRecorder.Record(wd => WorldDraw(wd)); }
+        internal override void Update() { Runtime.HostIO.LastDrag = DrawRecorder.Record(wd => WorldDraw(wd)); }
     }
 
     public abstract class JigPromptOptions : PromptOptions

@@ -146,13 +146,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 yield break;
             }
             if (Math.Abs(off) > 1e-7) yield break;
-            var u = G.Unit(d); var w = l.A - c.C; var bq = G.Dot(w, u); var cq = G.Dot(w, w) - c.R * c.R;
-            var disc = bq * bq - cq;
-            if (disc < -1e-9 * Math.Max(1, c.R * c.R)) yield break;
-            if (disc < 0) disc = 0;
-            var sq = Math.Sqrt(disc);
-            yield return l.A + u * (-bq - sq);
-            if (sq > 1e-12) yield return l.A + u * (-bq + sq);
+            // A line within the equal-point tolerance of the radius from the centre touches the circle once, at its foot.
+            var u = G.Unit(d); var foot = l.A - u * G.Dot(l.A - c.C, u); var h = foot.DistanceTo(c.C);
+            var tol = Tolerance.Global.EqualPoint * Math.Max(1, c.R);
+            if (h > c.R + tol) yield break;
+            var sq = h < c.R - tol ? Math.Sqrt((c.R - h) * (c.R + h)) : 0;
+            yield return foot - u * sq;
+            if (sq > 0) yield return foot + u * sq;
         }
         static IEnumerable<Point3d> CircleCircle(Seg p, Seg q)
         {
