@@ -57,6 +57,10 @@ namespace SPDS.NET.Tests
             var (w, pts) = Weld("SPDSNET_WeldAssembly2_Create", a[0], a[1]);
             Assert.Equal((WeldAssemblyTypeEnum.LapBoltPlate, new Point3d(100, 0, 0), new Point3d(110, 0, 0)), (w.WeldType, w.Plate1Start, w.Plate1End));
             Assert.Equal(7, pts.Length);
+            // Off the x axis the edge still touches the bolt once: r=5 at 100,50 against the edge x=105.
+            a = Add(Bolt(100, 50, 5), Plate(105, 30, 135, 70));
+            (w, pts) = Weld("SPDSNET_WeldAssembly2_Create", a[0], a[1]);
+            Assert.Equal((new Point3d(100, 50, 0), new Point3d(105, 50, 0)), (w.Plate1Start, w.Plate1End));
         }
 
         [Fact]
