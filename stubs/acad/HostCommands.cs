@@ -28,7 +28,11 @@ namespace AcadHost
             commands["GRIPMOVE"] = a => Command("STRETCH", () => GripMove(Id(Arg(a, 0, "Select object: ")), int.Parse(Arg(a, 1, "Grip: ")), Vec(Arg(a, 2, "Offset: "))));
             commands["MOVE"] = a => Edit("MOVE", a, p => Matrix3d.Displacement(Vec(P(p, 0, "Displacement: "))));
             commands["ROTATE"] = a => Edit("ROTATE", a, p => Matrix3d.Rotation(Num(P(p, 1, "Rotation angle: ")) * Math.PI / 180, Vector3d.ZAxis, Pt(P(p, 0, "Base point: "))));
-            commands["MIRROR"] = a => Edit("MIRROR", a, p => Matrix3d.Mirroring(new Line3d(Pt(P(p, 0, "First point of mirror line: ")), Pt(P(p, 1, "Second point of mirror line: ")))));
+            commands["MIRROR"] = a => Edit("MIRROR", a, p =>
+            {   // a reflection in the plane through the mirror line upright on XY: the objects keep their normal
+                var o = Pt(P(p, 0, "First point of mirror line: ")); var d = o.GetVectorTo(Pt(P(p, 1, "Second point of mirror line: "))).GetNormal(); var n = Vector3d.ZAxis.CrossProduct(d);
+                return Matrix3d.AlignCoordinateSystem(o, d, n, Vector3d.ZAxis, o, d, -n, Vector3d.ZAxis);
+            });
             commands["COPY"] = a => Command("COPY", () =>
             {
                 var (ids, p) = Split(a); var m = Matrix3d.Displacement(Vec(P(p, 0, "Displacement: ")));
