@@ -1,16 +1,19 @@
 // Stand-in for AutoCAD's own editing commands (LIST, PROPERTIES, GRIPS, GRIPMOVE, MOVE, ROTATE, MIRROR, COPY, EXPLODE, ERASE):
-// each acts through the entity's overrules and the registered palette properties, inside a command with its events.
+// each acts through the entity's overrules and the registered palette properties, inside a command with its events; its
+// drawing commands (LINE, ARC, CIRCLE, PLINE, TEXT) with AutoCAD's prompts, SETVAR and OPEN.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows.OPM;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace AcadHost
 {
@@ -54,6 +57,52 @@ namespace AcadHost
                 if (!e.IsErased) e.Erase();
             }));
             commands["ERASE"] = a => Command("ERASE", () => ForEach(a.Select(Id), OpenMode.ForWrite, (tr, e) => e.Erase()));
+            commands["LINE"] = a => Draw("LINE", a, (ed, add) =>
+            {
+                for (Point3d? p = Get(ed, "Specify first point"), q; p != null && (q = Get(ed, "Specify next point")) != null; p = q) add(new Line(p.Value, q.Value));
+            });
+            commands["ARC"] = a => Draw("ARC", a, (ed, add) =>
+            {
+                var p = new List<Point3d>();
+                foreach (var m in new[] { "start", "second", "end" }) { var q = Get(ed, "Specify " + m + " point of arc"); if (q == null) return; p.Add(q.Value); }
+                var c = new CircularArc3d(p[0], p[1], p[2]).Center; bool ccw = (p[1] - p[0]).CrossProduct(p[2] - p[0]).Z > 0;
+                double A(Point3d q) => Math.Atan2(q.Y - c.Y, q.X - c.X);
+                add(new Arc(c, c.DistanceTo(p[0]), A(ccw ? p[0] : p[2]), A(ccw ? p[2] : p[0])));
+            });
+            commands["CIRCLE"] = a => Draw("CIRCLE", a, (ed, add) =>
+            {
+                var c = Get(ed, "Specify center point for circle"); if (c == null) return;
+                var r = ed.GetDouble(new PromptDoubleOptions("Specify radius of circle") { AllowNegative = false, AllowZero = false });
+                if (r.Status == PromptStatus.OK) add(new Circle(c.Value, Vector3d.ZAxis, r.Value));
+            });
+            commands["PLINE"] = a => Draw("PLINE", a, (ed, add) =>
+            {
+                var pl = new Polyline(); var o = new PromptPointOptions("Specify start point") { AllowNone = true }; PromptPointResult r;
+                while ((r = ed.GetPoint(o)).Status == PromptStatus.OK)
+                {
+                    var p = r.Value.TransformBy(ed.CurrentUserCoordinateSystem); pl.AddVertexAt(pl.NumberOfVertices, new Point2d(p.X, p.Y), 0, 0, 0);
+                    o = new PromptPointOptions("Specify next point" + (pl.NumberOfVertices > 1 ? " or" : "")) { AllowNone = true };
+                    if (pl.NumberOfVertices > 1) o.Keywords.Add("Close");
+                }
+                pl.Closed = r.Status == PromptStatus.Keyword;
+                if (pl.NumberOfVertices > 1) add(pl);
+            });
+            // the text itself may hold blanks: the words after the start point, height and rotation are one answer
+            commands["TEXT"] = a => Draw("TEXT", a.Length > 4 ? a.Take(3).Concat(new[] { string.Join(" ", a.Skip(3)) }).ToArray() : a, (ed, add) =>
+            {
+                var p = Get(ed, "Specify start point of text"); if (p == null) return;
+                var h = ed.GetDouble(new PromptDoubleOptions("Specify height <2.5>") { AllowNone = true, AllowNegative = false, AllowZero = false }); if (h.Status != PromptStatus.OK && h.Status != PromptStatus.None) return;
+                var r = ed.GetDouble(new PromptDoubleOptions("Specify rotation angle of text <0>") { AllowNone = true }); if (r.Status != PromptStatus.OK && r.Status != PromptStatus.None) return;
+                var text = HostIO.Ask("Enter text: ");
+                if (!string.IsNullOrEmpty(text)) add(new DBText { Position = p.Value, Height = h.Status == PromptStatus.OK ? h.Value : 2.5, Rotation = r.Value * Math.PI / 180, TextString = text });
+            });
+            commands["SETVAR"] = a =>
+            {
+                var name = Arg(a, 0, "Enter variable name: ").ToUpperInvariant();
+                if (a.Length > 1) Application.SetSystemVariable(name, string.Join(" ", a.Skip(1)));
+                Out.WriteLine(name + " = " + Convert.ToString(Application.GetSystemVariable(name), CultureInfo.InvariantCulture));
+            };
+            commands["OPEN"] = a => Open(a.Length > 0 ? string.Join(" ", a) : Arg(a, 0, "Enter name of drawing to open: "));
         }
 
         /// <summary>Runs a host command as a command (its events, the lock; an error is reported); the pickfirst set stays.</summary>
@@ -64,6 +113,32 @@ namespace AcadHost
             var (ids, p) = Split(a); var m = matrix(p);
             ForEach(ids, OpenMode.ForWrite, (tr, e) => e.TransformBy(m));
         });
+
+        /// <summary>A drawing command: the words after its name answer its first prompts; each object made goes to the current
+        /// space with the current layer and linetype, and its handle is shown.</summary>
+        private void Draw(string name, string[] a, Action<Editor, Action<Entity>> body) => Command(name, () =>
+        {
+            for (int i = a.Length - 1; i >= 0; i--) pending.AddFirst(a[i]);
+            var db = Document.Database;
+            body(Document.Editor, e =>
+            {
+                using (var tr = db.TransactionManager.StartTransaction())
+                {
+                    e.SetDatabaseDefaults();
+                    ((BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite)).AppendEntity(e);
+                    tr.AddNewlyCreatedDBObject(e, true);
+                    tr.Commit();
+                }
+                Out.WriteLine(e.GetType().Name + " " + H(e.ObjectId));
+            });
+        });
+
+        /// <summary>A point in world coordinates; null for Enter or ESC.</summary>
+        private static Point3d? Get(Editor ed, string message)
+        {
+            var r = ed.GetPoint(new PromptPointOptions(message) { AllowNone = true });
+            return r.Status == PromptStatus.OK ? r.Value.TransformBy(ed.CurrentUserCoordinateSystem) : (Point3d?)null;
+        }
 
         private void ForEach(IEnumerable<ObjectId> ids, OpenMode mode, Action<Transaction, Entity> act)
         {

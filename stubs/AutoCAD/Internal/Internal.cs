@@ -115,7 +115,21 @@ namespace Autodesk.AutoCAD.Internal
                 case Line l: sb.Append("Line ").Append(F(l.StartPoint)).Append(' ').Append(F(l.EndPoint)); break;
                 case DBText t: sb.Append("Text ").Append(F(t.Position)).Append(" h=").Append(F(t.Height)).Append(" '").Append(t.TextString).Append('\''); break;
                 case MText m: sb.Append("MText ").Append(F(m.Location)).Append(" h=").Append(F(m.TextHeight)).Append(" '").Append(m.Contents).Append('\''); break;
-                case BlockReference br: sb.Append("BlockReference ").Append(F(br.Position)); break;
+                case Table t:
+                    sb.Append("Table ").Append(F(t.Position)).Append(' ').Append(t.RowH.Count).Append('x').Append(t.ColW.Count);
+                    foreach (var row in t.Data) sb.Append(" [").Append(string.Join("|", row.Select(c => c.Text))).Append(']');
+                    break;
+                case BlockReference br:
+                    sb.Append("BlockReference ").Append(Tables.Name(br.BlockTableRecord)).Append(' ').Append(F(br.Position)).Append(" rot=").Append(F(br.Rotation));
+                    if (br.Database != null)
+                        using (var tr = br.Database.TransactionManager.StartOpenCloseTransaction())
+                            foreach (ObjectId id in br.AttributeCollection)
+                                if (tr.GetObject(id, OpenMode.ForRead) is AttributeReference a) sb.Append(' ').Append(a.Tag).Append('=').Append(a.TextString);
+                    break;
+                case Hatch h:
+                    sb.Append("Hatch");
+                    foreach (var l in h.Loops) sb.Append(" loop").Append(string.Concat(l.Verts.Items.Select(v => " (" + F(v.Vertex.X) + "," + F(v.Vertex.Y) + ")" + (v.Bulge != 0 ? " b=" + F(v.Bulge) : ""))));
+                    break;
                 case Curve cv: sb.Append(cv.GetType().Name).Append(' ').Append(F(cv.StartPoint)).Append(' ').Append(F(cv.EndPoint)); break;
                 default: sb.Append(d.GetType().Name); break;
             }
