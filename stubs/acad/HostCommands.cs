@@ -65,7 +65,8 @@ namespace AcadHost
             {
                 var p = new List<Point3d>();
                 foreach (var m in new[] { "start", "second", "end" }) { var q = Get(ed, "Specify " + m + " point of arc"); if (q == null) return; p.Add(q.Value); }
-                var c = new CircularArc3d(p[0], p[1], p[2]).Center; bool ccw = (p[1] - p[0]).CrossProduct(p[2] - p[0]).Z > 0;
+                var turn = (p[1] - p[0]).CrossProduct(p[2] - p[0]).Z; if (turn == 0) { Out.WriteLine("Invalid arc: the points lie on a line."); return; }
+                var c = new CircularArc3d(p[0], p[1], p[2]).Center; bool ccw = turn > 0;
                 double A(Point3d q) => Math.Atan2(q.Y - c.Y, q.X - c.X);
                 add(new Arc(c, c.DistanceTo(p[0]), A(ccw ? p[0] : p[2]), A(ccw ? p[2] : p[0])));
             });
