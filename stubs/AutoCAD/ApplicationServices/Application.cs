@@ -89,6 +89,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         {
             var form = (Form)sender;
             driven.Remove(form);
+            // Mono's ShowDialog makes the active form (often an earlier, closed dialog) the Owner for good; at exit both are
+            // finalized, and a dialog that hands itself back to an owner whose fonts are gone throws (exit code 255).
+            form.Owner = null;
             // A message box keeps its result to itself (the clicked button shows it).
             HostIO.Out.WriteLine(Message(form) == null ? "[dialog " + form.Name + " closed: " + form.DialogResult + "]" : "[message closed]");
         }
