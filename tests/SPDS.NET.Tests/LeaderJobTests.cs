@@ -54,6 +54,15 @@ namespace SPDS.NET.Tests
         }
 
         [Fact]
+        public void PosLeaderGripMenuSetsTheTick()
+        {
+            var id = Assert.Single(Added("SPDSNET_PosLeader_Create", "@_txtText1=П2", "0,0", "10,10"));
+            var list = Run("GRIPMOVE " + TestHost.Hex(id) + " 2 0,0", "@Засечка", "LIST " + TestHost.Hex(id));
+            Assert.Equal(ArrowEnum.Resection, Read<PositionalLeaderClass>(id).ArrowType);
+            Assert.Contains("| Polyline (0,1.5,0) w=0.3..0.3 (0,-1.5,0) w=0..0", list);
+        }
+
+        [Fact]
         public void PosLeaderConvertKeepsTextAndExtraArrows()
         {
             var old = OldLeader("PositionalLeader", "П7", new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0) },

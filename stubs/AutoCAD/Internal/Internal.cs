@@ -106,9 +106,10 @@ namespace Autodesk.AutoCAD.Internal
             {
                 case Polyline pl:
                     sb.Append("Polyline");
-                    for (int i = 0; i < pl.NumberOfVertices; i++) { sb.Append(' ').Append(F(pl.GetPoint3dAt(i))); var b = pl.GetBulgeAt(i); if (b != 0) sb.Append(" b=").Append(F(b)); }
+                    bool vary = Enumerable.Range(0, pl.NumberOfVertices).Any(i => pl.GetStartWidthAt(i) != pl.GetStartWidthAt(0) || pl.GetEndWidthAt(i) != pl.GetStartWidthAt(0));
+                    for (int i = 0; i < pl.NumberOfVertices; i++) { sb.Append(' ').Append(F(pl.GetPoint3dAt(i))); var b = pl.GetBulgeAt(i); if (b != 0) sb.Append(" b=").Append(F(b)); if (vary) sb.Append(" w=").Append(F(pl.GetStartWidthAt(i))).Append("..").Append(F(pl.GetEndWidthAt(i))); }
                     if (pl.Closed) sb.Append(" closed");
-                    if (pl.ConstantWidth != 0) sb.Append(" w=").Append(F(pl.ConstantWidth));
+                    if (!vary && pl.ConstantWidth != 0) sb.Append(" w=").Append(F(pl.ConstantWidth));
                     break;
                 case Circle c: sb.Append("Circle ").Append(F(c.Center)).Append(" r=").Append(F(c.Radius)); break;
                 case Arc a: sb.Append("Arc ").Append(F(a.StartPoint)).Append(' ').Append(F(a.EndPoint)).Append(" a=").Append(F(a.StartAngle)).Append("..").Append(F(a.EndAngle)); break;
