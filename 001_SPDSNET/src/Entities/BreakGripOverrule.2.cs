@@ -43,7 +43,7 @@ namespace SPDS.NET.Entities
 				var mid = line.GetPointAtDist(line.Length / 2.0);
 				// Point3 is stored as an absolute point. Its offset from start is applied to the
 				// chord midpoint, so the midpoint grip follows the polyline when it moves.
-				var p = start.GetVectorTo(breakObj.Point3);
+				var p = start.GetVectorTo(breakObj.Point3 ?? start);
 				Autodesk.AutoCAD.Geometry.Point3d mid1 = SupportClass.Point3dIncrease(mid, p.X, p.Y, 0);
 
 				breakObj.GetEntities(poly, out List<Entity> listEnts);

@@ -60,7 +60,7 @@ namespace SPDS.NET.Entities
         var gripDataPosAlign = new CLineGripClassAlignmentGripClass(gripPoint, Math.PI, GripTypeEnum.Alignment);
         grips.Add(gripDataPosAlign);
 
-        var gripDataPosOffset = new CLineMoveGripClass(cml.TextPoint, GripTypeEnum.OffsetStart);
+        var gripDataPosOffset = new CLineMoveGripClass(pline.StartPoint + pline.StartPoint.GetVectorTo(pline.EndPoint).GetNormal() * pline.Length * cml.StartOffset / 100, GripTypeEnum.OffsetStart);
         grips.Add(gripDataPosOffset);
 
         i++;
@@ -99,14 +99,14 @@ namespace SPDS.NET.Entities
                 case GripTypeEnum.MainStart:
                   {
                     // The segment is captured before and after the move so the label point can
-                    // follow the change in line angle.
+                    // follow the change in line length.
                     var l1 = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
                     pline.SetPointAt(0, (gd.GripPoint + offset).Point3dTo2d());
                     var l2 = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
-                    // Rotates the label point about vertex 1 by the change in angle, keeping it in
-                    // the same place relative to the line. A 30 degree turn of the line turns the
-                    // label by 30 degrees.
-                    cml.TextPoint = cml.TextPoint.TransformBy(Matrix3d.Rotation(l2.Angle - l1.Angle, Vector3d.ZAxis, pline.GetPoint3dAt(1)));
+                    // The label keeps its distance from vertex 1, so it turns with the line about
+                    // that vertex. A 2000-unit line shortened to 1500 turns an offset of 25 (1500
+                    // units from vertex 1) into 0.
+                    cml.StartOffset = 100 - l1.Length * (100 - cml.StartOffset) / l2.Length;
 
                     XDataClass.XDataUpdate(ref pline, cml);
                     break;
@@ -114,13 +114,12 @@ namespace SPDS.NET.Entities
 
                 case GripTypeEnum.MainEnd:
                   {
-                    // Moving the end shifts the label by the full offset first, then rotates it
-                    // about the new end point by the change in angle.
-                    cml.TextPoint += offset;
+                    // Moving the end carries the label with it: the label keeps its distance from
+                    // the new end point and turns with the line about it.
                     var l1 = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
                     pline.SetPointAt(1, (gd.GripPoint + offset).Point3dTo2d());
                     var l2 = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
-                    cml.TextPoint = cml.TextPoint.TransformBy(Matrix3d.Rotation(l2.Angle - l1.Angle, Vector3d.ZAxis, pline.GetPoint3dAt(1)));
+                    cml.StartOffset = 100 - l1.Length * (100 - cml.StartOffset) / l2.Length;
 
                     XDataClass.XDataUpdate(ref pline, cml);
                     break;
@@ -131,7 +130,7 @@ namespace SPDS.NET.Entities
                     // Passing true extends the polyline, so the label point snaps onto the
                     // infinite line, even beyond its ends.
                     var pt = pline.GetClosestPointTo(gd.GripPoint + offset, true);
-                    cml.TextPoint = pt;
+                    cml.StartOffset = pline.StartPoint.GetVectorTo(pt).DotProduct(pline.StartPoint.GetVectorTo(pline.EndPoint).GetNormal()) / pline.Length * 100;
                     XDataClass.XDataUpdate(ref pline, cml);
                     break;
                   }

@@ -83,7 +83,7 @@ namespace SPDS.NET.Entities
                         pl.AddVertexAt(1, SupportClass.Point3dTo2d(pnt2), 0, 0, 0);
                         Line ln01 = new Line(pnt1, pnt2);
                         draw.Geometry.Draw(ln01);
-                        cl.TextPoint = pnt3;
+                        cl.StartOffset = pnt1.GetVectorTo(pnt3).DotProduct(pnt1.GetVectorTo(pnt2).GetNormal()) / ln01.Length * 100;
                         List<Entity> coll = new List<Entity>();
                         cl.GetEntities(pl, out coll);
                         foreach (Entity curent in coll)
