@@ -77,11 +77,11 @@ namespace SPDS.NET.Entities
 
                 Circle logo = (Circle)XDataEntities[i];
                 // Marker 1 centre: along local X it sits past the end by EndOffset plus one
-                // radius, and it is raised by one radius, all times Scale. The point is then
+                // radius, and it is raised by one radius, all times UserScale. The point is then
                 // rotated about the arc end so local X follows the end tangent direction (enAn +
                 // 90°).
                 DBPoint dbPointMarker1 = new DBPoint(
-                    new Point3d(arc.EndPoint.X + (dat.EndOffset + (dat.Radius1)) * dat.Scale, arc.EndPoint.Y + dat.Radius1 * dat.Scale, arc.EndPoint.Z));
+                    new Point3d(arc.EndPoint.X + (dat.EndOffset + (dat.Radius)) * dat.UserScale, arc.EndPoint.Y + dat.Radius * dat.UserScale, arc.EndPoint.Z));
                 dbPointMarker1.TransformBy(Matrix3d.Rotation(enAn + Math.PI / 2, Vector3d.ZAxis, arc.EndPoint));
                 AxisArcMarker1SelectGripClass gripSelectionMarker1 = new AxisArcMarker1SelectGripClass(dbPointMarker1.Position, GripTypeEnum.MarkerSelection);
                 grips.Add(gripSelectionMarker1);
@@ -96,10 +96,10 @@ namespace SPDS.NET.Entities
                 if (dat.Marker2)
                 {
                     Circle marker2 = (Circle)XDataEntities[i];
-                    // Marker 2 lies after marker 1's full diameter. With EndOffset 2, Radius1 4,
-                    // Radius2 3 and Scale 1, X = end + 2 + 8 + 3 = 13.
+                    // Marker 2 lies after marker 1's full diameter. With EndOffset 2, Radius 4
+                    // and UserScale 1, X = end + 2 + 8 + 4 = 14.
                     DBPoint dbPoint2 = new DBPoint(
-                        new Point3d(arc.EndPoint.X + (dat.EndOffset + dat.Radius1 * 2 + dat.Radius2) * dat.Scale, arc.EndPoint.Y + dat.Radius2 * dat.Scale, arc.EndPoint.Z));
+                        new Point3d(arc.EndPoint.X + (dat.EndOffset + dat.Radius * 2 + dat.Radius) * dat.UserScale, arc.EndPoint.Y + dat.Radius * dat.UserScale, arc.EndPoint.Z));
                     dbPoint2.TransformBy(Matrix3d.Rotation(enAn + Math.PI / 2, Vector3d.ZAxis, arc.EndPoint));
                     AxisArcMarker2SelectGripClass gripSelectionMarker2 = new AxisArcMarker2SelectGripClass(dbPoint2.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(gripSelectionMarker2);
@@ -113,10 +113,10 @@ namespace SPDS.NET.Entities
                 if (dat.Marker3)
                 {
                     Circle marker3 = (Circle)XDataEntities[i];
-                    // Marker 3 follows both previous diameters: EndOffset + 2·Radius1 + 2·Radius2
-                    // + Radius3.
+                    // Marker 3 follows both previous diameters: EndOffset + 2·Radius + 2·Radius
+                    // + Radius.
                     DBPoint dbPoint3 = new DBPoint(
-                        new Point3d(arc.EndPoint.X + (dat.EndOffset + dat.Radius1 * 2 + dat.Radius2 * 2 + dat.Radius3) * dat.Scale, arc.EndPoint.Y + dat.Radius3 * dat.Scale, arc.EndPoint.Z));
+                        new Point3d(arc.EndPoint.X + (dat.EndOffset + dat.Radius * 2 + dat.Radius * 2 + dat.Radius) * dat.UserScale, arc.EndPoint.Y + dat.Radius * dat.UserScale, arc.EndPoint.Z));
                     dbPoint3.TransformBy(Matrix3d.Rotation(enAn + Math.PI / 2, Vector3d.ZAxis, arc.EndPoint));
                     AxisArcMarker3SelectGripClass gripSelectionMarker3 = new AxisArcMarker3SelectGripClass(dbPoint3.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(gripSelectionMarker3);
@@ -136,7 +136,7 @@ namespace SPDS.NET.Entities
 
                     Circle marker0 = (Circle)XDataEntities[i];
                     DBPoint dbPointMarker0 = new DBPoint(
-                        new Point3d(eAxis.EndPoint.X + (dat.EndOffset + logo.Radius) * dat.Scale, eAxis.EndPoint.Y + (logo.Radius + dat.Offset0 + marker0.Radius * 2) * side * dat.Scale, 0.0));
+                        new Point3d(eAxis.EndPoint.X + (dat.EndOffset + logo.Radius) * dat.UserScale, eAxis.EndPoint.Y + (logo.Radius + dat.Marker0Offset + marker0.Radius * 2) * side * dat.UserScale, 0.0));
                     dbPointMarker0.TransformBy(Matrix3d.Rotation(enAn + Math.PI / 2, Vector3d.ZAxis, arc.EndPoint));
                     AxisArcMarker0SelectGripClass gripSelectionMarker0 = new AxisArcMarker0SelectGripClass(dbPointMarker0.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(gripSelectionMarker0);

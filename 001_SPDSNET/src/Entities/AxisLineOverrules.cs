@@ -270,10 +270,10 @@ namespace SPDS.NET.Entities
                 {
                     // grip #5 - marker 3
                     Circle cir3 = (Circle)ents[i];
-                    // Marker 3 uses axis.Radius2 rather than the radius of a marker-2 circle, so
+                    // Marker 3 uses axis.Radius rather than the radius of a marker-2 circle, so
                     // this position works even when marker 2 is off.
                     DBPoint dbp3 = new DBPoint(new Point3d(l.StartPoint.X + l.Length + axis.EndOffset + cir1.Radius + cir1.Radius +
-                        axis.Radius2 + axis.Radius2 + axis.Radius3, l.StartPoint.Y + cir3.Radius, 0));
+                        axis.Radius + axis.Radius + axis.Radius, l.StartPoint.Y + cir3.Radius, 0));
                     dbp3.TransformBy(Matrix3d.Rotation(l.Angle, Vector3d.ZAxis, l.StartPoint));
                     AxisLineMarker3SelectGripClass grip5 = new AxisLineMarker3SelectGripClass(dbp3.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(grip5);
@@ -295,8 +295,8 @@ namespace SPDS.NET.Entities
                     i++;
                     Circle cir0 = (Circle)ents[i];
                     // Marker 0 sits beside marker 1: the same distance along the line, and r1 +
-                    // Offset0 + 2*r0 across, with the side set by num.
-                    DBPoint dbp0 = new DBPoint(new Point3d(l.StartPoint.X + l.Length + axis.EndOffset + cir1.Radius, l.StartPoint.Y + (cir1.Radius + axis.Offset0 + cir0.Radius + cir0.Radius) * num, 0));
+                    // Marker0Offset + 2*r0 across, with the side set by num.
+                    DBPoint dbp0 = new DBPoint(new Point3d(l.StartPoint.X + l.Length + axis.EndOffset + cir1.Radius, l.StartPoint.Y + (cir1.Radius + axis.Marker0Offset + cir0.Radius + cir0.Radius) * num, 0));
                     dbp0.TransformBy(Matrix3d.Rotation(l.Angle, Vector3d.ZAxis, l.StartPoint));
                     AxisLineMarker0SelectGripClass grip6 = new AxisLineMarker0SelectGripClass(dbp0.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(grip6);
@@ -376,21 +376,21 @@ namespace SPDS.NET.Entities
                             case GripTypeEnum.OffsetStart:
                                 #region insetion & angle
                                 Point3d ptst1 = new Point3d(pline.GetPoint3dAt(0).X, pline.GetPoint3dAt(0).Y, pline.GetPoint3dAt(0).Z);
-                                Point3d ptst2 = new Point3d(pline.GetPoint3dAt(0).X + axis.StartOffset, pline.GetPoint3dAt(0).Y, pline.GetPoint3dAt(0).Z);
+                                Point3d ptst2 = new Point3d(pline.GetPoint3dAt(0).X + axis.BeginOffset, pline.GetPoint3dAt(0).Y, pline.GetPoint3dAt(0).Z);
                                 Line loldPos = new Line(ptst1, ptst2);
                                 // loldPos runs from vertex 0 backward along the line, in the
                                 // opposite direction to the line.
                                 loldPos.TransformBy(Matrix3d.Rotation(oLine.Angle - Math.PI, Vector3d.ZAxis, ptst1));
                                 Line lProgress = new Line(ptst2, ptst2 + offset);
                                 // The direction of the drag relative to that backward line decides
-                                // whether StartOffset grows or shrinks by the drag length.
+                                // whether BeginOffset grows or shrinks by the drag length.
                                 if (lProgress.Angle > loldPos.Angle - (Math.PI / 2) && loldPos.Angle + ((3 * Math.PI) / 2) < lProgress.Angle)
                                 {
-                                    axis.StartOffset += lProgress.Length;
+                                    axis.BeginOffset += lProgress.Length;
                                 }
                                 else
                                 {
-                                    axis.StartOffset -= lProgress.Length;
+                                    axis.BeginOffset -= lProgress.Length;
                                 }
                                 XDataClass.XDataUpdate(ref pline, axis);
                                 #endregion
