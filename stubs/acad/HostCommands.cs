@@ -22,7 +22,7 @@ namespace AcadHost
         partial void AddHostCommands(IDictionary<string, Action<string[]>> commands)
         {
             commands["LIST"] = a => Command("LIST", () => ForEach(a.Length == 0 ? AllIds() : a.Select(Id), OpenMode.ForRead, (tr, e) => List(e)));
-            commands["PROPERTIES"] = a => Command("PROPERTIES", () => Properties(Id(Arg(a, 0, "Select object: ")), a.Length > 1 ? string.Join(" ", a.Skip(1)) : null));
+            commands["PROPERTIES"] = a => InCommand("PROPERTIES", () => Properties(Id(Arg(a, 0, "Select object: ")), a.Length > 1 ? string.Join(" ", a.Skip(1)) : null));
             commands["GRIPS"] = a => Command("GRIPS", () => ForEach(new[] { Id(Arg(a, 0, "Select object: ")) }, OpenMode.ForRead, (tr, e) =>
             {
                 var grips = Grips(e);
@@ -161,6 +161,7 @@ namespace AcadHost
         private void Properties(ObjectId id, string assignment)
         {
             Entity e; using (var tr = Document.Database.TransactionManager.StartOpenCloseTransaction()) e = (Entity)tr.GetObject(id, OpenMode.ForRead);
+            Document.Editor.SetImpliedSelection(new[] { id });   // the palette shows the pickfirst set: this one object, until the command ends
             var com = AcadEntityObject.Wrap(e);
             var props = xOPM.PropertiesFor(e.GetType()).Where(p => { p.IsPropertyEnabled(com, out int on); return on != 0; }).ToList();
             if (assignment != null)

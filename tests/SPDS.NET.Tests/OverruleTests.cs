@@ -19,6 +19,19 @@ namespace SPDS.NET.Tests
             Assert.Equal((5.0, 15.0), (axis.TextProps.Height, axis.EndOffset));
         }
 
+        // The palette sets a grid's Z (its polyline's elevation) and an axis's markers count, and both
+        // are drawn as set: the grid's markers at Z 30, the axis with its third marker.
+        [Fact]
+        public void PaletteSetsGridZAndAxisMarkersCount()
+        {
+            var grid = TestHost.Hex(Added("SPDSNET_AxisCoordGrid_Create", "500,500").Single());
+            var axis = TestHost.Hex(Added("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC").Single());
+            TestHost.Run("PROPERTIES " + grid + " " + MainClass.lang.Props.OriginZ + "=30");
+            TestHost.Run("PROPERTIES " + axis + " " + MainClass.lang.Props.MarkerCount + "=3");
+            Assert.Contains("| Circle (448,500,30) r=5", TestHost.Run("LIST " + grid));
+            Assert.Contains("| Circle (0,145,0) r=5", TestHost.Run("LIST " + axis));
+        }
+
         // A fragment mark's first grip (FragmentMoveGrip, given by FragmentGripOverrule) moves its first point.
         [Fact]
         public void FragmentMoveGripMovesTheMark()

@@ -209,7 +209,7 @@ namespace SPDS.NET.Props
                                     
                                     AxisLineGridClass lg;
                                     XDataClass.XDataRead(acadLWPolyline, out lg);
-                                    pVarData = lg.InsertionPointZ;
+                                    pVarData = acadLWPolyline.Elevation;
                                 }
 
                                 if (XDataClass.IsEntHasXData(acadLWPolyline, XDataClass.XDataKeyAxisArcGrid))
@@ -217,9 +217,7 @@ namespace SPDS.NET.Props
                                     
                                     AxisArcGridClass lg;
                                     XDataClass.XDataRead(acadLWPolyline, out lg);
-                                    // If both grid keys are present, the arc grid value overwrites
-                                    // the linear grid value read just above.
-                                    pVarData = lg.InsertionPointZ;
+                                    pVarData = acadLWPolyline.Elevation;
                                 }
 
                               
@@ -246,8 +244,7 @@ namespace SPDS.NET.Props
         }
 
         /// <summary>
-        /// Writes the new Z into the grid record and re-places the polyline's first two vertices at
-        /// the stored insertion X/Y.
+        /// Sets the new Z as the grid polyline's elevation; its vertices keep their X and Y.
         /// </summary>
         public void SetCurrentValueData(object pUnk, object varData)
         {
@@ -283,16 +280,7 @@ namespace SPDS.NET.Props
                                         // A value that cannot convert to double throws here; the
                                         // outer empty catch drops the whole edit, and the
                                         // uncommitted transaction leaves the drawing unchanged.
-                                        lg.InsertionPointZ = Convert.ToDouble(varData);
-                                     
-                                        Point2d pt0 = new Point2d(lg.InsertionPointX, lg.InsertionPointY);
-                                        acadLWPolyline.SetPointAt(0, pt0);
-                                        // The second vertex is placed 120 units along +X from the
-                                        // insertion point, e.g. an origin of (10, 5) puts vertex 1
-                                        // at (130, 5). This requires at least two vertices, or
-                                        // SetPointAt throws.
-                                        Point2d pt1 = new Point2d(lg.InsertionPointX+120, lg.InsertionPointY);
-                                        acadLWPolyline.SetPointAt(1, pt1);
+                                        acadLWPolyline.Elevation = Convert.ToDouble(varData);
                                       
                                         // The record is written back after the geometry changes,
                                         // in the same transaction, so both commit together or not
@@ -304,12 +292,7 @@ namespace SPDS.NET.Props
                                     {
                                         AxisArcGridClass lg;
                                         XDataClass.XDataRead(acadLWPolyline, out lg);
-                                        lg.InsertionPointZ = Convert.ToDouble(varData);
-
-                                        Point2d pt0 = new Point2d(lg.InsertionPointX, lg.InsertionPointY);
-                                        acadLWPolyline.SetPointAt(0, pt0);
-                                        Point2d pt1 = new Point2d(lg.InsertionPointX + 120, lg.InsertionPointY);
-                                        acadLWPolyline.SetPointAt(1, pt1);
+                                        acadLWPolyline.Elevation = Convert.ToDouble(varData);
 
                                         XDataClass.XDataUpdate(ref acadLWPolyline, lg);
                                     }

@@ -176,11 +176,10 @@ namespace SPDS.NET.Props
                             {
                                 AxisLineClass axLine;
                                 XDataClass.XDataRead(aplPoly, out axLine);
-                                int c = 0;
-                                // Each enabled marker adds one; with flags true, false, true the
-                                // count reads as 2 even though SetCurrentValueData would store the
-                                // first two.
-                                c += axLine.Marker1 ? 1 : 0;
+                                int c = 1;
+                                // Marker 1 is always drawn and each further enabled marker adds
+                                // one; with Marker2 off and Marker3 on the count reads as 2 even
+                                // though SetCurrentValueData would store the first two.
                                 c += axLine.Marker2 ? 1 : 0;
                                 c += axLine.Marker3 ? 1 : 0;
                                 // Remembered so a rejected entry reverts to the count shown, for
@@ -245,19 +244,16 @@ namespace SPDS.NET.Props
                                 // on markers 1 to n and turns off the rest.
                                 if (c == 1)
                                 {
-                                    axLine.Marker1 = true;
                                     axLine.Marker2 = false;
                                     axLine.Marker3 = false;
                                 }
                                 if (c == 2)
                                 {
-                                    axLine.Marker1 = true;
                                     axLine.Marker2 = true;
                                     axLine.Marker3 = false;
                                 }
                                 if (c == 3)
                                 {
-                                    axLine.Marker1 = true;
                                     axLine.Marker2 = true;
                                     axLine.Marker3 = true;
                                 }
