@@ -403,9 +403,6 @@ namespace SPDS.NET.Entities
                 BrowsableAttribute attribBF_Angel = (BrowsableAttribute)descriptorBoundingFormAngel.Attributes[typeof(BrowsableAttribute)];
 
 
-                // GetField returns null if the attribute type has no non-public instance field
-                // named "browsable". SetValue on that null result would throw inside the setter,
-                // and the throw would reach every constructor that assigns FormType.
                 FieldInfo fieldBoundingForm_HatchPattern = attribBF_HatchPattern.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                 FieldInfo fieldBF_Height = attribBF_Height.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                 FieldInfo fieldBF_Step = attribBF_Step.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];

@@ -372,7 +372,7 @@ namespace SPDS.NET.Entities
                 PropertyDescriptor prop1 = TypeDescriptor.GetProperties(GetType())["FormLine"];
                 BrowsableAttribute attrib = (BrowsableAttribute)prop.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute attrib1 = (BrowsableAttribute)prop1.Attributes[typeof(BrowsableAttribute)];
-                // The field named "browsable" is read from the shared BrowsableAttribute instance
+                // The attribute's flag field is read from the shared BrowsableAttribute instance
                 // by reflection, so the change is seen by every BreakClass in the process, not
                 // just this one; the last IsRec assignment decides visibility for all of them.
                 var f1 = attrib.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];

@@ -412,8 +412,6 @@ namespace SPDS.NET.Entities
 
                 BrowsableAttribute attr = (BrowsableAttribute)props["Designation"]
                     .Attributes[typeof(BrowsableAttribute)];
-                // The null check leaves the attribute unchanged if the runtime has no field named
-                // "browsable". In that case the property keeps its declared visibility.
                 FieldInfo fi = attr.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)[0];
                 fi?.SetValue(attr, value == 0);
 

@@ -438,8 +438,6 @@ namespace SPDS.NET.Entities
                 PropertyDescriptor propertyDescriptor   = TypeDescriptor.GetProperties(GetType())["ConeView"];
                 BrowsableAttribute attribute = (BrowsableAttribute)propertyDescriptor.Attributes[typeof(BrowsableAttribute)];
                 FieldInfo fieldToChange = attribute.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
-                // If the private field is not found, the null-conditional leaves visibility
-                // unchanged instead of throwing.
                 fieldToChange?.SetValue(attribute, !p_onplan);
             }
         }

@@ -734,8 +734,6 @@ namespace SPDS.NET.Entities.Ver2019
                 BrowsableAttribute Marker2Typebrowsable = (BrowsableAttribute)Marker2Typedesc.Attributes[typeof(BrowsableAttribute)];
                 BrowsableAttribute Marker3Typebrowsable = (BrowsableAttribute)Marker3Typedesc.Attributes[typeof(BrowsableAttribute)];
 
-                // This relies on the framework's private field name "browsable". If that field is
-                // absent, GetField returns null and SetValue throws.
                 System.Reflection.FieldInfo browsableField1 = Marker1browsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
                 System.Reflection.FieldInfo browsableField2 = Marker2browsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
                 System.Reflection.FieldInfo browsableField3 = Marker3browsable.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)[0];
