@@ -85,7 +85,7 @@ namespace SPDS.NET.Entities
                             return Autodesk.AutoCAD.DatabaseServices.GripData.ReturnValue.GripHotToWarm;
                         // The point is appended as 2D, so Z is dropped. There is no check for
                         // duplicates, so picking the same spot twice stores it twice.
-                        cl.ArrowPoints.Add(SupportClass.Point3dTo2d(result.Value));
+                        cl.ArrowPoints.Add(pline.GetPoint2dAt(0).GetVectorTo(SupportClass.Point3dTo2d(result.Value)));
                         XDataClass.XDataUpdate(ref pline_r, cl);
                         tr.Commit();
                     }

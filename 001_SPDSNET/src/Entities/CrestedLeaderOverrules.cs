@@ -407,7 +407,7 @@ namespace SPDS.NET.Entities
                             GripTypeEnum.Remove);
                         grips.Add(_fourthGrip);
 
-                        // The MainMid grip point must equal a stored ArrowPoints entry exactly,
+                        // The MainMid grip point must equal start + stored ArrowPoints offset exactly,
                         // since MoveGripPointsAt finds the branch by comparing X and Y.
                         CrestedLeaderMoveGripClass _elementGrip = new CrestedLeaderMoveGripClass(
                            new Point3d(_pline.StartPoint.X, _pline.StartPoint.Y, 0), System.Math.PI, 
@@ -493,11 +493,11 @@ namespace SPDS.NET.Entities
                                     // Coordinates are compared exactly, so a point changed by
                                     // rounding after GetGripPoints will not match and nothing
                                     // moves.
-                                    if (_leader.ArrowPoints[i].X == _data.GripPoint.X &&
-                                        _leader.ArrowPoints[i].Y == _data.GripPoint.Y)
+                                    if ((_pline.GetPoint2dAt(0) + _leader.ArrowPoints[i]).X == _data.GripPoint.X &&
+                                        (_pline.GetPoint2dAt(0) + _leader.ArrowPoints[i]).Y == _data.GripPoint.Y)
                                      {
-                                         _leader.ArrowPoints[i] = SupportClass.Point3dTo2d(
-                                             SupportClass.Point2dTo3d(_leader.ArrowPoints[i]) + offset );
+                                         _leader.ArrowPoints[i] = _pline.GetPoint2dAt(0).GetVectorTo(SupportClass.Point3dTo2d(
+                                             SupportClass.Point2DTo3D(_pline.GetPoint2dAt(0) + _leader.ArrowPoints[i]) + offset));
                                          
                                          // Only the xdata point changes here; the branch geometry
                                          // is rebuilt from the updated data on the next draw.

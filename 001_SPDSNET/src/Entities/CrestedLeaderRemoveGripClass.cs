@@ -73,15 +73,15 @@ namespace SPDS.NET.Entities
                         var polyline = (Polyline)tr.GetObject(_entid, OpenMode.ForWrite);
                         for (int i = 0; i < crestedLeader.ArrowPoints.Count; i++)
                         {
-                            // The grip is drawn 2 units to the right of its arrow point, so the
+                            // The grip is drawn 2 units to the left of its arrow point, so the
                             // arrow is found by matching X minus 2 against the grip. For example,
-                            // an arrow at (10, 5) has its remove grip at (12, 5).
-                            if (crestedLeader.ArrowPoints[i].X - 2 == GripPoint.X)
+                            // an arrow at (10, 5) has its remove grip at (8, 5).
+                            if ((polyline.GetPoint2dAt(0) + crestedLeader.ArrowPoints[i]).X - 2 == GripPoint.X)
                             {
                                 // Both coordinates are compared exactly, so a rounding difference
                                 // between the stored point and the grip point means no arrow is
                                 // removed.
-                                if (crestedLeader.ArrowPoints[i].Y == GripPoint.Y)
+                                if ((polyline.GetPoint2dAt(0) + crestedLeader.ArrowPoints[i]).Y == GripPoint.Y)
                                 {
                                     // Only the first matching arrow is removed, and the method
                                     // returns at once, so a second arrow at the same point stays.

@@ -156,7 +156,7 @@ namespace SPDS.NET.Entities
                         }
 
                         // Nodes are stored in 2D, so the Z of the picked point is dropped.
-                        lpm.Nodes.Add(SupportClass.Point3dTo2d(ppr.Value));
+                        lpm.Nodes.Add(pl.GetPoint2dAt(0).GetVectorTo(SupportClass.Point3dTo2d(ppr.Value)));
                         XDataClass.XDataUpdate(ref pl, lpm);
                         tr.Commit();
                     }
@@ -228,9 +228,9 @@ namespace SPDS.NET.Entities
                         // removed.
                         for (int i = 0; i < lpm.Nodes.Count; i++)
                         {
-                            if (lpm.Nodes[i].X + 0.75 == GripPoint.X)
+                            if ((pl.GetPoint2dAt(0) + lpm.Nodes[i]).X + 0.75 == GripPoint.X)
                             {
-                                if (lpm.Nodes[i].Y - 0.75 == GripPoint.Y)
+                                if ((pl.GetPoint2dAt(0) + lpm.Nodes[i]).Y - 0.75 == GripPoint.Y)
                                 {
                                     lpm.Nodes.RemoveAt(i);
                                     XDataClass.XDataUpdate(ref pl, lpm);

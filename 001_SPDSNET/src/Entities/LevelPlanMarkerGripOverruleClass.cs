@@ -44,9 +44,9 @@ namespace SPDS.NET.Entities
                 // text height from its extents.
                 LevelPlanMarkerAddGripClass left = new LevelPlanMarkerAddGripClass(new Point3d(text.Position.X - paddingH, text.Position.Y + textHeight + paddingV, text.Position.Z), 0, GripTypeEnum.Add);
                 grips.Add(left);
-                foreach (Point2d node in levelMarkClass.Nodes)
+                foreach (Point2d node in levelMarkClass.Nodes.ConvertAll(v => pol.GetPoint2dAt(0) + v))
                 {
-                    LevelPlanMarkerMoveGripClass leftEnd = new LevelPlanMarkerMoveGripClass(SupportClass.Point2dTo3d(node), 0, GripTypeEnum.MainMid);
+                    LevelPlanMarkerMoveGripClass leftEnd = new LevelPlanMarkerMoveGripClass(SupportClass.Point2DTo3D(node), 0, GripTypeEnum.MainMid);
                     grips.Add(leftEnd);
                     // Remove grip is offset by (+0.75, -0.75) from the node, so it does not
                     // overlap the node's move grip.
@@ -96,9 +96,9 @@ namespace SPDS.NET.Entities
                                         // Matches the node by exact X and Y equality with the grip
                                         // point; if the node's coordinates changed, nothing is
                                         // moved.
-                                        if (levelMarkClass.Nodes[i].X == grip.GripPoint.X && levelMarkClass.Nodes[i].Y == grip.GripPoint.Y)
+                                        if ((pol.GetPoint2dAt(0) + levelMarkClass.Nodes[i]).X == grip.GripPoint.X && (pol.GetPoint2dAt(0) + levelMarkClass.Nodes[i]).Y == grip.GripPoint.Y)
                                         {
-                                            levelMarkClass.Nodes[i] = SupportClass.Point3dTo2d(SupportClass.Point2dTo3d(levelMarkClass.Nodes[i]) + offset);
+                                            levelMarkClass.Nodes[i] = pol.GetPoint2dAt(0).GetVectorTo(SupportClass.Point3dTo2d(SupportClass.Point2DTo3D(pol.GetPoint2dAt(0) + levelMarkClass.Nodes[i]) + offset));
                                             XDataClass.XDataUpdate(ref pol, levelMarkClass);
                                             break;
                                         }

@@ -76,7 +76,7 @@ namespace SPDS.NET.Entities
 
                         // The point is reduced to 2D before it is stored, so the Z value of the
                         // picked point is dropped.
-                        posLeader.ArrowPoints.Add(SupportClass.Point3dTo2d(ppr.Value));
+                        posLeader.ArrowPoints.Add(pline.GetPoint2dAt(1).GetVectorTo(SupportClass.Point3dTo2d(ppr.Value)));
                         XDataClass.XDataUpdate(ref leaderPline,posLeader);
 
                         trans.Commit();

@@ -313,12 +313,12 @@ namespace SPDS.NET.Entities
                                     // stored arrow point and the grip point. A point that has
                                     // drifted by a tiny amount will not be found, and nothing
                                     // moves.
-                                    if (_posLeader.ArrowPoints[i].X == cGrip2.GripPoint.X)
+                                    if ((ent.GetPoint2dAt(1) + _posLeader.ArrowPoints[i]).X == cGrip2.GripPoint.X)
                                     {
-                                        if (_posLeader.ArrowPoints[i].Y == cGrip2.GripPoint.Y)
+                                        if ((ent.GetPoint2dAt(1) + _posLeader.ArrowPoints[i]).Y == cGrip2.GripPoint.Y)
                                         {
-                                            _posLeader.ArrowPoints[i] = SupportClass.Point3dTo2d(
-                                                 SupportClass.Point2dTo3d(_posLeader.ArrowPoints[i]) + offset);
+                                            _posLeader.ArrowPoints[i] = ent.GetPoint2dAt(1).GetVectorTo(SupportClass.Point3dTo2d(
+                                                 SupportClass.Point2DTo3D(ent.GetPoint2dAt(1) + _posLeader.ArrowPoints[i]) + offset));
                                             // XData is updated right after the change and the
                                             // search stops, so only the first matching branch is
                                             // moved.

@@ -67,7 +67,7 @@ namespace SPDS.NET.Entities
                             case PositionalMarkShapeEnum.Square:
                                 _basePoint = SupportClass.Point3dIncrease(center, -_markClass.Size / 2, -_markClass.Size / 2, 0);
                                 break;
-                            case PositionalMarkShapeEnum.Rhomd:
+                            case PositionalMarkShapeEnum.Rhomb:
                                 _basePoint = SupportClass.Point3dIncrease(center, -_markClass.Size / 2, 0, 0);
                                 break;
                         }
@@ -84,7 +84,7 @@ namespace SPDS.NET.Entities
                         {
                             return GripData.ReturnValue.GripHotToWarm;
                         }
-                        _markClass.Points.Add(_ppr.Value);
+                        _markClass.Points.Add(center.GetVectorTo(_ppr.Value));
                         // The new point is written to the circle kept from the first transaction,
                         // not to cc opened here.
                         XDataClass.XDataUpdate(ref c, _markClass);

@@ -58,7 +58,7 @@ namespace SPDS.NET.Entities
                     PositionalMarkAddGripClass add = new PositionalMarkAddGripClass(point, 0, GripTypeEnum.Add);
                     grips.Add(add);
 
-                    foreach (Point3d pnt in posmark.Points)
+                    foreach (Point3d pnt in posmark.Points.ConvertAll(v => _ent.Center + v))
                     {
                         PositionalMarkMoveGripClass Move = new PositionalMarkMoveGripClass(pnt, 0, GripTypeEnum.MainMid);
                         grips.Add(Move);
@@ -97,8 +97,8 @@ namespace SPDS.NET.Entities
                                 {
                                     // A grip is matched to its stored point by exact X and Y
                                     // equality, and only the first match is moved.
-                                    if (posmark.Points[i].X == _grip.GripPoint.X)
-                                        if (posmark.Points[i].Y == _grip.GripPoint.Y)
+                                    if ((circle.Center + posmark.Points[i]).X == _grip.GripPoint.X)
+                                        if ((circle.Center + posmark.Points[i]).Y == _grip.GripPoint.Y)
                                         {
                                             posmark.Points[i] = posmark.Points[i] + offset;
                                             XDataClass.XDataUpdate(ref circle, posmark);
