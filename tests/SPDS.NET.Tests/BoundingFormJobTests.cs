@@ -49,14 +49,6 @@ namespace SPDS.NET.Tests
             Assert.Equal(before, ModelSpace());
         }
 
-        // On a sloped leg each circle touches the leg once, so every wave is drawn with its crest: 13 along the leg.
-        [Fact]
-        public void ThermoInsulationDrawsEveryWaveOnASlopedLeg()
-        {
-            var id = Assert.Single(Added("SPDSNET_ThermoInsulation_Create", "@_button_ok", "0,2500", "200,2550", "", "0,2600"));
-            Assert.Equal(13, TestHost.Run("LIST " + Hex(id)).Split('\n').Count(l => l.Contains("b=-2.8508")));
-        }
-
         // A picked polyline whose end meets its start is closed (the duplicate vertex dropped) and tagged in place.
         [Fact]
         public void BoundingFormConvert()

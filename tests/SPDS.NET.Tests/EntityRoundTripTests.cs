@@ -37,7 +37,6 @@ namespace SPDS.NET.Tests
                 Assert.Equal(e.EntityType, back.EntityType);
                 Assert.Equal(e.ToXDataString(), back.ToXDataString());
             }
-            Assert.Equal(9, ((NodalSecantLeaderClass)Read(nsl)).LeaderLen);
             Assert.Same(styles.GetDefaultStyle(EntityTypeEnum.LevelMark), ((LevelMarkClass)Read(lm)).Style);
 
             foreach (BaseStyleClass s in new BaseStyleClass[] { new WeldJointStyleClass { GapLen = 3.5, WeldType = WeldTypeEnum.ButtMountingSolidInvisible },

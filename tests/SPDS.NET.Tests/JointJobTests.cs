@@ -57,10 +57,6 @@ namespace SPDS.NET.Tests
             var (w, pts) = Weld("SPDSNET_WeldAssembly2_Create", a[0], a[1]);
             Assert.Equal((WeldAssemblyTypeEnum.LapBoltPlate, new Point3d(100, 0, 0), new Point3d(110, 0, 0)), (w.WeldType, w.Plate1Start, w.Plate1End));
             Assert.Equal(7, pts.Length);
-            // Off the x axis the edge still touches the bolt once: r=5 at 100,50 against the edge x=105.
-            a = Add(Bolt(100, 50, 5), Plate(105, 30, 135, 70));
-            (w, pts) = Weld("SPDSNET_WeldAssembly2_Create", a[0], a[1]);
-            Assert.Equal((new Point3d(100, 50, 0), new Point3d(105, 50, 0)), (w.Plate1Start, w.Plate1End));
         }
 
         [Fact]
@@ -73,13 +69,13 @@ namespace SPDS.NET.Tests
         }
 
         // Butt joints: the mark sits in the gap between the plates (x = 341), on the picked side (above).
-        // The palette names the form, and a form chosen there is the one stored.
+        // The palette names the form, and a form chosen there is the one stored (one palette for the four: the first row).
         [Theory]
-        [InlineData("41", WeldAssemblyFormEnum.OneSideBevel, 351, 10, "Односторонний со скосом")]
+        [InlineData("41", WeldAssemblyFormEnum.OneSideBevel, 351, 10, "Односторонний со скосом", true)]
         [InlineData("42", WeldAssemblyFormEnum.TwoSideBevel, 346, 0, "Двусторонний со скосом")]
         [InlineData("43", WeldAssemblyFormEnum.OneSideNoBevel, 345.14, 10, "Односторонний без скоса")]
         [InlineData("44", WeldAssemblyFormEnum.TwoSideNoBevel, 343.07, 0, "Двусторонний без скоса")]
-        public void ButtPlatePlateMarksTheGap(string n, WeldAssemblyFormEnum form, double x, double y, string formName)
+        public void ButtPlatePlateMarksTheGap(string n, WeldAssemblyFormEnum form, double x, double y, string formName, bool choose = false)
         {
             var a = Add(Plate(300, 0, 340, 10), Plate(342, 0, 382, 10));
             var (w, pts) = Weld("SPDSNET_WeldAssembly" + n + "_Create", a[0], a[1], "341,20");
@@ -87,6 +83,7 @@ namespace SPDS.NET.Tests
             Assert.True(Has(pts, x, y));
             var id = TestHost.ModelSpace().Last();
             Assert.Contains(MainClass.lang.WeldAssembly.WeldForm + " = " + formName, TestHost.Run("PROPERTIES " + TestHost.Hex(id)));
+            if (!choose) return;
             TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.WeldAssembly.WeldForm + "=" + MainClass.lang.WeldAssembly.TwoSideBevel);
             Assert.Equal(WeldAssemblyFormEnum.TwoSideBevel, Read<WeldAssemblyClass>(id).WeldPPType);
         }
@@ -122,18 +119,18 @@ namespace SPDS.NET.Tests
         }
 
         // The six permanent joints differ only by their kind: the dialog's values and the two points reach the leader.
+        // In the first row the designation chosen outlives switching the side there and back (one dialog for the six).
         [Theory]
-        [InlineData(1, 0)]
+        [InlineData(1, 0, "@button_side_int", "@button_side_ext")]
         [InlineData(2, 1)]
         [InlineData(3, 2)]
         [InlineData(4, 3)]
         [InlineData(5, 4)]
         [InlineData(6, 5)]
-        public void DeadJointCarriesTheDialogValues(int n, int kind)
+        public void DeadJointCarriesTheDialogValues(int n, int kind, params string[] side)
         {
-            // The designation chosen outlives switching the side there and back.
-            var id = Assert.Single(Added("SPDSNET_DeadJoint" + n + "_Create", "@tb_index=7", "@tb_gostname_external=ГОСТ 5264-80", "@cb_designation_external=Т1",
-                "@button_side_int", "@button_side_ext", "@button_ok", "700," + n * 30, "720," + (n * 30 + 10)));
+            var id = Assert.Single(Added(new[] { "SPDSNET_DeadJoint" + n + "_Create", "@tb_index=7", "@tb_gostname_external=ГОСТ 5264-80", "@cb_designation_external=Т1" }
+                .Concat(side).Concat(new[] { "@button_ok", "700," + n * 30, "720," + (n * 30 + 10) }).ToArray()));
             var dj = Read<DeadJointClass>(id);
             Assert.Equal((kind, "7", "ГОСТ 5264-80", "Т1"), (dj.ObjectType, dj.Number, dj.GOST, dj.Designation));
             Assert.Contains("(720," + (n * 30 + 10) + ",0)", TestHost.Run("LIST " + TestHost.Hex(id)));

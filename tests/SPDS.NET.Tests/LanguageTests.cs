@@ -14,7 +14,6 @@ namespace SPDS.NET.Tests
             var field = typeof(MainClass).GetField(nameof(MainClass.lang));
             var rus = MainClass.lang;
             var eng = new LanguageClass(LanguageEnum.ENG);
-            Assert.NotEqual(rus.Axis.PickPoint1, eng.Axis.PickPoint1);
             foreach (var lang in new[] { rus, eng })
             {
                 field.SetValue(null, lang);

@@ -68,8 +68,8 @@ namespace SPDS.NET.Tests
         [Fact]
         public void MTextLeaderCreateRunsFromPointToText()
         {
-            var id = Assert.Single(Added("SPDSNET_MTextLeader_Create", "0,0", "10,10"));
-            Assert.NotEmpty(Read<MultiTextLeaderClass>(id).Texts);
+            var id = Assert.Single(Added("SPDSNET_MTextLeader_Create", "@dgv_texts=0,0=Этаж 2", "@_button_ok", "0,0", "10,10"));
+            Assert.Equal(new[] { "Этаж 2" }, Read<MultiTextLeaderClass>(id).Texts);
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(10, 10) }, Vertices(id));
         }
 

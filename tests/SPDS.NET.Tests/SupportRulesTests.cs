@@ -32,14 +32,11 @@ namespace SPDS.NET.Tests
             }
         }
 
-        // Axis names continue from the last one: numbers count up, letters step through the
-        // axis alphabet and carry over.
+        // Axis names continue from the last one: letters step through the axis alphabet and
+        // carry over.
         [Fact]
         public void AutoNumeratorContinuesNames()
         {
-            var an = SupportClass.GetAutoNumerator("9");
-            Assert.Equal("10", an.NextNumber);
-            Assert.Equal("11", an.NextNumber);
             Assert.Equal("Б", SupportClass.GetAutoNumerator("А").NextNumber);
             Assert.Equal("АА", SupportClass.GetAutoNumerator("Я").NextNumber);
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET.Entities;
 using Xunit;
@@ -66,7 +67,7 @@ namespace SPDS.NET.Tests
             System.Windows.Forms.Application.Idle += look;
             try { Assert.Contains("[dialog AboutDialog: О программе]", TestHost.Run("SPDSNET_About", "@button_ok")); }
             finally { System.Windows.Forms.Application.Idle -= look; }
-            Assert.Equal(new[] { "Модуль СПДС", typeof(MainClass).Assembly.GetName().Version.ToString() }, shown.Take(2));
+            Assert.Equal(new[] { "Модуль СПДС", typeof(MainClass).Assembly.GetCustomAttribute<AssemblyFileVersionAttribute>().Version }, shown.Take(2));
             Assert.StartsWith("Модуль СПДС Extension для AutoCAD", shown[2]);
         }
     }

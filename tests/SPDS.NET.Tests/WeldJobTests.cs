@@ -32,17 +32,17 @@ namespace SPDS.NET.Tests
             Assert.Contains("| Line (0.25,3200,0) (1.75,3201.5,0)", TestHost.Run("LIST " + TestHost.Hex(pl.ObjectId)));
         }
 
-        // Two picked lines give a triangle in their corner, its legs as long as the leg length, towards the picks.
+        // Two picked lines give a triangle in their corner, its legs as long as the default style's leg length (5), towards the picks.
         [Fact]
         public void WeldLegCreate()
         {
             var h1 = Add(new Line(new Point3d(0, 3400, 0), new Point3d(100, 3400, 0)));
             var h2 = Add(new Line(new Point3d(0, 3400, 0), new Point3d(0, 3500, 0)));
             var id = Assert.Single(Added("SPDSNET_WeldLeg_Create", h1 + " 50,3400", h2 + " 0,3450"));
-            var wl = Read<WeldLegClass>(id);
+            Assert.Equal(5.0, Read<WeldLegClass>(id).CathLen);
             var pl = Open<Polyline>(id);
-            Assert.Equal(new Point3d(wl.CathLen, 3400, 0), pl.GetPoint3dAt(1));
-            Assert.Equal(new Point3d(0, 3400 + wl.CathLen, 0), pl.GetPoint3dAt(2));
+            Assert.Equal(new Point3d(5, 3400, 0), pl.GetPoint3dAt(1));
+            Assert.Equal(new Point3d(0, 3405, 0), pl.GetPoint3dAt(2));
         }
 
         /// <summary>A weld leg of the older product: Telrarex xdata (kind, style, scale, then the leg length).</summary>
