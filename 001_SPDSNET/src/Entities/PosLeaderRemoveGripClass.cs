@@ -56,12 +56,12 @@ namespace SPDS.NET.Entities
                         Polyline polyline = acTrans.GetObject(_entid, OpenMode.ForWrite) as Polyline;//если не открыть на запись то не обновится объект
                         for (int i = 0; i < ostring.ArrowPoints.Count; i++)
                         {
-                            // The remove grip sits 2 units left of its arrow point, so the arrow
-                            // at (X, Y) matches a grip at (X−2, Y). The comparison is exact
-                            // floating-point equality.
-                            if ((ostring.ArrowPoints[i].X - 2) == GripPoint.X)
+                            // The remove grip sits 2 units left of its arrow point (vertex 1 plus
+                            // the stored offset), so the arrow at (X, Y) matches a grip at (X−2, Y).
+                            // The comparison is exact floating-point equality.
+                            if (((polyline.GetPoint2dAt(1) + ostring.ArrowPoints[i]).X - 2) == GripPoint.X)
                             {
-                                if (ostring.ArrowPoints[i].Y == GripPoint.Y)
+                                if ((polyline.GetPoint2dAt(1) + ostring.ArrowPoints[i]).Y == GripPoint.Y)
                                 {
                                     // Only the first matching arrow point is removed; the loop
                                     // returns straight after the update and commit.

@@ -50,12 +50,12 @@ namespace SPDS.NET.Entities
                         //坐标
                         for (int i = 0; i < _markClass.Points.Count; i++)
                         {
-                            // Each remove grip is expected to sit 2 units left of its arrow point
+                            // Each remove grip is expected to sit 2 units left of its arrow point (centre plus offset)
                             // with the same Y, so an arrow at (12, 5) is matched by a grip at (10,
                             // 5). Only exact equality matches.
-                            if (_markClass.Points[i].X - 2 == GripPoint.X)
+                            if ((cc.Center + _markClass.Points[i]).X - 2 == GripPoint.X)
                             {
-                                if (_markClass.Points[i].Y == GripPoint.Y)
+                                if ((cc.Center + _markClass.Points[i]).Y == GripPoint.Y)
                                 {
                                     // Only the first matching point is removed, then the method
                                     // returns right away so the loop never goes on over the
