@@ -60,13 +60,16 @@ namespace SPDS.NET.Entities
                         foreach (Entity ent in EntitiesList)
                         {
                             ent.WorldDraw(_wd);
+
+                            ent.Dispose();
                         }
 
                         _wd.SubEntityTraits.TrueColor = ec;
 
                         _wd.SubEntityTraits.Layer = id;
 
-                        polyline.RecordGraphicsModified(true);
+                        if (polyline.IsWriteEnabled)
+                            polyline.RecordGraphicsModified(true);
 
                         // Returning true means the viewport pass below is not requested for this
                         // polyline.
@@ -101,9 +104,12 @@ namespace SPDS.NET.Entities
                         foreach (Entity ent in EntitiesList)
                         {
                             ent.ViewportDraw(_vd);
+
+                            ent.Dispose();
                         }
 
-                        polyline.RecordGraphicsModified(true);
+                        if (polyline.IsWriteEnabled)
+                            polyline.RecordGraphicsModified(true);
                     }
                 }
             }
