@@ -51,8 +51,6 @@ namespace SPDS.NET.Entities
                         }
                         _wd.SubEntityTraits.TrueColor = originalEntityColor;
 
-                        pline.RecordGraphicsModified(true);
-
                         return true;
                     }
                 }
