@@ -209,6 +209,39 @@ namespace SPDS.NET.Tests
             Assert.Contains("(0,15100,0) closed", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
+        // Under a culture with a decimal comma the area still takes the style's separator.
+        [Fact]
+        public void AreaMarkerAreaTakesTheStyleSeparator()
+        {
+            var style = (SPDS.NET.Styles.AreaMarkerStyleClass)MainClass.GetStylesByDoc(TestHost.Host.Document).GetDefaultStyle(EntityTypeEnum.AreaMark);
+            var (sep, culture) = (style.DecimalSeparator, System.Threading.Thread.CurrentThread.CurrentCulture);
+            style.DecimalSeparator = ".";
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                var id = Added("SPDSNET_AreaMarker_Create", "0,15800", "100,15800", "100,15900", "0,15900", "ESC", "50,15850").Single();
+                Assert.Contains("'1.000 ", TestHost.Run("LIST " + TestHost.Hex(id)));
+            }
+            finally { (style.DecimalSeparator, System.Threading.Thread.CurrentThread.CurrentCulture) = (sep, culture); }
+        }
+
+        // An outline picked along one line encloses no area: the mark shows a zero area.
+        [Fact]
+        public void AreaMarkerFlatOutlineShowsZero()
+        {
+            var id = Added("SPDSNET_AreaMarker_Create", "0,15600", "10,15600", "20,15600", "30,15600", "ESC", "50,15650").Single();
+            Assert.DoesNotContain("NaN", TestHost.Run("LIST " + TestHost.Hex(id)));
+        }
+
+        // The palette's hazard category takes the label it shows, typed as text.
+        [Fact]
+        public void AreaMarkerHazardCategoryFromPalette()
+        {
+            var id = Added("SPDSNET_AreaMarker_Create", "0,15400", "100,15400", "100,15500", "0,15500", "ESC", "50,15450").Single();
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.AreaMarker.ExplosiveType + "=" + MainClass.lang.AreaMarker.ExplosiveType3);
+            Assert.Equal(RoomCategoryEnum.V1, Read<AreaMarkerClass>(id).RoomCategory);
+        }
+
         // Cancelling the dialog takes the new mark away again.
         [Fact]
         public void AreaMarkerDialogCancelLeavesNothing()

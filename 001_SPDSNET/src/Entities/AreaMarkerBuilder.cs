@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -42,7 +43,7 @@ namespace SPDS.NET.Entities
             // The MeasurementScale multiplier lets tiny areas show as non-zero at the chosen
             // precision. The string is formatted before the separator swap, so it still holds the
             // format's own decimal point at this stage.
-            return (pline.Area*toMeter*toMeter*ent.MeasurementScale).ToString(precision);
+            return (pline.Area*toMeter*toMeter*ent.MeasurementScale).ToString(precision, CultureInfo.InvariantCulture);
         }
 
         public List<Entity> GetEntities(Polyline pline)
