@@ -326,9 +326,9 @@ namespace SPDS.NET.Entities
                             string[] rd = d.Substring(num, d.Length - num).Split(';');
                             x = Convert.ToDouble(rd[0], CultureInfo.InvariantCulture);
                             y = Convert.ToDouble(rd[1], CultureInfo.InvariantCulture);
-                            // Older records hold only "x;y"; then z takes the y value, e.g. "3;4"
-                            // gives (3, 4, 4).
-                            z = Convert.ToDouble(rd.Length > 2 ? rd[2] : rd[1], CultureInfo.InvariantCulture);
+                            // Older records hold only "x;y"; then z is set to 0, e.g. "3;4"
+                            // gives (3, 4, 0).
+                            z = rd.Length > 2 ? Convert.ToDouble(rd[2], CultureInfo.InvariantCulture) : 0d;
                             MarkOffset = new Vector3d(x, y, z);
                             break;
                         case "ml":
