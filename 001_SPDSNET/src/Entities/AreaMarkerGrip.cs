@@ -131,11 +131,11 @@ namespace SPDS.NET.Entities
             {
                 pline = (Polyline)ent;
                 AreaMarkerClass item = new AreaMarkerClass();
-                if (XDataClass.XDataRead(pline, out item))
+                using (OpenCloseTransaction octr = new OpenCloseTransaction())
                 {
-                    using (OpenCloseTransaction octr = new OpenCloseTransaction())
+                    Polyline _pline = (Polyline)octr.GetObject(_entid, OpenMode.ForWrite);
+                    if (XDataClass.XDataRead(_pline, out item))
                     {
-                        Polyline _pline = (Polyline)octr.GetObject(_entid, OpenMode.ForWrite);
                         for (int i = 0; i < item.Points.Count; i++)
                         {
                             Point3d p = item.Points[i];
@@ -163,8 +163,8 @@ namespace SPDS.NET.Entities
                                 }
                             }
                         }
-                        octr.Commit();
                     }
+                    octr.Commit();
                 }
             }
             return ReturnValue.GripHotToWarm;
