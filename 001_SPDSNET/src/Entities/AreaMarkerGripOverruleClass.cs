@@ -128,10 +128,10 @@ namespace SPDS.NET.Entities
                                             item.Points[i] = p + offset;
 
                                             // The area and XData are written back only when there
-                                            // are more than three points. With three or fewer, the
+                                            // are at least three points. With fewer, the
                                             // moved point exists only in the local copy and is
                                             // lost.
-                                            if (item.Points.Count > 3)
+                                            if (item.Points.Count >= 3)
                                             {
                                                 // A temporary polyline built from the outline points
                                                 // gives the enclosed area. For example, a 10×5
