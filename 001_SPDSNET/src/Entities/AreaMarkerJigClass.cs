@@ -99,8 +99,8 @@ namespace SPDS.NET.Entities
                     // anchors the marker.
                     _am.MarkOffset = pl.GetPoint3dAt(0).GetVectorTo(pnt_cur);
                     // The scale is raised by powers of ten until the scaled area reaches at least
-                    // 1, so 0.05 m² gives a scale of 100. A zero area never ends this loop.
-                    while (mArea * _am.MeasurementScale < 1)
+                    // 1, so 0.05 m² gives a scale of 100. A zero area leaves the scale as it is.
+                    while (mArea > 0 && mArea * _am.MeasurementScale < 1)
                     {
                         _am.MeasurementScale *= 10;
                     }
