@@ -140,12 +140,13 @@ namespace SPDS.NET.Entities
                         arrl0.TransformBy(Matrix3d.Rotation(l1.Angle - Math.PI / 2, Vector3d.ZAxis, p0));
                         _ents.Add(arrl0);
                         Point2dCollection p2col = new Point2dCollection();
-                        for (int i = 0; i < arrl0.NumberOfVertices; i++)
+                        for (int i = 0; i < arrl0.NumberOfVertices - 1; i++)
                             p2col.Add(arrl0.GetPoint2dAt(i));
-                        // The vertex list repeats the first point after the polyline's own closing
-                        // vertex, and the three zero bulges fill the hatch loop as straight edges.
+                        // The vertex list takes the triangle's three corners and repeats the first
+                        // to close it, and the four zero bulges fill the hatch loop as straight edges.
                         p2col.Add(arrl0.GetPoint2dAt(0));
                         DoubleCollection dc = new DoubleCollection();
+                        dc.Add(0);
                         dc.Add(0);
                         dc.Add(0);
                         dc.Add(0);
