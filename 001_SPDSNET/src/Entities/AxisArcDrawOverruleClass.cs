@@ -67,8 +67,9 @@ namespace SPDS.NET.Entities
                         _wd.SubEntityTraits.LineWeight = lineweight;
                         _wd.SubEntityTraits.Layer = layerid;
                         _wd.SubEntityTraits.TrueColor = newcolor;
-                        // Called on every draw to mark the polyline's graphics as modified.
-                        pline.RecordGraphicsModified(true);
+                        // Marks the polyline's graphics as modified only when it is open for write.
+                        if (pline.IsWriteEnabled)
+                            pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
