@@ -77,8 +77,8 @@ namespace SPDS.NET.Entities
 
                 _pnt1 = ppr.Value;
 
-                // The preview uses the point-monitor position rather than the prompt value.
-                Pnt1 = _position;
+                // The preview uses the accepted prompt value.
+                Pnt1 = _pnt1;
             }
 
             return SamplerStatus.OK;
