@@ -54,13 +54,13 @@ namespace SPDS.NET.Entities
             _pnt = centerPoint;
             // Both extension points start at the start point, so the dimension opens at zero angle
             // until the first update.
-            using (var dim = new Point3AngularDimension
+            var dim = new Point3AngularDimension
             {
                 CenterPoint = _centerPoint,
                 XLine1Point = _startPoint,
                 XLine2Point = _startPoint,
                 DynamicDimension = true
-            })
+            };
             {
                 if (pline.Database != null) dim.DimensionStyle = pline.Database.Dimstyle;
                 dim.SetDatabaseDefaults();
@@ -209,6 +209,7 @@ namespace SPDS.NET.Entities
             // Each dimension data entry is disposed before its collection.
             foreach (var data in _dimCollection)
             {
+                if (data.Dimension != null) data.Dimension.Dispose();
                 data.Dispose();
             }
 
