@@ -44,7 +44,7 @@ namespace SPDS.NET.Entities
     public AxisArcGridClass(AxisArcGridClass copy)
       : base(copy)
     {
-      // Style is assigned before DimLayer, which is built from Style.DimLayerName.
+      // Style is assigned first; DimLayer below takes the source's own layer name and handle.
       Style = copy.Style;
       AxisStyle = copy.AxisStyle;
       BeginOffsetDigt = copy.BeginOffsetDigt;
@@ -61,7 +61,8 @@ namespace SPDS.NET.Entities
       TextProps = new TextPropClass(TextHeight, 0, TextStyle);
       DimAngularStyleName = copy.DimAngularStyleName;
       DimStyleName = copy.DimStyleName;
-      DimLayer = new LayerPropClass(Style.DimLayerName);
+      DimLayer = new LayerPropClass(copy.DimLayer.Name);
+      DimLayer.Handle = copy.DimLayer.Handle;
       DimColor = copy.DimColor;
       DimTotalDigt = copy.DimTotalDigt;
       DimTotalAlph = copy.DimTotalAlph;
