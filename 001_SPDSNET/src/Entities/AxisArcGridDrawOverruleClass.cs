@@ -61,7 +61,6 @@ namespace SPDS.NET.Entities
                         _wd.SubEntityTraits.LineWeight = _wt;
                         _wd.SubEntityTraits.Layer = _lay;
                         _wd.SubEntityTraits.TrueColor = _tc;
-                        _pline.RecordGraphicsModified(true);
                         // Returning true after drawing the children means the polyline itself is
                         // not drawn on top of them.
                         return true;
