@@ -316,14 +316,14 @@ namespace SPDS.NET.Entities
                                     var cf = ((AxisArcGridClass)ax).GridAlph.FirstOrDefault(o => o.Id == axis.Id);
                                     if (cf == null) return;
                                     ((AxisArcGridClass)ax).BegIzlomAlph = Math.Max(Math.Cos(cf.IzlomBegAngle) * (cf.BegIzlom / Math.Cos(cf.IzlomBegAngle) + off), 0.0);
-                                    if (((AxisArcGridClass)ax).BegIzlomAlph < axis.Radius) ((AxisArcGridClass)ax).BegIzlomAlph = 0.0;
+                                    if (((AxisArcGridClass)ax).BegIzlomAlph < axis.Radius) cf.IzlomBegAngle = 0.0;
                                 },
                                 Length = (ax, len) =>
                                 {
                                     var cf = ((AxisArcGridClass)ax).GridAlph.FirstOrDefault(o => o.Id == axis.Id);
                                     if (cf == null) return;
                                     ((AxisArcGridClass)ax).BegIzlomAlph = Math.Cos(cf.IzlomBegAngle) * (len + cf.Radius);
-                                    if (((AxisArcGridClass)ax).BegIzlomAlph < axis.Radius) ((AxisArcGridClass)ax).BegIzlomAlph = 0.0;
+                                    if (((AxisArcGridClass)ax).BegIzlomAlph < axis.Radius) cf.IzlomBegAngle = 0.0;
                                 }
                             });
                     }
