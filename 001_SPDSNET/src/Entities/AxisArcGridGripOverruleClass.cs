@@ -146,13 +146,13 @@ namespace SPDS.NET.Entities
                                         // EndOffset.
                                         if (line2.Angle > line1.Angle - Math.PI * 1.5 && line2.Angle < line1.Angle + Math.PI / 2)
                                         {
-                                            // The length is not divided by Scale here, unlike the
-                                            // OffsetEnd case below.
-                                            gridPolar.EndOffset -= line2.Length;
+                                            // EndOffset is stored unscaled, so the length is divided
+                                            // by Scale, as in the OffsetEnd case below.
+                                            gridPolar.EndOffset -= line2.Length / gAxisArcGrid.Scale;
                                         }
                                         else
                                         {
-                                            gridPolar.EndOffset += line2.Length;
+                                            gridPolar.EndOffset += line2.Length / gAxisArcGrid.Scale;
                                         }
 
                                         // Clamps the length so the axis never extends past the
