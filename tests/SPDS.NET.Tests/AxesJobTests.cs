@@ -66,6 +66,17 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(1200, 1020, 0), Open<Polyline>(ModelSpace().Except(before).Single()).GetPoint3dAt(0));
         }
 
+        // With every marker of a radial axis shown, its first marker's menu offers deleting the last one.
+        [Fact]
+        public void PolarGridMarkerMenuDeletesTheAddedMarker()
+        {
+            var id = Added("SPDSNET_AxisPolarGrid_Create", "3000,1000").Single();
+            var grip = "GRIPMOVE " + TestHost.Hex(id) + " 44 0,0";
+            var o = TestHost.Run(grip, "@" + MainClass.lang.Axis.AddMarker, grip, "@" + MainClass.lang.Axis.Marker0Show, grip, "@" + MainClass.lang.Axis.DeleteLastMarker);
+            Assert.DoesNotContain("Error", o);
+            Assert.DoesNotContain(Read<AxisArcGridClass>(id).GridDigt, a => a.Marker2);
+        }
+
         [Fact]
         public void AxisLineConvertReplacesTheOldLeader()
         {

@@ -89,6 +89,15 @@ namespace SPDS.NET.Entities
                 itemAdd.Click += item_addmarker_click;
                 cm.Items.Add(itemAdd);
             }
+            else
+            {
+                var itemDelete = new ToolStripMenuItem
+                {
+                    Text = MainClass.lang.Axis.DeleteLastMarker,
+                };
+                itemDelete.Click += item_deletemarker_click;
+                cm.Items.Add(itemDelete);
+            }
 
             // The menu stays open after this method returns, and its handlers read the settings
             // again when clicked.
