@@ -46,9 +46,9 @@ namespace SPDS.NET.Entities
             var angle = _angle + GetAngle(ag, _axisId);
             using (var gripPnt = GripGeometryClass.GripMoveDirection(wd, entid, gripSizeInPixels, GripPoint, angle + Math.PI / 2))
             {
-                wd.SubEntityTraits.FillType = FillType.kFillAlways;
+                wd.SubEntityTraits.FillType = FillType.FillAlways;
                 wd.Geometry.Polygon(gripPnt);
-                wd.SubEntityTraits.FillType = FillType.kFillNever;
+                wd.SubEntityTraits.FillType = FillType.FillNever;
                 wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
                 wd.Geometry.Polygon(gripPnt);
             }
