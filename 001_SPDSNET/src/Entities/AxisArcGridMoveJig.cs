@@ -67,7 +67,7 @@ namespace SPDS.NET.Entities
             {
                 // The offset is measured from the current start point, so each frame moves the
                 // polyline on by the change and not by the whole distance.
-                var vector = _basePoint.GetVectorTo(Pnt1);
+                var vector = _pline.StartPoint.GetVectorTo(Pnt1);
                 _pline.SetPointAt(0, SupportClass.Point3DTo2D(_pline.StartPoint + vector));
                 _pline.SetPointAt(1, SupportClass.Point3DTo2D(_pline.EndPoint + vector));
                 using (var builder = new AxisArcGridBuilder(_axis, _cf))
