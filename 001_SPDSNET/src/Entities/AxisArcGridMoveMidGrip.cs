@@ -259,7 +259,7 @@ namespace SPDS.NET.Entities
                                     if (_jigAxis.GridAlph[i].Offset > _jigAxis.GridAlph[i + 1].Offset - _jigAxis.Style.MinDist)
                                     {
                                         _jigAxis.GridAlph[i].Offset = _jigAxis.GridAlph[i + 1].Offset - _jigAxis.Style.MinDist;
-                                        _jigAxis.GridAlph[i].Step = _jigAxis.Style.MinDist;
+                                        _jigAxis.GridAlph[i].Step = _jigAxis.GridAlph[i].Offset - _jigAxis.GridAlph[i - 1].Offset;
                                         _jigAxis.GridAlph[i + 1].Step = _jigAxis.GridAlph[i + 1].Offset - _jigAxis.GridAlph[i].Offset;
                                     }
                                 }
