@@ -187,7 +187,7 @@ namespace SPDS.NET.Entities
                     idx++;
 
                 // Marker text is optional, so it is skipped only if present.
-                if (entities[idx] is DBText)
+                if (entities.Count > idx && entities[idx] is DBText)
                     idx++;
 
                 if (axis.Marker2)
