@@ -62,6 +62,7 @@ namespace SPDS.NET.Entities
                     return ReturnValue.GripHotToWarm;
                 }
 
+                using (Application.DocumentManager.MdiActiveDocument.LockDocument())
                 using (var tr = Application.DocumentManager.MdiActiveDocument.TransactionManager.StartTransaction())
                 {
                     var pline = (Polyline) tr.GetObject(entid, OpenMode.ForWrite, false, true);
