@@ -30,15 +30,15 @@ namespace SPDS.NET.Entities
             _pnt = centerPoint;
 
 
-            using (Point3AngularDimension dim =
+            {
+                Point3AngularDimension dim =
                 new Point3AngularDimension
                 {
                     DynamicDimension = true,
                     CenterPoint = _centerPoint,
                     XLine1Point = SupportClass.Point3dIncrease(_centerPoint, 100, 0, 0),
                     XLine2Point = _pnt
-                })
-            {
+                };
                 dim.SetDatabaseDefaults();
                 dim.TransformBy(UCS);
                 _dimCollection.Add(new DynamicDimensionData(dim, true, true));
@@ -47,13 +47,13 @@ namespace SPDS.NET.Entities
                 _dimCollection[0].Editable = true;
             }
 
-            using (AlignedDimension dim = new AlignedDimension
             {
-                DynamicDimension = true,
-                XLine1Point = _centerPoint,
-                XLine2Point = SupportClass.Point3dIncrease(_centerPoint, 100, 0, 0)
-            })
-            {
+                AlignedDimension dim = new AlignedDimension
+                {
+                    DynamicDimension = true,
+                    XLine1Point = _centerPoint,
+                    XLine2Point = SupportClass.Point3dIncrease(_centerPoint, 100, 0, 0)
+                };
                 dim.SetDatabaseDefaults();
                 dim.TransformBy(UCS);
                 _dimCollection.Add(new DynamicDimensionData(dim, true, true));
