@@ -174,14 +174,15 @@ namespace SPDS.NET.Entities
                             _ents.Add(marker0Polyline);
 
                             Point2dCollection points = new Point2dCollection();
-                            for (int i = 0; i < marker0Polyline.NumberOfVertices; i++)
+                            for (int i = 0; i < marker0Polyline.NumberOfVertices - 1; i++)
                             {
                                 points.Add(marker0Polyline.GetPoint2dAt(i));
                             }
-                            // The hatch loop is closed by repeating the first vertex; three zero
-                            // bulges cover the three straight edges.
+                            // The hatch loop is closed by repeating the first vertex; four zero
+                            // bulges, one per loop point, keep the three edges straight.
                             points.Add(marker0Polyline.GetPoint2dAt(0));
                             DoubleCollection bulges = new DoubleCollection();
+                            bulges.Add(0);
                             bulges.Add(0);
                             bulges.Add(0);
                             bulges.Add(0);
