@@ -40,7 +40,7 @@ namespace SPDS.NET.Entities
             _basePoint = pline.GetPoint3dAt(1);
             // The starting preview uses the raw cf, not _cf.
             _endPoint = SupportClass.ToPoint(p1 + _direction * _axis.EndOffset * cf);
-            using (AlignedDimension dim = new AlignedDimension())
+            AlignedDimension dim = new AlignedDimension();
             {
                 dim.DimensionStyle = pline.Database.Dimstyle;
                 dim.SetDatabaseDefaults();
