@@ -25,8 +25,8 @@ namespace SPDS.NET.Entities
 			Correct = true;
 		}
 		/// <summary>
-		/// DimLayer is rebuilt from the copied style's layer name, not from copy.DimLayer, so a
-		/// dimension layer the user changed on the source is not carried over. The grid lines are
+		/// DimLayer is rebuilt from copy.DimLayer's name and handle, so a dimension layer the
+		/// user changed on the source is carried over. The grid lines are
 		/// cloned one by one so the copy doesn't share them with the source.
 		/// </summary>
 		public AxisLineGridClass( AxisLineGridClass copy ) : base(copy)
@@ -46,7 +46,7 @@ namespace SPDS.NET.Entities
 			BegIzlomAlph = copy.BegIzlomAlph;
 			EndIzlomAlph = copy.EndIzlomAlph;
 			DimStyleName = copy.DimStyleName;
-			DimLayer = new LayerPropClass(Style.DimLayerName);
+			DimLayer = new LayerPropClass(copy.DimLayer);
 			DimColor = copy.DimColor;
 			DimTotalDigt = copy.DimTotalDigt;
 			DimTotalAlph = copy.DimTotalAlph;
