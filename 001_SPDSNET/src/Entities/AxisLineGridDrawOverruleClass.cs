@@ -67,11 +67,13 @@ namespace SPDS.NET.Entities
                             // Each entity draws with its own linetype, weight, layer and color,
                             // not the host polyline's traits.
                             ent.WorldDraw( _wd );
+                            ent.Dispose();
                         }
                         _wd.SubEntityTraits.LineWeight = oldlw;
                         _wd.SubEntityTraits.Layer = oldla;
                         _wd.SubEntityTraits.TrueColor = oldcl;
-                        ((Entity)pline).RecordGraphicsModified( true );
+                        if (pline.IsWriteEnabled)
+                            ((Entity)pline).RecordGraphicsModified( true );
                         // Returning true leaves out the base draw, so the polyline itself is never
                         // shown, only the grid.
                         return true;
