@@ -54,6 +54,18 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(700, 520, 0), Open<Polyline>(ModelSpace().Except(before).Single()).GetPoint3dAt(0));
         }
 
+        // Dragging a middle axis moves it alone: the next axis stays, so its step shrinks; the dimension layer set stays.
+        [Fact]
+        public void CoordGridMidGripMovesOneAxis()
+        {
+            var id = Added("SPDSNET_AxisCoordGrid_Create", "500,500").Single();
+            var h = TestHost.Hex(id);
+            TestHost.Run("PROPERTIES " + h + " " + MainClass.lang.Styles.DimLayerName + "=0");
+            TestHost.Run("GRIPMOVE " + h + " 10 0,0", "525,560");
+            var grid = Read<AxisLineGridClass>(id);
+            Assert.Equal((60.0, 40.0, "0"), (grid.GridAlph[1].Step, grid.GridAlph[2].Step, grid.DimLayer.Name));
+        }
+
         [Fact]
         public void PolarGridCreatePlacesTheGridAtThePickedPoint()
         {

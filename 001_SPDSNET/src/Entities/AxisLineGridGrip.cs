@@ -167,6 +167,10 @@ namespace SPDS.NET.Entities
                                     _jigAxis.GridAlph[i].Step = _jigAxis.Style.MinDist;
                                     _jigAxis.GridAlph[i].Offset = _jigAxis.GridAlph[i - 1].Offset + _jigAxis.GridAlph[i].Step;
                                 }
+                                if (i != _jigAxis.GridAlph.Count - 1)
+                                {
+                                    _jigAxis.GridAlph[i + 1].Step = _jigAxis.GridAlph[i + 1].Offset - _jigAxis.GridAlph[i].Offset;
+                                }
                                 // This keeps at least MinDist to the next line and recomputes both
                                 // neighbouring steps from the clamped offset. For example, with
                                 // MinDist 1000 and the next offset at 9000, an offset of 8500
@@ -215,6 +219,10 @@ namespace SPDS.NET.Entities
                                 {
                                     _jigAxis.GridDigt[i].Step = _jigAxis.Style.MinDist;
                                     _jigAxis.GridDigt[i].Offset = _jigAxis.GridDigt[i - 1].Offset + _jigAxis.GridDigt[i].Step;
+                                }
+                                if (i != _jigAxis.GridDigt.Count - 1)
+                                {
+                                    _jigAxis.GridDigt[i + 1].Step = _jigAxis.GridDigt[i + 1].Offset - _jigAxis.GridDigt[i].Offset;
                                 }
                                 if (i != _jigAxis.GridDigt.Count - 1 && _jigAxis.GridDigt[i].Offset > _jigAxis.GridDigt[i + 1].Offset - _jigAxis.Style.MinDist)
                                 {
