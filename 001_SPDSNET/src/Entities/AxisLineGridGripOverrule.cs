@@ -379,7 +379,7 @@ namespace SPDS.NET.Entities
                 // list in exactly the order the builder emits it. Skipping one entity too few or
                 // too many makes the next cast to Line or Circle throw, or puts grips on the wrong
                 // geometry.
-                if (entities[n] is DBText)
+                if (n < entities.Count && entities[n] is DBText)
                     n++;
 
                 // Markers 2, 3 and 0 are optional. Their entities exist only when the flag is set,
