@@ -240,9 +240,9 @@ namespace SPDS.NET.Entities
                                             {
                                                 grid.GridHor[i].Step = grid.Style.MinDist;
                                                 // When the spacing falls below MinDist, Offset is
-                                                // set to the shortfall Step minus MinDist, which is
-                                                // negative.
-                                                grid.GridHor[i].Offset = dif;
+                                                // reduced by the shortfall Step minus MinDist, which
+                                                // is negative.
+                                                grid.GridHor[i].Offset -= dif;
                                             }
                                         }
                                         // Writing the extended data back is what makes the change
@@ -283,7 +283,7 @@ namespace SPDS.NET.Entities
                                             if (grid.GridVert[i].Step < grid.Style.MinDist)
                                             {
                                                 grid.GridVert[i].Step = grid.Style.MinDist;
-                                                grid.GridVert[i].Offset = dif;
+                                                grid.GridVert[i].Offset -= dif;
                                             }
                                         }
                                         XDataClass.XDataUpdate(ref pline, grid);
