@@ -60,9 +60,9 @@ namespace SPDS.NET.Entities
         {
             if (draw.Geometry != null)
             {
-                // The polyline is changed in place on each draw; _basePoint is read fresh in
-                // Sampler, so the offset is measured from where the polyline already sits.
-                var delta = _basePoint.GetVectorTo(Pnt1);
+                // The polyline is changed in place on each draw; the offset is measured from its
+                // current start point, so the offset is measured from where the polyline already sits.
+                var delta = _pline.StartPoint.GetVectorTo(Pnt1);
                 _pline.SetPointAt(0, (_pline.StartPoint + delta).Point3DTo2D());
                 _pline.SetPointAt(1, (_pline.EndPoint + delta).Point3DTo2D());
                 using (var builder = new AxisLineGridBuilder(_axis, _cf))
