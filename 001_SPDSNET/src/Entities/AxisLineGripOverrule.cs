@@ -199,7 +199,7 @@ namespace SPDS.NET.Entities
                     // Marker type 1 adds one extra entity that has no grip and is skipped.
                     if (axis.Type1 == 1) k++;
                     // An optional text follows each marker.
-                    if (mainEntities[k] is DBText) k++;
+                    if (k < mainEntities.Count && mainEntities[k] is DBText) k++;
                     if (axis.Marker2)
                     {
                         var mainMarkerRight = (Circle)mainEntities[k++];
