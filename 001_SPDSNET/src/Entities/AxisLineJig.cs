@@ -128,9 +128,9 @@ namespace SPDS.NET.Entities
                     }
                     case 1:
                     {
-                        // The confirmed start comes from the monitored point Pnt11, not from
-                        // _pnt1.
-                        _pline.SetPointAt(0, Pnt11.Point3DTo2D());
+                        // The confirmed start comes from the prompt result _pnt1, matching the
+                        // rubber-band base point.
+                        _pline.SetPointAt(0, _pnt1.Point3DTo2D());
                         _pline.SetPointAt(1, _pnt2.Point3DTo2D());
                         break;
                     }
