@@ -28,15 +28,27 @@ namespace SPDS.NET.Entities
         Polyline pline;
         Point3d _position;
         Editor _ed;
+        Autodesk.AutoCAD.ApplicationServices.Document _doc;
         int num;
         public AxisLineJigClass(Polyline _pline, int _num)
         {
             pline = _pline;
             num = _num;
-            _ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            // The handler stays attached to the editor after the jig ends, because nothing in this
-            // class removes it.
+            _doc = Application.DocumentManager.MdiActiveDocument;
+            _ed = _doc.Editor;
+            // The handler is removed from the editor when the running command ends.
             _ed.PointMonitor += new PointMonitorEventHandler(ed_PointMonitor);
+            _doc.CommandEnded += doc_CommandDone;
+            _doc.CommandCancelled += doc_CommandDone;
+            _doc.CommandFailed += doc_CommandDone;
+        }
+
+        private void doc_CommandDone(object sender, Autodesk.AutoCAD.ApplicationServices.CommandEventArgs e)
+        {
+            _ed.PointMonitor -= ed_PointMonitor;
+            _doc.CommandEnded -= doc_CommandDone;
+            _doc.CommandCancelled -= doc_CommandDone;
+            _doc.CommandFailed -= doc_CommandDone;
         }
         /// <summary>
         /// Properties
