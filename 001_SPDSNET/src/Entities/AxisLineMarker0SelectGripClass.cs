@@ -53,12 +53,16 @@ namespace SPDS.NET.Entities
             // Открытие осевой линии
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             Autodesk.AutoCAD.DatabaseServices.Entity ent;
-            // The transaction is committed and disposed before the entity is used below, so ent is
-            // used after it has been closed; only its type, extended data and ObjectId are read
-            // from it.
+            // Параметры осевой линии
+            AxisLineClass axisLine = new AxisLineClass();
+            bool hasAxisData = false;
+            // The transaction is committed and disposed before the entity is used below, so the
+            // extended data is read while it is open; afterwards only the type and ObjectId of ent
+            // are used.
             using (Autodesk.AutoCAD.DatabaseServices.OpenCloseTransaction acTrans = new Autodesk.AutoCAD.DatabaseServices.OpenCloseTransaction())
             {
                 ent = (Autodesk.AutoCAD.DatabaseServices.Entity)acTrans.GetObject( _entid, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite );
+                if (ent is Autodesk.AutoCAD.DatabaseServices.Polyline) hasAxisData = XDataClass.XDataRead( (Autodesk.AutoCAD.DatabaseServices.Polyline)ent, out axisLine );
                 acTrans.Commit();
             }
             // Anything other than a polyline, or a polyline whose extended data cannot be read,
@@ -66,10 +70,8 @@ namespace SPDS.NET.Entities
             if (ent is Autodesk.AutoCAD.DatabaseServices.Polyline)
             {
                 this.pline = (Autodesk.AutoCAD.DatabaseServices.Polyline)ent;
-                // Параметры осевой линии
-                AxisLineClass axisLine = new AxisLineClass();
                 // Вывод меню
-                if (XDataClass.XDataRead( this.pline, out axisLine))
+                if (hasAxisData)
                 {
                     // Reflect and hide are offered only while marker 0 is visible; the marker type
                     // submenu is always shown so a hidden marker can still be restyled.
@@ -179,9 +181,9 @@ namespace SPDS.NET.Entities
                 using (Autodesk.AutoCAD.DatabaseServices.OpenCloseTransaction acTrans = new Autodesk.AutoCAD.DatabaseServices.OpenCloseTransaction())
                 {
                     Autodesk.AutoCAD.DatabaseServices.Polyline pl = (Autodesk.AutoCAD.DatabaseServices.Polyline)acTrans.GetObject( this.pline.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite );                    
-                    // The key is checked on the cached pline and the data read from the freshly
-                    // opened pl; both refer to the same ObjectId.
-                    if (XDataClass.IsEntHasXData( this.pline, XDataClass.XDataKeyAxisLine ) && XDataClass.XDataRead( pl, out axisLine ))
+                    // The key is checked and the data read on the freshly opened pl, which has the
+                    // same ObjectId as the cached pline.
+                    if (XDataClass.IsEntHasXData( pl, XDataClass.XDataKeyAxisLine ) && XDataClass.XDataRead( pl, out axisLine ))
                     {
                         // The marker is hidden by a flag in the extended data only; the geometry
                         // is rebuilt from that data when it is next drawn.
@@ -209,7 +211,7 @@ namespace SPDS.NET.Entities
                 using (Autodesk.AutoCAD.DatabaseServices.OpenCloseTransaction acTrans = new Autodesk.AutoCAD.DatabaseServices.OpenCloseTransaction())
                 {
                     Autodesk.AutoCAD.DatabaseServices.Polyline pl = (Autodesk.AutoCAD.DatabaseServices.Polyline)acTrans.GetObject( this.pline.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite );
-                    if (XDataClass.IsEntHasXData( this.pline, XDataClass.XDataKeyAxisLine ) && XDataClass.XDataRead( pl, out axisLine ))
+                    if (XDataClass.IsEntHasXData( pl, XDataClass.XDataKeyAxisLine ) && XDataClass.XDataRead( pl, out axisLine ))
                     {
                         // Value 0 is the first marker type, matching the check in OnHotGrip.
                         axisLine.Type0 = 0;
