@@ -268,9 +268,8 @@ namespace SPDS.NET.Entities
                 using (OpenCloseTransaction acTrans = new OpenCloseTransaction())
                 {
                     Polyline ent = (Polyline)acTrans.GetObject(pline.ObjectId, OpenMode.ForWrite);
-                    // The key check here looks at the pline field rather than the freshly opened
-                    // ent; the read and update use ent.
-                    if (XDataClass.IsEntHasXData(pline, XDataClass.XDataKeyAxisLine))
+                    // The key check, the read and the update all use the freshly opened ent.
+                    if (XDataClass.IsEntHasXData(ent, XDataClass.XDataKeyAxisLine))
                     {
                         if (XDataClass.XDataRead(ent, out axis))
                         {
