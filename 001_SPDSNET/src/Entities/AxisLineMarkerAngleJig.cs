@@ -39,7 +39,7 @@ namespace SPDS.NET.Entities
             // The cursor starts at the center point, so before the first mouse move the second leg
             // points at cp.
             _pt = cp;
-            using (Point3AngularDimension dim = new Point3AngularDimension())
+            Point3AngularDimension dim = new Point3AngularDimension();
             {
                 dim.CenterPoint = _basePoint;
                 dim.XLine1Point = _basePoint + _direction * _izlom;
