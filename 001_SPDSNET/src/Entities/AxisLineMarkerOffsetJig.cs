@@ -39,18 +39,18 @@ namespace SPDS.NET.Entities
             if (markerSide == AxisMarkerSideEnum.Begin)
             {
                 _direction = (p0 - p1).GetNormal();
-                _basePoint = SupportClass.ToPoint(p0 + _direction * _axis.BeginOffset * cf);
-                // The starting length is the matching Izlom value times cf, e.g. offset 5, Izlom
-                // 3, cf 2 puts the base 10 out and the end 16 out.
-                _endPoint = SupportClass.ToPoint(p0 + _direction * (_axis.BeginOffset + _axis.BegIzlom) * cf);
+                _basePoint = SupportClass.ToPoint(p0 + _direction * _axis.BeginOffset * _cf);
+                // The starting length is the matching Izlom value times the scale factor, e.g. offset 5, Izlom
+                // 3, scale factor 2 puts the base 10 out and the end 16 out.
+                _endPoint = SupportClass.ToPoint(p0 + _direction * (_axis.BeginOffset + _axis.BegIzlom) * _cf);
             }
             else
             {
                 _direction = (p1 - p0).GetNormal();
-                _basePoint = SupportClass.ToPoint(p1 + _direction * _axis.EndOffset * cf);
-                _endPoint = SupportClass.ToPoint(p1 + _direction * (_axis.EndOffset + _axis.EndIzlom) * cf);
+                _basePoint = SupportClass.ToPoint(p1 + _direction * _axis.EndOffset * _cf);
+                _endPoint = SupportClass.ToPoint(p1 + _direction * (_axis.EndOffset + _axis.EndIzlom) * _cf);
             }
-            using (AlignedDimension dim = new AlignedDimension())
+            AlignedDimension dim = new AlignedDimension();
             {
                 dim.DimensionStyle = pline.Database.Dimstyle;
                 dim.SetDatabaseDefaults();
