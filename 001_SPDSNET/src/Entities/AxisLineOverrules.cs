@@ -123,7 +123,7 @@ namespace SPDS.NET.Entities
             // if Explode method is called by AutoCAD editor
             Autodesk.AutoCAD.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
             // The split only happens for the EXPLODE command. Any other explode call, such as one
-            // from code, gets an empty collection from this override.
+            // from code, falls back to the default explode.
             if (doc.CommandInProgress == "EXPLODE")
             {
                 // and entity is polyline
@@ -159,9 +159,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(ent);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 
