@@ -36,10 +36,12 @@ namespace SPDS.NET.Entities
                 if (typeof(Polyline) == ent.GetType())
                 {
                     Polyline pline = (Polyline)ent;
-                    Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
-                    // A non-Polyline entity keeps the angle at 0, so the triangle is then drawn at
-                    // -PI/2.
-                    _ang = line.Angle;
+                    using (Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1)))
+                    {
+                        // A non-Polyline entity keeps the angle at 0, so the triangle is then drawn at
+                        // -PI/2.
+                        _ang = line.Angle;
+                    }
                 }
                 acTrans.Commit();
             }
