@@ -33,10 +33,12 @@ namespace SPDS.NET.Entities
                 if (typeof(Polyline) == ent.GetType())
                 {
                     Polyline pline = (Polyline)ent;
-                    Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
-                    // The angle comes from the segment between vertices 0 and 1; for a horizontal
-                    // line going right it is 0, so the triangle is turned to PI/2.
-                    _ang = line.Angle;
+                    using (Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1)))
+                    {
+                        // The angle comes from the segment between vertices 0 and 1; for a horizontal
+                        // line going right it is 0, so the triangle is turned to PI/2.
+                        _ang = line.Angle;
+                    }
                 }
                 acTrans.Commit();
             }
