@@ -38,7 +38,11 @@ internal class BaseDrawOverrule : DrawableOverrule
     public override void ViewportDraw(Drawable d, ViewportDraw vd)
     {
         //Если не инициализированны стили формата, то не переопределяем
-        if (MainClass.GetStylesByDoc().IsEmpty) return;
+        if (MainClass.GetStylesByDoc().IsEmpty)
+        {
+            base.ViewportDraw(d, vd);
+            return;
+        }
         // The drawable is cast to Entity without a check; the xdata filter is what limits the
         // calls to tagged entities.
         var xDataType = ((Entity)d).GetXDataType();
@@ -203,13 +207,15 @@ internal class BaseDrawOverrule : DrawableOverrule
 
     /// <summary>
     /// Only Format entities get a custom world drawing. Returning false lets AutoCAD go on to
-    /// ViewportDraw, where the other types are drawn.
+    /// ViewportDraw, where the types with their own drawers are drawn.
     /// </summary>
     public override bool WorldDraw(Drawable d, WorldDraw wd)
     {
         //Если не инициализированны стили формата, то не переопределяем
-        if (MainClass.GetStylesByDoc().IsEmpty) return false;
+        if (MainClass.GetStylesByDoc().IsEmpty) return base.WorldDraw(d, wd);
         var xDataType = ((Entity)d).GetXDataType();
+        if (xDataType is XDataTypeEnum.BasicInscription or XDataTypeEnum.RegisterTable or XDataTypeEnum.TechnicalNotes)
+            return base.WorldDraw(d, wd);
         // The && stops evaluation early, so FormatDrawOverrule.WorldDraw runs only for Format
         // entities.
         return xDataType == XDataTypeEnum.Format && FormatDrawOverruleClass.Instance.WorldDraw(d, wd);
