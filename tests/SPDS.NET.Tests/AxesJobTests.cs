@@ -66,6 +66,20 @@ namespace SPDS.NET.Tests
             Assert.Equal((60.0, 40.0, "0"), (grid.GridAlph[1].Step, grid.GridAlph[2].Step, grid.DimLayer.Name));
         }
 
+        // Exploded, a grid with its own dimension colour keeps it on the dimensions; the other parts take the grid's colour.
+        [Fact]
+        public void CoordGridExplodeKeepsTheDimensionColour()
+        {
+            var id = Added("SPDSNET_AxisCoordGrid_Create", "500,800").Single();
+            var grid = Read<AxisLineGridClass>(id);
+            grid.DimColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 1);
+            id.XDataUpdate(grid);
+            using (var tr = id.Database.TransactionManager.StartTransaction()) { ((Entity)tr.GetObject(id, OpenMode.ForWrite)).ColorIndex = 3; tr.Commit(); }
+            var parts = Added("EXPLODE " + Hex(id)).Select(Open<Entity>).ToList();
+            Assert.Contains(parts, p => p is Dimension);
+            Assert.All(parts, p => Assert.Equal(p is Dimension ? 1 : 3, p.ColorIndex));
+        }
+
         [Fact]
         public void PolarGridCreatePlacesTheGridAtThePickedPoint()
         {

@@ -372,13 +372,12 @@ namespace SPDS.NET.Entities
                                         // the database.
                                         AppendEntities(trans, ms, builder.GetEntities((Polyline)ent).Select(i =>
                                         {
-                                            // Dimensions take the grid's own DimColor when that
-                                            // colour is ByLayer. Every other part, including
-                                            // dimensions whose grid colour is not ByLayer, takes
-                                            // the source entity's colour. The exploded grid
-                                            // therefore keeps its colour instead of falling back
-                                            // to the layer default.
-                                            if (i is Dimension && lineAxisGrid.DimColor.ColorMethod == ColorMethod.ByLayer)
+                                            // Dimensions keep the grid's own DimColor, as they
+                                            // are drawn. Every other part takes the source
+                                            // entity's colour. The exploded grid therefore keeps
+                                            // its colour instead of falling back to the layer
+                                            // default.
+                                            if (i is Dimension)
                                             {
                                                 (i as Dimension).Color = lineAxisGrid.DimColor;
                                             }
@@ -398,12 +397,12 @@ namespace SPDS.NET.Entities
                                     if (XDataClass.XDataRead(ent.Id, out AxisArcGridClass arcAxisGrid))
                                     {
                                         var builder = new AxisArcGridBuilder(arcAxisGrid, scale);
-                                        // Same colour rule as the straight axis grid: ByLayer
-                                        // dimension colour from the grid data, otherwise the
-                                        // source entity's colour.
+                                        // Same colour rule as the straight axis grid:
+                                        // dimensions keep the grid's DimColor, other parts take
+                                        // the source entity's colour.
                                         AppendEntities(trans, ms, builder.GetEntities((Polyline)ent).Select(i =>
                                         {
-                                            if (i is Dimension && arcAxisGrid.DimColor.ColorMethod == ColorMethod.ByLayer)
+                                            if (i is Dimension)
                                             {
                                                 (i as Dimension).Color = arcAxisGrid.DimColor;
                                             }
