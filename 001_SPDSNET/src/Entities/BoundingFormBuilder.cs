@@ -231,6 +231,7 @@ namespace SPDS.NET.Entities
                                             bulges1[bulges1.Count - 1] = 0;
 
                                             pts1.Add(splitPl.GetPoint2dAt(0));
+                                            bulges1.Add(0);
 
                                             // Each dash is filled solid, so the waterproofing line
                                             // reads as filled dashes between the base and the
