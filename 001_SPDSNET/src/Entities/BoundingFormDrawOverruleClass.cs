@@ -49,9 +49,6 @@ namespace SPDS.NET.Entities
                             ent.WorldDraw(_wd);
                         }
                         _wd.SubEntityTraits.TrueColor = tempColor;
-                        // Marks the polyline's graphics as changed on every draw, so its cached
-                        // display is regenerated with the current components.
-                        plLine.RecordGraphicsModified(true);
                         return true;
                     }
                 }
