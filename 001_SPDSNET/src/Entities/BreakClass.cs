@@ -64,7 +64,13 @@ namespace SPDS.NET.Entities
                 // init() are not re-read.
                 BreakStyleClass style = styles.FirstOrDefault(s => s.Name.Equals(((EntityWrapper)_ent).StyleName, StringComparison.Ordinal));
                 if (style != null)
-                    Style = style;
+                {
+                    ChangeStyle(style);
+                    Length = style.ZigzagLen;
+                    Height = style.ZigzagH;
+                    Offset = style.Overhang;
+                    WaveRatio = style.WaveAmpl;
+                }
                 using (var oLine = new Line(_ent.FirstPoint, _ent.SecondPoint))
                 using (var loc = new Line(oLine.StartPoint, SupportClass.Point3dIncrease(oLine.StartPoint, 1, 0, 0)))
                 {
