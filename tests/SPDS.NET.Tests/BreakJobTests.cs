@@ -19,7 +19,10 @@ namespace SPDS.NET.Tests
             var b = Run("SPDSNET_BreakL_Create", "0,-500", "100,-450");
             Assert.True(b.IsRec);
             // The four sides run along the rectangle that the two points span.
-            Assert.Contains("(100,-500,0) (103,-500,0)", TestHost.Run("LIST"));
+            var list = TestHost.Run("LIST");
+            Assert.Contains("(100,-500,0) (103,-500,0)", list);
+            // The hatch is drawn filled first; the sides after it are drawn unfilled.
+            Assert.Matches(@"FillType Never\s+\| Polyline \(-3,-500,0\)", list);
         }
 
         // The width point lies 10 above the break line; a form with both lines draws the second line there.

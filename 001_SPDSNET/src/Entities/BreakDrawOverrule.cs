@@ -38,6 +38,7 @@ namespace SPDS.NET.Entities
                     if (poly!=null) {
                         if (ent.Visible) {
                             vd.SubEntityTraits.Fill = null;
+                            vd.SubEntityTraits.FillType = FillType.FillNever;
                             vd.Geometry.Draw(ent);
                         }                        
                     }
