@@ -333,8 +333,6 @@ namespace SPDS.NET.Entities
 
                         _wd.SubEntityTraits.TrueColor = oldcolor;
 
-                        // Marks the graphics as modified so the custom drawing is refreshed.
-                        polyline.RecordGraphicsModified(true);
                         // Returning true stops AutoCAD's default drawing of the carrier polyline.
                         return true;
                     }
