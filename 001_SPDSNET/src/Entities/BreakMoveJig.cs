@@ -172,7 +172,7 @@ namespace SPDS.NET.Entities
                                         // which the cursor turned the main segment about its far
                                         // end, and the hatch height and angle are then measured to
                                         // its turned end.
-                                        line2.TransformBy(Matrix3d.Rotation(ang, Vector3d.YAxis, lines.Pl1.EndPoint));
+                                        line2.TransformBy(Matrix3d.Rotation(ang, Vector3d.ZAxis, lines.Pl1.EndPoint));
                                         breakClass.HatchHeight = _pline.StartPoint.DistanceTo(line2.EndPoint);
                                         breakClass.HatchAngle = _pline.StartPoint.GetVectorTo(_pline.EndPoint)
                                             .GetAngleTo(_pline.StartPoint.GetVectorTo(line2.EndPoint));
@@ -224,6 +224,8 @@ namespace SPDS.NET.Entities
                         case GripTypeEnum.SecondStart:
                             using (var lines2 = pb.GetLines(_pline))
                             {
+                                if (lines2 == null) 
+                                    return false;
                                 if (lines2.Pl2 != null)
                                     using (Line line = new Line(lines2.Pl2.StartPoint, lines2.Pl2.EndPoint))
                                     {
