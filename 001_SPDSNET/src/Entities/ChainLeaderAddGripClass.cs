@@ -34,9 +34,13 @@ namespace SPDS.NET.Entities
 
             // This first transaction is used only to check the entity's type and leader data
             // before prompting.
+            ChainLeaderClass leader = new ChainLeaderClass();
+            bool isLeader = false;
             using (OpenCloseTransaction trans = new OpenCloseTransaction())
             {
                 ent = (Entity)trans.GetObject(_entid, OpenMode.ForWrite);
+                if (ent is Polyline)
+                    isLeader = XDataClass.XDataRead((Polyline)ent, out leader);
                 trans.Commit();
             }
 
@@ -44,8 +48,7 @@ namespace SPDS.NET.Entities
             {
                 pline = (Polyline)ent;
 
-                ChainLeaderClass leader = new ChainLeaderClass();
-                if (XDataClass.XDataRead(pline, out leader))
+                if (isLeader)
                 {
                     Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
@@ -59,7 +62,7 @@ namespace SPDS.NET.Entities
                         ppo.AllowNone = false;
                         // The prompt draws a dashed rubber band from the polyline's end point to
                         // the cursor.
-                        ppo.BasePoint = pline.EndPoint;
+                        ppo.BasePoint = acPline.EndPoint;
                         ppo.UseBasePoint = true;
                         ppo.UseDashedLine = true;
                         PromptPointResult ppr = ed.GetPoint(ppo);
@@ -69,9 +72,9 @@ namespace SPDS.NET.Entities
                         if (ppr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                             return GripData.ReturnValue.GripHotToWarm;
 
-                        // With extend set to true the nearest point may lie on the extension of
-                        // the first or last segment, past the polyline's end points.
-                        Point3d stretchPoint = acPline.GetClosestPointTo(ppr.Value, true);
+                        // With extend set to false the nearest point stays on the polyline,
+                        // between its end points.
+                        Point3d stretchPoint = acPline.GetClosestPointTo(ppr.Value, false);
                         // The stored value is a distance along the polyline, not a curve
                         // parameter, despite the variable name. On a straight 10 unit polyline, a
                         // pick near its middle stores 5.
