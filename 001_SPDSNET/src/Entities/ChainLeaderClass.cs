@@ -263,7 +263,7 @@ namespace SPDS.NET.Entities
                 // exactly 9 values is treated as carrying an arrow code and a rotation, any other
                 // length keeps the values derived from the entity properties above.
                 ResultBuffer rb = _ent.BaseEntity.XData;
-                TypedValue[] values = rb.AsArray();
+                TypedValue[] values = rb != null ? rb.AsArray() : new TypedValue[0];
                 if (values.Length == 9)
                 {
                     // Element 4 holds the arrow code from the other add-in, 0 to 9; codes 7 and 8
