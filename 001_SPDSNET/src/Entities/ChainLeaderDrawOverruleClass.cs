@@ -206,7 +206,6 @@ namespace SPDS.NET.Entities
             }
 
             _wd.SubEntityTraits.TrueColor = _tmpColor;
-            _ent.RecordGraphicsModified(true);
 
             // Returning true stops the base drawing, so the raw host polyline is not drawn as
             // well.
