@@ -31,9 +31,15 @@ namespace SPDS.NET.Entities
             Entity ent;
             Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
 
+            ChainLeaderClass leader = new ChainLeaderClass();
+            bool hasLeaderData = false;
             using (OpenCloseTransaction trans = new OpenCloseTransaction())
             {
                 ent = (Entity)trans.GetObject(_entid, OpenMode.ForWrite);
+                if (ent is Polyline)
+                {
+                    hasLeaderData = XDataClass.XDataRead((Polyline)ent, out leader);
+                }
                 trans.Commit();
             }
 
@@ -41,8 +47,7 @@ namespace SPDS.NET.Entities
             {
                 pline = (Polyline)ent;
 
-                ChainLeaderClass leader = new ChainLeaderClass();
-                if (XDataClass.XDataRead(pline, out leader))
+                if (hasLeaderData)
                 {
                     Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
