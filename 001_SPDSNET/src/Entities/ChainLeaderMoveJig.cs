@@ -142,7 +142,7 @@ namespace SPDS.NET.Entities
 							}
 							break;
 						case GripTypeEnum.Add:
-							position = _pline.GetClosestPointTo(Pnt1, true);
+							position = _pline.GetClosestPointTo(Pnt1, false);
 							var val = _pline.GetDistAtPoint(position);
 							// The first sample appends one marker. Later samples move that same
 							// entry, so one drag adds exactly one point.
