@@ -46,9 +46,16 @@ namespace SPDS.NET.Entities
             {
                 pline = ent as Polyline;
                 ChainLeaderClass cl = new ChainLeaderClass();
-                // The arrow list is read from the polyline opened in the first transaction, and
+                // The arrow list is read from the polyline reopened for reading, and
                 // the update is written through a freshly opened copy.
-                if (XDataClass.XDataRead(pline, out cl))
+                bool read;
+                using (OpenCloseTransaction tread = new OpenCloseTransaction())
+                {
+                    pline = tread.GetObject(_entid, OpenMode.ForRead) as Polyline;
+                    read = XDataClass.XDataRead(pline, out cl);
+                    tread.Commit();
+                }
+                if (read)
                 {
                     Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
                     
@@ -59,7 +66,7 @@ namespace SPDS.NET.Entities
                         {
                             // ArrowPoints holds distances along the polyline, and each one is
                             // turned into a point here.
-                            Point3d ptarr = pline.GetPointAtDist(cl.ArrowPoints[i]);
+                            Point3d ptarr = pl.GetPointAtDist(cl.ArrowPoints[i]);
                             // Exact floating point match: this grip sits 2 units left of its
                             // arrow, so an arrow at X 12 matches a grip at X 10 with equal Y. Any
                             // drift means no arrow is removed.
