@@ -48,6 +48,8 @@ namespace SPDS.NET.Entities
             LanguageClass lang = new LanguageClass();
 
             Entity ent;
+            ChainLeaderClass leader = new ChainLeaderClass();
+            bool hasLeader = false;
             // The database is fetched but not used in this method.
             Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
 
@@ -58,6 +60,10 @@ namespace SPDS.NET.Entities
                 // Opening for write fails if the entity is on a locked layer, and then the menu
                 // never appears.
                 ent = (Entity)trans.GetObject(_entid, OpenMode.ForWrite);
+                if (ent is Polyline)
+                {
+                    hasLeader = XDataClass.XDataRead((Polyline)ent, out leader);
+                }
                 trans.Commit();
             }
 
@@ -67,8 +73,7 @@ namespace SPDS.NET.Entities
             {
                 pline = (Polyline)ent;
 
-                ChainLeaderClass leader = new ChainLeaderClass();
-                if (XDataClass.XDataRead(pline, out leader))
+                if (hasLeader)
                 {
                     // A new menu is built on each hot grip, so the check marks always match the
                     // style stored at that moment.
