@@ -76,7 +76,7 @@ namespace SPDS.NET.Entities
                 UserScale = _lc.OverallScale;
                 Text1 = _lc.MainText;
                 Text2 = _lc.SecondaryText;
-                TextProps = new TextPropClass();
+                TextProps = new TextPropClass(Style.TextHeight, 0, Style.TextStyle);
                 // Alignment types not listed here keep the style's alignment set by init.
                 switch (_lc.TextAlignment)
                 {
