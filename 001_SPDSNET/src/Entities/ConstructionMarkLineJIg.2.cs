@@ -99,8 +99,8 @@ namespace SPDS.NET.Entities
 
 
     /// <summary>
-    /// Draws the labels of polylines that carry construction-line XData; the XData filter limits
-    /// which entities are passed to this overrule.
+    /// Draws the line and labels of polylines that carry construction-line XData; the XData
+    /// filter limits which entities are passed to this overrule.
     /// </summary>
     public class ConstructionMarkLineDrawOverruleClass : DrawableOverrule
     {
@@ -142,6 +142,7 @@ namespace SPDS.NET.Entities
                         }
                         j += 1;
                         Line ln = new Line(pline.StartPoint, pline.EndPoint);
+                        ln.WorldDraw(_wd);
                         _wd.SubEntityTraits.TrueColor = entcolor;
                         pline.RecordGraphicsModified(true);
                         return true;
@@ -163,7 +164,7 @@ namespace SPDS.NET.Entities
 
         /// <summary>
         /// Replaces the polyline with plain line and text objects, but only during EXPLODE; in
-        /// every other case nothing is added.
+        /// every other case the base explode is used.
         /// </summary>
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
@@ -201,10 +202,12 @@ namespace SPDS.NET.Entities
                                     _ents.Add(curent);
                                 }
                             }
+                            return;
                         }
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
