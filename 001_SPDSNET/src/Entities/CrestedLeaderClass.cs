@@ -110,11 +110,11 @@ namespace SPDS.NET.Entities
             break;
         }
 
-        // XData is not checked for null before AsArray; any exception in this constructor is
+        // Missing XData is read as an empty list; any exception in this constructor is
         // caught below and only sets Correct to false, so fields assigned before the failure keep
         // their values.
         ResultBuffer rb = _ent.BaseEntity.XData;
-        var arrows = rb.AsArray();
+        var arrows = rb?.AsArray() ?? new TypedValue[0];
         // Only an extended-data list of exactly 11 entries is read, with the code at index 4; it
         // then overrides the arrow type taken from ArrowHeadType above. Codes outside 0 to 9 leave
         // the earlier value, and 1 and 7, like 2 and 8, give the same arrow.
