@@ -143,10 +143,9 @@ namespace SPDS.NET.Entities
                         _shelf.WorldDraw(_wd);
                         _j++;
 
-                        // Six entities is the size of a leader with no extra branches only for
-                        // arrow types with two parts; with fewer parts this test can be true even
-                        // without branches, and the loop then starts at the next element.
-                        if (_entityCollection.Count > 6)
+                        // Any elements left after the shelf are extra branches, each a polyline
+                        // followed by its arrow parts.
+                        if (_j < _entityCollection.Count)
                         {
                             do
                             {
@@ -214,7 +213,7 @@ namespace SPDS.NET.Entities
                                         break;
                                 }
                             }
-                            while (_j < _entityCollection.Count - 1);
+                            while (_j < _entityCollection.Count);
                         }
                         _wd.SubEntityTraits.TrueColor = _firstColor;
                         // Returning true tells the system the custom drawing replaced the default
@@ -394,7 +393,7 @@ namespace SPDS.NET.Entities
 
                 // Moves past the shelf to the first extra branch polyline, if any.
                 _j++; // проверить на наличие дополнительных выносных
-                if (_entityCollection.Count > 6)
+                if (_j < _entityCollection.Count)
                 {
                     do
                     {
@@ -443,7 +442,7 @@ namespace SPDS.NET.Entities
                         }
 
                     } 
-                    while (_j < _entityCollection.Count - 1);
+                    while (_j < _entityCollection.Count);
                 }
             }
             else
