@@ -29,8 +29,9 @@ namespace SPDS.NET.Tests
             lpm.Nodes.Add(new Vector2d(3, -4));
             var fm = new FragmentMarkClass { FragmentValue = "F1", Radius = 2, Point4 = new Vector2d(0, 3) };
             var em = new EndMarkerClass { A1 = 7.5, StartType = EndMarkerTypeEnum.Hoop };
+            var dj = new DeadJointClass { Number = "" };
 
-            foreach (BaseEntityClass e in new BaseEntityClass[] { mtl, lm, hf, nl, nsl, lpm, fm, em })
+            foreach (BaseEntityClass e in new BaseEntityClass[] { mtl, lm, hf, nl, nsl, lpm, fm, em, dj })
             {
                 BaseEntityClass back = Read((dynamic)e);
                 Assert.True(back.Correct, e.GetType().Name);

@@ -542,10 +542,9 @@ namespace SPDS.NET.Entities
                 foreach (string rec in _data)
                 {
                     int keyLen = 2;
-                    // A record must be longer than its key to be applied. A bare key such as "cn"
-                    // with an empty value is skipped, so an empty Count, Number or other text
-                    // field leaves the current value in place.
-                    if (rec.Length > keyLen)
+                    // A record must be at least as long as its key to be applied. A bare key such
+                    // as "cn" with an empty value sets Count, Number or other text field to empty.
+                    if (rec.Length >= keyLen)
                     {
                         string keyString = rec.Substring(0, keyLen);
                         // The four-character keys all begin with "tp", which matches no case here.
