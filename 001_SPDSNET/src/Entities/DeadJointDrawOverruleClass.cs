@@ -77,11 +77,13 @@ namespace SPDS.NET.Entities
                             {
                                 ent.WorldDraw(_wd);
                             }
+                            ent.Dispose();
                         }
                         _wd.SubEntityTraits.TrueColor = tmpColor;
 
-                        // Marks the polyline graphics as changed after the parts are drawn.
-                        polyline.RecordGraphicsModified(true);
+                        // Marks the polyline graphics as changed after the parts are drawn, when it is open for write.
+                        if (polyline.IsWriteEnabled)
+                            polyline.RecordGraphicsModified(true);
                         // Returning true stops the plain polyline from also being drawn under the
                         // symbol.
                         return true;
