@@ -26,8 +26,9 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Only the EXPLODE command gets the generated parts; any other explode call leaves the
-            // collection empty.
+            // Only the EXPLODE command gets the generated parts; any other explode call uses the
+            // default explode.
+            bool handled = false;
             if (doc.CommandInProgress == "EXPLODE")
             {
                 if (_ent is Polyline)
@@ -38,6 +39,7 @@ namespace SPDS.NET.Entities
                     {
                         List<Entity> entities;
                         data.GetEntities(polyline, out entities);
+                        handled = true;
                         
                         foreach (Entity ent in entities)
                         {
@@ -65,6 +67,10 @@ namespace SPDS.NET.Entities
 
                     }
                 }
+            }
+            if (!handled)
+            {
+                base.Explode(_ent, _ents);
             }
         }
     }
