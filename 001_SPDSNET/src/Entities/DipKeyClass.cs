@@ -58,7 +58,7 @@ namespace SPDS.NET.Entities
                 DipKeyStyleClass sClass = st.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
                 if(sClass != null)
                 {
-                    Style = sClass;
+                    ChangeStyle(sClass);
                 }
                 UserScale = _ent.OverallScale;
                 EntityType = EntityTypeEnum.DipKey;
