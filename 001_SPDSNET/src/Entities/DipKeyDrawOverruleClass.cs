@@ -79,7 +79,8 @@ namespace SPDS.NET.Entities
                         }
                         _wd.SubEntityTraits.TrueColor = tmpColor;
 
-                        polyline.RecordGraphicsModified(true);
+                        if (polyline.IsWriteEnabled)
+                            polyline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
