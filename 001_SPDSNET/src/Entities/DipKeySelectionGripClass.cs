@@ -47,22 +47,24 @@ namespace SPDS.NET.Entities
             LanguageClass translate = new LanguageClass();
 
             Entity ent;
+            DipKeyClass dipKey = new DipKeyClass();
+            bool hasDipKey = false;
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (OpenCloseTransaction tr = new OpenCloseTransaction())
             {
                 // The object is used after the transaction ends; only its ObjectId is relied on
                 // afterwards, and the handlers reopen it.
                 ent = (Entity)tr.GetObject(_entid, OpenMode.ForWrite);
+                if (ent is Polyline) hasDipKey = XDataClass.XDataRead((Polyline)ent, out dipKey);
                 tr.Commit();
             }
 
             if (ent is Polyline)
             {
                 pline = (Polyline)ent;
-                DipKeyClass dipKey = new DipKeyClass();
                 // The menu appears only for polylines that carry slope marker data; otherwise the
                 // grip just turns warm.
-                if (XDataClass.XDataRead(pline, out dipKey))
+                if (hasDipKey)
                 {
                     ContextMenuStrip menu = new ContextMenuStrip();
 
