@@ -62,9 +62,11 @@ namespace SPDS.NET.Entities
 
                         }
 
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
