@@ -37,11 +37,13 @@ namespace SPDS.NET.Entities
                         foreach (Entity ent in entities)
                         {
                             ent.WorldDraw(_wd);
+                            ent.Dispose();
                         }
                         _wd.SubEntityTraits.TrueColor = prevColor;
 
-                        // Flags the polyline for regeneration each time it is drawn.
-                        mline.RecordGraphicsModified(true); //перестраиваем примитив
+                        // Flags the polyline for regeneration when it is drawn while open for write.
+                        if (mline.IsWriteEnabled)
+                            mline.RecordGraphicsModified(true); //перестраиваем примитив
                         return true;
                     }
                 }
