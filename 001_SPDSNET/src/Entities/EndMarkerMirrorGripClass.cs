@@ -26,18 +26,20 @@ namespace SPDS.NET.Entities {
             SPDS.NET.Language.LanguageClass lang = new SPDS.NET.Language.LanguageClass();
             Entity ent;
             Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+            EndMarkerClass em = new EndMarkerClass();
+            bool hasData = false;
             using (OpenCloseTransaction tr = new OpenCloseTransaction()) {
-                // The object is opened for write, but the transaction closes it again; it is used
-                // after that only for type checks and reading xdata.
+                // The object is opened for write and its xdata is read while it is open; after the
+                // transaction closes it, it is used only for type checks.
                 ent = (Entity)tr.GetObject(_entid, OpenMode.ForWrite);
+                if (ent is Polyline) hasData = XDataClass.XDataRead((Polyline)ent, out em);
                 tr.Commit();
             }
 
             if (ent is Polyline) {
                 pline = (Polyline)ent;
-                EndMarkerClass em = new EndMarkerClass();
                 // Nothing is changed when the polyline carries no readable end-marker data.
-                if (XDataClass.XDataRead(pline, out em)) {
+                if (hasData) {
                     Autodesk.AutoCAD.EditorInput.Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
                     using (OpenCloseTransaction tr = new OpenCloseTransaction()) {
