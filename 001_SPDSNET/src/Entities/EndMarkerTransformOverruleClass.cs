@@ -21,8 +21,8 @@ namespace SPDS.NET.Entities
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
 
-            // Acts only during the EXPLODE command; in any other case nothing is added to the
-            // collection.
+            // Acts only during the EXPLODE command; in any other case the default explode
+            // fills the collection.
             if (doc.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
                 Polyline mline = _ent as Polyline;
@@ -55,9 +55,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(entity);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
 
         public static EndMarkerTransformOverruleClass Instance = new EndMarkerTransformOverruleClass();
