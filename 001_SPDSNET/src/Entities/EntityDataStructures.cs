@@ -26,7 +26,7 @@ namespace SPDS.NET.Entities
             if (_col.DataGridView.Rows[3].Cells[col].ReadOnly == false)
             {
                 object cellObject = _col.DataGridView.Rows[3].Cells[col];
-                if (cellObject != null)
+                if (cellObject != null && ((DataGridViewCell)cellObject).Value != null)
                 {
                     DataGridViewComboBoxCell comboCell = (DataGridViewComboBoxCell) cellObject;
                     Precision = comboCell.Value.ToString();
