@@ -36,7 +36,6 @@ namespace SPDS.NET.Entities {
                         }
 
                         _wd.SubEntityTraits.TrueColor = tempColor;
-                        pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
