@@ -11,7 +11,8 @@ namespace SPDS.NET.Entities {
 
         public override void Explode(Entity _ent, DBObjectCollection _ents) {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
-            // Acts only during the EXPLODE command; any other call adds nothing to the collection.
+            // Acts only during the EXPLODE command; otherwise the default explode is used.
+            int countBefore = _ents.Count;
             if (doc.CommandInProgress == "EXPLODE") {
                 if (_ent is Polyline) {
                     Polyline pline = (Polyline)_ent;
@@ -39,6 +40,9 @@ namespace SPDS.NET.Entities {
                         }
                     }
                 }
+            }
+            if (_ents.Count == countBefore) {
+                base.Explode(_ent, _ents);
             }
         }
     }
