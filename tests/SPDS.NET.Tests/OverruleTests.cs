@@ -40,5 +40,13 @@ namespace SPDS.NET.Tests
             TestHost.Run("GRIPMOVE " + h + " 0 5,0");
             Assert.Contains("Polyline (105,0,0) (110,10,0)", TestHost.Run("LIST " + h));
         }
+
+        // The label grip of a mark whose inline label is turned along an upright chord sits on the label's centre.
+        [Fact]
+        public void FragmentTextGripSitsOnTheTurnedLabel()
+        {
+            var h = TestHost.Hex(Added("SPDSNET_FragmentMarker_Create", "200,0", "200,20", "211,10").Single());
+            Assert.Contains("3: (212.65,10,0) FragmentMoveGrip", TestHost.Run("GRIPS " + h));
+        }
     }
 }

@@ -76,9 +76,8 @@ public class FragmentGripOverrule : GripOverrule
             var min = textProps.GeometricExtents.MinPoint;
             var max = textProps.GeometricExtents.MaxPoint;
             var mid = new Point3d((max.X + min.X) / 2, (max.Y + min.Y) / 2, (max.Z + min.Z) / 2);
-            // The extents centre is rotated about the text position by the text rotation to give
-            // the grip location.
-            return mid.TransformBy(Matrix3d.Rotation(textProps.Rotation, Vector3d.ZAxis, textProps.Position));
+            // The extents centre gives the grip location.
+            return mid;
         }
 
         return null;
