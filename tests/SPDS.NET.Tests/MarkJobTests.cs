@@ -200,6 +200,14 @@ namespace SPDS.NET.Tests
             Assert.True(Read<FragmentMarkClass>(id).Point4 == new Vector2d(0, -10.9));
         }
 
+        // A parked label goes inline: centred on the chord's middle, just beyond the peak (10,14190).
+        [Fact]
+        public void FragmentMarkerInlineLabelSitsBeyondThePeak()
+        {
+            var id = Added("SPDSNET_FragmentMarker_Create", "0,14200", "20,14200", "10,14204").Single();
+            Assert.Contains("| Text (-12.75,14185.6,0)", TestHost.Run("LIST " + TestHost.Hex(id)));
+        }
+
         // The picked contour (ended by Esc) becomes a closed polyline; the dialog's OK keeps it.
         [Fact]
         public void AreaMarkerCreate()

@@ -101,7 +101,7 @@ public class FragmentMarkBuilder : BaseEntityBuilder<FragmentMarkClass>
                 // текст внутри сносок
                 var midP1 = SupportClass.GetPoint3dMid(p1, p2);
                 var mV = midP1.GetVectorTo(addP).GetNormal();
-                var newAddP = addP + mV * _ent.Style.OffsetVertical * Scale;
+                var newAddP = addP + Vector3d.XAxis * _ent.Style.OffsetVertical * Scale;
                 newAddP = newAddP.TransformBy(Matrix3d.Rotation(line.Angle - mult2 * Math.PI / 2, Vector3d.ZAxis, addP));
 
                 using Polyline rect = new(5);
