@@ -39,7 +39,8 @@ namespace SPDS.NET.Entities {
                         }
 
                         _wd.SubEntityTraits.TrueColor = tempColor;
-                        pline.RecordGraphicsModified(true);
+                        if (pline.IsWriteEnabled)
+                            pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
