@@ -236,7 +236,7 @@ namespace SPDS.NET.Entities
                                     XDataClass.XDataUpdate(ref pl, lpm);
                                     tr.Commit();
 
-                                    return GripData.ReturnValue.GripHotToWarm;
+                                    return GripData.ReturnValue.GetNewGripPoints;
                                 }
                             }
                         }
