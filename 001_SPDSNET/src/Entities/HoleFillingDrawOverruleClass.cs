@@ -108,8 +108,8 @@ namespace SPDS.NET.Entities
                         // The colour is restored so that geometry drawn after this marking is not
                         // tinted by it.
                         _wd.SubEntityTraits.TrueColor = SaveColor;              //восстанавливаем цвет перед прорисовкой
-                        // This is called on every draw to force the graphics to refresh.
-                        CLObj.RecordGraphicsModified(true);                     //обновление отрисовки
+                        // This is called only while the circle is open for write, to refresh the graphics after an edit.
+                        if (CLObj.IsWriteEnabled) CLObj.RecordGraphicsModified(true);                     //обновление отрисовки
                         return true;
                     }
                 }
