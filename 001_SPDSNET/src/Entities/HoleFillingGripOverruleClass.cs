@@ -125,16 +125,15 @@ namespace SPDS.NET.Entities
                                 // rotation grip direction, (-R,-R), and is then turned by the
                                 // current rotation.
                                 Line LeftArrLine = new Line(new Point3d(0, 0, 0),
-                                    new Point3d(-1 * CL.Radius, -1 * CL.Radius, 0));
+                                    new Point3d(-1 * CL.Radius * UserAnnoScale, -1 * CL.Radius * UserAnnoScale, 0));
                                 LeftArrLine.TransformBy(Matrix3d.Rotation(Inst.Rotation,
                                     Vector3d.ZAxis, LeftArrLine.StartPoint));
                                 double Ro1 = LeftArrLine.Angle;
                                 LeftArrLine.EndPoint = new Point3d(LeftArrLine.EndPoint.X + offset.X,
                                     LeftArrLine.EndPoint.Y + offset.Y,LeftArrLine.EndPoint.Z + offset.Z);
-                                // Rotation is set to the angle change produced by moving the line
-                                // end by the offset; it is not added to the previous rotation
-                                // value.
-                                Inst.Rotation = LeftArrLine.Angle - Ro1;
+                                // The angle change produced by moving the line end by the offset
+                                // is added to the previous rotation value.
+                                Inst.Rotation += LeftArrLine.Angle - Ro1;
                                 XDataClass.XDataUpdate(ref CL, Inst);
                                 break;
                         }
