@@ -172,6 +172,16 @@ namespace SPDS.NET.Tests
             Assert.Contains("| Polyline (5,11000,0) b=0.4142", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
+        // The rotation grip turns the filling by the drag: a quarter turn, then a click in place keeps it.
+        [Fact]
+        public void HoleFillingRotateGripAddsToTheRotation()
+        {
+            var id = Added("SPDSNET_HoleFilling_Create", "0,11500").Single();
+            TestHost.Run("GRIPMOVE " + TestHost.Hex(id) + " 3 0,0", "5,11495");
+            TestHost.Run("GRIPMOVE " + TestHost.Hex(id) + " 3 0,0", "-5,11495");
+            Assert.Equal(System.Math.PI / 2, Read<HoleFillingClass>(id).Rotation, 6);
+        }
+
         [Fact]
         public void HoleFillingConvert()
         {

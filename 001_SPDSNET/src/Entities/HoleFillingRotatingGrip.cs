@@ -80,7 +80,7 @@ namespace SPDS.NET.Entities
                                 line.TransformBy(Matrix3d.Rotation(hf.Rotation, Vector3d.ZAxis, line.StartPoint));
                                 double angle = line.Angle;
                                 line.EndPoint = new Point3d(line.EndPoint.X + vect.X, line.EndPoint.Y + vect.Y, line.EndPoint.Z + vect.Z);
-                                hf.Rotation = line.Angle - angle;
+                                hf.Rotation += line.Angle - angle;
                             }
                             // The cache is cleared before writing so the next read gets the new
                             // rotation rather than a stale copy.
