@@ -82,8 +82,8 @@ namespace SPDS.NET.Entities
                         // tinted.
                         _wd.SubEntityTraits.TrueColor = ec;
 
-                        // The polyline's graphics are flagged as modified on every draw.
-                        marker.RecordGraphicsModified(true);
+                        // The polyline's graphics are flagged as modified only when it is open for write.
+                        if (marker.IsWriteEnabled) marker.RecordGraphicsModified(true);
 
                         // Returning true without calling base means the polyline's own segments
                         // are not drawn; only the built parts are shown.
