@@ -31,8 +31,8 @@ namespace SPDS.NET.Entities
             //Проверяем текущую команду
             if (doc.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
-                // For other commands or other entity types, _ents is left empty and base.Explode
-                // is not called.
+                // For other commands, other entity types or polylines without mark data,
+                // base.Explode is called.
                 Polyline pl = (Polyline)_ent;
                 LevelMarkClass mkData = new LevelMarkClass();
 
@@ -64,8 +64,10 @@ namespace SPDS.NET.Entities
 
                         else _ents.Add(ent);
                     }
+                    return;
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
