@@ -64,7 +64,6 @@ namespace SPDS.NET.Entities
                             list[i].WorldDraw(_wd);
                         }
                         _wd.SubEntityTraits.TrueColor = oldMarkerColor;
-                        polyline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
