@@ -147,7 +147,6 @@ namespace SPDS.NET.Entities
                         // The colour is restored so later drawing by other code does not inherit
                         // the leader colour.
                         _wd.SubEntityTraits.TrueColor = prevcolor;
-                        pl.RecordGraphicsModified(true);
                         return true;
                     }
                 }
