@@ -53,20 +53,25 @@ namespace SPDS.NET.Entities
             LanguageClass language = new LanguageClass();
 
             Entity entity;
+            MultiTextLeaderClass data = new MultiTextLeaderClass();
+            bool hasData = false;
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (OpenCloseTransaction tr = new OpenCloseTransaction())
             {
-                // Opened for write here, but the transaction is committed right away, so the
-                // entity object is only read after this block.
+                // Opened for write here; the leader XData is read while the entity is still
+                // open, before the transaction is committed.
                 entity = (Entity)tr.GetObject(_entid, OpenMode.ForWrite);
+                if (entity is Polyline)
+                {
+                    hasData = XDataClass.XDataRead((Polyline)entity, out data);
+                }
                 tr.Commit();
             }
 
             if (entity is Polyline)
             {
                 pline = (Polyline)entity;
-                MultiTextLeaderClass data = new MultiTextLeaderClass();
-                if (XDataClass.XDataRead(pline, out data))
+                if (hasData)
                 {
                     // Create handler function for context-sensitive popup
                     ContextMenuStrip rtContextMenu = new ContextMenuStrip();
