@@ -16,8 +16,8 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Only the EXPLODE command takes this path; any other explode request leaves the
-            // collection empty from this overrule.
+            // Only the EXPLODE command takes this path; any other explode request falls back
+            // to the polyline's own explode.
             if (doc.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
                 Polyline pline = (Polyline)_ent;
@@ -50,9 +50,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(ent);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
         public static MTextLeaderTransformOverruleClass Instance = new MTextLeaderTransformOverruleClass();
     }
