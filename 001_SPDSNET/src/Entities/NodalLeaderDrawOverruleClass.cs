@@ -49,7 +49,6 @@ namespace SPDS.NET.Entities
                                 entloop.WorldDraw(_wd);
                         }
                         _wd.SubEntityTraits.TrueColor = oldcolor;
-                        plineNL.RecordGraphicsModified(true);
                         return true;
                     }
                 }
