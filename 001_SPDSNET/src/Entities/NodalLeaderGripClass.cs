@@ -423,12 +423,15 @@ namespace SPDS.NET.Entities
                         // prompt is not OK, both keep their previous values.
                         pnt22 = _position;
                     }
-                    // The orientation only switches to Left, when the second point lies left of
-                    // the first. It never switches back to Right, so once set by an earlier sample
-                    // it stays Left even if the cursor moves back.
+                    // The orientation switches to Left when the second point lies left of the
+                    // first, and back to Right when it does not.
                     if (pnt1.X > pnt2.X)
                     {
                         nsl.Orientation = OrientationSideEnum.Left;
+                    }
+                    else
+                    {
+                        nsl.Orientation = OrientationSideEnum.Rigth;
                     }
                     side = nsl.Orientation;
                     return SamplerStatus.OK;
@@ -549,9 +552,6 @@ namespace SPDS.NET.Entities
                             }
                         }
                         _wd.SubEntityTraits.TrueColor = _col;
-                        // The graphics are marked as modified, so the display is regenerated from
-                        // the current entity data and not from a cached image.
-                        _pl.RecordGraphicsModified(true);
                         return true;
                     }
                 }
@@ -590,8 +590,8 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
-            // Explode runs only while the EXPLODE command itself is active. Any other caller gets
-            // an empty collection, so the overrule adds nothing and the entity is not broken up.
+            // The leader is broken into its pieces only while the EXPLODE command itself is
+            // active. Any other caller, or a polyline without leader data, gets the normal explode.
             if (doc.CommandInProgress == "EXPLODE")
                 if (_ent is Polyline)
                 {
@@ -621,8 +621,10 @@ namespace SPDS.NET.Entities
                                 _ents.Add(_lent);
                             }
                         }
+                        return;
                     }
                 }
+            base.Explode(_ent, _ents);
         }
         public static NodalSecantLeaderTransformOverruleClass Instance = new NodalSecantLeaderTransformOverruleClass();
     }
