@@ -21,7 +21,8 @@ namespace SPDS.NET.Entities
             Polyline leader = (Polyline)entity;
             if (leader.NumberOfVertices > 0 && XDataClass.XDataRead(leader, out NodalLeaderClass nlc))
             {
-                using (var nlb = new NodalLeaderBuilder(nlc, DatabaseHelper.GetConversionFactor()))
+                double scale = DatabaseHelper.GetConversionFactor();
+                using (var nlb = new NodalLeaderBuilder(nlc, scale))
                 {
                     int indx = 0;
                     List<Entity> entities1 = nlb.GetEntities(leader);
@@ -35,12 +36,12 @@ namespace SPDS.NET.Entities
                     Point3d centerPoint = nlb.GetMarkerCenter(leader);
 
                     grips.Add(new NodalLeaderMoveGrip(centerPoint, 0.0, GripTypeEnum.MainStart));
-                    // Radii are added without the conversion factor, so the grip lies on the drawn
-                    // corner only when the factor is 1.
-                    grips.Add(new NodalLeaderMoveGrip(new Point3d(centerPoint.X + nlc.RadiusH, centerPoint.Y + nlc.RadiusV, 0), 0.0, GripTypeEnum.OffsetStart));
+                    // Radii are scaled by the conversion factor, so the grip lies on the drawn
+                    // corner.
+                    grips.Add(new NodalLeaderMoveGrip(new Point3d(centerPoint.X + nlc.RadiusH * scale, centerPoint.Y + nlc.RadiusV * scale, 0), 0.0, GripTypeEnum.OffsetStart));
                     grips.Add(new NodalLeaderMoveGrip(leader.EndPoint, 0.0, GripTypeEnum.MainEnd));
 
-                    grips.Add(new NodalLeaderEditGrip(new Point3d(centerPoint.X - nlc.RadiusH, centerPoint.Y - nlc.RadiusV, 0)));
+                    grips.Add(new NodalLeaderEditGrip(new Point3d(centerPoint.X - nlc.RadiusH * scale, centerPoint.Y - nlc.RadiusV * scale, 0)));
 
                     indx++;
 
