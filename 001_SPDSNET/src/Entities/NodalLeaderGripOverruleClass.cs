@@ -24,8 +24,8 @@ namespace SPDS.NET.Entities
                 int i = 0;
                 List<Entity> ents;
                 nl.GetEntities(plineNL, out ents);
-                // Relies on GetEntities ordering: node outline, arrow line, an unused entry, three
-                // text lines, then the shelf polyline.
+                // Relies on GetEntities ordering: node outline, arrow line, three text lines, then
+                // the shelf polyline.
                 Polyline offsetNL = (Polyline)ents[i]; i++;
                 Line arrowNL = (Line)ents[i];
                 // The node-size grip sits at the start point offset by the scaled radii; for
@@ -89,8 +89,8 @@ namespace SPDS.NET.Entities
                                 // start point mirrors the value and never makes it negative.
                                 double distH = Math.Abs(plineNL.StartPoint.X - newOffsetPosition.X);
                                 double distV = Math.Abs(plineNL.StartPoint.Y - newOffsetPosition.Y);
-                                nl.RadiusH = distH;
-                                nl.RadiusV = distV;
+                                nl.RadiusH = distH / nl.Scale;
+                                nl.RadiusV = distV / nl.Scale;
                                 XDataClass.XDataUpdate(ref plineNL, nl);
                                 break;
                             case GripTypeEnum.Mirror:
