@@ -74,6 +74,7 @@ namespace SPDS.NET.Entities
                     Point3d p_min = text.GeometricExtents.MinPoint;
                     Point3d p_max = text.GeometricExtents.MaxPoint;
 
+                    j++; //text
                     j++; //MantlePS
                     j++; //FixationPoint
                     j++; //StructureKR
