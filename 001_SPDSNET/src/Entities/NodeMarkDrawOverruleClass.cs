@@ -56,7 +56,9 @@ namespace SPDS.NET.Entities {
                         }
                         _wd.SubEntityTraits.TrueColor = _tColor;
                         // Returns true so the base polyline graphics are not drawn as well.
-                        _pline.RecordGraphicsModified ( true );
+                        if ( _pline.IsWriteEnabled ) {
+                            _pline.RecordGraphicsModified ( true );
+                        }
                         return true;
                     }
                 }
