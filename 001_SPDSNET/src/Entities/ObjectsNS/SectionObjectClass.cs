@@ -67,7 +67,7 @@ namespace SPDS.NET.Entities.ObjectsNS
                         {
                             default: { return ""; }
                             case LeftRightSideEnum.LeftToRight: { return lang3.LeftToRight; }
-                            case LeftRightSideEnum.RightToLeft: { return lang3.LeftToRight; }
+                            case LeftRightSideEnum.RightToLeft: { return lang3.RightToLeft; }
                         }
                     }
                 default: { return ""; }
