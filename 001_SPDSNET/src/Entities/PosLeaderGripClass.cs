@@ -112,17 +112,21 @@ namespace SPDS.NET.Entities
                     Polyline polyLine = (Polyline)workEntity;
                     // An arc is fitted through the start, middle-by-length and end points. Three
                     // collinear points, such as a straight polyline, cannot define an arc.
-                    CircularArc3d arc = new CircularArc3d(
-                        polyLine.StartPoint,
-                        polyLine.GetPointAtDist(polyLine.Length / 2),
-                        polyLine.EndPoint);
-                    double plane = arc.ReferenceVector.AngleOnPlane(new Plane(arc.Center, arc.Normal));
-                    double startAng = arc.StartAngle + plane;
-                    double endAng = arc.EndAngle + plane;
-                    // Half the arc's sweep. The added plane offset cancels out in the difference,
-                    // so only the sweep counts. For example, a start of 0 and an end of π give
-                    // π/2.
-                    angle = (endAng - startAng) / 2;
+                    Point3d midPoint = polyLine.GetPointAtDist(polyLine.Length / 2);
+                    if (!(midPoint - polyLine.StartPoint).CrossProduct(polyLine.EndPoint - polyLine.StartPoint).IsZeroLength())
+                    {
+                        CircularArc3d arc = new CircularArc3d(
+                            polyLine.StartPoint,
+                            midPoint,
+                            polyLine.EndPoint);
+                        double plane = arc.ReferenceVector.AngleOnPlane(new Plane(arc.Center, arc.Normal));
+                        double startAng = arc.StartAngle + plane;
+                        double endAng = arc.EndAngle + plane;
+                        // Half the arc's sweep. The added plane offset cancels out in the difference,
+                        // so only the sweep counts. For example, a start of 0 and an end of π give
+                        // π/2.
+                        angle = (endAng - startAng) / 2;
+                    }
                 }
                 oct.Commit();
             }
