@@ -38,8 +38,7 @@ namespace SPDS.NET.Entities
                 List<Entity> subEnts;
                 // Grip placement below walks subEnts by index, so it relies on the order
                 // GetEntities produces: leader polyline, arrow parts, text, one more entity, the
-                // extension polyline, one more entity, then pairs of a branch polyline and its
-                // arrow parts.
+                // extension polyline, then pairs of a branch polyline and its arrow parts.
                 _posLeader.GetEntities(ent, out subEnts);
 
                 // Создадим настроечную линию
@@ -206,7 +205,7 @@ namespace SPDS.NET.Entities
 
 
                 // Добавление в цикле дополнительных точек
-                if (subEnts.Count > 6)
+                if (num_ent < subEnts.Count)
                 {
                     do
                     {
@@ -267,7 +266,7 @@ namespace SPDS.NET.Entities
                             case ArrowEnum.None:
                                 break;
                         }
-                    } while (num_ent < subEnts.Count - 1);
+                    } while (num_ent < subEnts.Count);
                 }
                 
             }
