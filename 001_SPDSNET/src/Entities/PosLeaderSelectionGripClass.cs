@@ -53,12 +53,15 @@ namespace SPDS.NET.Entities
             LanguageClass language = new LanguageClass();
             Entity ent = null;
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
+            PositionalLeaderClass readLeader = new PositionalLeaderClass();
+            bool hasPosLeader = false;
             using (OpenCloseTransaction trans = new OpenCloseTransaction())
             {
-                // The entity is opened only to get a reference and test its type; the transaction
-                // is committed at once, so later reads go through an object that is already
-                // closed.
+                // The entity is opened to get a reference, test its type and read its leader
+                // data while it is still open; the transaction is committed afterwards.
                 ent = trans.GetObject(_entid, OpenMode.ForWrite) as Entity;
+                if (ent is Polyline)
+                    hasPosLeader = XDataClass.XDataRead((Polyline)ent, out readLeader);
                 trans.Commit();
             }
 
@@ -67,12 +70,12 @@ namespace SPDS.NET.Entities
             if (ent is Polyline)
             {
                 pline = (Polyline)ent;
-                PositionalLeaderClass posLeader = new PositionalLeaderClass();
+                PositionalLeaderClass posLeader = readLeader;
 
 
                 // The XData read decides whether the menu is shown and which item is checked; a
                 // polyline that fails the read is left untouched.
-                if (XDataClass.XDataRead(pline, out posLeader))
+                if (hasPosLeader)
                 {
                     #region Menu
 
