@@ -27,6 +27,7 @@ public class PositionalLeaderMirrorGrip : PositionalLeaderGrip
     {
         if (!entid.IsNull && XDataClass.XDataRead<PositionalLeaderClass>(entid, out var positionalLeader))
         {
+            using var docLock = Acap.DocumentManager.MdiActiveDocument.LockDocument();
             using (var transaction = entid.Database.TransactionManager.StartOpenCloseTransaction())
             {
                 var polyline = (Polyline)transaction.GetObject(entid, OpenMode.ForRead, false, true);
