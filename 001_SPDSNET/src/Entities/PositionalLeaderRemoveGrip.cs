@@ -30,9 +30,10 @@ public class PositionalLeaderRemoveGrip : PositionalLeaderGrip
             positionalLeader.ArrowPoints.RemoveAt(_arrowIndex);
             XDataClass.XDataUpdate(entid, positionalLeader);
             Autodesk.AutoCAD.Internal.Utils.RegenEntity(entid);
+            return ReturnValue.GetNewGripPoints;
         }
 
-        // Only GripHotToWarm is returned, not GetNewGripPoints, so the indexes of the remaining
+        // When nothing was removed, GripHotToWarm is returned, so the indexes of the remaining
         // remove grips are not rebuilt here.
         return ReturnValue.GripHotToWarm;
     }
