@@ -56,7 +56,6 @@ namespace SPDS.NET.Entities
                                 _el.WorldDraw(_wd);                           
                         }
                         _wd.SubEntityTraits.TrueColor = colorold;
-                        _ent.RecordGraphicsModified(true);
                         // Returning true skips base drawing, so the circle itself is drawn only
                         // when it has no readable mark data.
                         return true;
