@@ -62,9 +62,9 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 }
                 _pnt1 = dres.Value;
-                // Pnt1 takes the position last reported by PointMonitor, not dres.Value; the
-                // commit in OnHotGrip reads this same field.
-                Pnt1 = _position;
+                // Pnt1 takes the acquired point dres.Value; the commit in OnHotGrip reads this
+                // same field.
+                Pnt1 = dres.Value;
             }
 
             return SamplerStatus.OK;
