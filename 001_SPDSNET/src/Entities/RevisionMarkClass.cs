@@ -89,7 +89,7 @@ namespace SPDS.NET.Entities
                 var markStyles = MainClass.GetStylesByDoc().GetRevisionMarkStyles();
                 var markStyle = markStyles.FirstOrDefault(s => s.Name.Equals(_ent.TextStyleName));
                 if (markStyle != null)
-                    Style = markStyle;
+                    ChangeStyle(markStyle);
 
                 TextValue = _ent.MainText;
                 Note = _ent.CommentText;
