@@ -52,8 +52,6 @@ namespace SPDS.NET.Entities
                             }
                         }
                         _wd.SubEntityTraits.TrueColor = oldColor;
-                        // Marks the polyline's graphics as changed after drawing.
-                        _pl.RecordGraphicsModified(true);
                         return true;
                     }
                 }
