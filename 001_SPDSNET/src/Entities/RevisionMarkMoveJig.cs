@@ -62,9 +62,9 @@ namespace SPDS.NET.Entities
                 }
 
                 _pnt1 = ppr.Value;
-                // Pnt1 takes the monitored cursor point rather than the prompt value, and callers
+                // Pnt1 takes the prompt value, and callers
                 // read the final position from it.
-                Pnt1 = _position;
+                Pnt1 = ppr.Value;
             }
 
             return SamplerStatus.OK;
