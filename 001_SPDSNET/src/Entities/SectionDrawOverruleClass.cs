@@ -56,7 +56,6 @@ namespace SPDS.NET.Entities
                         }
 
                         _wd.SubEntityTraits.TrueColor = tempColor;
-                        polyline.RecordGraphicsModified(true);
 
                         return true;
                     }
