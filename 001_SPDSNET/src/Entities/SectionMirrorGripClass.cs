@@ -26,21 +26,24 @@ namespace SPDS.NET.Entities
             Language.LanguageClass lang = new Language.LanguageClass();
 
             Entity _ent;
+            SectionClass sect = new SectionClass();
+            bool hasData = false;
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (OpenCloseTransaction trans = new OpenCloseTransaction())
             {
                 // The object is opened for write and committed with no change, only to get the
-                // entity for the type check below.
+                // entity for the type check below and to read its section data while it is open.
                 _ent = (Entity)trans.GetObject(_entid, OpenMode.ForWrite);
+                if (_ent is Polyline)
+                    hasData = XDataClass.XDataRead((Polyline)_ent, out sect);
 
                 trans.Commit();
             }
             if (_ent is Polyline)
             {
                 pline = (Polyline)_ent;
-                SectionClass sect = new SectionClass();
                 // Nothing changes when the polyline carries no readable section data.
-                if (XDataClass.XDataRead(pline, out sect) == true)
+                if (hasData == true)
                 {
                     Autodesk.AutoCAD.EditorInput.Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
                     using (OpenCloseTransaction trans = new OpenCloseTransaction())
