@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
 using System.Collections.Generic;
+using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities
 {
