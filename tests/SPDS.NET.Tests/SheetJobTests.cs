@@ -84,6 +84,18 @@ namespace SPDS.NET.Tests
             Assert.Contains(Enumerable.Range(0, table.Rows.Cast<object>().Count()), r => table.Cells[r, 0].TextString == "Ведомость осей");
         }
 
+        // A numeric column sorts by value: 9 before 12 before 100.
+        [Fact]
+        public void TableCreator_SortsNumbersByValue()
+        {
+            foreach (var d in new[] { "100", "9", "12" })
+                TestHost.Run("PROPERTIES " + TestHost.Hex(Added("SPDSNET_HoleFilling_Create", "0,-2000").Single()) + " " + MainClass.lang.Props.Diameter + "=" + d);
+            var table = Open<Table>(Added("SPDSNET_TableCreator_Create", "@cb_objects=" + MainClass.lang.Styles.HoleFilling, "@cb_props=" + MainClass.lang.Props.Diameter,
+                "@button_add", "@dgv_data=5,0=" + MainClass.lang.TableCreator.SortAsc, "@button_ok", "300,-600").Single());
+            var values = Enumerable.Range(2, table.Rows.Cast<object>().Count() - 2).Select(r => double.Parse(table.Cells[r, 0].TextString)).ToArray();
+            Assert.Equal(values.OrderBy(v => v), values);
+        }
+
         [Fact]
         public void ConvertToTable_RecognisesGridAndTexts()
         {

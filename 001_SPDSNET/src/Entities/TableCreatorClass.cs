@@ -479,14 +479,28 @@ namespace SPDS.NET.Entities
             // are ignored. The Sort text is appended after the column name, so it must be a
             // direction that DataView accepts, such as "ASC" or "DESC".
             var sort = _table.Properties.FindIndex(i => !string.IsNullOrEmpty(i.Sort));
-            if (sort != -1)dt.DefaultView.Sort = string.Format("COL{0} {1}", sort, _table.Properties[sort].Sort);
+            if (sort != -1)
+            {
+                var sortCol = string.Format("COL{0}", sort);
+                var numeric = true;
+                foreach (Data.DataRow r in dt.Rows)
+                    if (!r.IsNull(sort) && !double.TryParse(r[sort].ToString(), out _)) numeric = false;
+                if (numeric)
+                {
+                    sortCol = "SORTKEY";
+                    dt.Columns.Add(sortCol, typeof(double));
+                    foreach (Data.DataRow r in dt.Rows)
+                        if (!r.IsNull(sort) && double.TryParse(r[sort].ToString(), out var d)) r[sortCol] = d;
+                }
+                dt.DefaultView.Sort = string.Format("{0} {1}", sortCol, _table.Properties[sort].Sort);
+            }
 
             // Values are read through DefaultView so the sort order applies, while the numbering
             // column written earlier stays 1..n from top to bottom. Number i + 1 therefore labels
             // the sorted row position, not the entity.
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                for (int ii = 0; ii < dt.Columns.Count; ii++)
+                for (int ii = 0; ii < _table.Properties.Count; ii++)
                 {
                     // Data cells start at row 2, below the title and the header row, and shift one
                     // column right when numbering occupies column 0. The -1 arguments are passed
