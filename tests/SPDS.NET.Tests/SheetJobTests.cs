@@ -112,6 +112,23 @@ namespace SPDS.NET.Tests
             Assert.Equal(("A", "D"), (table.Cells[0, 0].TextString, table.Cells[1, 1].TextString));
         }
 
+        // A border drawn in two overlapping pieces still parts the cells it runs between.
+        [Fact]
+        public void ConvertToTable_JoinsOverlappingPiecesOfABorder()
+        {
+            var parts = new Entity[]
+            {
+                new Line(new Point3d(0, -900, 0), new Point3d(40, -900, 0)), new Line(new Point3d(0, -890, 0), new Point3d(15, -890, 0)),
+                new Line(new Point3d(10, -890, 0), new Point3d(40, -890, 0)), new Line(new Point3d(0, -880, 0), new Point3d(40, -880, 0)),
+                new Line(new Point3d(0, -900, 0), new Point3d(0, -880, 0)), new Line(new Point3d(20, -900, 0), new Point3d(20, -880, 0)),
+                new Line(new Point3d(40, -900, 0), new Point3d(40, -880, 0)),
+                new DBText { TextString = "A", Position = new Point3d(5, -886, 0), Height = 2.5 },
+                new DBText { TextString = "C", Position = new Point3d(5, -896, 0), Height = 2.5 },
+            };
+            var table = Open<Table>(Added("SPDSNET_ConvertToTable_Create", string.Join(" ", parts.Select(Add)), "").Single());
+            Assert.Equal(("A", "C"), (table.Cells[0, 0].TextString, table.Cells[1, 0].TextString));
+        }
+
         [Fact]
         public void InsertTechNote_WritesTheChosenNote()
         {

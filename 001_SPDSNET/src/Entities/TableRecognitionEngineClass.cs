@@ -648,6 +648,10 @@ namespace SPDS.NET.Entities
 				}
 				public Boolean HasSegment(Segment segment)
 				{
+					if (Segments == null)
+					{
+						return false;
+					}
 					foreach (Segment seg in Segments)
 					{
 						// This requires a single stored segment to cover the whole query. Several
@@ -717,10 +721,9 @@ namespace SPDS.NET.Entities
 					}
 					public static Boolean operator >(Segment s1, Segment s2)
 					{
-						// This is not the mirror of the operator above. It is true whenever s1
-						// ends past s2's start, including on overlap. AddLine and AddSegment test
-						// less-than first, so greater-than is reached only in those cases.
-						return s1.Max > s2.Min;
+						// This mirrors the operator above. It is true only when s1 lies entirely
+						// above s2, so overlapping or touching segments fall through to a merge.
+						return s1.Min > s2.Max;
 					}
 				}
 				#endregion
