@@ -144,6 +144,21 @@ namespace SPDS.NET.Tests
             Assert.Contains(dic.NodeList, n => n.Text?.DisplayText == "Моя запись" && n.Text.MTextContent == "Текст записи");
         }
 
+        // A dictionary of the older layout, whose folders take ids from 3, keeps each note under its folder.
+        [Fact]
+        public void TechNotes_OlderDictionaryKeepsNotesUnderTheirFolders()
+        {
+            string Node(int id, int parent, string name, string type) =>
+                $"<Node>\n<ID>{id}</ID>\n<ParentID>{parent}</ParentID>\n<Name>{name}</Name>\n<Type>{type}</Type>\n</Node>\n";
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "<TechnicalDictionary>\n<NodeList>\n" + Node(1, 0, "ТТ", "TechnicalSpecificationsRoot") + Node(2, 0, "ТУ", "TechnicalConditionsRoot")
+                + Node(3, 1, "Папка", "GenericNode") + Node(4, 3, "Запись", "TextNode") + "</NodeList>\n<NextNodeID>5</NextNodeID>\n</TechnicalDictionary>");
+            var dic = TechnicalDictionary.LoadDictionary(file);
+            System.IO.File.Delete(file);
+            Assert.Equal(dic.NodeList.Count, dic.NodeList.Select(n => n.ID).Distinct().Count());
+            Assert.Equal("Папка", dic.NodeList.Single(n => n.Name == "Запись").Parent.Name);
+        }
+
         [Fact]
         public void Fields_SavesTheRowsTheStampsFillIn()
         {

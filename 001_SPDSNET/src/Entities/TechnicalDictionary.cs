@@ -41,6 +41,8 @@ namespace SPDS.NET.Entities
 
         private static bool _needMerge;
 
+        private static bool _converting;
+
         /// <summary>
         /// Загрузка словаря
         /// </summary>
@@ -48,10 +50,16 @@ namespace SPDS.NET.Entities
         /// <returns></returns>
         public static bool Load(string fileName)
         {
+            _needMerge = false;
             _instance = LoadDictionary(fileName);
             // Merging runs only after a conversion. The default template fills in nodes that the
             // old layout never had.
-            if (_needMerge) _instance.Merge(LoadDictionary(DefaultDictionaryPath));
+            if (_needMerge && _instance != null)
+            {
+                _needMerge = false;
+                var defaultDictionary = LoadDictionary(DefaultDictionaryPath);
+                if (defaultDictionary != null) _instance.Merge(defaultDictionary);
+            }
             // A failed load leaves _instance null, so the next Instance access builds an empty
             // dictionary.
             return _instance != null;
@@ -148,8 +156,10 @@ namespace SPDS.NET.Entities
                 var test = dictionary.NodeList.All(node => node.Type != NodeType.TechnicalNotesRoot);
                 if (test)
                 {
+                    if (_converting) return null;
                     foreach (var node in dictionary.NodeList)
                     {
+                        if (node.ID >= 3) node.ID += 3;
                         if (node.Type == NodeType.TechnicalSpecificationsRoot)
                         {
                             node.Type = NodeType.GenericNode;
@@ -164,7 +174,7 @@ namespace SPDS.NET.Entities
                             // which matches its children's shifted ParentID of 2.
                             node.ID = 3;
                         }
-                        // The ParentIDs shift up by one: 2→3, 1→2, 0→1. The else-if chain keeps
+                        // The ParentIDs shift up by one: 2→3, 1→2, 0→1, and from 3 upward by three. The else-if chain keeps
                         // each node to a single shift. For example, ParentID 1 becomes 2 and is
                         // not then moved on to 3.
                         if (node.ParentID == 2)
@@ -173,7 +183,10 @@ namespace SPDS.NET.Entities
                             node.ParentID = 2;
                         else if (node.ParentID == 0)
                             node.ParentID = 1;
+                        else if (node.ParentID >= 3)
+                            node.ParentID += 3;
                     }
+                    dictionary.NextNodeID = Math.Max(dictionary.NextNodeID + 3, 6);
                     // The new roots take IDs 1, 4 and 5. ID 1 is the new top, so nodes that were
                     // at top level (ParentID 0, now 1) end up under it.
                     dictionary.NodeList.Add(Node.ConverterCreate(1, dictionary, "Технические надписи", NodeType.TechnicalNotesRoot, false));
@@ -182,11 +195,14 @@ namespace SPDS.NET.Entities
                     // The converted dictionary is written to the user path and read back. The
                     // reloaded file contains a TechnicalNotesRoot, so the recursive call returns
                     // it without converting a second time.
+                    _converting = true;
                     SaveDictionary(DefaultUserDictionaryPath, dictionary);
                     var newDictionary = LoadDictionary(DefaultUserDictionaryPath);
+                    _converting = false;
                     // This tells Load to merge the default dictionary into the converted one.
                     _needMerge = true;
-                    return newDictionary;
+                    p_correct = true;
+                    return newDictionary ?? dictionary;
                 }
                 p_correct = true;
                 return dictionary;
