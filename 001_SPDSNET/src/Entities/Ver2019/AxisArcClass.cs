@@ -71,7 +71,7 @@ namespace SPDS.NET.Entities.Ver2019
 					if (mystring1 == "si")
 					{
 						long styleid = Convert.ToInt64(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
-						this.Style = MainClass.GetStylesByDoc().GetStyle(EntityTypeEnum.AxisLine, styleid) as AxisStyleClass ?? new AxisStyleClass();
+						this.Style = MainClass.GetStylesByDoc().GetStyle(EntityTypeEnum.AxisArc, styleid) as AxisStyleClass ?? new AxisStyleClass();
 					}
 					#endregion
 
@@ -347,10 +347,10 @@ namespace SPDS.NET.Entities.Ver2019
 			// UserScale. For example, an overall scale of 100 with UserScale 0.5 gives 50.
 			if (this.Anno)
 			{
-				Scale = SupportClass.GetOverallScale();
+				this.Scale = SupportClass.GetOverallScale() * this.UserScale;
 			}
 
-			Scale = Scale * this.UserScale;
+			double Scale = this.Anno ? this.Scale : this.Scale * this.UserScale;
 
 			List<Autodesk.AutoCAD.DatabaseServices.Entity> ents = new List<Entity>();
 
@@ -375,7 +375,7 @@ namespace SPDS.NET.Entities.Ver2019
 
 			Autodesk.AutoCAD.DatabaseServices.Polyline pl = new Autodesk.AutoCAD.DatabaseServices.Polyline();
 			pl.LinetypeId = ltype;
-			pl.LinetypeScale = this.Scale;
+			pl.LinetypeScale = Scale;
 			pl.AddVertexAt(0, _pline.GetPoint2dAt(0), bulge, 0, 0);
 			pl.AddVertexAt(1, _pline.GetPoint2dAt(1), 0, 0, 0);
 			ents.Add(pl);
