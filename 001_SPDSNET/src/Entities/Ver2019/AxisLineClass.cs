@@ -619,6 +619,7 @@ namespace SPDS.NET.Entities.Ver2019
                 bulges.Add(0);
                 bulges.Add(0);
                 bulges.Add(0);
+                bulges.Add(0);
 
                 // The hatch is not associative. It is filled once from the points and does not
                 // follow later edits to the arrow.
