@@ -83,8 +83,8 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Other explode requests and non-polylines get no parts at all, as the base explode is
-            // never called.
+            // Other explode requests, non-polylines and polylines without readable view data are
+            // passed to the base explode.
             if (doc.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
                 Polyline pl = (Polyline)_ent;
@@ -112,9 +112,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(ent);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 
