@@ -66,6 +66,8 @@ namespace SPDS.NET.Entities
 
                 _pnt2 = res.Value;
             }
+            else
+                return SamplerStatus.Cancel;
 
             return SamplerStatus.OK;
         }
