@@ -50,7 +50,6 @@ namespace SPDS.NET.Entities
                         }
 
                         _wd.SubEntityTraits.TrueColor = backupColors;
-                        _pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
