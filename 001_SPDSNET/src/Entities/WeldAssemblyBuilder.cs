@@ -82,7 +82,7 @@ namespace SPDS.NET.Entities
             bulges.Add(bulge);
           }
 
-          // Only the uncrossed runs are closed back to vertex 0. Crossed runs are left for
+          // Only the uncrossed runs are closed back to their first vertex. Crossed runs are left for
           // AppendLoop to close itself.
           if (!_ent.Crosseds)
           {
@@ -112,8 +112,8 @@ namespace SPDS.NET.Entities
 
           if (!_ent.Crosseds)
           {
-            pnts.Add(pline.GetPoint2dAt(0));
-            bulges.Add(pline.GetBulgeAt(0));
+            pnts.Add(pline.GetPoint2dAt(str));
+            bulges.Add(pline.GetBulgeAt(str));
           }
 
           var hleft = new Hatch { PatternScale = 1 };
@@ -168,10 +168,10 @@ namespace SPDS.NET.Entities
           // the closing point.
           pline1.AddVertexAt(3, pline.GetPoint2dAt(0), pline.GetBulgeAt(0), 0, 0);
 
-          // The opposite-side triangle 4-5-6 is read only when the outline has more than five
-          // vertices, although vertex 6 needs seven. When it is skipped, pline2 stays empty and no
+          // The opposite-side triangle 4-5-6 is read only when the outline has more than six
+          // vertices, since vertex 6 needs seven. When it is skipped, pline2 stays empty and no
           // second hatch is made.
-          if (_ent.OppositeSide && pline.NumberOfVertices > 5)
+          if (_ent.OppositeSide && pline.NumberOfVertices > 6)
           {
             pline2.AddVertexAt(0, pline.GetPoint2dAt(4), pline.GetBulgeAt(4), 0, 0);
             pline2.AddVertexAt(1, pline.GetPoint2dAt(5), pline.GetBulgeAt(5), 0, 0);
