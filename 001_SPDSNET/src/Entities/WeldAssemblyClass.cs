@@ -97,10 +97,10 @@ namespace SPDS.NET.Entities
                         WeldType = WeldAssemblyTypeEnum.LapPlatePlate;
                         break;
                     case Telrarex.Entities.WeldAssemblyType.LapPlateBoltTwo:
-                        WeldType = WeldAssemblyTypeEnum.LapBoltBolt;
+                        WeldType = WeldAssemblyTypeEnum.LapBoltPlate;
                         break;
                     case Telrarex.Entities.WeldAssemblyType.LapPlateBoltThree:
-                        WeldType = WeldAssemblyTypeEnum.LapPlatePlate;
+                        WeldType = WeldAssemblyTypeEnum.LapBoltPlate;
                         break;
                     case Telrarex.Entities.WeldAssemblyType.LapPlateBoltOne:
                         WeldType = WeldAssemblyTypeEnum.LapBoltPlate;
