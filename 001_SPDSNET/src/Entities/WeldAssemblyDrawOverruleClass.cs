@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
+using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SPDS.NET.Entities
 {
@@ -42,7 +43,6 @@ namespace SPDS.NET.Entities
                         }
 
                         _wd.SubEntityTraits.TrueColor = backupColors;
-                        _pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
