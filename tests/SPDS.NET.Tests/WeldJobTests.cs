@@ -32,6 +32,16 @@ namespace SPDS.NET.Tests
             Assert.Contains("| Line (0.25,3200,0) (1.75,3201.5,0)", TestHost.Run("LIST " + TestHost.Hex(pl.ObjectId)));
         }
 
+        // A last dash shorter than one cross step (step 3 here) keeps its piece of the seam.
+        [Fact]
+        public void WeldJointKeepsAShortLastDash()
+        {
+            var pl = Pline(new Point2d(0, 3300), new Point2d(26.6, 3300));
+            TestHost.Run("SPDSNET_WeldJoint_Convert", Add(pl), "@tv_weldjoints=item_5", "@button_ok");
+            TestHost.Run("PROPERTIES " + TestHost.Hex(pl.ObjectId) + " " + MainClass.lang.WeldJoint.SmallCrossStep + "=3");
+            Assert.Contains("| Line (24,3300,0) (26.6,3300,0)", TestHost.Run("LIST " + TestHost.Hex(pl.ObjectId)));
+        }
+
         // Two picked lines give a triangle in their corner, its legs as long as the default style's leg length (5), towards the picks.
         [Fact]
         public void WeldLegCreate()

@@ -448,10 +448,13 @@ namespace SPDS.NET.Entities
 
                         nmounting = Convert.ToInt32(Math.Floor(Math.Round(length, 4) / smcrossstep));
                         // A dash shorter than one cross step gets no crosses. Its own entity is
-                        // disposed without being added, so in the invisible variants this skips
-                        // the dash itself as well, and the vis toggle is also skipped.
+                        // still added in the invisible variants, and the vis toggle still applies.
                         if (nmounting == 0)
                         {
+                            if (jointType != WeldTypeEnum.AngularMountingDiscreteVisible)
+                                _ents.Add(linesegment.DetachEntity());
+                            if (jointType == WeldTypeEnum.AngularMountingDiscreteInvisible)
+                                vis = !vis;
                             linesegment.Dispose();
                             continue;
                         }
@@ -508,6 +511,10 @@ namespace SPDS.NET.Entities
                         nmounting = Convert.ToInt32(Math.Floor(Math.Round(length, 4)/smcrossstep));
                         if (nmounting == 0)
                         {
+                            if (jointType != WeldTypeEnum.AngularMountingDiscreteVisible)
+                                _ents.Add(linesegment.DetachEntity());
+                            if (jointType == WeldTypeEnum.AngularMountingDiscreteInvisible)
+                                vis = !vis;
                             linesegment.Dispose();
                             continue;
                         }
@@ -823,6 +830,10 @@ namespace SPDS.NET.Entities
                         nmounting = Convert.ToInt32(Math.Floor(Math.Round(length, 4) / bmcrossstep));
                         if (nmounting == 0)
                         {
+                            if (jointType != WeldTypeEnum.ButtMountingDiscreteVisible)
+                                _ents.Add(linesegment.DetachEntity());
+                            if (jointType == WeldTypeEnum.ButtMountingDiscreteInvisible)
+                                vis = !vis;
                             linesegment.Dispose();
                             continue;
                         }
@@ -873,6 +884,10 @@ namespace SPDS.NET.Entities
                         nmounting = Convert.ToInt32(Math.Floor(Math.Round(length, 4) / bmcrossstep));
                         if (nmounting == 0)
                         {
+                            if (jointType != WeldTypeEnum.ButtMountingDiscreteVisible)
+                                _ents.Add(linesegment.DetachEntity());
+                            if (jointType == WeldTypeEnum.ButtMountingDiscreteInvisible)
+                                vis = !vis;
                             linesegment.Dispose();
                             continue;
                         }
@@ -1272,7 +1287,9 @@ namespace SPDS.NET.Entities
                                                 {
                                                     side1.Dispose();
                                                     side2.Dispose();
-                                                    continue;
+                                                    side1 = null;
+                                                    side2 = null;
+                                                    break;
                                                 }
                                                 
                                                 double max = points.Cast<Point3d>().Max(p => pline.GetDistAtPoint(p));
@@ -1281,7 +1298,9 @@ namespace SPDS.NET.Entities
                                                 {
                                                     side1.Dispose();
                                                     side2.Dispose();
-                                                    continue;
+                                                    side1 = null;
+                                                    side2 = null;
+                                                    break;
                                                 }
 
                                                 using (
