@@ -85,7 +85,7 @@ namespace SPDS.NET.Entities
                 SmallCrossHeight = _ent.SmallCrossHeight;
                 SmallCrossStep = _ent.SmallCrossStep;
                 BigStripHeight = _ent.LargeStripeHalfHeight;
-                BigStripStep = _ent.LargeCrossStep;
+                BigStripStep = _ent.StripeStep;
                 BigCrossHeight = _ent.LargeCrossHalfHeight;
                 BigCrossStep = _ent.LargeCrossStep;
                 UserScale = _ent.OverallScale;
