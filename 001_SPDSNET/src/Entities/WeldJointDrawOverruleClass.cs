@@ -58,9 +58,6 @@ namespace SPDS.NET.Entities
                             }
                         }
                         _wd.SubEntityTraits.TrueColor = _cl;
-                        // Marks the graphics as changed so the symbol is regenerated on the next
-                        // redraw.
-                        _pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
