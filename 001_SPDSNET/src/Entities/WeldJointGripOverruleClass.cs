@@ -127,6 +127,10 @@ namespace SPDS.NET.Entities
                         }
                     }
                 }
+                else
+                {
+                    base.MoveGripPointsAt(_ent, grips, offset, bitFlags);
+                }
             }
             else
             {
