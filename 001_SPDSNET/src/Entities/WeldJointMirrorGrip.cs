@@ -41,7 +41,7 @@ namespace SPDS.NET.Entities
             wd.SubEntityTraits.FillType = FillType.FillAlways;
             wd.Geometry.Polygon(left);
             wd.Geometry.Polygon(right);
-            wd.SubEntityTraits.FillType = FillType.FillByAci;
+            wd.SubEntityTraits.FillType = FillType.FillNever;
             wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
             wd.Geometry.Polygon(left);
             wd.Geometry.Polygon(right);
