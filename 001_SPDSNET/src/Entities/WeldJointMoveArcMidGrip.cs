@@ -52,7 +52,7 @@ namespace SPDS.NET.Entities
             {
                 wd.SubEntityTraits.FillType = FillType.FillAlways;
                 wd.Geometry.Polygon(rect);
-                wd.SubEntityTraits.FillType = FillType.FillByAci;
+                wd.SubEntityTraits.FillType = FillType.FillNever;
                 wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
                 wd.Geometry.Polygon(rect);
             }
