@@ -13,8 +13,8 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Autodesk.AutoCAD.ApplicationServices.Document _doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Only the EXPLODE command gets the symbol parts; any other caller of Explode, and the
-            // active command name, leave the collection empty.
+            // Only the EXPLODE command gets the symbol parts; any other caller of Explode, and
+            // polylines without weld data, get the default explode.
             if (_doc.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
                 Polyline _pline = (Polyline)_ent;
@@ -44,8 +44,10 @@ namespace SPDS.NET.Entities
                             _ents.Add(_lent);
                         }
                     }
+                    return;
                 }
             }
+            base.Explode(_ent, _ents);
         }
         public static WeldJointTransformOverruleClass Instance = new WeldJointTransformOverruleClass();
     }
