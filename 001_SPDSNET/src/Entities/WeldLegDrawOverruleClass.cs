@@ -42,8 +42,6 @@ namespace SPDS.NET.Entities
                             _lent.WorldDraw(_wd);
                         }
                         _wd.SubEntityTraits.TrueColor = _cl;
-                        // Forces the symbol to be regenerated on the next redraw.
-                        _pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
