@@ -60,9 +60,9 @@ namespace SPDS.NET.Entities
                                 p.SetPointAt(0, SupportClass.Point3dTo2d(p.GetPoint3dAt(0) + offset));
                                 p.SetPointAt(1, SupportClass.Point3dTo2d(p.GetPoint3dAt(1) + offset));
                                 p.SetPointAt(2, SupportClass.Point3dTo2d(p.GetPoint3dAt(2) + offset));
-                                // Vertex 3 is moved as well, so this case expects at least four
-                                // vertices, while the check above only ensures three.
-                                p.SetPointAt(3, SupportClass.Point3dTo2d(p.GetPoint3dAt(3) + offset));
+                                // Vertex 3 is moved as well when the polyline has one.
+                                if (p.NumberOfVertices > 3)
+                                    p.SetPointAt(3, SupportClass.Point3dTo2d(p.GetPoint3dAt(3) + offset));
                                 break;
                             case GripTypeEnum.MainMid:
                                 // The new leg length is the distance from vertex 0 to the dragged
