@@ -55,8 +55,8 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = res.Value;
-                // The monitored cursor position is used as the target, not the acquired value.
-                Pnt1 = _position;
+                // The acquired value is used as the target.
+                Pnt1 = _pnt1;
             }
             return SamplerStatus.OK;
         }
