@@ -626,6 +626,7 @@ public partial class ImplementClass: IExtensionApplication
         {
             return;
         }
+        using var lockDoc = doc.LockDocument();
         Database db = doc.Database;
         using Transaction ts = db.TransactionManager.StartTransaction();
         TextStyleTable tt = (TextStyleTable)ts.GetObject(db.TextStyleTableId, OpenMode.ForWrite, false, true);
@@ -877,8 +878,8 @@ public partial class ImplementClass: IExtensionApplication
                     var tstr = xdata[0].Split('|');
                     if (tstr.Length > 1)
                     {
-                        ConvertStyleId(EntityTypeEnum.AxisLineGrid, xdata, "sti", userstyles);
-                        ConvertStyleId(EntityTypeEnum.AxisLine, xdata, "asi", userstyles);
+                        ConvertStyleId(EntityTypeEnum.AxisLineGrid, tstr, "sti", userstyles);
+                        ConvertStyleId(EntityTypeEnum.AxisLine, tstr, "asi", userstyles);
                         xdata[0] = string.Join("|", tstr);
                     }
                     break;
@@ -1158,10 +1159,10 @@ public partial class ImplementClass: IExtensionApplication
                     break;
                 case XDataTypeEnum.LevelPlanMark:
                     {
-                        // LevelPlanMark records are read and written through the LevelMarkClass
+                        // LevelPlanMark records are read and written through the LevelPlanMarkerClass
                         // type here.
-                        var xdata = XDataClass.XDataRead<LevelMarkClass>(id);
-                        XDataClass.XDataUpdate2018<LevelMarkClass>(id, ConvertStyle(xtype, xdata, userstyles));
+                        var xdata = XDataClass.XDataRead<LevelPlanMarkerClass>(id);
+                        XDataClass.XDataUpdate2018<LevelPlanMarkerClass>(id, ConvertStyle(xtype, xdata, userstyles));
                     }
                     break;
             }
