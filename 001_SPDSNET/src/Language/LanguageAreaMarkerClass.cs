@@ -70,6 +70,8 @@ namespace SPDS.NET.Language
             this.p_objectname.Add("Object name");
             this.p_textstyle.Add("Стиль текста");
             this.p_textstyle.Add("Text style");
+            this.p_ptextheight.Add("Высота текста");
+            this.p_ptextheight.Add("Text height");
             this.p_roomtype.Add("Назначение помещения");
             this.p_roomtype.Add("Room type");
             this.p_roomcategory.Add("Категория помещения");
