@@ -222,6 +222,7 @@ namespace SPDS.NET
                     if (al.Correct)
                     {
                         XDataClass.XDataWrite(polyLine, al);
+                        pLine.Erase();
                         ed.WriteMessage(string.Format(MainClass.lang.Common.ConvertOK, MainClass.lang.Props.AxisLine));
                     }
                     else

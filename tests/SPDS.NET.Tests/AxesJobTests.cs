@@ -146,13 +146,13 @@ namespace SPDS.NET.Tests
         }
 
         [Fact]
-        public void AxisLineConvertEntityKeepsTheLine()
+        public void AxisLineConvertEntityReplacesTheLine()
         {
             var line = new Line(new Point3d(0, 300, 0), new Point3d(50, 300, 0));
             var pl = Open<Polyline>(Added("SPDSNET_AxisLine_Convert_Entity", Add(line)).Single());
             Assert.True(Read<AxisLineClass>(pl.ObjectId).Correct);
             Assert.Equal(new Point3d(50, 300, 0), pl.GetPoint3dAt(1));
-            Assert.False(line.ObjectId.IsErased);
+            Assert.True(line.ObjectId.IsErased);
         }
 
         [Fact]
