@@ -111,15 +111,15 @@ namespace SPDS.NET
                     line.AddVertexAt(4, insertionPoint, 0, 0, 0);
                     SupportClass.SetLayer(line, format.Style.LayerName);
                     // The rectangle is built in UCS coordinates and then moved to WCS. The stamp
-                    // points are therefore taken from the transformed vertex 0 and transformed
-                    // again in the same way.
+                    // points are therefore taken from vertex 0 brought back to UCS and then
+                    // transformed in the same way.
                     line.TransformBy(acDocEd.CurrentUserCoordinateSystem);
 
                     BlockTableRecord block = (BlockTableRecord)tr.GetObject(acCurDb.CurrentSpaceId, OpenMode.ForWrite);
                     block.AppendEntity(line);
                     tr.AddNewlyCreatedDBObject(line, true);
 
-                    Point3d pt = line.GetPoint3dAt(0);
+                    Point3d pt = line.GetPoint3dAt(0).TransformBy(acDocEd.CurrentUserCoordinateSystem.Inverse());
 
                     BlockTable bt = (BlockTable)tr.GetObject(acCurDb.BlockTableId,
                                               OpenMode.ForRead);

@@ -21,6 +21,28 @@ namespace SPDS.NET.Tests
             Assert.Contains(format.Handle_Bottom, ids.Where(id => Open<DBObject>(id) is BlockReference).Select(id => id.Handle.Value));
         }
 
+        // Under a moved UCS the point is picked in it: the stamps sit on the frame, and a frame resized in the
+        // palette keeps its corner.
+        [Fact]
+        public void FormatBase_UnderAMovedUcsKeepsStampsAndCornerOnTheFrame()
+        {
+            var ed = TestHost.Host.Document.Editor;
+            ed.CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(100, 50, 0));
+            try
+            {
+                var ids = Added("SPDSNET_FormatBase_Create", "@cb_template=Чертежи - A3 альбомный", "@button_ok", "0,0");
+                var frame = ids.Single(id => XDataClass.XDataRead(id, out FormatClass _));
+                Assert.Equal(new Point3d(120, 55, 0), Open<BlockReference>(ids.Single(id => id.Handle.Value == Read<FormatClass>(frame).Handle_Left)).Position);
+                var lang = MainClass.lang.Format;
+                foreach (var change in new[] { lang.Multiply + "=3", lang.Orientation + "=" + lang.Portrait, lang.Format + "=A2" })
+                {
+                    TestHost.Run("PROPERTIES " + TestHost.Hex(frame) + " " + change);
+                    Assert.Equal(new Point3d(100, 50, 0), Open<Polyline>(frame).GetPoint3dAt(0));
+                }
+            }
+            finally { ed.CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(0, 0, 0)); }
+        }
+
         [Fact]
         public void BasicInscription_PlacesTheChosenStamp()
         {
