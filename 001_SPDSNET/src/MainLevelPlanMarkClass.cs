@@ -122,15 +122,11 @@ namespace SPDS.NET
 
                             if (lg.Correct)
                             {
-                                // Offsets to the arrow starts are stored only when there are two
-                                // or more leader lines. With a single line the nodes list stays as
-                                // LevelPlanMarkerClass built it.
-                                if (pnts.Count > 1)
+                                // The offset to each arrow start is stored as a node, also when
+                                // there is a single leader line.
+                                for (int i = 0; i < pnts.Count; i++)
                                 {
-                                    for (int i = 0; i < pnts.Count; i++)
-                                    {
-                                        lg.Nodes.Add(markleader.GetPoint2dAt(0).GetVectorTo(SupportClass.Point3DTo2D(pnts[i])));
-                                    }
+                                    lg.Nodes.Add(markleader.GetPoint2dAt(0).GetVectorTo(SupportClass.Point3DTo2D(pnts[i])));
                                 }
                                 XDataClass.XDataWrite(markleader, lg);
                                 // The source multileader is erased only after the XData has been

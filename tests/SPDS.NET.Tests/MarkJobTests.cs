@@ -117,6 +117,17 @@ namespace SPDS.NET.Tests
             Assert.Contains("'12,500'", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
+        // A single leader line is a node too.
+        [Fact]
+        public void LevelPlanMarkConvertKeepsASingleLeader()
+        {
+            var old = Leader(new Point3d(0, 6100, 0));
+            old.MText = new MText { Contents = "+1.000" };
+            var h = AddTelrarex(old, "LevelPlanMark", new TypedValue(1010, new Point3d(10, 6120, 0)));
+            var id = Converted("SPDSNET_LevelPlanMark_Convert", h, MainClass.lang.LevelPlanMark.ConvertOK);
+            Assert.Equal("(-10,-20)", string.Join(" ", Read<LevelPlanMarkerClass>(id).Nodes));
+        }
+
         // Marks are placed until cancelled, numbered on from the dialog's number.
         [Fact]
         public void NodeMarkCreate()
