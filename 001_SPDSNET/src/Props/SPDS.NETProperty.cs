@@ -531,7 +531,7 @@ namespace SPDS.NET.Props
 	#endregion
 	#region AxisGridDimOffset
 	/// <summary>
-	/// This identifier must stay equal to the one returned by GetGUID.
+	/// This identifier must stay equal to the one returned by GetGUID for the digit kind.
 	/// </summary>
 	[Guid("1D6C25EA-D136-474F-B280-E3F6C9EE0A83")]
 	[ClassInterface(ClassInterfaceType.None)]
@@ -543,8 +543,8 @@ namespace SPDS.NET.Props
 		private readonly AxisGridTypeEnum _axisGridTypeEnum;
 
 		/// <summary>
-		/// Each instance is bound to one grid marking kind, yet GetGUID returns the same identifier
-		/// for both kinds.
+		/// Each instance is bound to one grid marking kind, and GetGUID returns a separate identifier
+		/// for each kind.
 		/// </summary>
 		public SPDSPropAxisGridDimOffsetClass(AxisGridTypeEnum typeEnum)
 		{
@@ -553,7 +553,9 @@ namespace SPDS.NET.Props
 
 		public void GetGUID(out Guid propGUID)
 		{
-			propGUID = new Guid("1D6C25EA-D136-474F-B280-E3F6C9EE0A83");
+			propGUID = this._axisGridTypeEnum == AxisGridTypeEnum.Digital
+				? new Guid("1D6C25EA-D136-474F-B280-E3F6C9EE0A83")
+				: new Guid("1D6C25EA-D136-474F-B280-E3F6C9EE0A84");
 		}
 
 		public void GetDisplayName(out string szName)
