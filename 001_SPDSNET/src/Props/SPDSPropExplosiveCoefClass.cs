@@ -164,9 +164,14 @@ namespace SPDS.NET.Props
                 {
                     if (XDataClass.XDataRead(oId, out AreaMarkerClass ac))
                     {
-                        // The value is cast to RoomMarkerTypeEnum and stored in RoomMarkerType,
-                        // while GetCurrentValueData reads ExplosiveType.
-                        ac.RoomMarkerType = (RoomMarkerTypeEnum)varData;
+                        // The palette passes the text it shows (a string, VT_BSTR). The label is
+                        // matched back to its category, stored in RoomCategory, which
+                        // GetCurrentValueData reads; other text changes nothing.
+                        int i = Array.FindIndex(new[] { lang.AreaMarker.ExplosiveType1, lang.AreaMarker.ExplosiveType2, lang.AreaMarker.ExplosiveType3, lang.AreaMarker.ExplosiveType4,
+                            lang.AreaMarker.ExplosiveType5, lang.AreaMarker.ExplosiveType6, lang.AreaMarker.ExplosiveType7, lang.AreaMarker.ExplosiveType8 },
+                            s => string.Equals(s, varData as string, StringComparison.OrdinalIgnoreCase));
+                        if (i < 0) return;
+                        ac.RoomCategory = (RoomCategoryEnum)(i + 1);
                         XDataClass.XDataUpdate(oId, ac);
                     }
                 }
