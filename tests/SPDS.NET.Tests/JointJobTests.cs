@@ -136,6 +136,15 @@ namespace SPDS.NET.Tests
             Assert.Contains("(720," + (n * 30 + 10) + ",0)", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
+        // A kind chosen in the palette is the one stored.
+        [Fact]
+        public void DeadJointKindChosenInThePaletteIsStored()
+        {
+            var id = Assert.Single(Added("SPDSNET_DeadJoint1_Create", "@tb_index=7", "@tb_gostname_external=ГОСТ 5264-80", "@button_ok", "700,300", "720,310"));
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.DeadJoint.JointKind + "=" + MainClass.lang.Props.ChainSign);
+            Assert.Equal(RoughnessSignEnum.Chain, Read<DeadJointClass>(id).JointKind);
+        }
+
         [Fact]
         public void DeadJointDialogKeepsAskingForTheGost()
         {

@@ -150,7 +150,7 @@ namespace SPDS.NET.Props
 		public void GetPropValueData(int i, ref object valueData)
 		{
 			// returns an index of combobox to show
-			valueData = index;
+			valueData = i;
 		}
 
 		public void GetPropValueName(int i, out string valueName)
@@ -195,7 +195,7 @@ namespace SPDS.NET.Props
 				{
 					if (XDataClass.XDataRead<DeadJointClass>(idSpline, out DeadJointClass xData))
 					{
-						// The index is kept so that GetPropValueData can report it back; the enum
+						// The index is kept as the current selection; the enum
 						// value is taken as a position in the list of three names.
 						index = (int)xData.JointKind;
 						pVarData = (int)xData.JointKind;
