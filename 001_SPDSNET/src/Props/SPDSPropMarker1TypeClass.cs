@@ -64,7 +64,7 @@ namespace SPDS.NET.Props
             if (acEnt.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline pl = (AcadLWPolyline)acEnt;
-                ObjectId pid = new ObjectId(pl.ObjectID);
+                ObjectId pid = new ObjectId(new IntPtr(pl.ObjectID));
 
                 // The item names are rewritten on every call, so the list follows whatever
                 // MainClass.lang holds at that moment.
@@ -139,7 +139,7 @@ namespace SPDS.NET.Props
             if (acEnt.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline pl = (AcadLWPolyline)acEnt;
-                ObjectId pid = new ObjectId(pl.ObjectID);
+                ObjectId pid = new ObjectId(new IntPtr(pl.ObjectID));
 
                 try
                 {
@@ -175,7 +175,7 @@ namespace SPDS.NET.Props
             if (acEnt.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline pl = (AcadLWPolyline)acEnt;
-                ObjectId pid = new ObjectId(pl.ObjectID);
+                ObjectId pid = new ObjectId(new IntPtr(pl.ObjectID));
 
                 try
                 {
