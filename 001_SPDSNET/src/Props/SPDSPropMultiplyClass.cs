@@ -171,6 +171,9 @@ namespace SPDS.NET.Props
                                 // a factor of 1, they become (0,297), (210,297) and (210,0) from
                                 // the start. The polyline must already have at least four
                                 // vertices.
+                                // Brings the polyline into UCS coordinates first, so the transform
+                                // below returns it to where it was instead of moving it again.
+                                pl.TransformBy(ed.CurrentUserCoordinateSystem.Inverse());
                                 Point3d sp = pl.StartPoint;
                                 pl.SetPointAt(1, SupportClass.Point2dIncrease(sp, 0, (h * convFactor)));
                                 pl.SetPointAt(2, SupportClass.Point2dIncrease(sp, w * convFactor, h * convFactor));
