@@ -1,4 +1,5 @@
 using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
 using SPDS.NET.Entities;
 using Xunit;
 using static SPDS.NET.Tests.TestHost;
@@ -30,6 +31,25 @@ namespace SPDS.NET.Tests
             TestHost.Run("PROPERTIES " + axis + " " + MainClass.lang.Props.MarkerCount + "=3");
             Assert.Contains("| Circle (448,500,30) r=5", TestHost.Run("LIST " + grid));
             Assert.Contains("| Circle (0,145,0) r=5", TestHost.Run("LIST " + axis));
+        }
+
+        // On a locked layer the palette still offers the third name of an axis with three markers.
+        [Fact]
+        public void PaletteOffersTheThirdNameOnALockedLayer()
+        {
+            var id = Added("SPDSNET_AxisLine_Create", "0,0", "0,100", "ESC").Single();
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.Props.MarkerCount + "=3");
+            var db = TestHost.Host.Document.Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var layer = new LayerTableRecord { Name = "AxisLocked" };
+                ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(layer);
+                tr.AddNewlyCreatedDBObject(layer, true);
+                ((Entity)tr.GetObject(id, OpenMode.ForWrite)).LayerId = layer.ObjectId;
+                layer.IsLocked = true;
+                tr.Commit();
+            }
+            Assert.Contains(MainClass.lang.Props.Index3 + " =", TestHost.Run("PROPERTIES " + TestHost.Hex(id)));
         }
 
         // A fragment mark's first grip (FragmentMoveGrip, given by FragmentGripOverrule) moves its first point.
