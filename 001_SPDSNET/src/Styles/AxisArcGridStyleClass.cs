@@ -184,10 +184,9 @@ namespace SPDS.NET.Styles
 							break;
 							
 						case "us":
-							// The scale is parsed as an integer, so a value written with a
-							// fraction, such as "us1.5", fails here and marks the whole style
-							// incorrect.
-							UserScale = Convert.ToDouble(Convert.ToInt32(par.Substring(offset, par.Length - offset), CultureInfo.InvariantCulture));
+							// The scale is parsed as a double, so a value written with a
+							// fraction, such as "us1.5", is read in full.
+							UserScale = Convert.ToDouble(par.Substring(offset, par.Length - offset), CultureInfo.InvariantCulture);
 							break;
 					}
 					
@@ -325,7 +324,7 @@ namespace SPDS.NET.Styles
 			sb.Append("ci" + Color.ColorIndex + "|");
 			
 			sb.Append("an" + Convert.ToInt32(Anno).ToString(CultureInfo.InvariantCulture) + "|");
-			// UserScale is written with full double text, while Init reads it as an integer.
+			// UserScale is written with full double text, which Init reads back as a double.
 			sb.Append("us" + UserScale.ToString(CultureInfo.InvariantCulture) + "|");
 			sb.Append("dfa" + DimOffsetA.ToString(CultureInfo.InvariantCulture) + "|");
 			sb.Append("dfd" + DimOffsetD.ToString(CultureInfo.InvariantCulture) + "|");
