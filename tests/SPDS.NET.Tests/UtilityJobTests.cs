@@ -48,6 +48,16 @@ namespace SPDS.NET.Tests
             Assert.DoesNotContain("[message", o);
         }
 
+        // A grid style with a fractional user scale is read back from the drawing.
+        [Fact]
+        public void StyleEditor_SavesAFractionalGridScale()
+        {
+            TestHost.Run("SPDSNET_StyleEditor", "@tv_styles=Массив координационных осей", "@tsb_newstyle", "@pg_style=UserScale=2.5", "@button_ok");
+            var db = TestHost.Host.Document.Database;
+            using (var tr = db.TransactionManager.StartOpenCloseTransaction())
+                Assert.Contains(XDataClass.Styles.ReadAllStyles(db, tr).GetAxisLineGridStyles(), s => s.UserScale == 2.5);
+        }
+
         [Fact]
         public void ExportACAD_TurnsSpdsObjectsIntoPlainEntities()
         {

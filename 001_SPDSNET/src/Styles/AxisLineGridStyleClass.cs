@@ -303,7 +303,7 @@ namespace SPDS.NET.Styles
 							break;
 
 						case "us":
-							UserScale = Convert.ToDouble(Convert.ToInt32(item.Substring(firstchar, item.Length - firstchar), CultureInfo.InvariantCulture));
+							UserScale = Convert.ToDouble(item.Substring(firstchar, item.Length - firstchar), CultureInfo.InvariantCulture);
 							break;
 
 						default:
