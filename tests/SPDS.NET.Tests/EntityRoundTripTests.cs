@@ -42,7 +42,7 @@ namespace SPDS.NET.Tests
 
             foreach (BaseStyleClass s in new BaseStyleClass[] { new WeldJointStyleClass { GapLen = 3.5, WeldType = WeldTypeEnum.ButtMountingSolidInvisible },
                          new WeldLegStyleClass { CathLen = 6 }, new WeldAssemblyStyleClass { Name = "w" }, new ViewStyleClass { ArrowLenght = 12 },
-                         new ViewLabelStyleClass { SmallTextHeight = 4 }, new TechnicalNotesStyleClass { TextHeight = 3 },
+                         new ViewLabelStyleClass { SmallTextHeight = 4 }, new TechnicalNotesStyleClass { TextHeight = 3 }, new DeadJointStyleClass { JointNumber = "" },
                          new AxisArcGridStyleClass { UserScale = 1.5 } })
             {
                 s.ID = id++;

@@ -239,11 +239,11 @@ namespace SPDS.NET.Styles
                 Int16 colorIndex = 256;
                 foreach (string s in data)
                 {
-                    // Entries of two characters or fewer are skipped, so a text field written
-                    // empty, such as "cc" or "sm", keeps its current value instead of being
-                    // cleared. A round trip therefore preserves empty strings only if the target
-                    // already held empty strings.
-                    if (s.Length > 2)
+                    // Entries shorter than two characters are skipped, so the trailing empty
+                    // entry is ignored. A text field written empty, such as "cc" or "sm", is
+                    // cleared, so a round trip preserves empty strings whatever the target
+                    // held before.
+                    if (s.Length >= 2)
                     {
                         index = 2;
                         switch (s.Substring(0, index))
