@@ -20,7 +20,7 @@ namespace SPDS.NET.Styles
 
         public bool HasDefault(EntityTypeEnum type)
         {
-            return Defs.ContainsKey(type);
+            return Defs.ContainsKey(type == EntityTypeEnum.AxisArc ? EntityTypeEnum.AxisLine : type);
         }
 
         public bool IsEmpty => Defs.Count == 0;
