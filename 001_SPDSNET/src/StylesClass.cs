@@ -435,10 +435,9 @@ namespace SPDS.NET
             }
             else
             {
-                // When no record exists for this type, this branch writes the style into a new
-                // record rather than deleting anything.
-                TypedValue tv = new TypedValue((int)DxfCode.Text, style.XDataString());
-                resultBufferNew = new ResultBuffer { tv };
+                // When no record exists for this type, there is nothing to delete.
+                resultBuffer_delete.Dispose();
+                return;
             }
             // The key comes from the static map and is non-empty for every listed type, so this
             // block always runs.
