@@ -58,7 +58,7 @@ namespace Autodesk.AutoCAD.Geometry
         internal double Determinant => this[0, 0] * (this[1, 1] * this[2, 2] - this[1, 2] * this[2, 1])
             - this[0, 1] * (this[1, 0] * this[2, 2] - this[1, 2] * this[2, 0]) + this[0, 2] * (this[1, 0] * this[2, 1] - this[1, 1] * this[2, 0]);
         // Inverse of the affine matrix (inverse of the 3x3 part by cofactors, then the translation).
-        internal Matrix3d Inverse()
+        public Matrix3d Inverse()
         {
             double d = Determinant; var r = new double[16];
             for (int i = 0; i < 3; i++)

@@ -46,6 +46,7 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y { get; }
         public double Z { get; }
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
+        public bool IsZeroLength() => Length <= Tolerance.Global.EqualVector;
         // A zero vector has no direction and is returned as it is.
         public Vector3d GetNormal() { double l = Length; return l > 0 ? this / l : this; }
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
