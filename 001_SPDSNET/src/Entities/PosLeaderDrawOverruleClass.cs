@@ -45,7 +45,6 @@ namespace SPDS.NET.Entities {
                             }
                         }
                         _wd.SubEntityTraits.TrueColor = _tColor;
-                        _pline.RecordGraphicsModified ( true );
                         // Returning true suppresses the default polyline graphics.
                         return true;
                     }
