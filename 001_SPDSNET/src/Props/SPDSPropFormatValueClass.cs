@@ -196,6 +196,7 @@ namespace SPDS.NET.Props
                             var faceSize = formClass.GetSize();
                             var faceHeight = faceSize.Y;
                             var faceWidth = faceSize.X;
+                            pLine.TransformBy(ed.CurrentUserCoordinateSystem.Inverse());
                             var pt = pLine.StartPoint;
                             pLine.SetPointAt(1, SupportClass.Point2dIncrease(pt, 0, faceHeight * factor));
                             pLine.SetPointAt(2, SupportClass.Point2dIncrease(pt, faceWidth * factor, faceHeight * factor));
