@@ -27,7 +27,7 @@ namespace SPDS.NET.Entities
             {
                 _wd.SubEntityTraits.FillType = FillType.FillAlways;
                 _wd.Geometry.Polygon(point);
-                _wd.SubEntityTraits.FillType = FillType.FillByAci;
+                _wd.SubEntityTraits.FillType = FillType.FillNever;
                 _wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
                 _wd.Geometry.Polygon(point);
             }
