@@ -27,8 +27,7 @@ namespace SPDS.NET.Entities
         /// <summary>
         /// Explode also runs when other commands need an entity's component parts, not only when
         /// the user explodes it. The command check keeps the custom breakdown for the EXPLODE
-        /// command alone. Under any other command nothing is added to _ents, so those callers
-        /// receive no components.
+        /// command alone. Under any other command the default explode fills _ents.
         /// </summary>
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
@@ -179,6 +178,10 @@ namespace SPDS.NET.Entities
                         breakingTrans.Explode(_ent, _ents);
                         break;
                 }
+            }
+            else
+            {
+                base.Explode(_ent, _ents);
             }
         }
     }
