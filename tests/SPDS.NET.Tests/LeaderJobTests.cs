@@ -107,6 +107,27 @@ namespace SPDS.NET.Tests
             Assert.Equal(("7", "12", "A-3"), (leader.NodeNumber, leader.SheetNumber, leader.NodeAddress));
         }
 
+        // In a drawing in metres the marker radii stay millimetres: the size grip sits on the drawn corner, and dragging it
+        // stores millimetres again.
+        [Fact]
+        public void NodalLeaderSizeGripInMetres()
+        {
+            TestHost.Run("SETVAR INSUNITS 6");
+            try
+            {
+                var id = Write(new NodalLeaderClass { RadiusH = 5, RadiusV = 3 });
+                Assert.Contains("1: (0,0.003,0) NodalLeaderMoveGrip", TestHost.Run("GRIPS " + TestHost.Hex(id)));
+                // The cursor is on the grip when it is clicked (a point entered, no polyline made).
+                TestHost.Run("PLINE 0,0.003", "", "GRIPMOVE " + TestHost.Hex(id) + " 1 0,0", "0.003,0.004");
+                var ld = Read<NodalLeaderClass>(id);
+                Assert.Equal((8.0, 4.0), (System.Math.Round(ld.RadiusH, 9), System.Math.Round(ld.RadiusV, 9)));
+            }
+            finally
+            {
+                TestHost.Run("SETVAR INSUNITS 4");
+            }
+        }
+
         [Fact]
         public void NodalLeaderConvertKeepsNodeCentreRadiusAndNumber()
         {

@@ -185,10 +185,11 @@ namespace SPDS.NET.Entities
             			case GripTypeEnum.OffsetStart:
             				Point3d markerOff = nldb.GetMarkerCenter(_pline);
             				// The marker radii are the horizontal and vertical distances from the
-            				// marker centre to the cursor, for example a centre at (10,10) and a
-            				// cursor at (14,7) give RadiusH 4 and RadiusV 3.
-            				_spds.RadiusH = Math.Abs(markerOff.X - Pnt1.X);
-                            _spds.RadiusV = Math.Abs(markerOff.Y - Pnt1.Y);
+            				// marker centre to the cursor, divided by the conversion factor the
+            				// builder multiplies them by; for example with a factor of 1 a centre at
+            				// (10,10) and a cursor at (14,7) give RadiusH 4 and RadiusV 3.
+            				_spds.RadiusH = Math.Abs(markerOff.X - Pnt1.X) / _cf;
+                            _spds.RadiusV = Math.Abs(markerOff.Y - Pnt1.Y) / _cf;
             				using (Polyline plmrk = nldb.GetMarkerLine(markerOff))
             				{
             					using (Line line = new Line(markerOff, _pline.EndPoint))
