@@ -37,20 +37,23 @@ namespace SPDS.NET.Entities
         {
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             Entity ent;
+            AxisLineClass axis = new AxisLineClass();
+            bool hasAxisData = false;
             using (OpenCloseTransaction acTrans = new OpenCloseTransaction())
             {
-                // The entity is opened for write but committed straight away, and only its
-                // ObjectId is used later; every handler reopens it inside a document lock.
+                // The entity is opened for write but committed straight away; its extended data
+                // is read while it is open, and later only its ObjectId is used; every handler
+                // reopens it inside a document lock.
                 ent = (Entity)acTrans.GetObject(_entid, OpenMode.ForWrite);
+                if (ent is Polyline) hasAxisData = XDataClass.XDataRead((Polyline)ent, out axis);
                 acTrans.Commit();
             }
             if (ent is Polyline)
             {
                 pline = (Polyline)ent;
-                AxisLineClass axis = new AxisLineClass();
                 // If the extended data cannot be read, no menu appears, but the method still
                 // returns GotoDialog.
-                if (XDataClass.XDataRead(pline, out axis))
+                if (hasAxisData)
                 {
                     ContextMenuStrip cm = new ContextMenuStrip();
                     // The "show start marker" item and its separator appear only while Marker0 is
