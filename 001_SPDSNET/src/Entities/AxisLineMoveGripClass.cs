@@ -37,8 +37,10 @@ namespace SPDS.NET.Entities
                     Polyline pline = (Polyline)ent;
                     // The angle comes from the first two vertices, so the polyline needs at least
                     // two of them or GetPoint3dAt throws.
-                    Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
-                    _ang = line.Angle;
+                    using (Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1)))
+                    {
+                        _ang = line.Angle;
+                    }
                 }
                 acTrans.Commit();
             }
