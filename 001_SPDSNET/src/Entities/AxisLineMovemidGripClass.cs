@@ -37,8 +37,10 @@ namespace SPDS.NET.Entities
                     Polyline pline = (Polyline)ent;
                     // The angle is taken from vertices 0 and 1, so a polyline with fewer than two
                     // vertices makes GetPoint3dAt throw.
-                    Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1));
-                    _ang = line.Angle;
+                    using (Line line = new Line(pline.GetPoint3dAt(0), pline.GetPoint3dAt(1)))
+                    {
+                        _ang = line.Angle;
+                    }
                 }
                 acTrans.Commit();
             }
