@@ -38,7 +38,7 @@ namespace SPDS.NET.Entities
             _direction = (p0 - p1).GetNormal();
             _basePoint = pline.GetPoint3dAt(0);
             _endPoint = SupportClass.ToPoint(p0 + _direction * _axis.BeginOffset*cf);
-            using (AlignedDimension dim = new AlignedDimension())
+            AlignedDimension dim = new AlignedDimension();
             {
                 dim.DimensionStyle = pline.Database.Dimstyle;
                 dim.SetDatabaseDefaults();
