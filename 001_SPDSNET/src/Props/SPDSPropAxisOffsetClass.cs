@@ -85,7 +85,7 @@ namespace SPDS.NET.Props
                             // The ActiveX ObjectID is the native object pointer, wrapped here to
                             // open the entity through the managed API.
                             ObjectId id = new ObjectId((IntPtr)lwpl.ObjectID);
-                            pl = (Polyline)tr.GetObject(id, OpenMode.ForWrite);
+                            pl = (Polyline)tr.GetObject(id, OpenMode.ForRead);
                             AxisLineClass spdsdata;
                             // Both keys are checked, so either kind of axis data is enough to
                             // enable the property.
