@@ -81,7 +81,7 @@ namespace SPDS.NET.Props
                         using (OpenCloseTransaction trans = new OpenCloseTransaction())
                         {
                             ObjectId id = new ObjectId(pl.ObjectID);
-                            aplPoly = (Polyline)trans.GetObject(id, OpenMode.ForWrite);
+                            aplPoly = (Polyline)trans.GetObject(id, OpenMode.ForRead);
                             AxisLineClass axLine;
                             if (XDataClass.IsEntHasXData(aplPoly, XDataClass.XDataKeyAxisLine) && XDataClass.XDataRead(aplPoly, out axLine))
                             {
