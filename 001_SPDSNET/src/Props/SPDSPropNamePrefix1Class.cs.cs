@@ -94,7 +94,7 @@ namespace SPDS.NET.Props
                             // Converts the COM object id to a managed ObjectId so the transaction
                             // can open the entity.
                             ObjectId acPolyId = new ObjectId((IntPtr)acadPolyline.ObjectID);
-                            Polyline acPoly = (Polyline)acTrans.GetObject(acPolyId, OpenMode.ForWrite);
+                            Polyline acPoly = (Polyline)acTrans.GetObject(acPolyId, OpenMode.ForRead);
                             // Manage axis object properties
                             if (XDataClass.IsEntHasXData(acPoly, XDataClass.XDataKeyAxisLine))
                             {
