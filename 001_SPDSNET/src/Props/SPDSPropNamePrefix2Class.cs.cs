@@ -87,7 +87,7 @@ namespace SPDS.NET.Props
                         using (OpenCloseTransaction acTrans = new OpenCloseTransaction())
                         {
                             ObjectId acPolyId = new ObjectId((IntPtr)acadPolyline.ObjectID);
-                            Polyline acPoly = (Polyline)acTrans.GetObject(acPolyId, OpenMode.ForWrite);
+                            Polyline acPoly = (Polyline)acTrans.GetObject(acPolyId, OpenMode.ForRead);
                             // Manage axis object properties
                             if (XDataClass.IsEntHasXData(acPoly, XDataClass.XDataKeyAxisLine))
                             {
