@@ -94,8 +94,8 @@ namespace SPDS.NET.Props
                             // the managed object be opened from the COM wrapper.
                             AcDb.ObjectId id = new AcDb.ObjectId((IntPtr)polyline.ObjectID);
 
-                            // Open the selected object for write
-                            acPoly = (AcDb.Polyline)otrans.GetObject(id, AcDb.OpenMode.ForWrite);
+                            // Open the selected object for read
+                            acPoly = (AcDb.Polyline)otrans.GetObject(id, AcDb.OpenMode.ForRead);
 
                             if (acPoly.IsEntHasXData(XDataClass.XDataKeyAxisLine))
                             {
