@@ -32,9 +32,9 @@ namespace SPDS.NET.Entities
             // then fill is switched off so the second pass draws only the border colour outline.
             using (var gripPnt = GripGeometryClass.GripRectangle(wd, entid, gripSizeInPixels, GripPoint, _angle))
             {
-                wd.SubEntityTraits.FillType = FillType.kFillAlways;
+                wd.SubEntityTraits.FillType = FillType.FillAlways;
                 wd.Geometry.Polygon(gripPnt);
-                wd.SubEntityTraits.FillType = FillType.kFillNever;
+                wd.SubEntityTraits.FillType = FillType.FillNever;
                 wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
                 wd.Geometry.Polygon(gripPnt);
             }
