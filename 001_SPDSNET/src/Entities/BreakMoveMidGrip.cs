@@ -50,10 +50,10 @@ namespace SPDS.NET.Entities
             // so the grip gets a visible edge.
             using (var pl = GripGeometryClass.GripRectangle(wd, entid, gripSizeInPixels, GripPoint, _angle))
             {
-                wd.SubEntityTraits.FillType = FillType.kFillTypeSolid;
+                wd.SubEntityTraits.FillType = FillType.FillAlways;
                 wd.Geometry.Polygon(pl);
 
-                wd.SubEntityTraits.FillType = FillType.kFillTypeNone;
+                wd.SubEntityTraits.FillType = FillType.FillNever;
                 wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
                 wd.Geometry.Polygon(pl);
             }
