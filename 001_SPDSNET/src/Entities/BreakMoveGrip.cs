@@ -27,10 +27,10 @@ namespace SPDS.NET.Entities
             // Filled square first, then its outline in the border colour.
             using (var pl = GripGeometryClass.GripSquare(wd, entid, gripSizeInPixels, GripPoint, _angle))
             {
-                wd.SubEntityTraits.FillType = FillType.kFillTypeSolid;
+                wd.SubEntityTraits.FillType = FillType.FillAlways;
                 wd.Geometry.Polygon(pl);
 
-                wd.SubEntityTraits.FillType = FillType.kFillTypeNone;
+                wd.SubEntityTraits.FillType = FillType.FillNever;
                 wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
                 wd.Geometry.Polygon(pl);
             }
