@@ -105,8 +105,9 @@ namespace SPDS.NET.Entities
                         break;
                     case GripTypeEnum.MainMid:
                         // The middle grip shifts both ends by the cursor's displacement from the
-                        // midpoint, which moves the axis without turning it.
-                        s = _basePoint.GetVectorTo(Pnt1);
+                        // current midpoint, which moves the axis without turning it; a repeated
+                        // draw moves it no further.
+                        s = _pline.GetPointAtDist(_pline.Length / 2).GetVectorTo(Pnt1);
                         _pline.SetPointAt(0, (_pline.StartPoint+s).Point3DTo2D());
                         _pline.SetPointAt(1, (_pline.EndPoint+s).Point3DTo2D());
                         break;
