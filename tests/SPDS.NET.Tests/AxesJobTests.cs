@@ -92,6 +92,18 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(1200, 1020, 0), Open<Polyline>(ModelSpace().Except(before).Single()).GetPoint3dAt(0));
         }
 
+        // An axis whose marker has no name leaves the grips of the axes after it.
+        [Fact]
+        public void PolarGridUnnamedAxesKeepTheOtherGrips()
+        {
+            var id = Added("SPDSNET_AxisPolarGrid_Create", "5000,1000").Single();
+            var grips = TestHost.Run("GRIPS " + TestHost.Hex(id)).Split('\n').Length;
+            var grid = Read<AxisArcGridClass>(id);
+            grid.GridAlph[0].Text1.Name = grid.GridDigt[0].Text1.Name = "";
+            id.XDataUpdate(grid);
+            Assert.Equal(grips, TestHost.Run("GRIPS " + TestHost.Hex(id)).Split('\n').Length);
+        }
+
         // With every marker of a radial axis shown, its first marker's menu offers deleting the last one.
         [Fact]
         public void PolarGridMarkerMenuDeletesTheAddedMarker()

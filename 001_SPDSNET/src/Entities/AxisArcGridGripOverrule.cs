@@ -236,13 +236,13 @@ namespace SPDS.NET.Entities
                 // Type 1 markers emit one extra entity, and a DBText may follow. Both are skipped
                 // to reach the next marker.
                 if (axis.Type1 == 1) i++;
-                if (lst[i] is DBText) i++;
+                if ((i < lst.Count) && lst[i] is DBText) i++;
                 if (axis.Marker2)
                 {
                     var c2 = (Circle)lst[i++];
                     ret.Add(new AxisArcGridMarker2ContextMenuGrip(pline, axis.Id, AxisGridTypeEnum.Alphabetical, SupportClass.Point3dIncrease(c2.Center, 0.0, -(c2.Radius / 2.0) * 1.3, 0.0)));
                     if (axis.Type2 == 1) i++;
-                    // Later markers check the bound because the list may end right after the
+                    // Each marker checks the bound because the list may end right after the
                     // circle.
                     if ((i < lst.Count) && lst[i] is DBText) i++;
                 }
@@ -517,7 +517,7 @@ namespace SPDS.NET.Entities
                 // Skips the Type 1 extra entity and an optional DBText, keeping the index on the
                 // next marker.
                 if (axis.Type1 == 1) i++;
-                if (lst[i] is DBText) i++;
+                if ((i < lst.Count) && lst[i] is DBText) i++;
                 if (axis.Marker2)
                 {
                     var c2 = (Circle)lst[i++];
