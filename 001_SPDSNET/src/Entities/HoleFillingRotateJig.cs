@@ -82,7 +82,7 @@ namespace SPDS.NET.Entities
                         line.EndPoint = new Point3d(line.EndPoint.X + vect.X, line.EndPoint.Y + vect.Y, line.EndPoint.Z + vect.Z);
                         // Example: with rotation 0 the ray points at 225 degrees; an offset that
                         // turns it to 270 degrees makes the rotation 45 degrees.
-                        hfCopy.Rotation = line.Angle - angle;
+                        hfCopy.Rotation += line.Angle - angle;
                     }
                     foreach (Entity dr in holeBuilder.GetEntities(_сircle))
                     {
