@@ -26,7 +26,7 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             // Only a real EXPLODE command replaces the polyline with its parts; other explode
-            // requests, and polylines without readable zone xdata, add nothing to the collection.
+            // requests, and polylines without readable zone xdata, get the base explode.
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 
             if (doc.CommandInProgress == "EXPLODE")
@@ -67,10 +67,12 @@ namespace SPDS.NET.Entities
                                     _ents.Add(ent);
                                 }
                             }
+                            return;
                         }
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
 
         /// <summary>
