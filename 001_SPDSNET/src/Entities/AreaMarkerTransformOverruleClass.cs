@@ -20,7 +20,7 @@ namespace SPDS.NET.Entities
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 
             // Runs only during the EXPLODE command. During any other command, and for
-            // non-polylines, nothing is added to _ents.
+            // non-polylines, the base explode is used.
             if (doc.CommandInProgress == "EXPLODE" &&
                 _ent is Polyline)
             {
@@ -55,8 +55,10 @@ namespace SPDS.NET.Entities
                             _ents.Add(ent);
                         }
                     }
+                    return;
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
