@@ -14,8 +14,8 @@ namespace SPDS.NET.Entities
         public static AxisArcGridTransformOverruleClass Instance = new AxisArcGridTransformOverruleClass();
 
         /// <summary>
-        /// Nothing is added unless the EXPLODE command is running, so other commands that call
-        /// Explode on this entity get an empty collection.
+        /// The grid's parts are added only while the EXPLODE command is running; other commands
+        /// that call Explode on this entity get the base explode.
         /// </summary>
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
@@ -47,8 +47,10 @@ namespace SPDS.NET.Entities
                             _ents.Add(_e);
                         }
                     }
+                    return;
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
