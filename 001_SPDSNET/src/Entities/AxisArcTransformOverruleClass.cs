@@ -20,7 +20,7 @@ namespace SPDS.NET.Entities
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
             // Only the EXPLODE command gets the custom parts; other explode calls, and polylines
-            // without axis data, add nothing to the collection.
+            // without axis data, get the base explode.
             if (doc.CommandInProgress == "EXPLODE")
             {
                 if (_ent is Polyline)
@@ -52,9 +52,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(ent);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
