@@ -18,7 +18,7 @@ namespace SPDS.NET.Entities
         {
             Document dwg = Application.DocumentManager.MdiActiveDocument;
             // Only the EXPLODE command breaks a grid up; any other explode request, a non-polyline
-            // or a non-grid returns nothing in _ents.
+            // or a non-grid gets the base explode.
             if (dwg.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
                 Polyline pline = (Polyline) _ent;
@@ -48,8 +48,10 @@ namespace SPDS.NET.Entities
                             _ents.Add(ent);
                         }
                     }
+                    return;
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
