@@ -15,8 +15,8 @@ namespace SPDS.NET.Entities
     {
         public static BoundingFormTransformOverruleClass Instance = new BoundingFormTransformOverruleClass();
         /// <summary>
-        /// Under any other command, or for an entity that is not a bounding-form polyline, nothing
-        /// is added to _ents.
+        /// Under any other command, or for an entity that is not a bounding-form polyline, the base
+        /// explode is used.
         /// </summary>
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
@@ -55,9 +55,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(ent);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
