@@ -12,7 +12,7 @@ namespace SPDS.NET.Entities
 
     /// <summary>
     /// The leader is broken into its generated parts only while the EXPLODE command runs; in any
-    /// other context nothing is added to the collection.
+    /// other context the base explode is used.
     /// </summary>
     public override void Explode(Entity _ent, DBObjectCollection _ents)
     {
@@ -53,9 +53,11 @@ namespace SPDS.NET.Entities
                 _ents.Add(_e);
               }
             }
+            return;
           }
         }
       }    
+      base.Explode(_ent, _ents);
     }
   }
 }
