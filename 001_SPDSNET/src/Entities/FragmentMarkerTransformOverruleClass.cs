@@ -11,7 +11,7 @@ namespace SPDS.NET.Entities {
 
         public override void Explode(Entity _ent, DBObjectCollection _ents) {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
-            // Any call outside the EXPLODE command adds nothing.
+            // Any call outside the EXPLODE command gets the base explode.
             if (doc.CommandInProgress == "EXPLODE") {
                 if (_ent is Polyline) {
                     Polyline pline = (Polyline)_ent;
@@ -34,10 +34,12 @@ namespace SPDS.NET.Entities {
                                     _ents.Add(e);
                                 }
                             }
+                            return;
                         }
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
