@@ -26,7 +26,7 @@ namespace SPDS.NET.Entities
         {
             Document Doc = Application.DocumentManager.MdiActiveDocument;       //ссылка на активный документ
             // The related objects are only produced during the EXPLODE command; in any other
-            // context the output collection is left empty.
+            // context the base explode is used.
             if (Doc.CommandInProgress == "EXPLODE" && _ent is Circle)           //проверка типа команды и типа расчлененного примитива
             {
                 Circle CL = (Circle)_ent;                                       //получение ссылки на рисуемый объект
@@ -58,9 +58,11 @@ namespace SPDS.NET.Entities
                             _ents.Add(ent);
                         }
                     }
+                    return;
                 }
             }
 
+            base.Explode(_ent, _ents);
         }
     }
 }
