@@ -17,8 +17,7 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
-            // Only the EXPLODE command produces pieces; for any other caller, the collection is
-            // left empty.
+            // Only the EXPLODE command produces pieces; any other caller gets the base explode.
             if (doc.CommandInProgress == "EXPLODE" && _ent is Polyline)
             {
                 Polyline pl = (Polyline)_ent;
@@ -50,9 +49,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(list[i]);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
