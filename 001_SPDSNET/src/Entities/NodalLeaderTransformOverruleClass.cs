@@ -13,7 +13,7 @@ namespace SPDS.NET.Entities
         public override void Explode( Entity _ent, DBObjectCollection _ents )
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Acts only inside the EXPLODE command; in any other context no pieces are produced.
+            // Acts only inside the EXPLODE command; any other context gets the base explode.
             if (doc.CommandInProgress == "EXPLODE")
             {
                 if ( _ent is Polyline )
@@ -41,9 +41,11 @@ namespace SPDS.NET.Entities
                             else
                                 _ents.Add(entloop);
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
