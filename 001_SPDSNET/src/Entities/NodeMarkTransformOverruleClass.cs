@@ -11,7 +11,7 @@ namespace SPDS.NET.Entities {
         public static NodeMarkTransformOverruleClass Instance = new NodeMarkTransformOverruleClass ();
 
         /// <summary>
-        /// Acts only during the EXPLODE command; any other call leaves the collection empty.
+        /// Acts only during the EXPLODE command; any other call gets the base explode.
         /// </summary>
         public override void Explode ( Entity _ent, DBObjectCollection _ents ) {
             Autodesk.AutoCAD.ApplicationServices.Document _doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -38,8 +38,10 @@ namespace SPDS.NET.Entities {
                             _ents.Add ( _ent1 );
                         }
                     }
+                    return;
                 }
             }
+            base.Explode ( _ent, _ents );
         }
     }
 }
