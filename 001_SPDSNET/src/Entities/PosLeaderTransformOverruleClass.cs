@@ -10,7 +10,7 @@ namespace SPDS.NET.Entities {
         public static PosLeaderTransformOverruleClass Instance = new PosLeaderTransformOverruleClass ();
 
         /// <summary>
-        /// Explodes only under the EXPLODE command; other callers receive nothing.
+        /// Explodes only under the EXPLODE command; other callers get the base explode.
         /// </summary>
         public override void Explode ( Entity _ent, DBObjectCollection _ents ) {
             Autodesk.AutoCAD.ApplicationServices.Document _doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -34,8 +34,10 @@ namespace SPDS.NET.Entities {
                             _ents.Add ( _ent1 );
                         }
                     }
+                    return;
                 }
             }
+            base.Explode ( _ent, _ents );
         }
     }
 }
