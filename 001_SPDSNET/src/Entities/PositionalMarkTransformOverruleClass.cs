@@ -24,7 +24,7 @@ namespace SPDS.NET.Entities
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
             // Only the EXPLODE command is handled. In any other case, or without mark data,
-            // nothing is added and the base explode is never called.
+            // the base explode is used.
             if (doc.CommandInProgress == "EXPLODE" && _ent is Circle)
             {
                 Circle circle = _ent as Circle;
@@ -56,8 +56,10 @@ namespace SPDS.NET.Entities
                             }
 
                         }
+                        return;
                     }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
