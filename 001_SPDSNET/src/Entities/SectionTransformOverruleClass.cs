@@ -48,10 +48,12 @@ namespace SPDS.NET.Entities
                                     _ents.Add(ent);
                                 }
                             }
+                            return;
                         }
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
