@@ -15,8 +15,7 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Document _doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Runs only during the EXPLODE command; in any other explode call the collection stays
-            // empty.
+            // Runs only during the EXPLODE command; any other explode call gets the base explode.
             if (_doc.CommandInProgress == "EXPLODE")
             {
                 if (_ent is Polyline)
@@ -42,9 +41,11 @@ namespace SPDS.NET.Entities
                             else
                                 _ents.Add(_ent1);
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
