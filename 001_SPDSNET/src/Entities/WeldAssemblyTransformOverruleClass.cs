@@ -16,7 +16,7 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             Document _doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // Only the EXPLODE command produces parts; other explode calls return nothing.
+            // Only the EXPLODE command produces parts; other explode calls get the base explode.
             if (_doc.CommandInProgress == "EXPLODE")
             {
                 if (_ent is Polyline)
@@ -35,9 +35,11 @@ namespace SPDS.NET.Entities
                             _ents.Add(_ent1);
                            
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 }
