@@ -29,8 +29,10 @@ namespace SPDS.NET.Entities
                         _lent.Layer = _ent.Layer;
                         _ents.Add(_lent);
                     }
+                    return;
                 }
             }
+            base.Explode(_ent, _ents);
         }
         public static WeldLegTransformOverruleClass Instance = new WeldLegTransformOverruleClass();
     }
