@@ -17,10 +17,9 @@ namespace SPDS.NET.Entities
         public override void Explode(Entity _ent, DBObjectCollection _ents)
         {
             var doc = Application.DocumentManager.MdiActiveDocument;
-            // Explodes done by any other command, or ones that read no break data, add nothing to
-            // the output collection.
-            if (doc.CommandInProgress != "EXPLODE") return;
-            if (_ent is Polyline polyline)
+            // Explodes done by any other command, or ones that read no break data, get the base
+            // explode.
+            if (doc.CommandInProgress == "EXPLODE" && _ent is Polyline polyline)
             {
                 var breakClass = new BreakClass();
                 if (XDataClass.IsEntHasXData(polyline, XDataClass.XDataKeyBreak))
@@ -37,8 +36,10 @@ namespace SPDS.NET.Entities
                                 if (pl.NumberOfVertices > 2)
                                     _ents.Add(entity);
                         }
+                        return;
                     }
             }
+            base.Explode(_ent, _ents);
         }
 
         public BreakTransformOverruleClass()
