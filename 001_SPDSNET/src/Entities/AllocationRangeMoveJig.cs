@@ -62,9 +62,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 }
                 _pnt1 = dres.Value;
-                // The monitored cursor point is used instead of dres.Value, so the preview follows
-                // object snaps.
-                Pnt1 = _position;
+                Pnt1 = dres.Value;
             }
 
             return SamplerStatus.OK;
