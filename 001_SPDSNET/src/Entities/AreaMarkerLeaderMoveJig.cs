@@ -53,9 +53,7 @@ namespace SPDS.NET.Entities
 
 
                 _pnt1 = res.Value;
-                // The computed point from the monitor is kept so that object snaps apply to the
-                // leader end.
-                Pnt1 = _position;
+                Pnt1 = res.Value;
             }
 
             return SamplerStatus.OK;
