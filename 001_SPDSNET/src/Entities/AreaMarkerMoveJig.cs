@@ -63,9 +63,7 @@ namespace SPDS.NET.Entities
 
 
                 _pnt1 = res.Value;
-                // Pnt1 takes the point monitor's computed point rather than the raw result, so it
-                // reflects ortho and snapping.
-                Pnt1 = _position;
+                Pnt1 = res.Value;
             }
 
             return SamplerStatus.OK;
