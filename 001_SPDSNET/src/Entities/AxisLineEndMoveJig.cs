@@ -79,9 +79,7 @@ namespace SPDS.NET.Entities
             {
                 if (_pnt1.DistanceTo(r1.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
                 _pnt1 = r1.Value;
-                // The polyline is moved to the monitored point Pnt1 rather than to the prompt's
-                // value.
-                Pnt1 = _position;
+                Pnt1 = r1.Value;
             }
 
             // A non-OK prompt also returns OK, so the caller is left to check the Drag result.
