@@ -33,8 +33,6 @@ namespace SPDS.NET.Entities
             _spds = spds;
             _cf = cf;
             _ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            // PointMonitor supplies the computed point, with snaps applied, which becomes the
-            // vertex position.
             _ed.PointMonitor += ed_PointMonitor;
         }
 
@@ -52,9 +50,7 @@ namespace SPDS.NET.Entities
             if (ppr_start.Status != PromptStatus.OK) return SamplerStatus.OK;
             if (_pnt1.DistanceTo(ppr_start.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
             _pnt1 = ppr_start.Value;
-            // Pnt1 takes the monitored position, not the raw acquired value, so the preview
-            // follows the snapped point.
-            Pnt1 = _position;
+            Pnt1 = ppr_start.Value;
             return SamplerStatus.OK;
         }
 
