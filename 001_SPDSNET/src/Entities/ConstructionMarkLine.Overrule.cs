@@ -239,9 +239,7 @@ internal class ConstructionMarkLineMoveJig : DrawJig, IDisposable
             if (_pnt1.DistanceTo(pr.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
 
             _pnt1 = pr.Value;
-            // The drawn point is the one from the point monitor, not the acquired value, so
-            // preview geometry follows the cursor.
-            Pnt1 = _position;
+            Pnt1 = pr.Value;
         }
 
         return SamplerStatus.OK;
