@@ -40,8 +40,8 @@ namespace SPDS.NET.Entities
         public Editor Editor => _ed;
 
         /// <summary>
-        /// _pnt1 holds the raw sampled point and is used only to detect movement. Pnt1 holds the
-        /// monitor's computed point, which is used for the vertex.
+        /// _pnt1 is used to detect movement. Pnt1 holds the sampled point, which is used for the
+        /// vertex.
         /// </summary>
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
@@ -57,7 +57,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 }
                 _pnt1 = rez.Value;
-                Pnt1 = _position;
+                Pnt1 = rez.Value;
             }
             return SamplerStatus.OK;
         }
