@@ -269,11 +269,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(ppr.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = ppr.Value;
-                // Pnt1 is taken from the point monitor's computed point, not from the acquired
-                // point, so the text offset in OnHotGrip follows what the cursor tracking last
-                // reported. It is updated only when the acquired point moved beyond the
-                // equal-point tolerance.
-                Pnt1 = _position;
+                Pnt1 = ppr.Value;
             }
 
             return SamplerStatus.OK;
