@@ -213,7 +213,6 @@ namespace SPDS.NET.Entities
             }
             _ed = AcAp.DocumentManager.MdiActiveDocument.Editor;
 
-            // The cursor position is taken from PointMonitor, and Sampler copies it into Pnt1.
             _ed.PointMonitor += ed_PointMonitor;
         }
 
@@ -235,9 +234,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
 
                 _pnt1 = resultPoint.Value;
-                // This copies the monitored cursor point, not resultPoint, so Pnt1 follows the
-                // cursor as PointMonitor computed it.
-                Pnt1 = _position;
+                Pnt1 = resultPoint.Value;
             }
 
             return SamplerStatus.OK;
