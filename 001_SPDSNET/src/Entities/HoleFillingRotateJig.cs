@@ -31,8 +31,6 @@ namespace SPDS.NET.Entities
             _hf = hf;
             _cf = cf;
             _ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            // The cursor position comes from this monitor rather than the sampled point, so Pnt1
-            // follows the raw computed point even when ortho governs the prompt.
             _ed.PointMonitor += ed_PointMonitor;
         }
 
@@ -55,9 +53,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(pres.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = pres.Value;
-                // Pnt1 takes the monitored position, not pres.Value; both the preview and the
-                // saved rotation read Pnt1.
-                Pnt1 = _position;
+                Pnt1 = pres.Value;
             }
             return SamplerStatus.OK;
         }
