@@ -67,9 +67,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
 
                 _pnt1 = dres.Value;
-                // Pnt1 takes the point-monitor position, which includes object snaps, rather than
-                // the raw sampled point.
-                Pnt1 = _position;
+                Pnt1 = dres.Value;
             }
             return SamplerStatus.OK;
         }
