@@ -71,7 +71,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 _pnt1 = ppr1.Value;
 
-                Pnt1 = _position;
+                Pnt1 = ppr1.Value;
             }
 
             return SamplerStatus.OK;
