@@ -188,7 +188,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 }
                 _pnt1 = dres.Value;
-                Pnt1 = _position;
+                Pnt1 = dres.Value;
             }
 
             return SamplerStatus.OK;
