@@ -75,9 +75,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(ppr.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = ppr.Value;
-                // Pnt1 takes the position captured by the point monitor, not the sampled value, so
-                // WorldDraw works from the last computed cursor point.
-                Pnt1 = _position;
+                Pnt1 = ppr.Value;
             }
             return SamplerStatus.OK;
         }
