@@ -78,9 +78,7 @@ namespace SPDS.NET.Entities
                 }
 
                 _pnt1 = pr.Value;
-                // Pnt1 takes the point-monitor position, not the prompt value, so the preview
-                // follows the computed cursor point.
-                Pnt1 = _position;
+                Pnt1 = pr.Value;
             }
             return SamplerStatus.OK;
         }
