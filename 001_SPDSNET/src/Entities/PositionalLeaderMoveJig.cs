@@ -58,10 +58,10 @@ namespace SPDS.NET.Entities
             PromptPointResult res = prompts.AcquirePoint(o);
             if (res.Status == PromptStatus.OK)
             {
-                // Compared with the last accepted point; Pnt1 itself takes the PointMonitor value.
+                // Compared with the last accepted point.
                 if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
                 _pnt1 = res.Value;
-                Pnt1 = _position;
+                Pnt1 = res.Value;
             }
             // A non-OK status also returns OK, so cancel or Escape does not end the jig from here.
             return SamplerStatus.OK;
