@@ -95,9 +95,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(r.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = r.Value;
-                // The preview point comes from the PointMonitor's computed point, not from
-                // r.Value. _pnt1 only detects whether the cursor has moved.
-                Pnt1 = _position;
+                Pnt1 = r.Value;
             }
 
             return SamplerStatus.OK;
