@@ -709,7 +709,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
 
                 _pnt1 = pp.Value;
-                Pnt1 = _position;
+                Pnt1 = pp.Value;
             }
             return SamplerStatus.OK;
         }
@@ -722,7 +722,7 @@ namespace SPDS.NET.Entities
                 var sp = new ViewLabelClass(_spds);
                 using (var b = new ViewLabelBuilder(sp, _cf))
                 {
-                    // The offset is measured from the grip's base point to the monitored point,
+                    // The offset is measured from the grip's base point to the sampled point,
                     // and both polyline vertices are moved by it from where they were when the jig
                     // started, so moves do not add up across redraws.
                     var distVector = _basePoint.GetVectorTo(Pnt1);
