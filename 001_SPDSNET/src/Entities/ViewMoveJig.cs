@@ -23,7 +23,7 @@ namespace SPDS.NET.Entities
         private Point3d _pnt1;
 
         /// <summary>
-        /// Last cursor position from the point monitor, read by the grip after the drag to compute
+        /// Last sampled point, read by the grip after the drag to compute
         /// the move.
         /// </summary>
         internal Point3d Pnt1;
@@ -53,7 +53,6 @@ namespace SPDS.NET.Entities
             _startPoint = pline.StartPoint;
             _endPoint = pline.EndPoint;
             _ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            // The monitor keeps the raw computed cursor point, which Sampler copies into Pnt1.
             _ed.PointMonitor += ed_PointMonitor;
         }
 
@@ -78,13 +77,11 @@ namespace SPDS.NET.Entities
 
             if (res.Status == PromptStatus.OK)
             {
-                // Compares with the previous sample rather than Pnt1, since Pnt1 holds the monitor
-                // point.
                 if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
 
                 _pnt1 = res.Value;
-                Pnt1 = _position;
+                Pnt1 = res.Value;
             }
 
             return SamplerStatus.OK;
