@@ -65,8 +65,7 @@ namespace SPDS.NET.Entities
         }
 
         _pnt1 = p1.Value;
-        // Pnt1 takes the point reported by the point monitor, not the point the jig acquired.
-        Pnt1 = _position;
+        Pnt1 = p1.Value;
       }
 
       return SamplerStatus.OK;
