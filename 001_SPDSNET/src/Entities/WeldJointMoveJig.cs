@@ -65,9 +65,7 @@ namespace SPDS.NET.Entities
             {
                 if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
                 this._pnt1 = res.Value;
-                // Pnt1 takes the monitored cursor position, not the acquired point, which is used
-                // only for change detection.
-                this.Pnt1 = _position;
+                this.Pnt1 = res.Value;
             }
             return SamplerStatus.OK;
         }
