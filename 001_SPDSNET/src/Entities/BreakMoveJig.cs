@@ -106,10 +106,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(dres.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = dres.Value;
-                // The preview uses the cursor position reported by the point monitor, not the
-                // acquired point; the acquired point only gates redraws through the tolerance
-                // check above.
-                Pnt1 = _position;
+                Pnt1 = dres.Value;
             }
             return SamplerStatus.OK;
         }
