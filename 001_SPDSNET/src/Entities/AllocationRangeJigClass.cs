@@ -38,8 +38,7 @@ namespace SPDS.NET.Entities
             _normal = normal;
             _cf = DatabaseHelper.GetConversionFactor();
             _ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            // The point monitor gives the cursor's computed point (snaps applied), which feeds
-            // pnt11 and pnt22 rather than the raw prompt value; Dispose must run to unhook it.
+            // Dispose must run to unhook the point monitor.
             _ed.PointMonitor += ed_PointMonitor;
         }
 
@@ -79,7 +78,7 @@ namespace SPDS.NET.Entities
                         // Passing true extends the base line, so an edge may fall beyond either
                         // end of the _normal segment.
                         pnt1 = _normal.GetClosestPointTo(dres.Value, true);
-                        pnt11 = _normal.GetClosestPointTo(_position, true);
+                        pnt11 = _normal.GetClosestPointTo(dres.Value, true);
                         _prev_pnt = dres.Value;
                     }
                     break;
@@ -97,7 +96,7 @@ namespace SPDS.NET.Entities
                             return SamplerStatus.NoChange;
                         }
                         pnt2 = _normal.GetClosestPointTo(dres.Value, true);
-                        pnt22 = _normal.GetClosestPointTo(_position, true);
+                        pnt22 = _normal.GetClosestPointTo(dres.Value, true);
                         _prev_pnt = dres.Value;
                     }
                     break;
