@@ -37,7 +37,7 @@ namespace SPDS.NET.Entities
             _position = e.Context.ComputedPoint;
         }
         /// <summary>
-        /// Records the raw sampled point in pnt2 and the monitor's computed point in pnt22.
+        /// Records the sampled point in pnt2 and pnt22.
         /// </summary>
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
@@ -56,7 +56,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 }
                 pnt2 = rez.Value;
-                pnt22 = _position;
+                pnt22 = rez.Value;
             }
             return SamplerStatus.OK;
         }
