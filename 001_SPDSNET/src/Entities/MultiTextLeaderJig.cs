@@ -88,9 +88,7 @@ namespace SPDS.NET.Entities
                     return SamplerStatus.NoChange;
                 }
                 Pnt2 = dres.Value;
-                // Pnt22 takes the monitored point, which can differ from Pnt2 when snaps or ortho
-                // adjust the input.
-                Pnt22 = _position;
+                Pnt22 = dres.Value;
             }
 
             return SamplerStatus.OK;
