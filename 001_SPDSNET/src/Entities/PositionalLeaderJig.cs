@@ -20,8 +20,8 @@ namespace SPDS.NET.Entities
         internal Point3d Pnt1;
         internal Point3d Pnt2;
         /// <summary>
-        /// Cursor point from the PointMonitor at the last accepted sample; it can differ from Pnt2,
-        /// which is the jig-acquired point.
+        /// The jig-acquired point of the last accepted sample, which the caller gives to the
+        /// leader's second vertex.
         /// </summary>
         internal Point3d Pnt22;
         //Линия-выноска
@@ -79,8 +79,7 @@ namespace SPDS.NET.Entities
             // point tolerance.
             if (Pnt2.DistanceTo(res.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;//Если координаты не изменились
             Pnt2 = res.Value;
-            // Pnt22 is taken from the PointMonitor value, not from res.Value.
-            Pnt22 = _position;
+            Pnt22 = res.Value;
             return SamplerStatus.OK;
         }
 
