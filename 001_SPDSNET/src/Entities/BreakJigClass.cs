@@ -46,8 +46,6 @@ namespace SPDS.NET.Entities
         }
         private void ed_PointMonitor(object sender,PointMonitorEventArgs e)
         {
-            // The width step measures from this monitored point, not from the point value the
-            // prompt returns.
             _position = e.Context.ComputedPoint;
         }
         protected override SamplerStatus Sampler(JigPrompts prompts)
@@ -76,11 +74,11 @@ namespace SPDS.NET.Entities
                     // measure against until it has been drawn once.
                     if (res2.Status == PromptStatus.OK&&_pline!=null)
                     {
-                        Point3d pnt3 = _pline.GetClosestPointTo(_position, true);
+                        Point3d pnt3 = _pline.GetClosestPointTo(res2.Value, true);
                         // The closest point is taken on the extended line, so the height is the
                         // perpendicular distance even with the cursor past either end.
-                        br.Side = _position.GetSide(_pline);
-                        br.HatchHeight = _position.DistanceTo(pnt3);
+                        br.Side = res2.Value.GetSide(_pline);
+                        br.HatchHeight = res2.Value.DistanceTo(pnt3);
                         br.HatchAngle = Math.PI/2;
                         br.HatchLen = _pline.Length;
                     }
