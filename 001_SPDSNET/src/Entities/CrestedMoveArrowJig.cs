@@ -78,7 +78,7 @@ namespace SPDS.NET.Entities
                     }
                     // The cursor point is added as the new tip whether or not a match was removed,
                     // so a missed match adds an arrow instead of moving one.
-                    arrowPoints.Add(_сomputedPoint.Point3DTo2D());
+                    arrowPoints.Add(lastPnt.Point3DTo2D());
                     // The rebuilt leaders come back ordered by side: the leftmost is the main one
                     // for Left orientation, the last one otherwise.
                     polylines = builder.BuildCrestedLeader(pline.GetPoint2dAt(1), arrowPoints, _cl.LeaderAngle, _cl.Orientation);
@@ -95,7 +95,7 @@ namespace SPDS.NET.Entities
                     _cl.ArrowPoints.AddRange(arrowPoints.Select(i => pt0.GetVectorTo(i)).Where(i => i.Length > 0));
                     // The next sample looks for the tip at its new position, because the list now
                     // holds the moved point and not the grip point.
-                    _arrowPoint = _сomputedPoint;
+                    _arrowPoint = lastPnt;
                     var ents = builder.GetEntities(pline);
                     for (int i = 0; !draw.RegenAbort && i < ents.Count; i++)
                     {
