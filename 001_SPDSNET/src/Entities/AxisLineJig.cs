@@ -14,8 +14,7 @@ namespace SPDS.NET.Entities
     internal class AxisLineJig : DrawJig, IDisposable
     {
         /// <summary>
-        /// Pnt11 and Pnt22 store the cursor point reported by the point monitor, whereas _pnt1 and
-        /// _pnt2 store the value returned by the prompt.
+        /// Pnt11 and Pnt22, like _pnt1 and _pnt2, store the value returned by the prompt.
         /// </summary>
         private Point3d _pnt1;
         internal Point3d Pnt11;
@@ -74,7 +73,7 @@ namespace SPDS.NET.Entities
                             // cursor has not moved.
                             if (_pnt1.DistanceTo(r1.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
                             _pnt1 = r1.Value;
-                            Pnt11 = _position;
+                            Pnt11 = r1.Value;
                         }
 
                         // A cancelled or failed prompt still returns OK here; the caller is left
@@ -96,7 +95,7 @@ namespace SPDS.NET.Entities
                         {
                             if (_pnt2.DistanceTo(r2.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
                             _pnt2 = r2.Value;
-                            Pnt22 = _position;
+                            Pnt22 = r2.Value;
                         }
 
                         return SamplerStatus.OK;
