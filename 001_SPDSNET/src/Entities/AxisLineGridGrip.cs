@@ -86,9 +86,8 @@ namespace SPDS.NET.Entities
                 else
                 {
                     _pnt1 = pntRes.Value;
-                    // WorldDraw measures the drag from Pnt1, which here takes the last point
-                    // reported by the point monitor rather than the acquired jig value.
-                    Pnt1 = _position;
+                    // WorldDraw measures the drag from Pnt1, the acquired jig value.
+                    Pnt1 = pntRes.Value;
                 }
             }
             return SamplerStatus.OK;
