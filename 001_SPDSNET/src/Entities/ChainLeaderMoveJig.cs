@@ -63,9 +63,8 @@ namespace SPDS.NET.Entities
 				}
 
 				_pnt1 = dres.Value;
-				// Drawing follows the point reported by the point monitor, while _pnt1 only serves
-				// the no-change test above.
-				Pnt1 = _position;
+				// Drawing follows Pnt1, while _pnt1 only serves the no-change test above.
+				Pnt1 = dres.Value;
 			}
 
 			return SamplerStatus.OK;
