@@ -55,8 +55,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(dres.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = dres.Value;
-                // Pnt1 takes the point-monitor position, not the acquired point.
-                Pnt1 = _position;
+                Pnt1 = dres.Value;
             }
             return SamplerStatus.OK;
         }
