@@ -49,8 +49,7 @@ namespace SPDS.NET.Entities
                 if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint)
                     return SamplerStatus.NoChange;
                 _pnt1 = res.Value;
-                // Pnt1 takes the point-monitor position, not the acquired point.
-                Pnt1 = _position;
+                Pnt1 = res.Value;
 
             }
             return SamplerStatus.OK;
