@@ -131,7 +131,7 @@ namespace SPDS.NET.Entities
                 // cursor.
                 if (_pnt1.DistanceTo(ppr.Value) < Tolerance.Global.EqualPoint) return SamplerStatus.NoChange;
                 _pnt1 = ppr.Value;
-                Pnt1 = _position;
+                Pnt1 = ppr.Value;
             }
             return SamplerStatus.OK;
         }
