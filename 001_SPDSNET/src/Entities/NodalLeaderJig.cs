@@ -21,8 +21,8 @@ namespace SPDS.NET.Entities
         private readonly Point3d _pnt1;
         private Point3d _pnt2;
         /// <summary>
-        /// Cursor position from the point monitor at the time of the last accepted sample; it
-        /// decides the left/right side, while _pnt2 (ortho-governed) positions the geometry.
+        /// The jig-acquired point of the last accepted sample; it decides the left/right side,
+        /// while _pnt2 positions the geometry.
         /// </summary>
         internal Point3d pnt22;
 
@@ -74,7 +74,7 @@ namespace SPDS.NET.Entities
                     }
 
                     _pnt2 = dres.Value;
-                    pnt22 = _position;
+                    pnt22 = dres.Value;
                 }
             }
             else
@@ -96,7 +96,7 @@ namespace SPDS.NET.Entities
                     }
 
                     _pnt2 = dres.Value;
-                    pnt22 = _position;
+                    pnt22 = dres.Value;
                 }
             }
 
