@@ -30,8 +30,7 @@ namespace SPDS.NET.Entities
 
         private void ed_PointMonitor(object sender, PointMonitorEventArgs e)
         {
-            // The monitor reports the cursor position unaffected by ortho. WorldDraw uses it as
-            // the text point.
+            // The monitor reports the cursor position unaffected by ortho.
             this._position = e.Context.ComputedPoint;
         }
 
@@ -109,7 +108,7 @@ namespace SPDS.NET.Entities
                         pline.SetPointAt(1, SupportClass.Point3DTo2D(_line.EndPoint));
                     }
 
-                    _dk.TextPoint = _position;
+                    _dk.TextPoint = pnt3;
                     // Skew is the segment vector from start to end. Its X and Y signs decide the
                     // up or down symbol.
                     _dk.Skew = new Vector2d(_line.EndPoint.X - _line.StartPoint.X, _line.EndPoint.Y - _line.StartPoint.Y);
