@@ -82,9 +82,6 @@ namespace SPDS.NET.Entities
                         _wd.SubEntityTraits.Layer = ly;
                         _wd.SubEntityTraits.TrueColor = col;
 
-                        // make entity draw modified this way
-                        pl.RecordGraphicsModified(true);
-
                         // True stops the plain polyline from being drawn under the split parts.
                         return true;
                     }
