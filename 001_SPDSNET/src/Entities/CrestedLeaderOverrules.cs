@@ -219,7 +219,6 @@ namespace SPDS.NET.Entities
                         // Returning true tells the system the custom drawing replaced the default
                         // polyline drawing; base.WorldDraw runs only for objects that are not
                         // leaders or whose data cannot be read.
-                        _pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
