@@ -61,7 +61,6 @@ namespace SPDS.NET.Entities
                         }
                         _wd.SubEntityTraits.TrueColor = clr;
 
-                        ((Entity)_d).RecordGraphicsModified(true);
                         // Returning true stops the plain polyline from being drawn; without
                         // readable view data the base drawing runs.
                         return true;
