@@ -144,7 +144,6 @@ namespace SPDS.NET.Entities
                         Line ln = new Line(pline.StartPoint, pline.EndPoint);
                         ln.WorldDraw(_wd);
                         _wd.SubEntityTraits.TrueColor = entcolor;
-                        pline.RecordGraphicsModified(true);
                         return true;
                     }
                 }
