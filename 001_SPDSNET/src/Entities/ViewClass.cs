@@ -402,7 +402,7 @@ namespace SPDS.NET.Entities
                         // The first point is repeated so that the hatch boundary loop is closed.
                         trianglePath.Add(arrowHead.GetPoint2dAt(0));
 
-                        DoubleCollection bulgeCollection = new DoubleCollection { 0, 0, 0 };
+                        DoubleCollection bulgeCollection = new DoubleCollection { 0, 0, 0, 0 };
                         Hatch solidHatch = new Hatch() { PatternScale = 1 };
                         // A SOLID hatch fills the triangle, because the polyline itself is never
                         // added to the result.
