@@ -92,6 +92,16 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(1200, 1020, 0), Open<Polyline>(ModelSpace().Except(before).Single()).GetPoint3dAt(0));
         }
 
+        // Dragging a middle arc moves it alone: the next arc stays, so its step shrinks.
+        [Fact]
+        public void PolarGridMidGripMovesOneArc()
+        {
+            var id = Added("SPDSNET_AxisPolarGrid_Create", "7000,1000").Single();
+            TestHost.Run("GRIPMOVE " + TestHost.Hex(id) + " 10 0,0", "6880,1000");
+            var grid = Read<AxisArcGridClass>(id);
+            Assert.Equal((120.0, 70.0, 30.0), (grid.GridAlph[1].Offset, grid.GridAlph[1].Step, grid.GridAlph[2].Step));
+        }
+
         // An axis whose marker has no name leaves the grips of the axes after it.
         [Fact]
         public void PolarGridUnnamedAxesKeepTheOtherGrips()

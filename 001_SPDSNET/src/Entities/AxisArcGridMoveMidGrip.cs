@@ -254,14 +254,14 @@ namespace SPDS.NET.Entities
                                 }
                                 if (i != _jigAxis.GridAlph.Count - 1)
                                 {
-                                    // Keep at least MinDist from the next arc; the next step is
-                                    // recomputed so steps still match offsets.
+                                    // Keep at least MinDist from the next arc. The next arc stays,
+                                    // so its step is recomputed to still match the offsets.
                                     if (_jigAxis.GridAlph[i].Offset > _jigAxis.GridAlph[i + 1].Offset - _jigAxis.Style.MinDist)
                                     {
                                         _jigAxis.GridAlph[i].Offset = _jigAxis.GridAlph[i + 1].Offset - _jigAxis.Style.MinDist;
                                         _jigAxis.GridAlph[i].Step = _jigAxis.GridAlph[i].Offset - _jigAxis.GridAlph[i - 1].Offset;
-                                        _jigAxis.GridAlph[i + 1].Step = _jigAxis.GridAlph[i + 1].Offset - _jigAxis.GridAlph[i].Offset;
                                     }
+                                    _jigAxis.GridAlph[i + 1].Step = _jigAxis.GridAlph[i + 1].Offset - _jigAxis.GridAlph[i].Offset;
                                 }
                             }
                             break;
