@@ -107,6 +107,22 @@ namespace SPDS.NET.Tests
             Assert.Equal(("7", "12", "A-3"), (leader.NodeNumber, leader.SheetNumber, leader.NodeAddress));
         }
 
+        // Created in a drawing in metres, the marker radii are stored in millimetres as dragged.
+        [Fact]
+        public void NodalLeaderCreateInMetres()
+        {
+            TestHost.Run("SETVAR INSUNITS 6");
+            try
+            {
+                var ld = Read<NodalLeaderClass>(Assert.Single(Added("SPDSNET_NodalLeader_Create", "@_button_ok", "0,0", "0.008,0.004", "0.02,0.01")));
+                Assert.Equal((8.0, 4.0), (System.Math.Round(ld.RadiusH, 9), System.Math.Round(ld.RadiusV, 9)));
+            }
+            finally
+            {
+                TestHost.Run("SETVAR INSUNITS 4");
+            }
+        }
+
         // In a drawing in metres the marker radii stay millimetres: the size grip sits on the drawn corner, and dragging it
         // stores millimetres again.
         [Fact]

@@ -150,9 +150,10 @@ namespace SPDS.NET.Entities
                 if (this.Current == 1)
                 {
                     // In the size stage, the drag point sets the half-width and half-height from
-                    // its offset to the center.
-                    _nl.RadiusH = Math.Abs(_pnt1.X - _pnt2.X);
-                    _nl.RadiusV = Math.Abs(_pnt1.Y - _pnt2.Y);
+                    // its offset to the center, divided by the conversion factor they are drawn
+                    // with.
+                    _nl.RadiusH = Math.Abs(_pnt1.X - _pnt2.X) / _cf;
+                    _nl.RadiusV = Math.Abs(_pnt1.Y - _pnt2.Y) / _cf;
                     return DrawCircle(draw);
                 }
                 else
