@@ -242,8 +242,8 @@ namespace SPDS.NET.Entities
         {
             Document _doc = Application.DocumentManager.MdiActiveDocument;
 
-            // Parts are produced only under the EXPLODE command; for any other caller the
-            // collection is left empty.
+            // Parts are produced only under the EXPLODE command; any other caller gets the base
+            // explode.
             if (_doc.CommandInProgress == "EXPLODE")
             {
                 if (_ent is Polyline) // проверка, что это полилиния
@@ -276,9 +276,11 @@ namespace SPDS.NET.Entities
                                 _ents.Add(_element);
                             }
                         }
+                        return;
                     }
                 }
             }
+            base.Explode(_ent, _ents);
         }
     }
 
