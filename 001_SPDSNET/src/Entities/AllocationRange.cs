@@ -51,7 +51,7 @@ namespace SPDS.NET.Entities
                 // any exception marks the range incorrect instead of throwing.
                 AllocationRangeStyleClass setStyle = astyles.FirstOrDefault(s => String.Equals(s.Name, ent.StyleName, StringComparison.Ordinal));
                 if (setStyle != null)
-                    Style = setStyle;
+                    ChangeStyle(setStyle);
 
                 UserScale = ent.OverallScale;
                 Correct = true;
