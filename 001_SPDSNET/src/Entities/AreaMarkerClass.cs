@@ -77,7 +77,7 @@ namespace SPDS.NET.Entities
 
                 if (style != null)
                 {
-                    Style = style;
+                    ChangeStyle(style);
                 }
                 ObjectNumber = ent.Number;
                 RoomMarkerType = SupportClass.RoomMarkerTypeConvert(ent.Type);
