@@ -92,7 +92,7 @@ namespace SPDS.NET.Entities
 
                 if (style != null)
                 {
-                    Style = style;
+                    ChangeStyle(style);
                 }
 
                 // Only 1, 2 and 3 are mapped. Any other count leaves Marker2 and Marker3 false, as
