@@ -52,9 +52,9 @@ namespace SPDS.NET.Entities
         }
 
         /// <summary>
-        /// Builds the annotation from a drawing entity. init runs first, so every kind's sizes
-        /// start from the default style and only the fields of the entity's own kind are taken from
-        /// the entity.
+        /// Builds the annotation from a drawing entity. Every kind's sizes start from the entity's
+        /// style (the default one when none matches) and only the fields of the entity's own kind
+        /// are taken from the entity.
         /// </summary>
         public BoundingFormClass(Telrarex.Entities.BoundingForm _ent)
         {
@@ -66,10 +66,7 @@ namespace SPDS.NET.Entities
             BoundingFormStyleClass curStyle = styleList.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
             if (curStyle != null)
             {
-                // Only the Style reference is replaced here. The per-kind sizes are not reloaded
-                // from this style, so the kinds the entity does not carry keep the default style's
-                // sizes.
-                this.Style = curStyle;
+                this.ChangeStyle(curStyle);
             }
             this.UserScale = _ent.OverallScale;
 
