@@ -195,12 +195,12 @@ namespace SPDS.NET.Entities
                 // style from init stays.
                 ChainLeaderStyleClass style = styles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
                 if (style != null)
-                    Style = style;
+                    ChangeStyle(style);
                 UserScale = _ent.OverallScale;
 
                 Text1 = "";
                 Text2 = "";
-                // Replaces the text settings built from the default style in init, so a converted
+                // Replaces the text settings taken from the style, so a converted
                 // leader starts from TextPropClass defaults even when a style with the same name
                 // was found.
                 TextProps = new TextPropClass();
