@@ -71,13 +71,13 @@ namespace SPDS.NET.Entities
                 // If no style has a matching name, the default style set by init is kept.
                 if (_style != null)
                 {
-                    Style = _style;
+                    ChangeStyle(_style);
                 }
                 UserScale = _lc.OverallScale;
                 Text1 = _lc.MainText;
                 Text2 = _lc.SecondaryText;
                 TextProps = new TextPropClass(Style.TextHeight, 0, Style.TextStyle);
-                // Alignment types not listed here keep the style's alignment set by init.
+                // Alignment types not listed here keep the style's alignment.
                 switch (_lc.TextAlignment)
                 {
                     case TextAlignmentType.LeftAlignment:
