@@ -41,7 +41,7 @@ namespace SPDS.NET.Entities
         var styles = MainClass.GetStylesByDoc(null).GetCrestedLeaderStyles();
         var style = styles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
         if (style != null)
-          Style = style;
+          ChangeStyle(style);
 
         UserScale = _ent.OverallScale;
         Text1 = "";
