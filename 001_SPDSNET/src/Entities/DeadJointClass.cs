@@ -64,7 +64,7 @@ namespace SPDS.NET.Entities
                 init();
                 var styles = MainClass.GetStylesByDoc().GetDeadJointStyles();
                 var sty = styles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
-                if (sty != null) Style = sty;
+                if (sty != null) ChangeStyle(sty);
 
                 UserScale = _ent.OverallScale;
 
@@ -104,8 +104,7 @@ namespace SPDS.NET.Entities
                     RoughExternalText = "";
                     RoughInternalText = "";
                 }
-                // A KindJointSymbol value not listed here leaves JointKind at the style default
-                // set by init().
+                // A KindJointSymbol value not listed here leaves JointKind at the style's value.
                 switch (_ent.KindJointSymbol)
                 {
                     case KindJointSymbol.NoSymbol:
