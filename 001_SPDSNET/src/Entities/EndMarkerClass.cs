@@ -67,7 +67,7 @@ namespace SPDS.NET.Entities
 
                 if (style != null)
                 {
-                    Style = style;
+                    ChangeStyle(style);
                 }
 
                 // Gets and sets the overall scale from the PropConnector GUI
