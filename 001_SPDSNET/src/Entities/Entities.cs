@@ -157,8 +157,8 @@ namespace SPDS.NET.Entities
             try
             {
                 // init fills every field from the document's default section style first. Values
-                // that the source section does not provide, such as Anno and StartSymbol, keep
-                // those defaults.
+                // that the source section does not provide, such as StartSymbol, keep those
+                // defaults.
                 init();
 
                 List<SectionStyleClass> sectionStyles = MainClass.GetStylesByDoc().GetSectionStyles();
@@ -166,7 +166,7 @@ namespace SPDS.NET.Entities
                 // matches, the default style chosen in init is kept.
                 SectionStyleClass foundStyle = sectionStyles.FirstOrDefault(s => s.Name.Equals(_ent.TextStyleName));
                 if (foundStyle != null)
-                    Style = foundStyle;
+                    ChangeStyle(foundStyle);
                 NamePrefix = _ent.Prefix;
                 Name = _ent.Number;
                 Sheet = _ent.SheetNumber;
