@@ -203,12 +203,11 @@ namespace SPDS.NET.Entities
 				init();
 				var styles = MainClass.GetStylesByDoc().GetNodeMarkStyles();
 				var style = styles.FirstOrDefault(s => s.Name.Equals(ent.StyleName));
-				if (style != null) Style = style;
+				if (style != null) ChangeStyle(style);
 				Diameter = ent.MarkSize;
 				NodeNumber = ent.NodeName;
 				SheetNumber = ent.SheetName;
-				// Text rotation and style come from the TextPropClass defaults, not from the style
-				// set by init.
+				// Text rotation and style come from the TextPropClass defaults, not from the style.
 				TextProp1 = new TextPropClass(ent.TextHeight);
 				TextProp2 = new TextPropClass(ent.TextHeightSmall);
 				UserScale = ent.OverallScale;
