@@ -60,7 +60,7 @@ namespace SPDS.NET.Entities
                 var style = styles.FirstOrDefault(i => i.Name.Equals(pl.StyleName));
                 if (style != null)
                 {
-                    Style = style;
+                    ChangeStyle(style);
                 }
                 Text1 = "";
                 Text2 = "";
