@@ -140,7 +140,7 @@ namespace SPDS.NET.Entities
                 // Keeps the default style from init when no style of the same name exists in this
                 // document.
                 PositionalMarkStyleClass style = positionalMarkStyles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
-                if (style != null) Style = style;
+                if (style != null) ChangeStyle(style);
                 UserScale = _ent.OverallScale;
                 // Collects every line of every leader, so a leader with three lines gives three
                 // absolute points.
@@ -158,7 +158,7 @@ namespace SPDS.NET.Entities
                     PointsPrev.Add(p0);
                 }
                 TextValue = _ent.NodeName;
-                // A form outside these three keeps the shape taken from the default style.
+                // A form outside these three keeps the style's shape.
                 switch (_ent.MarkForm)
                 {
                     case PositionalMarkForm.Circle:
