@@ -67,7 +67,7 @@ namespace SPDS.NET.Entities
                         var curType = styles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
 
                         if (curType != null)
-                            Style = curType;
+                            ChangeStyle(curType);
                         //Параметры текста
                         TextProps1 = new TextPropClass(_ent.TextHeight, 0, _ent.TextStyleName);
                         TextProps2 = new TextPropClass(_ent.TextHeightSmall, 0, _ent.TextStyleName);
