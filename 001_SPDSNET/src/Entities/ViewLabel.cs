@@ -73,7 +73,7 @@ namespace SPDS.NET.Entities
                 var style = viewlabelstyles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
                 if (style != null)
                 {
-                    Style = style;
+                    ChangeStyle(style);
                 }
                 NamePrefix = _ent.Prefix;
                 Name = _ent.Number;
