@@ -72,7 +72,7 @@ namespace SPDS.NET.Entities
                 // The style is matched by exact name. If no style matches, the default style
                 // chosen in init stays in place.
                 WeldJointStyleClass style = styles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName));
-                if (style != null) Style = style;
+                if (style != null) ChangeStyle(style);
                 // JointType is set through its setter, which also updates which settings are
                 // visible in the grid.
                 JointType = SupportClass.JointTypeConvert(_ent.JointType);
