@@ -40,7 +40,7 @@ namespace SPDS.NET.Entities
                 List<WeldLegStyleClass> styles = MainClass.GetStylesByDoc().GetWeldLegStyles();
                 WeldLegStyleClass style = styles.FirstOrDefault(s => s.Name.Equals(ent.StyleName));
                 if (style != null)
-                    Style = style;
+                    ChangeStyle(style);
                 CathLen = ent.LegLength;
                 Correct = true;
             }
