@@ -167,6 +167,21 @@ namespace SPDS.NET.Tests
             Assert.True(old.ObjectId.IsErased);
         }
 
+        // The older axis names a style of the drawing: its offsets come with it, not the default style's.
+        [Fact]
+        public void AxisArcConvertTakesTheNamedStylesOffsets()
+        {
+            MainClass.GetStylesByDoc(null).Items.Add(new SPDS.NET.Styles.AxisStyleClass { Name = "Ось-7", BegOffset = 7 });
+            var old = new Polyline();
+            old.AddVertexAt(0, new Point2d(500, 0), 0.5, 0, 0);
+            old.AddVertexAt(1, new Point2d(600, 0), 0, 0, 0);
+            var xd = OldAxis("AxisArc", "Е");
+            xd[2] = new TypedValue(1000, "Ось-7");
+            old.XData = new ResultBuffer(xd);
+            var pl = Open<Polyline>(Added("SPDSNET_AxisArc_Convert", Add(old)).Single());
+            Assert.Equal(7.0, Read<AxisArcClass>(pl.ObjectId).BeginOffset);
+        }
+
         [Fact]
         public void AxisLineConvertEntityReplacesTheLine()
         {

@@ -499,7 +499,7 @@ namespace SPDS.NET.Entities
                 // style chosen in init stays.
                 AxisStyleClass ns = ass.FirstOrDefault(s => s.Name.Equals(_s.StyleName));
                 if (ns != null)
-                    this.Style = ns;
+                    this.ChangeStyle(ns);
 
                 // Counts other than 1 to 3 leave the three flags as they were. init sets Marker2
                 // and Marker3 to false but does not assign Marker1.
