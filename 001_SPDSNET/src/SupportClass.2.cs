@@ -271,7 +271,7 @@ namespace SPDS.NET
                     {
                         // Line.Angle lies in [0, 2π). Reversing l1 when it is antiparallel to the
                         // side l2 makes the endpoint comparison below work for either direction.
-                        if (l2.Angle > Math.PI)
+                        if (l2.Angle >= Math.PI)
                         {
                             if (Math.Abs(l2.Angle - Math.PI - l1.Angle) < ConstantClass.Approx)
                             {
@@ -314,7 +314,7 @@ namespace SPDS.NET
 
                     using (Line l2 = new Line(s1, s2))
                     {
-                        if (l2.Angle > Math.PI)
+                        if (l2.Angle >= Math.PI)
                         {
                             if (Math.Abs(l2.Angle - Math.PI - l1.Angle) < ConstantClass.Approx)
                             {
