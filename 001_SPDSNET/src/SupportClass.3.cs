@@ -122,7 +122,7 @@ namespace SPDS.NET
                         // the same result. The region is removed from the collection and disposed
                         // after its results are copied out.
                         if (notClosedCount > 0 && curves.Count > 0)
-                            foreach (DBObject curves1 in curves)
+                            foreach (DBObject curves1 in curves.Cast<DBObject>().ToList())
                             {
                                 Region r = curves1 as Region;
                                 if (r != null)
@@ -713,9 +713,9 @@ namespace SPDS.NET
                         {
                             using (Line3d tangLine = segment.GetTangent(closepoint))
                             {
-                                // The backward tangent direction is used here, then rotated the
+                                // The forward tangent direction is used here, then rotated the
                                 // same way as the straight segment case.
-                                using (Line line1 = new Line(closepoint, closepoint - tangLine.Direction))
+                                using (Line line1 = new Line(closepoint, closepoint + tangLine.Direction))
                                 {
                                     line1.TransformBy(Matrix3d.Rotation(direction * Math.PI / 2, Vector3d.ZAxis, closepoint));
                                     double result = line1.Angle;
