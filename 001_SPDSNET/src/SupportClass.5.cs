@@ -161,9 +161,8 @@ namespace SPDS.NET
                         // the style that was just added.
                         try
                         {
-                            // An empty previous value is not written back.
-                            if (!string.IsNullOrEmpty(oldblk))
-                                Application.SetSystemVariable(dimblk, oldblk);
+                            // An empty previous value is written back as the default arrowhead.
+                            Application.SetSystemVariable(dimblk, string.IsNullOrEmpty(oldblk) ? "." : oldblk);
                         }
                         catch { }
                     }
@@ -266,7 +265,7 @@ namespace SPDS.NET
             dim.Dimexe = 1.25 * scale;
             dim.Dimexo = 0.625 * scale;
             dim.Dimgap = 0.625 * scale;
-            dim.Dimjogang = 0.785398163397448 * scale;
+            dim.Dimjogang = 0.785398163397448;
             dim.Dimdli = 3.75 * scale;
             dim.Dimdle = 2.0 * scale;
             dim.Dimaltf = 0.03937007874016 * scale;
@@ -283,7 +282,7 @@ namespace SPDS.NET
             dim.Dimexe = 1.25 * scale;
             dim.Dimexo = 0.625 * scale;
             dim.Dimgap = 0.625 * scale;
-            dim.Dimjogang = 0.785398163397448 * scale;
+            dim.Dimjogang = 0.785398163397448;
             dim.Dimdli = 3.75 * scale;
             dim.Dimdle = 2.0 * scale;
             dim.Dimaltf = 0.03937007874016 * scale;
@@ -386,7 +385,7 @@ namespace SPDS.NET
             // The start is moved inward to the projection of _pline2's start if that lies further
             // along _pline1; the end is chosen the same way.
             Point3d fp = _l1 < _l2 ? _p5 : _p1;       //try to fix near points
-            Point3d lp = _l3 < _l4 ? _p6 : _p2;       //try to fix near points
+            Point3d lp = _l4 < _l3 ? _p6 : _p2;       //try to fix near points
 
             Point3d _p7 = _pline2.GetClosestPointTo(fp, false);
             Point3d _p8 = _pline2.GetClosestPointTo(lp, false);
