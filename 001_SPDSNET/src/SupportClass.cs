@@ -82,10 +82,10 @@ namespace SPDS.NET
                             {
                                 result.AddVertexAt(0, Point3DTo2D(points1[1]), 0, 0, 0);
                                 result.AddVertexAt(1, Point3DTo2D(points2[0]), 0, 0, 0);
-                                result.AddVertexAt(2, Point3DTo2D(points22[1]), 0, 0, 0);
+                                result.AddVertexAt(2, Point3DTo2D(points22[0]), 0, 0, 0);
                                 result.AddVertexAt(3, Point3DTo2D(points1[1]), 0, 0, 0);
                                 result.AddVertexAt(4, Point3DTo2D(points1[0]), 0, 0, 0);
-                                result.AddVertexAt(5, Point3DTo2D(points22[0]), 0, 0, 0);
+                                result.AddVertexAt(5, Point3DTo2D(points22[1]), 0, 0, 0);
                                 result.AddVertexAt(6, Point3DTo2D(points2[1]), 0, 0, 0);
                                 result.AddVertexAt(7, Point3DTo2D(points1[0]), 0, 0, 0);
                             }
@@ -196,9 +196,11 @@ namespace SPDS.NET
             int sign = 1;
             using (Line templine = new Line(commonline.StartPoint, point))
             {
-                // Line.Angle lies in [0, 2π). When start→point turns further than the joint line
-                // itself, the outline is mirrored to the other side by sign.
-                if (templine.Angle > commonline.Angle)
+                // Line.Angle lies in [0, 2π). When start→point turns counterclockwise from the
+                // joint line by less than half a turn, the outline is mirrored to the other side by sign.
+                double turn = templine.Angle - commonline.Angle;
+                if (turn < 0) { turn += 2 * Math.PI; }
+                if (turn > 0 && turn < Math.PI)
                 {
                     sign = -1;
                 }
@@ -206,7 +208,7 @@ namespace SPDS.NET
             Point3d start = new Point3d(commonline.StartPoint.X, commonline.StartPoint.Y, commonline.StartPoint.Z);
             // Rotating StartPoint by 90° about EndPoint gives a point at distance Length,
             // perpendicular to the line at its end. For example, with a line from (0,0) to (10,0)
-            // and sign = 1, start becomes (10,10).
+            // and sign = 1, start becomes (10,-10).
             start = start.TransformBy(Matrix3d.Rotation(Math.PI / 2 * sign, Vector3d.ZAxis, commonline.EndPoint));
             Point3d end = new Point3d(commonline.EndPoint.X, commonline.EndPoint.Y, commonline.EndPoint.Z);
             end = end.TransformBy(Matrix3d.Rotation(-Math.PI / 2 * sign, Vector3d.ZAxis, commonline.StartPoint));
