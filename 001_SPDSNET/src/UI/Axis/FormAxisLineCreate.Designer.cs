@@ -23,6 +23,7 @@ namespace SPDS.NET.UI.Axis
         {
             _txtMarkerName.Text = _axis.Text1.Name;
             _chDoubleSide.Checked = _axis.MarkersDblSide;
+            _chMarkerSuf.Checked = _axis.Text1.Suffix != null && _axis.Text1.Suffix.EndsWith("c");
             _txtMarkerName.Focus();
         }
 
