@@ -59,15 +59,15 @@ namespace SPDS.NET.UI.Axis
             _txtMarkerName.Text = _axis.Text1.Name;
             if (_markerSide == AxisMarkerSideEnum.Begin)
             {
-                // The value is shown rounded to a whole number, so 12.6 shows as "13". On OK,
+                // The value is shown in full, so 12.6 shows as "12.6". On OK,
                 // whatever the box holds is stored back.
-                _txtOffset.Text = _axis.BeginOffset.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
-                _txtBend.Text = _axis.BegIzlom.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
+                _txtOffset.Text = _axis.BeginOffset.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
+                _txtBend.Text = _axis.BegIzlom.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
             }
             else
             {
-                _txtOffset.Text = _axis.EndOffset.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
-                _txtBend.Text = _axis.EndIzlom.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
+                _txtOffset.Text = _axis.EndOffset.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
+                _txtBend.Text = _axis.EndIzlom.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
             }
             _chMarkerSuf.Checked = _axis.Text1.Suffix.EndsWith("c");
             _txtMarkerName.Focus();
