@@ -51,6 +51,8 @@ namespace SPDS.NET.UI.AxisArc
 			_txtMarkerName.Text = _axis.Text1.Name;
 			//Нанесение обозначения с двух сторон оси
 			_chDoubleSide.Checked = _axis.MarkersDblSide;
+			//Состояние суффикса 'c'
+			_chMarkerSuf.Checked = _axis.Text1.Suffix.EndsWith("c");
 
 			// Form_Load sets focus again, once the form is being shown.
 			_txtMarkerName.Focus();
