@@ -976,7 +976,7 @@ namespace SPDS.NET.UI
         private void dgv_hor_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             // Offset and step cells show an error mark when their text is not a number. The OK
-            // handler reads wrongdgv to refuse closing while the last edited cell is invalid.
+            // handler reads wrongdgv to refuse closing while any marked cell in either table still holds no number.
             if (e.ColumnIndex == 4)
             {
                 var parse_result = double.TryParse(Convert.ToString(dgv_hor[e.ColumnIndex, e.RowIndex].Value), out _);
@@ -990,7 +990,7 @@ namespace SPDS.NET.UI
                 {
                     dgv_hor[e.ColumnIndex, e.RowIndex].ErrorText = "";
 
-                    wrongdgv = false;
+                    wrongdgv = DgvHasErrors();
                 }
             }
             if (e.ColumnIndex == 5)
@@ -1005,7 +1005,7 @@ namespace SPDS.NET.UI
                 }
                 dgv_hor[e.ColumnIndex, e.RowIndex].ErrorText = "";
 
-                wrongdgv = false;
+                wrongdgv = DgvHasErrors();
             }
         }
 
@@ -1024,7 +1024,7 @@ namespace SPDS.NET.UI
                 {
                     dgv_vert[e.ColumnIndex, e.RowIndex].ErrorText = "";
 
-                    wrongdgv = false;
+                    wrongdgv = DgvHasErrors();
                 }
             }
             if (e.ColumnIndex == 5)
@@ -1039,8 +1039,17 @@ namespace SPDS.NET.UI
                 }
                 dgv_vert[e.ColumnIndex, e.RowIndex].ErrorText = "";
 
-                wrongdgv = false;
+                wrongdgv = DgvHasErrors();
             }
+        }
+
+        private bool DgvHasErrors()
+        {
+            foreach (var dgv in new[] { dgv_hor, dgv_vert })
+                foreach (DataGridViewRow row in dgv.Rows)
+                    foreach (DataGridViewCell cell in row.Cells)
+                        if (!string.IsNullOrEmpty(cell.ErrorText) && !double.TryParse(Convert.ToString(cell.Value), out _)) return true;
+            return false;
         }
 
         #region Работа с точкой вставки
@@ -1048,7 +1057,7 @@ namespace SPDS.NET.UI
         private void tb_x_TextChanged(object sender, EventArgs e)
         {
             // Any non-numeric text in a coordinate box, including an empty box, sets wrongpoint
-            // and blocks OK. All three boxes report through ep_pointx.
+            // and blocks OK. Each box reports through its own error provider.
             var parse_result = double.TryParse(((TextBox)sender).Text, out _);
             if (!parse_result)
             {
@@ -1057,7 +1066,7 @@ namespace SPDS.NET.UI
                 return;
             }
             ep_pointx.Clear();
-            wrongpoint = false;
+            wrongpoint = !PointTextValid();
         }
 
         private void tb_y_TextChanged(object sender, EventArgs e)
@@ -1066,11 +1075,11 @@ namespace SPDS.NET.UI
             if (!parse_result)
             {
                 wrongpoint = true;
-                ep_pointx.SetError((TextBox)sender, MainClass.lang.Common.WrongPointX);
+                ep_pointy.SetError((TextBox)sender, MainClass.lang.Common.WrongPointX);
                 return;
             }
-            ep_pointx.Clear();
-            wrongpoint = false;
+            ep_pointy.Clear();
+            wrongpoint = !PointTextValid();
         }
 
         private void tb_z_TextChanged(object sender, EventArgs e)
@@ -1079,11 +1088,16 @@ namespace SPDS.NET.UI
             if (!parse_result)
             {
                 wrongpoint = true;
-                ep_pointx.SetError((TextBox)sender, MainClass.lang.Common.WrongPointX);
+                ep_pointz.SetError((TextBox)sender, MainClass.lang.Common.WrongPointX);
                 return;
             }
-            ep_pointx.Clear();
-            wrongpoint = false;
+            ep_pointz.Clear();
+            wrongpoint = !PointTextValid();
+        }
+
+        private bool PointTextValid()
+        {
+            return double.TryParse(tb_x.Text, out _) && double.TryParse(tb_y.Text, out _) && double.TryParse(tb_z.Text, out _);
         }
 
         #endregion Работа с точкой вставки <===
