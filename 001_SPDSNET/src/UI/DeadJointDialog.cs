@@ -31,7 +31,7 @@ namespace SPDS.NET.UI
             InitializeComponent();
             // DJS is rebuilt from the default DJ created by the field initialiser, before the form
             // is shown. A caller who wants different data must assign DJS after construction, and
-            // that data is only partly shown until the next refresh.
+            // that data is shown when the form loads.
             DJS = new DeadJointSymbolsClass(DJ);
             updatedata();
         }
@@ -453,11 +453,12 @@ namespace SPDS.NET.UI
 
 
         /// <summary>
-        /// Runs once when the form loads. It re-applies the side caption because the constructor's
+        /// Runs once when the form loads. It refreshes the controls from DJS because the constructor's
         /// refresh ran before the caller could replace DJS.
         /// </summary>
         private void DeadJointDialog_Load(object sender, EventArgs e)
         {
+            updatedata();
             if (DJS.IsExternalSide)
             {
                 button_side.Text = "Внешняя";
