@@ -238,10 +238,10 @@ namespace SPDS.NET.UI
                                 List<string> newVals = fo.FindProperty.Propery.GetValue(fo.Entity) as List<string>;
                                 if (newVals != null)
                                 {
-                                    // The replacement text is used here as a pattern. The row then
+                                    // The replacement text is matched here as literal text. The row then
                                     // shows the first line that matches it, and Text keeps its old
                                     // value when no line matches or the matching line is empty.
-                                    string newText = newVals.FirstOrDefault(i => Regex.IsMatch(i, newValue));
+                                    string newText = newVals.FirstOrDefault(i => Regex.IsMatch(i, Regex.Escape(newValue)));
                                     if (newText != null)
                                     {
                                         if (!string.IsNullOrEmpty(newText))
@@ -331,9 +331,10 @@ namespace SPDS.NET.UI
             // The button caption doubles as state. "Find" starts a new search and "Find Next"
             // steps through the results, so the caption must always be one of these two localized
             // strings.
-            if (button_find.Text.Equals(lang.Find, StringComparison.Ordinal))
+            if (button_find.Text.Equals(lang.Find, StringComparison.Ordinal) || list_results.SelectedIndices.Count == 0)
             {
                 FindAndFillList();
+                button_find.Text = lang.Find;
                 switch (list_results.Items.Count)
                 {
                     case 0:
@@ -459,6 +460,14 @@ namespace SPDS.NET.UI
         private List<FindProperty> FindProperties(BaseEntityClass ent, string text)
         {
             var list = new List<FindProperty>();
+            if (check_wholewords.Checked && !text.StartsWith(@"\b("))
+            {
+                text = @"\b(" + text + @")\b";
+            }
+            if (!check_matchcase.Checked && !text.StartsWith(@"(?i)"))
+            {
+                text = @"(?i)" + text;
+            }
             var props = ent.GetType().GetProperties();
             foreach (var prop in props)
             {
