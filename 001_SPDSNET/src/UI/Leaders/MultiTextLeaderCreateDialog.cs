@@ -71,12 +71,13 @@ namespace SPDS.NET.UI.Leaders
         {
             // Rows with a null or empty cell are dropped and order is kept, so rows "A", empty,
             // "B" give Texts ["A", "B"].
-            _leader.Texts.Clear();
-            foreach (var text in dgv_texts.Rows.Cast<DataGridViewRow>().Where(row => row.Cells["cd_name"].Value != null).Select(row => row.Cells["cd_name"].Value.ToString()).Where(text => !string.IsNullOrEmpty(text)))
-                _leader.Texts.Add(text);
+            var texts = dgv_texts.Rows.Cast<DataGridViewRow>().Where(row => row.Cells["cd_name"].Value != null).Select(row => row.Cells["cd_name"].Value.ToString()).Where(text => !string.IsNullOrEmpty(text)).ToList();
             // With no non-empty line the dialog stays open, so OK needs at least one line.
-            if (_leader.Texts.Count == 0)
+            if (texts.Count == 0)
                 return;
+            _leader.Texts.Clear();
+            foreach (var text in texts)
+                _leader.Texts.Add(text);
             DialogResult = DialogResult.OK;
             Close();
         }
