@@ -1515,9 +1515,10 @@ namespace SPDS.NET.UI
             var prSelSet = doc.Editor.SelectAll(selectionFilter);
             try
             {
-                // The search value is parsed once and reused for every object. When parsing fails,
-                // the result is an empty list even if objects were found.
-                if (prSelSet.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK && GetValue(out var value))
+                // The search value is parsed once and reused for every object. When parsing fails
+                // for an operator other than SelectAll, the result is an empty list even if
+                // objects were found.
+                if (prSelSet.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK && (GetValue(out var value) || operatorEnum == OperatorEnum.SelectAll))
                     return FindObjects(prSelSet.Value.GetObjectIds(), findType, propertyItem, operatorEnum, value);
             }
             finally
@@ -1619,7 +1620,7 @@ namespace SPDS.NET.UI
         {
             var doc = Application.DocumentManager.MdiActiveDocument;
             var result = doc.Editor.SelectImplied();
-            if (result.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK || !GetValue(out var value))
+            if (result.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK || !(GetValue(out var value) || operatorEnum == OperatorEnum.SelectAll))
                 return new List<FindObject>();
             return FindObjects(result.Value.GetObjectIds(), findType, propertyItem, operatorEnum, value);
         }
