@@ -1308,9 +1308,11 @@ namespace SPDS.NET.UI
                             {
                                 case XDataTypeEnum.LevelMark: // отметка уровня
                                     xdata3 = XDataClass.XDataRead<LevelMarkClass>(id);
+                                    idsToDelete.AddRange(GetStyleId(xtype, xdata3));
                                     break;
                                 case XDataTypeEnum.LevelPlanMark: // отметка уровня на плане
-                                    xdata3 = XDataClass.XDataRead<LevelMarkClass>(id);
+                                    xdata3 = XDataClass.XDataRead<LevelPlanMarkerClass>(id);
+                                    idsToDelete.AddRange(GetStyleId(xtype, xdata3));
                                     break;
 #if DEBUG
                                 default:
