@@ -27,10 +27,17 @@ public class NewSectionForm : Form
         txt_name.Focus();
         // Re-evaluated on every idle pass, so OK, and Enter through AcceptButton, stay disabled
         // while the name is empty or only spaces.
-        Application.Idle += (sender, args) =>
+        EventHandler idle = (sender, args) =>
         {
             _button_ok.Enabled = !string.IsNullOrEmpty(SectionName.Trim());
         };
+        VisibleChanged += (sender, args) =>
+        {
+            Application.Idle -= idle;
+            if (Visible && !IsDisposed)
+                Application.Idle += idle;
+        };
+        Disposed += (sender, args) => Application.Idle -= idle;
     }
 
     /// <summary>
