@@ -395,7 +395,9 @@ namespace SPDS.NET.UI.Tables
                         prop.Precision = combo.Value.ToString();
                     }
                 }
-                prop.Width = Convert.ToDouble(column.DataGridView.Rows[4].Cells[coldata_index].Value);
+                // The cell is filled with invariant text, but a user may type either decimal separator.
+                var width = column.DataGridView.Rows[4].Cells[coldata_index].Value;
+                prop.Width = Convert.ToDouble((width as string)?.Replace(',', '.') ?? width, CultureInfo.InvariantCulture);
                 // Compares against the localized display text, so the language must not change
                 // between filling the cell and building the template.
                 if (column.DataGridView.Rows[5].Cells[coldata_index].Value.Equals(MainClass.lang.TableCreator.SortAsc))
