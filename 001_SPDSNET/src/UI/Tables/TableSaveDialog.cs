@@ -337,7 +337,7 @@ namespace SPDS.NET.UI.Tables
         }
 
         /// <summary>
-        /// The menu does not open without a selection. Delete items are enabled according to
+        /// Without a selection only adding a section is available. Delete items are enabled according to
         /// whether a section or a template is selected.
         /// </summary>
         private void contextMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
@@ -347,7 +347,8 @@ namespace SPDS.NET.UI.Tables
             var node = tv_tables.SelectedNode;
             if (node == null)
             {
-                e.Cancel = true;
+                _menu_del_section.Enabled = false;
+                _menu_del_table.Enabled = false;
                 return;
             }
 
