@@ -71,10 +71,10 @@ namespace SPDS.NET.UI
 			                               + "\\Autodesk\\SPDS Extension\\"
 			                               + "dictionaryNET.xml";
 
-            // The prompt to pick a file runs only when _skipload is true and the user file is
+            // The prompt to pick a file runs only when _skipload is false and the user file is
             // missing. The Load handler calls loadtree with the default false, so there a missing
-            // file goes straight to the load below.
-            if (_skipload && !File.Exists(_pathToUserDict))
+            // file leads to the prompt.
+            if (!_skipload && !File.Exists(_pathToUserDict))
 	        {
 	            if (MessageBox.Show(Lang.TextDictionaryNotFind, Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Error) ==
 	                DialogResult.OK)
