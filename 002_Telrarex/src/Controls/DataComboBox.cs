@@ -35,6 +35,7 @@ namespace Telrarex.Controls
             _dropDown.Items.Add(_treeViewHost);
 
              _dropDown.MouseDown += _dropDown_MouseDown;
+            _dropDown.Closed += (s, e) => _isDropDown = false;
 
             // The list always holds exactly one item, overwritten with the picked node's text.
             Items.Clear();
@@ -128,7 +129,9 @@ namespace Telrarex.Controls
             _treeViewHost.Width = width;
 
 
-            // Opens directly below the control, at y = Height in control coordinates.
+            // Opens directly below the control, at y = Height in control coordinates. The flag is
+            // set first, so a close while opening (a pick) is not undone after Closed cleared it.
+            _isDropDown = true;
             _dropDown.Show(this, 0, Height);
 
             while (TreeView.Height < TreeViewSize.Height)
@@ -146,8 +149,6 @@ namespace Telrarex.Controls
             var point = Cursor.Position;
             LeftClick(TreeView.PointToScreen(new Point(1,1)));
             Cursor.Position = point;
-            
-            _isDropDown = true;
         }
 
         private void HideDropDown()
