@@ -121,6 +121,7 @@ namespace Telrarex.Controls
             BeginUpdate();
 
 
+            DetachItems(Nodes);
             _nodeMap.Clear();
             Nodes.Clear();
 
@@ -240,6 +241,19 @@ namespace Telrarex.Controls
         }
 
 
+        private void DetachItems(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode child in nodes)
+            {
+                var propertyChanged = child.Tag as INotifyPropertyChanged;
+                if (propertyChanged != null)
+                { propertyChanged.PropertyChanged -= Item_PropertyChanged; }
+
+                DetachItems(child.Nodes);
+            }
+        }
+
+
         private void UpdateItemObject(object item)
         {
             TreeNode node;
@@ -267,6 +281,7 @@ namespace Telrarex.Controls
             TreeNode node;
             if (_nodeMap.TryGetValue(item, out node))
             {
+                DetachItems(node.Nodes);
                 node.Nodes.Clear();
 
                 PropertyInfo childrenPathProperty = item.GetType().GetProperty(ItemsSourcePath);
@@ -474,6 +489,11 @@ namespace Telrarex.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                DetachItems(Nodes);
+            }
+
             if (disposing && (components != null))
             {
                 components.Dispose();
