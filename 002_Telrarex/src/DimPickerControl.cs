@@ -9,6 +9,7 @@ namespace Telrarex
         public DimPickerControl()
         {            
             InitializeComponent();
+            ResizeRedraw = true;
         }
 
 
