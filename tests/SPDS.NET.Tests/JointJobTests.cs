@@ -88,6 +88,15 @@ namespace SPDS.NET.Tests
             Assert.Equal(WeldAssemblyFormEnum.TwoSideBevel, Read<WeldAssemblyClass>(id).WeldPPType);
         }
 
+        // A joint line running rightward (y = 41): a side picked below it puts the mark below, not above.
+        [Fact]
+        public void ButtPlatePlateMarksTheSidePickedBelowTheJoint()
+        {
+            var a = Add(Plate(800, 0, 810, 40), Plate(800, 42, 810, 82));
+            var (_, pts) = Weld("SPDSNET_WeldAssembly41_Create", a[0], a[1], "812,37");
+            Assert.True(Has(pts, 810, 31) && !Has(pts, 810, 51));
+        }
+
         [Fact]
         public void TeePlatePlateKeepsOnlyThePickedSide()
         {
