@@ -127,6 +127,15 @@ namespace SPDS.NET.Tests
             Assert.True(Has(pts, 640, 10));
         }
 
+        // The lower plate's side shared with the upper plate runs leftward (a plate drawn counterclockwise).
+        [Fact]
+        public void CornerFindsTheJointOnASideDrawnLeftward()
+        {
+            var a = Add(Plate(730, -40, 740, 0), Plate(700, 0, 740, 10));
+            var (_, pts) = Weld("SPDSNET_WeldAssembly7_Create", a[0], a[1]);
+            Assert.True(Has(pts, 730, 0) && Has(pts, 740, 0));
+        }
+
         // The six permanent joints differ only by their kind: the dialog's values and the two points reach the leader.
         // In the first row the designation chosen outlives switching the side there and back (one dialog for the six).
         [Theory]
