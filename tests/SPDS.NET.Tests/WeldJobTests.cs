@@ -32,6 +32,18 @@ namespace SPDS.NET.Tests
             Assert.Contains("| Line (0.25,3200,0) (1.75,3201.5,0)", TestHost.Run("LIST " + TestHost.Hex(pl.ObjectId)));
         }
 
+        // On an arc segment (a left turn) the strokes stay on the side they take on the straight segment before it: inside the turn.
+        [Fact]
+        public void WeldJointStrokesKeepTheirSideOnAnArc()
+        {
+            var pl = Pline(new Point2d(0, 3250), new Point2d(20, 3250), new Point2d(20, 3270));
+            pl.SetBulgeAt(1, 1);
+            TestHost.Run("SPDSNET_WeldJoint_Convert", Add(pl), "@tv_weldjoints=item_0", "@button_ok");
+            var list = TestHost.Run("LIST " + TestHost.Hex(pl.ObjectId));
+            Assert.Contains("| Line (19,3250,0) (19,3252,0)", list);
+            Assert.Contains("| Line (29.9749,3259.2926,0) (27.98,3259.4341,0)", list);
+        }
+
         // A last dash shorter than one cross step (step 3 here) keeps its piece of the seam.
         [Fact]
         public void WeldJointKeepsAShortLastDash()
