@@ -80,6 +80,21 @@ namespace SPDS.NET.Tests
             Assert.All(parts, p => Assert.Equal(p is Dimension ? 1 : 3, p.ColorIndex));
         }
 
+        // At 1:100 a grid leaves the arrowhead variable as it found it (empty: the default arrow), and its dimensions keep the 45° jog angle.
+        [Fact]
+        public void CoordGridKeepsDimblkAndJogAngle()
+        {
+            TestHost.Run("SETVAR CANNOSCALE 1:100");
+            try
+            {
+                var id = Added("SPDSNET_AxisCoordGrid_Create", "500,1100").Single();
+                Assert.Equal("", Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("DIMBLK"));
+                var jogs = Added("EXPLODE " + Hex(id)).Select(Open<Entity>).OfType<Dimension>().Select(d => Math.Round(d.Dimjogang, 12));
+                Assert.Equal(new[] { Math.Round(Math.PI / 4, 12) }, jogs.Distinct());
+            }
+            finally { TestHost.Run("SETVAR CANNOSCALE 1:1"); }
+        }
+
         [Fact]
         public void PolarGridCreatePlacesTheGridAtThePickedPoint()
         {
