@@ -923,7 +923,7 @@ namespace SPDS.NET.UI
                 }
 
                 dgv_dig[e.ColumnIndex, e.RowIndex].ErrorText = "";
-                _wrongdgv = false;
+                _wrongdgv = DgvHasErrors();
             }
             else if (e.ColumnIndex == dgv_dig.Columns["cd_step"].Index)
             {
@@ -935,7 +935,7 @@ namespace SPDS.NET.UI
                 }
 
                 dgv_dig[e.ColumnIndex, e.RowIndex].ErrorText = "";
-                _wrongdgv = false;
+                _wrongdgv = DgvHasErrors();
             }
         }
 
@@ -951,7 +951,7 @@ namespace SPDS.NET.UI
                 }
 
                 dgv_alph[e.ColumnIndex, e.RowIndex].ErrorText = "";
-                _wrongdgv = false;
+                _wrongdgv = DgvHasErrors();
             }
             else if (e.ColumnIndex == dgv_alph.Columns["ca_step"].Index)
             {
@@ -963,8 +963,17 @@ namespace SPDS.NET.UI
                 }
 
                 dgv_alph[e.ColumnIndex, e.RowIndex].ErrorText = "";
-                _wrongdgv = false;
+                _wrongdgv = DgvHasErrors();
             }
+        }
+
+        private bool DgvHasErrors()
+        {
+            foreach (var dgv in new[] { dgv_dig, dgv_alph })
+                foreach (DataGridViewRow row in dgv.Rows)
+                    foreach (DataGridViewCell cell in row.Cells)
+                        if (!string.IsNullOrEmpty(cell.ErrorText) && !double.TryParse(Convert.ToString(cell.Value), out _)) return true;
+            return false;
         }
 
         #endregion
