@@ -56,15 +56,15 @@ namespace SPDS.NET.UI.AxisArc
 			//Заполнить смещение
 			if (_markerSide == AxisMarkerSideEnum.Begin)
 			{
-				// "0" shows whole numbers only, so 2.6 displays as "3". Pressing OK without
-				// touching the box parses "3" back and stores 3 in place of 2.6.
-				_txtOffset.Text = _axis.BeginOffset.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
-				_txtBend.Text = _axis.BegIzlom.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
+				// "R" shows the value in full, so 2.6 displays as "2.6" and OK without
+				// touching the box stores 2.6 again.
+				_txtOffset.Text = _axis.BeginOffset.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
+				_txtBend.Text = _axis.BegIzlom.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
 			}
 			else
 			{
-				_txtOffset.Text = _axis.EndOffset.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
-				_txtBend.Text = _axis.EndIzlom.ToString("0", System.Globalization.CultureInfo.CurrentCulture);
+				_txtOffset.Text = _axis.EndOffset.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
+				_txtBend.Text = _axis.EndIzlom.ToString("R", System.Globalization.CultureInfo.CurrentCulture);
 			}
 
 			// The toggle starts from the current suffix, so OK without touching it leaves the
