@@ -29,6 +29,17 @@ namespace SPDS.NET.Tests
             Assert.Equal(new Point3d(100, 0, 0), Open<Polyline>(ids[1]).GetPoint3dAt(1));
         }
 
+        // The marker form shows the end offset and bend in full, so OK on them as shown keeps 12.6 and 13.4.
+        [Fact]
+        public void AxisLineMarkerFormKeepsFractionalOffsets()
+        {
+            var id = Added("SPDSNET_AxisLine_Create", "@_button_ok", "2000,0", "2000,100", "ESC").Single();
+            var edit = "GRIPMOVE " + Hex(id) + " 7 0,0";
+            TestHost.Run(edit, "@" + MainClass.lang.Common.EditMenu, "@_txtOffset=12.6", "@_txtBend=13.4", "@_button_ok", edit, "@" + MainClass.lang.Common.EditMenu, "@_button_ok");
+            var axis = Read<AxisLineClass>(id);
+            Assert.Equal((12.6, 13.4), (axis.EndOffset, axis.EndIzlom));
+        }
+
         [Fact]
         public void AxisArcCreateDrawsTheArcAroundTheCentre()
         {
