@@ -82,6 +82,15 @@ namespace SPDS.NET.Tests
             Assert.Equal(new[] { new Point2d(0, 0), new Point2d(10, 10) }, Vertices(id));
         }
 
+        // OK with every row emptied keeps the dialog open; Cancel then leaves the leader's lines as they were.
+        [Fact]
+        public void MTextLeaderEditCancelKeepsTexts()
+        {
+            var id = Assert.Single(Added("SPDSNET_MTextLeader_Create", "@dgv_texts=0,0=Этаж 3", "@_button_ok", "0,100", "10,110"));
+            Run("GRIPMOVE " + TestHost.Hex(id) + " 2 0,0", "@Редактировать...", "@dgv_texts=0,0=", "@_button_ok", "@_button_cancel");
+            Assert.Equal(new[] { "Этаж 3" }, Read<MultiTextLeaderClass>(id).Texts);
+        }
+
         [Fact]
         public void MTextLeaderConvertTakesTextsContentsPositionAndScale()
         {
