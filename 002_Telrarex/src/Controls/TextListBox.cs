@@ -155,6 +155,7 @@ namespace Telrarex.Controls {
             // where the height and width are set.
             this.DrawMode = DrawMode.OwnerDrawVariable;
             this.ItemHeight = _defaultItemHeight;
+            this.ResizeRedraw = true;
 
             _actionButton = new Button();
             _actionButton.Text = ActionButtonText;
