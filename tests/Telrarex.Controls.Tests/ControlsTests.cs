@@ -47,6 +47,25 @@ namespace Telrarex.Controls.Tests
         }
 
         [Fact]
+        public void DataTreeView_ListensOnlyToTheItemsOfItsCurrentTree()
+        {
+            var data = Data();
+            int named = 0;
+            var tree = new DataTreeView { ItemsSourcePath = "Children", ItemName = o => { named++; return ((Item)o).Name; } };
+            tree.DataSource = data;
+            tree.DataSource = data;
+
+            // Built twice from the same items, the tree renames B's one node once; disposed, not at all.
+            named = 0;
+            data[1].Name = "B!";
+            Assert.Equal(1, named);
+            tree.Dispose();
+            named = 0;
+            data[1].Name = "B?";
+            Assert.Equal(0, named);
+        }
+
+        [Fact]
         public void DataComboBox_PickedNodeBecomesItsItemAndReportsTheNodeTag()
         {
             var data = Data();
