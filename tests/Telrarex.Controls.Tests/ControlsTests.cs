@@ -166,5 +166,30 @@ namespace Telrarex.Controls.Tests
                 Assert.Equal(SystemColors.ButtonFace.ToArgb(), bmp.GetPixel(5 + 25, 5 + 50).ToArgb());
             }
         }
+
+        class PaintedPicker : DimPickerControl
+        {
+            public Region Painted = new Region(Rectangle.Empty);
+            protected override void OnPaint(PaintEventArgs pe) { Painted.Union(pe.ClipRectangle); base.OnPaint(pe); }
+        }
+
+        [Fact]
+        public void DimPickerControl_RepaintsAllOfItselfWhenResized()
+        {
+            using (var form = new Form { ClientSize = new Size(300, 200) })
+            {
+                var picker = new PaintedPicker { Size = new Size(110, 110), DefaultDimSize = new Size(4, 2) };
+                form.Controls.Add(picker);
+                form.Show();
+                Application.DoEvents();
+
+                // The dots are laid out over the whole control, so all of it is painted again.
+                picker.Painted = new Region(Rectangle.Empty);
+                picker.Size = new Size(210, 110);
+                for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                using (var g = picker.CreateGraphics())
+                    Assert.Equal(new RectangleF(0, 0, 210, 110), picker.Painted.GetBounds(g));
+            }
+        }
     }
 }
