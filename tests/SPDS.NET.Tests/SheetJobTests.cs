@@ -118,6 +118,20 @@ namespace SPDS.NET.Tests
             Assert.Equal(values.OrderBy(v => v), values);
         }
 
+        // Under a culture with a decimal comma a width typed with either separator is read as typed.
+        [Fact]
+        public void TableCreator_ReadsTheTypedWidthUnderADecimalComma()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                foreach (var typed in new[] { "12,5", "12.5" })
+                    Assert.Equal(12.5, Open<Table>(Added("SPDSNET_TableCreator_Create", "@button_add", "@dgv_data=4,0=" + typed, "@button_ok", "300,-700").Single()).Columns[0].Width);
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
         [Fact]
         public void ConvertToTable_RecognisesGridAndTexts()
         {
