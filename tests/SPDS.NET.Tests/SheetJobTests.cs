@@ -180,6 +180,27 @@ namespace SPDS.NET.Tests
             Assert.Contains(dic.NodeList, n => n.Text?.DisplayText == "Моя запись" && n.Text.MTextContent == "Текст записи");
         }
 
+        // Without a user dictionary the editor asks for one and copies the picked file in. The editor, open behind
+        // the question and the file dialog, takes every other line.
+        [Fact]
+        public void EditTechNote_CopiesThePickedDictionaryWhenTheUserOneIsMissing()
+        {
+            _ = TestHost.Host; // it sets the user folder that the paths are made of
+            var user = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Autodesk", "SPDS Extension", "dictionaryNET.xml");
+            var shipped = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(MainClass).Assembly.Location), "Template", "dictionaryNET.xml");
+            System.IO.File.Move(user, user + ".bak");
+            try
+            {
+                TestHost.Run("SPDSNET_EditTechNote_Create", "@tv_folders", "@OK", "@File name=" + shipped, "@tv_folders", "@Open", "");
+                Assert.Equal(System.IO.File.ReadAllText(shipped), System.IO.File.ReadAllText(user));
+            }
+            finally
+            {
+                System.IO.File.Delete(user);
+                System.IO.File.Move(user + ".bak", user);
+            }
+        }
+
         // A dictionary of the older layout, whose folders take ids from 3, keeps each note under its folder.
         [Fact]
         public void TechNotes_OlderDictionaryKeepsNotesUnderTheirFolders()
