@@ -199,7 +199,7 @@ namespace SPDS.NET.UI
                 {
                     try
                     {
-                        string val = fo.FindProperty.Propery.GetValue(fo.Entity) as string;
+                        string val = fo.FindProperty.Property.GetValue(fo.Entity) as string;
                         if (val != null)
                         {
                             result.ObjectsNum++;
@@ -208,8 +208,8 @@ namespace SPDS.NET.UI
                             // counted only if the read-back text differs ordinally from the text
                             // recorded when the match was found, so replacing "a" with "a" counts
                             // the object but no change.
-                            fo.FindProperty.Propery.SetValue(fo.Entity, Regex.Replace(val, oldValue, newValue));
-                            string newText = fo.FindProperty.Propery.GetValue(fo.Entity) as string;
+                            fo.FindProperty.Property.SetValue(fo.Entity, Regex.Replace(val, oldValue, newValue));
+                            string newText = fo.FindProperty.Property.GetValue(fo.Entity) as string;
                             if (newText != null && !fo.FindProperty.Text.Equals(newText))
                             {
                                 fo.FindProperty.Text = newText;
@@ -218,7 +218,7 @@ namespace SPDS.NET.UI
                         }
                         else
                         {
-                            List<string> vals = fo.FindProperty.Propery.GetValue(fo.Entity) as List<string>;
+                            List<string> vals = fo.FindProperty.Property.GetValue(fo.Entity) as List<string>;
                             if (vals != null)
                             {
                                 result.ObjectsNum++;
@@ -234,8 +234,8 @@ namespace SPDS.NET.UI
                                         result.ChangesNum++;
                                     }
                                 }
-                                fo.FindProperty.Propery.SetValue(fo.Entity, vals);
-                                List<string> newVals = fo.FindProperty.Propery.GetValue(fo.Entity) as List<string>;
+                                fo.FindProperty.Property.SetValue(fo.Entity, vals);
+                                List<string> newVals = fo.FindProperty.Property.GetValue(fo.Entity) as List<string>;
                                 if (newVals != null)
                                 {
                                     // The replacement text is matched here as literal text. The row then
@@ -411,7 +411,7 @@ namespace SPDS.NET.UI
             LanguageFindFormClass lang = MainClass.lang.FindForm;
             foreach (FindObject fo in foundObjects)
             {
-                ListViewItem lvi = new ListViewItem(new []{ fo.Location, fo.ObjectName, GetPropName(fo.Entity, fo.FindProperty.Propery), fo.FindProperty.Text})
+                ListViewItem lvi = new ListViewItem(new []{ fo.Location, fo.ObjectName, GetPropName(fo.Entity, fo.FindProperty.Property), fo.FindProperty.Text})
                                        { Tag = fo };
                 list_results.Items.Add(lvi);
             }
@@ -483,7 +483,7 @@ namespace SPDS.NET.UI
                             {
                                 list.Add(new FindProperty
                                              {
-                                                 Propery = prop,
+                                                 Property = prop,
                                                  Text = val
                                              });
                             }
@@ -500,7 +500,7 @@ namespace SPDS.NET.UI
                                     {
                                         list.Add(new FindProperty
                                                      {
-                                                         Propery = prop,
+                                                         Property = prop,
                                                          Text = res
                                                      });
                                     }
@@ -782,12 +782,12 @@ namespace SPDS.NET.UI
         }
 
         /// <summary>
-        /// Propery is the searched property. Text is the string value or the matching line shown in
+        /// Property is the searched property. Text is the string value or the matching line shown in
         /// the list.
         /// </summary>
         private class FindProperty
         {
-            public System.Reflection.PropertyInfo Propery { get; set; }
+            public System.Reflection.PropertyInfo Property { get; set; }
             public string Text { get; set; }
         }
 
