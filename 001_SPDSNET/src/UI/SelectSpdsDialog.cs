@@ -331,15 +331,15 @@ namespace SPDS.NET.UI
                         // list it had before.
                         if (result.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                         {
-                            var findedObjTypes = FindObjects(result.Value.GetObjectIds());
-                            findedObjTypes.Sort((x, y) => String.CompareOrdinal(x.Name, y.Name));
+                            var foundObjTypes = FindObjects(result.Value.GetObjectIds());
+                            foundObjTypes.Sort((x, y) => String.CompareOrdinal(x.Name, y.Name));
                             // Multiple is offered only when the selection contains more than one
                             // annotation type. This keeps the intersection in
                             // _cmb_objtype_SelectedValueChanged from running on a single list.
-                            if (findedObjTypes.Count > 1)
-                                findedObjTypes.Insert(0, ObjectType<BaseEntityClass>.Multiple);
+                            if (foundObjTypes.Count > 1)
+                                foundObjTypes.Insert(0, ObjectType<BaseEntityClass>.Multiple);
 
-                            _cmb_objtype.DataSource = findedObjTypes;
+                            _cmb_objtype.DataSource = foundObjTypes;
                             _cmb_objtype.DisplayMember = "Name";
                             _cmb_objtype.ValueMember = "Value";
                         }
