@@ -742,7 +742,7 @@ namespace SPDS.NET.UI
             this.button_circulation.Size = new System.Drawing.Size(36, 36);
             this.button_circulation.TabIndex = 5;
             this.button_circulation.UseVisualStyleBackColor = true;
-            this.button_circulation.Click += new System.EventHandler(this.button_curculation_Click);
+            this.button_circulation.Click += new System.EventHandler(this.button_circulation_Click);
             // 
             // pb_3
             // 

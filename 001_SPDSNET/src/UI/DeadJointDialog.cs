@@ -327,7 +327,7 @@ namespace SPDS.NET.UI
             cms_arrows.Show(button_arrow, -40, 0);
             cms_arrows.Focus();
         }
-        private void button_curculation_Click(object sender, EventArgs e)
+        private void button_circulation_Click(object sender, EventArgs e)
         {
             DJS.ChangeCirulation();
             updatedata();

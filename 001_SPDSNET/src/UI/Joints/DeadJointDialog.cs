@@ -303,7 +303,7 @@ namespace SPDS.NET.UI.Joints
             cms_arrows.Focus();
         }
 
-        private void button_curculation_Click(object sender, EventArgs e)
+        private void button_circulation_Click(object sender, EventArgs e)
         {
             DJS.ChangeCirulation();
             updatedata();
