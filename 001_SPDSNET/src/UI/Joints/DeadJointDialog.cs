@@ -72,8 +72,7 @@ namespace SPDS.NET.UI.Joints
 
             // Each code is the index of the picked item in cms_arrows, so the cases follow that
             // menu's order. Reordering the menu items changes which image a stored value shows.
-            int at = DJS.ArrowType;
-            switch (at)
+            switch (DJS.ArrowType)
             {
                 case 0:
                     button_arrow.Image = Resources.ArrowNone;
@@ -101,8 +100,7 @@ namespace SPDS.NET.UI.Joints
                     break;
             }
 
-            int jk = DJS.JointKind;
-            switch (jk)
+            switch (DJS.JointKind)
             {
                 // Code 0 comes from the blank first item of cms_jointkind. The step box is enabled
                 // only when a chain or staggered arrangement is chosen.
@@ -120,8 +118,7 @@ namespace SPDS.NET.UI.Joints
                     break;
             }
 
-            int dse = DJS.SubSignExternal;
-            switch (dse)
+            switch (DJS.SubSignExternal)
             {
                 case 0:
                     button_subsign_external.Image = null;
@@ -139,8 +136,7 @@ namespace SPDS.NET.UI.Joints
 
             // The internal side uses the "_down" images, except for NoClosedContour, which is the
             // same on both sides.
-            int dsi = DJS.SubSignInternal;
-            switch (dsi)
+            switch (DJS.SubSignInternal)
             {
                 case 0:
                     button_subsign_internal.Image = null;
@@ -156,8 +152,7 @@ namespace SPDS.NET.UI.Joints
                     break;
             }
 
-            int re = DJS.RoughExternal;
-            switch (re)
+            switch (DJS.RoughExternal)
             {
                 // The roughness value box is enabled only while a roughness type is chosen. Code 0
                 // is the blank first menu item.
@@ -179,8 +174,7 @@ namespace SPDS.NET.UI.Joints
                     break;
             }
 
-            int ri = DJS.RoughInternal;
-            switch (ri)
+            switch (DJS.RoughInternal)
             {
                 case 0:
                     button_roughtype_internal.Image = null;
