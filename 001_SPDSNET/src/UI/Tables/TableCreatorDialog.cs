@@ -391,8 +391,7 @@ namespace SPDS.NET.UI.Tables
                     var cell = column.DataGridView.Rows[3].Cells[coldata_index] as DataGridViewComboBoxCell;
                     if (cell != null)
                     {
-                        DataGridViewComboBoxCell combo = cell;
-                        prop.Precision = combo.Value.ToString();
+                        prop.Precision = cell.Value.ToString();
                     }
                 }
                 // The cell is filled with invariant text, but a user may type either decimal separator.
