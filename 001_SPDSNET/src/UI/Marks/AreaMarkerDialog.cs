@@ -152,20 +152,17 @@ namespace SPDS.NET.UI.Marks
             // unboxing cast would throw.
             if (_cb_roomtype.SelectedValue is RoomTypeEnum)
             {
-                var type = (RoomTypeEnum)_cb_roomtype.SelectedValue;
-                _marker.RoomType = type;
+                _marker.RoomType = (RoomTypeEnum)_cb_roomtype.SelectedValue;
             }
 
             if (_cb_roomcategory.SelectedValue is RoomCategoryEnum)
             {
-                var category = (RoomCategoryEnum)_cb_roomcategory.SelectedValue;
-                _marker.RoomCategory = category;
+                _marker.RoomCategory = (RoomCategoryEnum)_cb_roomcategory.SelectedValue;
             }
 
             if (_cb_markertype.SelectedValue is RoomMarkerTypeEnum)
             {
-                var markertype = (RoomMarkerTypeEnum)_cb_markertype.SelectedValue;
-                _marker.RoomMarkerType = markertype;
+                _marker.RoomMarkerType = (RoomMarkerTypeEnum)_cb_markertype.SelectedValue;
             }
 
             _marker.ShowBorder = _ch_showborder.Checked;
