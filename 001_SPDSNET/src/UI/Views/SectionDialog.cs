@@ -134,9 +134,7 @@ namespace SPDS.NET.UI.Views
                         if (Application.ShowModalDialog(form) == DialogResult.OK && _new)
                         {
                             var styleId = MainClass.GetStylesByDoc(null).GetDefaultStyleId(EntityTypeEnum.Section);
-                            // ReSharper disable once InconsistentNaming
-                            var _style = MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.Section, styleId) as Styles.SectionStyleClass ?? new Styles.SectionStyleClass();
-                            _section.ChangeStyle(_style);
+                            _section.ChangeStyle(MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.Section, styleId) as Styles.SectionStyleClass ?? new Styles.SectionStyleClass());
                         }
                     }
 
