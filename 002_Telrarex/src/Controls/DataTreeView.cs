@@ -367,9 +367,8 @@ namespace Telrarex.Controls
             Rectangle rc = GetNodeBBox(node);
 
 
-            int us = rc.Height;
             // The image is a square of the node height, 1 px in from the box's left edge.
-            return new Rectangle(rc.X + 1, rc.Y, us, rc.Height);
+            return new Rectangle(rc.X + 1, rc.Y, rc.Height, rc.Height);
         }
 
         private bool IsNodeImage(TreeNode node)
