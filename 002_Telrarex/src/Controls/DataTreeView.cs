@@ -357,9 +357,9 @@ namespace Telrarex.Controls
 
             // Text starts after the image square and a 2 px gap: X = 20, height 16 puts the text
             // at 38.
-            int us = rc.Height + 2; //2 для Left Padding
+            int textOffset = rc.Height + 2; //2 для Left Padding
 
-            return new Rectangle(rc.X + us, rc.Y, rc.Width - us, rc.Height);
+            return new Rectangle(rc.X + textOffset, rc.Y, rc.Width - textOffset, rc.Height);
         }
 
         private Rectangle GetNodeImageBBox(TreeNode node)
