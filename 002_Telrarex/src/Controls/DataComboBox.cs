@@ -175,7 +175,7 @@ namespace Telrarex.Controls
             // 0x2111 is WM_REFLECT + WM_COMMAND (0x2000 + 0x0111), the WM_COMMAND a parent
             // reflects back to this combo box; the notification code sits in the high word of
             // WParam.
-            if (m.Msg == 0x2111)
+            if (m.Msg == WM_REFLECT + WM_COMMAND)
             {
                 // CBN_DROPDOWN returns without calling base, so the native list never opens and
                 // the tree drop-down is shown instead, once per open while _isDropDown is set.
