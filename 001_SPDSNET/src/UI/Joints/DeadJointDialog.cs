@@ -551,9 +551,9 @@ namespace SPDS.NET.UI.Joints
             {
                 using (Transaction tr = doc.TransactionManager.StartTransaction())
                 {
-                    StyleManagerDialog swds = new StyleManagerDialog(doc, tr, _dj.Style);
+                    StyleManagerDialog styleManager = new StyleManagerDialog(doc, tr, _dj.Style);
 
-                    if (Application.ShowModalDialog(swds) == DialogResult.OK)
+                    if (Application.ShowModalDialog(styleManager) == DialogResult.OK)
                     {
                         // For a new joint, after OK, the joint takes the document's default
                         // DeadJoint style. A new DeadJointStyleClass is used when the lookup
