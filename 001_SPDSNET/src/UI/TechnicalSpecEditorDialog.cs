@@ -203,12 +203,12 @@ namespace SPDS.NET.UI
         /// <summary>
         /// Запрос записей по папке
         /// </summary>
-        /// <param name="parenid"></param>
+        /// <param name="folderTag"></param>
         /// <returns></returns>
-		private List<Node> gettexts(object parenid)
+		private List<Node> gettexts(object folderTag)
 		{
 			// Tag holds the folder's ID as set in loadtree and loadnodes.
-			long parentid = Convert.ToInt64(parenid);
+			long parentid = Convert.ToInt64(folderTag);
 			var ns = new List<Node>();
 			
 			foreach(var n in _ns)
