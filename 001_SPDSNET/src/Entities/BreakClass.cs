@@ -62,7 +62,7 @@ namespace SPDS.NET.Entities
                 // The style is matched by its exact, case-sensitive name. When nothing matches,
                 // the default style from init() is kept, and the zigzag sizes taken from it in
                 // init() are not re-read.
-                BreakStyleClass style = styles.FirstOrDefault(s => s.Name.Equals(((EntityWrapper)_ent).StyleName, StringComparison.Ordinal));
+                BreakStyleClass style = styles.FirstOrDefault(s => s.Name.Equals(_ent.StyleName, StringComparison.Ordinal));
                 if (style != null)
                 {
                     ChangeStyle(style);
@@ -81,7 +81,7 @@ namespace SPDS.NET.Entities
                     Point3d cPoint = loc.GetClosestPointTo(_ent.Skew, true);
                     HatchHeight = _ent.FirstPoint.DistanceTo(cPoint);
                     Side = SupportClass.GetSide(cPoint, oLine);
-                    UserScale = ((EntityWrapper)_ent).OverallScale;
+                    UserScale = _ent.OverallScale;
                     // These are the offsets from OutPoint to FirstPoint, so an OutPoint at (0,0)
                     // and a FirstPoint at (10,5) give D_Hor 10 and D_Ver 5.
                     D_Hor = _ent.FirstPoint.X - _ent.OutPoint.X;

@@ -334,7 +334,7 @@ namespace SPDS.NET.Entities
         Type _type2 = typeof(Polyline);
 
         // The exact type is compared, so classes derived from Polyline keep angle zero.
-        if (Equals(_type2, ((object)_ent).GetType()))
+        if (Equals(_type2, _ent.GetType()))
         {
           Polyline _poly = (Polyline)_ent;
           Line _line = new Line(_poly.StartPoint, _poly.EndPoint);

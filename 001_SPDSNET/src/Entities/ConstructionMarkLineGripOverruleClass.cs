@@ -233,8 +233,8 @@ namespace SPDS.NET.Entities
 
       var vertices = new Point3dCollection();
       vertices = GripGeometryClass.GripSquare(_wd, _entid, _gripSizeInPixels, GripPoint, angle);
-      var g = (Geometry)_wd.Geometry;
-      var subet = (SubEntityTraits)_wd.SubEntityTraits;
+      var g = _wd.Geometry;
+      var subet = _wd.SubEntityTraits;
       subet.FillType = FillType.FillAlways;
       g.Polygon(vertices);
       subet.FillType = FillType.FillNever;
@@ -337,8 +337,8 @@ namespace SPDS.NET.Entities
       var ocmarorient1 = new Point3dCollection();
       var ocmarorient2 = new Point3dCollection();
       GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out ocmarrowpoint, out ocmarorient1, out ocmarorient2);
-      var g = (Geometry)_wd.Geometry;
-      var sub = _wd.SubEntityTraits as SubEntityTraits;
+      var g = _wd.Geometry;
+      var sub = _wd.SubEntityTraits;
 
       sub.FillType = FillType.FillAlways;
       g.Polygon(ocmarrowpoint);

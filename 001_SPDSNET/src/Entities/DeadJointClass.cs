@@ -68,7 +68,7 @@ namespace SPDS.NET.Entities
 
                 UserScale = _ent.OverallScale;
 
-                ObjectType = (int)_ent.JointType;
+                ObjectType = _ent.JointType;
                 TextProps1 = new TextPropClass(_ent.TextHeight, 0, _ent.TextStyleName);
                 TextProps2 = new TextPropClass(_ent.TextHeightSmall, 0, _ent.TextStyleName);
                 ExternalSide = true;
@@ -92,8 +92,8 @@ namespace SPDS.NET.Entities
                 // and empty text.
                 if (ObjectType == 0)
                 {
-                    RoughExternal = (int)_ent.RoughnessSignExternal + 1;
-                    RoughInternal = (int)_ent.RoughnessSignInternal + 1;
+                    RoughExternal = _ent.RoughnessSignExternal + 1;
+                    RoughInternal = _ent.RoughnessSignInternal + 1;
                     RoughExternalText = _ent.RoughnessTextExt;
                     RoughInternalText = _ent.RoughnessTextInt;
                 }

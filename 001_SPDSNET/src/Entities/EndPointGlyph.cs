@@ -22,7 +22,7 @@ public class EndPointGlyph : Glyph
         var v = vd.Viewport.GetNumPixelsInUnitSquare(_pt);
         // This turns the pixel size into drawing units. For example, a glyph size of 10 at 50
         // pixels per unit gives a half side of 10/50*0.6 = 0.12.
-        var glyphSize = (double)size / v.Y * 0.6;
+        var glyphSize = size / v.Y * 0.6;
         var wcsToEcs = vd.Viewport.EyeToWorldTransform;
         var pt = _pt.TransformBy(wcsToEcs);
         using var pline = new Polyline();

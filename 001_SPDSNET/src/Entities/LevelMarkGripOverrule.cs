@@ -35,7 +35,7 @@ namespace SPDS.NET.Entities
                     grips.Add(new LevelMarkMoveGrip(line1.StartPoint, GripTypeEnum.MainStart));
                     // The stretch triangle points against the base line's direction.
                     grips.Add(line1.StartPoint.GetVectorTo(line1.EndPoint).IsCodirectionalTo(Vector3d.XAxis)
-                        ? (GripData)new LevelMarkStretchGrip(line1.EndPoint, -Math.PI/2, GripTypeEnum.MainEnd)
+                        ? new LevelMarkStretchGrip(line1.EndPoint, -Math.PI/2, GripTypeEnum.MainEnd)
                         : new LevelMarkStretchGrip(line1.EndPoint, Math.PI/2, GripTypeEnum.MainEnd));
                     // Skips the dimension line and both texts so ents[4] is the shelf; this relies
                     // on the builder's entity order.
