@@ -116,9 +116,7 @@ namespace SPDS.NET.Entities
                     //Перебор грипов
                     foreach (LevelMarkGripClass g in grips)
                     {
-                        LevelMarkGripClass gd = g as LevelMarkGripClass;
-
-                        switch (gd.PointType)
+                        switch (g.PointType)
                         {
                             //Главная начало
                             case GripTypeEnum.MainStart:
