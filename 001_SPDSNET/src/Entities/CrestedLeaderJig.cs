@@ -116,7 +116,7 @@ namespace SPDS.NET.Entities
         /// <summary>
         /// Буффер с вычисленной точкой
         /// </summary>
-        protected Point3d _сomputedPoint;
+        protected Point3d _computedPoint;
 
         #endregion Переменные
 
@@ -150,7 +150,7 @@ namespace SPDS.NET.Entities
         /// </param>
         private void ed_PointMonitor(object sender, PointMonitorEventArgs e)
         {
-            this._сomputedPoint = e.Context.ComputedPoint;
+            this._computedPoint = e.Context.ComputedPoint;
         }
 
         #endregion Конструкторы

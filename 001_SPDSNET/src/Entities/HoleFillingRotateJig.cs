@@ -17,16 +17,16 @@ namespace SPDS.NET.Entities
     {
         private Point3d _pnt1;
         internal Point3d Pnt1;
-        private Circle _сircle;
+        private Circle _circle;
         private Point3d _position;
         internal Point3d BasePoint;
         private readonly Editor _ed;
         private readonly double _cf;
         private readonly HoleFillingClass _hf;
         
-        public HoleFillingRotateJig(Circle сircle, Point3d basePoint, HoleFillingClass hf, double cf, GripTypeEnum gripType)
+        public HoleFillingRotateJig(Circle circle, Point3d basePoint, HoleFillingClass hf, double cf, GripTypeEnum gripType)
         {
-            _сircle = сircle;
+            _circle = circle;
             BasePoint = basePoint;
             _hf = hf;
             _cf = cf;
@@ -71,7 +71,7 @@ namespace SPDS.NET.Entities
                     // A reference ray from the origin toward the lower left, length set by the
                     // radius, is rotated to the current angle; dragging its end by the cursor
                     // offset gives the new angle as the change in its direction.
-                    using (Line line = new Line(new Point3d(0,0,0), new Point3d(-1 * _сircle.Radius ,-1 * _сircle.Radius,0)))
+                    using (Line line = new Line(new Point3d(0,0,0), new Point3d(-1 * _circle.Radius ,-1 * _circle.Radius,0)))
                     {
                         line.TransformBy(Matrix3d.Rotation(hfCopy.Rotation, Vector3d.ZAxis, line.StartPoint));
                         double angle = line.Angle;
@@ -80,7 +80,7 @@ namespace SPDS.NET.Entities
                         // turns it to 270 degrees makes the rotation 45 degrees.
                         hfCopy.Rotation += line.Angle - angle;
                     }
-                    foreach (Entity dr in holeBuilder.GetEntities(_сircle))
+                    foreach (Entity dr in holeBuilder.GetEntities(_circle))
                     {
                         draw.Geometry.Draw(dr);
                     }
