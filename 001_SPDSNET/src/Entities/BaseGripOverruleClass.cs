@@ -147,8 +147,8 @@ namespace SPDS.NET.Entities
                     viewGrip.GetGripPoints(_ent, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
                     break;
                 case (XDataTypeEnum.ViewLabel):
-                    var viewLableGrip = new ViewLabelGripOverruleClass();
-                    viewLableGrip.GetGripPoints(_ent, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
+                    var viewLabelGrip = new ViewLabelGripOverruleClass();
+                    viewLabelGrip.GetGripPoints(_ent, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
                     break;
                 case (XDataTypeEnum.WeldJoint):
                     var weldJointGrip = new WeldJointGripOverruleClass();
@@ -297,8 +297,8 @@ namespace SPDS.NET.Entities
                     viewGrip.MoveGripPointsAt(_ent, grips, offset, bitFlags);
                     break;
                 case (XDataTypeEnum.ViewLabel):
-                    var viewLableGrip = new ViewLabelGripOverruleClass();
-                    viewLableGrip.MoveGripPointsAt(_ent, grips, offset, bitFlags);
+                    var viewLabelGrip = new ViewLabelGripOverruleClass();
+                    viewLabelGrip.MoveGripPointsAt(_ent, grips, offset, bitFlags);
                     break;
                 case (XDataTypeEnum.WeldJoint):
                     var weldJointGrip = new WeldJointGripOverruleClass();

@@ -108,12 +108,12 @@ namespace SPDS.NET.Entities
                         dipKeyTrans.Explode(_ent, _ents);
                         break;
                     case (XDataTypeEnum.HoleFilling):
-                        var holeFillingtrNS = new HoleFillingTransformOverruleClass();
-                        holeFillingtrNS.Explode(_ent, _ents);
+                        var holeFillingTrans = new HoleFillingTransformOverruleClass();
+                        holeFillingTrans.Explode(_ent, _ents);
                         break;
                     case (XDataTypeEnum.FragmentMark):
-                        var fragrmentTrans = new FragmentMarkerTransformOverruleClass();
-                        fragrmentTrans.Explode(_ent, _ents);
+                        var fragmentTrans = new FragmentMarkerTransformOverruleClass();
+                        fragmentTrans.Explode(_ent, _ents);
                         break;
                     case (XDataTypeEnum.AreaMark):
                         var areaMarkTrans = new AreaMarkerTransformOverruleClass();

@@ -305,15 +305,15 @@ namespace SPDS.NET.Entities
             CM_menualigncenter.Click += new EventHandler(item_aligncenter_click);
             CM_menualign.Items.Add(CM_menualigncenter);
           }
-          var CM_menualignrigth = new System.Windows.Forms.ToolStripMenuItem();
+          var CM_menualignright = new System.Windows.Forms.ToolStripMenuItem();
           {
-            CM_menualignrigth.Text = language.PosLeader.AlignRight;
+            CM_menualignright.Text = language.PosLeader.AlignRight;
             if (cml.TextAlignment == AlignmentSideEnum.Rigth)
             {
-              CM_menualignrigth.Checked = true;
+              CM_menualignright.Checked = true;
             }
-            CM_menualignrigth.Click += new EventHandler(item_alignright_click);
-            CM_menualign.Items.Add(CM_menualignrigth);
+            CM_menualignright.Click += new EventHandler(item_alignright_click);
+            CM_menualign.Items.Add(CM_menualignright);
           }
           var _doc = Application.DocumentManager.MdiActiveDocument;
           var point = _doc.Editor.PointToScreen(GripPoint, Convert.ToInt16(Application.GetSystemVariable("CVPORT")));

@@ -52,14 +52,14 @@ namespace SPDS.NET.Entities {
                                        Height = _ent.TextProps.Height * _cf * 1 };
             SupportClass.GetTextStyleIDFromHandle(_ent.TextProps, text);
             var textMaxPoint = text.GeometricExtents.MaxPoint;
-            var textMinPonit = text.GeometricExtents.MinPoint;
-            double width1 = (textMaxPoint.X - textMinPonit.X);
+            var textMinPoint = text.GeometricExtents.MinPoint;
+            double width1 = (textMaxPoint.X - textMinPoint.X);
             DBText text2 = new DBText { TextString = _ent.Text2.Length == 0 ? "null" : _ent.Text2,
                                         Height = _ent.TextProps.Height * _cf * 1 };
             SupportClass.GetTextStyleIDFromHandle(_ent.TextProps, text2);
             var textMaxPoint2 = text2.GeometricExtents.MaxPoint;
-            var textMinPonit2 = text2.GeometricExtents.MinPoint;
-            double width2 = (textMaxPoint2.X - textMinPonit2.X);
+            var textMinPoint2 = text2.GeometricExtents.MinPoint;
+            double width2 = (textMaxPoint2.X - textMinPoint2.X);
             // The shelf length depends on the wider of the two lines. For example, with widths 30
             // and 20 and both offsets 2, a right-side shelf is 2 + 30 + 2 = 34 long.
             double maxWidth = Math.Max(width1, width2);
@@ -105,7 +105,7 @@ namespace SPDS.NET.Entities {
             // The second line hangs below the shelf by its own height plus the vertical offset,
             // because the DBText position is its baseline.
             text2.Position = new Point3d(leaders[0].EndPoint.X + textHorOffsetX2,
-                                         leaders[0].EndPoint.Y - textOffsetVal - (textMaxPoint2.Y - textMinPonit2.Y),
+                                         leaders[0].EndPoint.Y - textOffsetVal - (textMaxPoint2.Y - textMinPoint2.Y),
                                          leaders[0].EndPoint.Z);
 
             // The shelf runs horizontally from the shelf start, across both offsets and the widest

@@ -57,7 +57,7 @@ namespace SPDS.NET.Entities
             _ents.Add(pl);
 
             double _coff = 0;
-            Point3d cirleLocation;
+            Point3d circleLocation;
             double angleLocation, angleZ, radiusCircle;
 
             // angleLocation is the leader direction from start to end and orients the arrowhead
@@ -66,7 +66,7 @@ namespace SPDS.NET.Entities
             using (Line l = new Line(point3DStart, point3DEnd))
             {
                 angleLocation = l.Angle;
-                cirleLocation = l.GetMidPoint3D();
+                circleLocation = l.GetMidPoint3D();
             }
             using (Line l = new Line(point3DEnd, point3DStart))
             {
@@ -243,53 +243,53 @@ namespace SPDS.NET.Entities
                     Polyline plineInternal = new Polyline();
                     // A bulge of 1 on the first vertex makes this segment a semicircle of radius 3
                     // units.
-                    plineInternal.AddVertexAt(0, cirleLocation.Point2dIncrease(0, 3 * Scale), 1, widthScale, widthScale);
-                    plineInternal.AddVertexAt(1, cirleLocation.Point2dIncrease(0, -3 * Scale), 0, widthScale, widthScale);
-                    plineInternal.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, cirleLocation));
+                    plineInternal.AddVertexAt(0, circleLocation.Point2dIncrease(0, 3 * Scale), 1, widthScale, widthScale);
+                    plineInternal.AddVertexAt(1, circleLocation.Point2dIncrease(0, -3 * Scale), 0, widthScale, widthScale);
+                    plineInternal.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, circleLocation));
                     _ents.Add(plineInternal);
                     _coff = _ent.Style.OffsetHorizontal * Scale;
                     break;
                 case 2: //ВНЕШНИЙ
                     Polyline plineExternal = new Polyline();
-                    plineExternal.AddVertexAt(0, cirleLocation.Point2dIncrease(0, 3 * Scale), 0, widthScale, widthScale);
-                    plineExternal.AddVertexAt(1, cirleLocation.Point2dIncrease(0, -3 * Scale), 0, widthScale, widthScale);
-                    plineExternal.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, cirleLocation));
+                    plineExternal.AddVertexAt(0, circleLocation.Point2dIncrease(0, 3 * Scale), 0, widthScale, widthScale);
+                    plineExternal.AddVertexAt(1, circleLocation.Point2dIncrease(0, -3 * Scale), 0, widthScale, widthScale);
+                    plineExternal.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, circleLocation));
                     _ents.Add(plineExternal);
 
                     Polyline pline = new Polyline();
-                    pline.AddVertexAt(0, cirleLocation.Point2dIncrease(3 * Scale, 3 * Scale), 0, widthScale, widthScale);
-                    pline.AddVertexAt(1, cirleLocation.Point3DTo2D(), 0, widthScale, widthScale);
-                    pline.AddVertexAt(2, cirleLocation.Point2dIncrease(3 * Scale, -3 * Scale), 0, widthScale, widthScale);
-                    pline.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, cirleLocation));
+                    pline.AddVertexAt(0, circleLocation.Point2dIncrease(3 * Scale, 3 * Scale), 0, widthScale, widthScale);
+                    pline.AddVertexAt(1, circleLocation.Point3DTo2D(), 0, widthScale, widthScale);
+                    pline.AddVertexAt(2, circleLocation.Point2dIncrease(3 * Scale, -3 * Scale), 0, widthScale, widthScale);
+                    pline.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, circleLocation));
                     _ents.Add(pline);
                     _coff = 3 * Scale + _ent.Style.OffsetHorizontal * Scale;
                     break;
                 case 3:  //КОНЦЕВОЙ
                     Polyline plineEnd = new Polyline();
-                    plineEnd.AddVertexAt(0, cirleLocation.Point2dIncrease(-3 * Scale, -3 * Scale), 0, widthScale, widthScale);
-                    plineEnd.AddVertexAt(1, cirleLocation.Point2dIncrease(-3 * Scale, 3 * Scale), 0, widthScale, widthScale);
-                    plineEnd.AddVertexAt(2, cirleLocation.Point2dIncrease(3 * Scale, -3 * Scale), 0, widthScale, widthScale);
-                    plineEnd.AddVertexAt(3, cirleLocation.Point2dIncrease(3 * Scale, 3 * Scale), 0, widthScale, widthScale);
-                    plineEnd.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, cirleLocation));
+                    plineEnd.AddVertexAt(0, circleLocation.Point2dIncrease(-3 * Scale, -3 * Scale), 0, widthScale, widthScale);
+                    plineEnd.AddVertexAt(1, circleLocation.Point2dIncrease(-3 * Scale, 3 * Scale), 0, widthScale, widthScale);
+                    plineEnd.AddVertexAt(2, circleLocation.Point2dIncrease(3 * Scale, -3 * Scale), 0, widthScale, widthScale);
+                    plineEnd.AddVertexAt(3, circleLocation.Point2dIncrease(3 * Scale, 3 * Scale), 0, widthScale, widthScale);
+                    plineEnd.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, circleLocation));
                     _ents.Add(plineEnd);
                     _coff = 3 * Scale + _ent.Style.OffsetHorizontal * Scale;
                     break;
                 case 4:  // Начальный 
                     Polyline plineBegin = new Polyline();
-                    plineBegin.AddVertexAt(0, cirleLocation.Point2dIncrease(-3 * Scale, -3 * Scale), 0, widthScale, widthScale);
-                    plineBegin.AddVertexAt(1, cirleLocation.Point2dIncrease(0, -3 * Scale), 0, widthScale, widthScale);
-                    plineBegin.AddVertexAt(2, cirleLocation.Point2dIncrease(0, 3 * Scale), 0, widthScale, widthScale);
-                    plineBegin.AddVertexAt(3, cirleLocation.Point2dIncrease(-3 * Scale, 3 * Scale), 0, widthScale, widthScale);
-                    plineBegin.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, cirleLocation));
+                    plineBegin.AddVertexAt(0, circleLocation.Point2dIncrease(-3 * Scale, -3 * Scale), 0, widthScale, widthScale);
+                    plineBegin.AddVertexAt(1, circleLocation.Point2dIncrease(0, -3 * Scale), 0, widthScale, widthScale);
+                    plineBegin.AddVertexAt(2, circleLocation.Point2dIncrease(0, 3 * Scale), 0, widthScale, widthScale);
+                    plineBegin.AddVertexAt(3, circleLocation.Point2dIncrease(-3 * Scale, 3 * Scale), 0, widthScale, widthScale);
+                    plineBegin.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, circleLocation));
                     _ents.Add(plineBegin);
                     _coff = _ent.Style.OffsetHorizontal * Scale;
                     break;
                 case 5:  //Монтажный
                     Polyline plineMontage = new Polyline();
-                    plineMontage.AddVertexAt(0, cirleLocation.Point2dIncrease(-2.6 * Scale, -1.5 * Scale), 0, widthScale, widthScale);
-                    plineMontage.AddVertexAt(1, cirleLocation.Point2dIncrease(0, 0), 0, widthScale, widthScale);
-                    plineMontage.AddVertexAt(2, cirleLocation.Point2dIncrease(-2.6 * Scale, 1.5 * Scale), 0, widthScale, widthScale);
-                    plineMontage.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, cirleLocation));
+                    plineMontage.AddVertexAt(0, circleLocation.Point2dIncrease(-2.6 * Scale, -1.5 * Scale), 0, widthScale, widthScale);
+                    plineMontage.AddVertexAt(1, circleLocation.Point2dIncrease(0, 0), 0, widthScale, widthScale);
+                    plineMontage.AddVertexAt(2, circleLocation.Point2dIncrease(-2.6 * Scale, 1.5 * Scale), 0, widthScale, widthScale);
+                    plineMontage.TransformBy(Matrix3d.Rotation(angleLocation, Vector3d.ZAxis, circleLocation));
                     _ents.Add(plineMontage);
                     _coff = _ent.Style.OffsetHorizontal * Scale;
                     break;
