@@ -55,53 +55,53 @@ namespace SPDS.NET.Entities
                             return false;
                         }
                         //отрисовка окружности вокруг отверстия
-                        Circle KruzhLayher = (Circle)HoleEntityList[LocalCounter];
-                        KruzhLayher.WorldDraw(_wd);
+                        Circle outerCircle = (Circle)HoleEntityList[LocalCounter];
+                        outerCircle.WorldDraw(_wd);
                         LocalCounter++;
                         //отрисовка окружности резьбы при ее наличии
                         if (Inst.Thread)
                         {
                             // The arc is only present in the list when Thread is set; skipping
                             // this step would shift every later index.
-                            Arc ArcLayher = (Arc)HoleEntityList[LocalCounter];
-                            ArcLayher.WorldDraw(_wd);
+                            Arc threadArc = (Arc)HoleEntityList[LocalCounter];
+                            threadArc.WorldDraw(_wd);
                             LocalCounter++;
                         }
                         //отрисовка перпендикулярных линий
-                        Line LineLayher1 = (Line)HoleEntityList[LocalCounter];
-                        LineLayher1.WorldDraw(_wd);
+                        Line line1 = (Line)HoleEntityList[LocalCounter];
+                        line1.WorldDraw(_wd);
                         LocalCounter++;
-                        Line LineLayher2 = (Line)HoleEntityList[LocalCounter];
-                        LineLayher2.WorldDraw(_wd);
+                        Line line2 = (Line)HoleEntityList[LocalCounter];
+                        line2.WorldDraw(_wd);
                         LocalCounter++;
-                        Line LineLayher3 = (Line)HoleEntityList[LocalCounter];
-                        LineLayher3.WorldDraw(_wd);
+                        Line line3 = (Line)HoleEntityList[LocalCounter];
+                        line3.WorldDraw(_wd);
                         LocalCounter++;
-                        Line LineLayher4 = (Line)HoleEntityList[LocalCounter];
-                        LineLayher4.WorldDraw(_wd);
+                        Line line4 = (Line)HoleEntityList[LocalCounter];
+                        line4.WorldDraw(_wd);
                         LocalCounter++;
                         if (Inst.Quardant1)
                         {
-                            Hatch HobjLayher = (Hatch)HoleEntityList[LocalCounter];
-                            HobjLayher.WorldDraw(_wd);
+                            Hatch hatch = (Hatch)HoleEntityList[LocalCounter];
+                            hatch.WorldDraw(_wd);
                             LocalCounter++;
                         }
                         if (Inst.Quardant2)
                         {
-                            Hatch HobjLayher = (Hatch)HoleEntityList[LocalCounter];
-                            HobjLayher.WorldDraw(_wd);
+                            Hatch hatch = (Hatch)HoleEntityList[LocalCounter];
+                            hatch.WorldDraw(_wd);
                             LocalCounter++;
                         }
                         if (Inst.Quardant3)
                         {
-                            Hatch HobjLayher = (Hatch)HoleEntityList[LocalCounter];
-                            HobjLayher.WorldDraw(_wd);
+                            Hatch hatch = (Hatch)HoleEntityList[LocalCounter];
+                            hatch.WorldDraw(_wd);
                             LocalCounter++;
                         }
                         if (Inst.Quardant4)
                         {
-                            Hatch HobjLayher = (Hatch)HoleEntityList[LocalCounter];
-                            HobjLayher.WorldDraw(_wd);
+                            Hatch hatch = (Hatch)HoleEntityList[LocalCounter];
+                            hatch.WorldDraw(_wd);
                             LocalCounter++;
                         }
 
