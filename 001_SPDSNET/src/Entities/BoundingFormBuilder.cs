@@ -360,14 +360,14 @@ namespace SPDS.NET.Entities
                         // A clone goes to the result because offsetPl itself belongs to
                         // offsetCurves and is disposed at the end of this block.
                         _ents.Add((Polyline)offsetPl.Clone());
-                        var num = newPl.NumberOfVertices;
-                        var num1 = offsetPl.NumberOfVertices;
+                        var baseVertexCount = newPl.NumberOfVertices;
+                        var offsetVertexCount = offsetPl.NumberOfVertices;
                         // The waves are laid segment by segment and need the base and the offset
                         // to pair up vertex for vertex. If the offset gained or lost vertices, for
                         // example at trimmed corners, only the offset line is drawn.
-                        if (num == num1)
+                        if (baseVertexCount == offsetVertexCount)
                         {
-                            for (var i = 0; i < num - 1; i++)
+                            for (var i = 0; i < baseVertexCount - 1; i++)
                             {
                                 using (var baseLine = new Line(newPl.GetPoint3dAt(i), newPl.GetPoint3dAt(i + 1)))
                                 using (var line = new Line(offsetPl.GetPoint3dAt(i), offsetPl.GetPoint3dAt(i + 1)))
