@@ -40,43 +40,43 @@ namespace SPDS.NET.Entities
             // "null" when drawing.
             string val = "null";
 
-            double plus = ent.Skew.X;
-            double plus_2 = ent.Skew.Y;
+            double run = ent.Skew.X;
+            double rise = ent.Skew.Y;
             switch (ent.ValueType)
             {
                 case AngleTypeEnum.Ratio:
                     // The ratio keeps 1 on the larger side: run 10 and rise 2 give "1:5.00", while
                     // run 2 and rise 10 give "5.00:1".
-                    if (Math.Abs(plus) > Math.Abs(plus_2))
+                    if (Math.Abs(run) > Math.Abs(rise))
                     {
-                        val = "1:" + Math.Abs(plus / plus_2).ToString(format, CultureInfo.InvariantCulture);
+                        val = "1:" + Math.Abs(run / rise).ToString(format, CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        val = Math.Abs(plus_2 / plus).ToString(format, CultureInfo.InvariantCulture) + ":1";
+                        val = Math.Abs(rise / run).ToString(format, CultureInfo.InvariantCulture) + ":1";
                     }
 
                     break;
 
                 case AngleTypeEnum.Decimal:
-                    val = Math.Abs(plus_2 / plus).ToString(format, CultureInfo.InvariantCulture);
+                    val = Math.Abs(rise / run).ToString(format, CultureInfo.InvariantCulture);
                     break;
 
                 case AngleTypeEnum.Percent:
-                    val = Math.Abs(plus_2 / plus * 100).ToString("0", CultureInfo.InvariantCulture) + "%";
+                    val = Math.Abs(rise / run * 100).ToString("0", CultureInfo.InvariantCulture) + "%";
                     break;
 
                 case AngleTypeEnum.Permille:
-                    val = Math.Abs(plus_2 / plus * 1000).ToString("0", CultureInfo.InvariantCulture) + "‰";
+                    val = Math.Abs(rise / run * 1000).ToString("0", CultureInfo.InvariantCulture) + "‰";
                     break;
 
                 case AngleTypeEnum.Degree:
                         // Splits the angle into whole degrees, minutes and seconds by truncation.
                         // For example 26.5651° gives 26°, 33' and 54".
-                        double degree_dub = Math.Atan(Math.Abs(plus_2 / plus)) * 180 / Math.PI;
-                        double degree = Math.Floor(degree_dub);
-                        double minutes = Math.Floor((degree_dub - degree) * 60);
-                        double seconds = Math.Floor((degree_dub - degree - minutes / 60) * 3600);
+                        double angleDegrees = Math.Atan(Math.Abs(rise / run)) * 180 / Math.PI;
+                        double degree = Math.Floor(angleDegrees);
+                        double minutes = Math.Floor((angleDegrees - degree) * 60);
+                        double seconds = Math.Floor((angleDegrees - degree - minutes / 60) * 3600);
                         switch (ent.Precision)
                         {
                             case 0:
@@ -107,34 +107,34 @@ namespace SPDS.NET.Entities
 
             if (show_symbol && !ent.OnPlan)
             {
-                int num;
+                int glyphIndex;
                 // ConeView picks the second glyph of each pair.
-                if (ent.ConeView) num = 1;
-                else num = 0;
+                if (ent.ConeView) glyphIndex = 1;
+                else glyphIndex = 0;
                 string[] up = { "\uE949", "\uE94B" };
                 string[] down = { "\uE94A", "\uE94C" };
                 // The symbol depends on whether run and rise share a sign, so a segment reversed
                 // end to end keeps the same symbol.
-                if (plus >= 0)
+                if (run >= 0)
                 {
-                    if (plus_2 >= 0)
+                    if (rise >= 0)
                     {
-                        val = up[num] + val;
+                        val = up[glyphIndex] + val;
                     }
                     else
                     {
-                        val = down[num] + val;
+                        val = down[glyphIndex] + val;
                     }
                 }
                 else
                 {
-                    if (plus_2 >= 0)
+                    if (rise >= 0)
                     {
-                        val = down[num] + val;
+                        val = down[glyphIndex] + val;
                     }
                     else
                     {
-                        val = up[num] + val;
+                        val = up[glyphIndex] + val;
                     }
                 }
             }
@@ -142,7 +142,7 @@ namespace SPDS.NET.Entities
             // A zero or near-zero run or rise gives no usable ratio, so the whole text, symbol
             // included, is replaced by a single dash. The divisions above may produce infinity or
             // NaN first, but that result is discarded here.
-            if (Math.Abs(plus) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint || Math.Abs(plus_2) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint)
+            if (Math.Abs(run) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint || Math.Abs(rise) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint)
             {
                 val = "-";
             }
