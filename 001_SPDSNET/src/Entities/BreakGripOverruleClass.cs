@@ -66,20 +66,16 @@ namespace SPDS.NET.Entities
 
 					// Each mask grip sits diagonally outside its corner, D_Hor across and D_Ver up
 					// or down. For example, point2 (0,5) with D_Hor 2 and D_Ver 1 gives (-2,6).
-					Autodesk.AutoCAD.Geometry.Point3d temp1 = SupportClass.Point3dIncrease(point2, -breakObj.D_Hor, breakObj.D_Ver, 0);
-					var grip5 = new BreakMoveGripClass(temp1, 0.0, GripTypeEnum.Mask1);
+					var grip5 = new BreakMoveGripClass(SupportClass.Point3dIncrease(point2, -breakObj.D_Hor, breakObj.D_Ver, 0), 0.0, GripTypeEnum.Mask1);
 					grips.Add(grip5);
 
-					Autodesk.AutoCAD.Geometry.Point3d temp2 = SupportClass.Point3dIncrease(end, breakObj.D_Hor, breakObj.D_Ver, 0);
-					var grip6 = new BreakMoveGripClass(temp2, 0.0, GripTypeEnum.Mask2);
+					var grip6 = new BreakMoveGripClass(SupportClass.Point3dIncrease(end, breakObj.D_Hor, breakObj.D_Ver, 0), 0.0, GripTypeEnum.Mask2);
 					grips.Add(grip6);
 
-					Autodesk.AutoCAD.Geometry.Point3d temp3 = SupportClass.Point3dIncrease(point1, breakObj.D_Hor, -breakObj.D_Ver, 0);
-					var grip7 = new BreakMoveGripClass(temp3, 0.0, GripTypeEnum.Mask3);
+					var grip7 = new BreakMoveGripClass(SupportClass.Point3dIncrease(point1, breakObj.D_Hor, -breakObj.D_Ver, 0), 0.0, GripTypeEnum.Mask3);
 					grips.Add(grip7);
 
-					Autodesk.AutoCAD.Geometry.Point3d temp4 = SupportClass.Point3dIncrease(start, -breakObj.D_Hor, -breakObj.D_Ver, 0);
-					var grip8 = new BreakMoveGripClass(temp4, 0.0, GripTypeEnum.Mask4);
+					var grip8 = new BreakMoveGripClass(SupportClass.Point3dIncrease(start, -breakObj.D_Hor, -breakObj.D_Ver, 0), 0.0, GripTypeEnum.Mask4);
 					grips.Add(grip8);
 				}
 				else
