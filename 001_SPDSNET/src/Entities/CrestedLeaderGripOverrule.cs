@@ -138,15 +138,15 @@ namespace SPDS.NET.Entities
                                     var startPt = curve.GetPoint2dAt(0);
                                     for (int i = 0; i < clc.ArrowPoints.Count; i++)
                                     {
-                                        var temp = startPt + clc.ArrowPoints[i];
+                                        var arrowPoint = startPt + clc.ArrowPoints[i];
                                         // Finds the arrow whose absolute position matches the grip
                                         // within tolerance, moves only that one, and saves the
                                         // data at once.
-                                        if (Math.Abs(temp.X - item.GripPoint.X) < Tolerance.Global.EqualPoint)
+                                        if (Math.Abs(arrowPoint.X - item.GripPoint.X) < Tolerance.Global.EqualPoint)
                                         {
-                                            if (Math.Abs(temp.Y - item.GripPoint.Y) < Tolerance.Global.EqualPoint)
+                                            if (Math.Abs(arrowPoint.Y - item.GripPoint.Y) < Tolerance.Global.EqualPoint)
                                             {
-                                                clc.ArrowPoints[i] = startPt.GetVectorTo((temp.Point2DTo3D() + offset).Point3DTo2D());
+                                                clc.ArrowPoints[i] = startPt.GetVectorTo((arrowPoint.Point2DTo3D() + offset).Point3DTo2D());
                                                 XDataClass.XDataUpdate(curve, clc);
                                                 break;
                                             }

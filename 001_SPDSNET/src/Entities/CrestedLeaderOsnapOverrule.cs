@@ -21,8 +21,8 @@ namespace SPDS.NET.Entities
                     {
                         // Stored arrow points are offsets from vertex 0, so the snap point is
                         // vertex 0 plus the offset.
-                        var  temp = startPt + vec;
-                        snaps.Add(new Point3d(temp.X, temp.Y, 0));
+                        var  arrowPoint = startPt + vec;
+                        snaps.Add(new Point3d(arrowPoint.X, arrowPoint.Y, 0));
                     }
                 }
                 // The three vertices are added even when the leader data cannot be read.
