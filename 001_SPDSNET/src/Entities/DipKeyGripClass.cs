@@ -56,8 +56,8 @@ namespace SPDS.NET.Entities
                         // A wipeout overrides the planar result, using its own orientation normal.
                         if (ent is Wipeout)
                         {
-                            CoordinateSystem3d temp = (ent as Wipeout).Orientation;
-                            Plane plane = new Plane(temp.Origin, temp.Zaxis.GetNormal());
+                            CoordinateSystem3d orientation = (ent as Wipeout).Orientation;
+                            Plane plane = new Plane(orientation.Origin, orientation.Zaxis.GetNormal());
                             ecs = plane.GetCoordinateSystem();
                         }
                     }
