@@ -39,17 +39,17 @@ namespace SPDS.NET.Entities
 
         public override bool ViewportDraw(ViewportDraw _wd, ObjectId _entid, DrawType _type, Point3d? _imageGripPoint, Int32 _gripSizeInPixels)
         {
-            Point3dCollection array1 = new Point3dCollection();
+            Point3dCollection vertices = new Point3dCollection();
 
-            array1 = GripGeometryClass.GripSquare(_wd, _entid, _gripSizeInPixels, GripPoint, angle);
+            vertices = GripGeometryClass.GripSquare(_wd, _entid, _gripSizeInPixels, GripPoint, angle);
 
             // Filled pass first, then an outline pass in the border colour over the same polygon.
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
-            _wd.Geometry.Polygon(array1);
+            _wd.Geometry.Polygon(vertices);
 
             _wd.SubEntityTraits.FillType = FillType.FillNever;
             _wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
-            _wd.Geometry.Polygon(array1);
+            _wd.Geometry.Polygon(vertices);
 
             return true;
         }

@@ -121,16 +121,16 @@ namespace SPDS.NET.Entities
 
         public override bool ViewportDraw(ViewportDraw _wd, ObjectId _entid, DrawType _type, Point3d? _imageGripPoint, Int32 _gripSizeInPixels)
         {
-            Point3dCollection array1 = new Point3dCollection();
+            Point3dCollection vertices = new Point3dCollection();
 
-            array1 = GripGeometryClass.GripTriangle(_wd, _entid, _gripSizeInPixels, GripPoint, angle);
+            vertices = GripGeometryClass.GripTriangle(_wd, _entid, _gripSizeInPixels, GripPoint, angle);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
-            _wd.Geometry.Polygon(array1);
+            _wd.Geometry.Polygon(vertices);
 
             _wd.SubEntityTraits.FillType = FillType.FillNever;
             _wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
-            _wd.Geometry.Polygon(array1);
+            _wd.Geometry.Polygon(vertices);
 
             return true;
         }
