@@ -261,13 +261,13 @@ namespace SPDS.NET.Entities {
         /// ArrowEnum.None returns only the tail, or an empty list.
         /// </summary>
         public List<Entity> GetArrowEntities(Point3d pnt, double angle, double tail = double.NaN) {
-            List<Entity> big_stuff = new List<Entity>();
+            List<Entity> arrowEntities = new List<Entity>();
             if (!double.IsNaN(tail)) {
                 Polyline tailLine = new Polyline();
                 tailLine.AddVertexAt(0, SupportClass.Point3DTo2D(pnt), 0, 0, 0);
                 tailLine.AddVertexAt(1, new Point2d(pnt.X + tail, pnt.Y), 0, 0, 0);
                 tailLine.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                big_stuff.Add(tailLine);
+                arrowEntities.Add(tailLine);
             }
             switch (_ent.ArrowType) {
                 case ArrowEnum.HalfArrow: {
@@ -278,8 +278,8 @@ namespace SPDS.NET.Entities {
                     halfArrow.AddVertexAt(1, new Point2d(pnt.X + _ent.ArrowSize * _cf, pnt.Y + _ent.ArrowSize / ArrowWidthFactor * _cf), 0, 0, 0);
                     halfArrow.AddVertexAt(2, new Point2d(pnt.X + _ent.ArrowSize * _cf, pnt.Y), 0, 0, 0);
                     halfArrow.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                    big_stuff.Add(halfArrow);
-                    big_stuff.Add(CreateSolidHatch(halfArrow, 0));
+                    arrowEntities.Add(halfArrow);
+                    arrowEntities.Add(CreateSolidHatch(halfArrow, 0));
                     break;
                 }
                 // The point shape is a diamond that is not rotated. A bulge of 0.4143 (about tan
@@ -290,8 +290,8 @@ namespace SPDS.NET.Entities {
                     polyline1.AddVertexAt(1, new Point2d(pnt.X, pnt.Y + _ent.ArrowSize * _cf / 2), 0, 0, 0);
                     polyline1.AddVertexAt(2, new Point2d(pnt.X - _ent.ArrowSize * _cf / 2, pnt.Y), 0, 0, 0);
                     polyline1.AddVertexAt(3, new Point2d(pnt.X, pnt.Y - _ent.ArrowSize * _cf / 2), 0, 0, 0);
-                    big_stuff.Add(polyline1);
-                    big_stuff.Add(CreateSolidHatch(polyline1, 0.4143));
+                    arrowEntities.Add(polyline1);
+                    arrowEntities.Add(CreateSolidHatch(polyline1, 0.4143));
                     break;
                 }
                 case ArrowEnum.Resection: {
@@ -305,7 +305,7 @@ namespace SPDS.NET.Entities {
                     polyline2.SetStartWidthAt(0, 0.3 * _cf);
                     polyline2.SetEndWidthAt(0, 0.3 * _cf);
                     polyline2.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                    big_stuff.Add(polyline2);
+                    arrowEntities.Add(polyline2);
                     break;
                 }
                 case ArrowEnum.Angle: {
@@ -315,7 +315,7 @@ namespace SPDS.NET.Entities {
                     polyline3.AddVertexAt(2, new Point2d(pnt.X + _ent.ArrowSize * _cf / 2, pnt.Y - _ent.ArrowSize / 2 * _cf), 0, 0, 0);
                     polyline3.Closed = false;
                     polyline3.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                    big_stuff.Add(polyline3);
+                    arrowEntities.Add(polyline3);
                     break;
                 }
                 case ArrowEnum.Arrow: {
@@ -325,8 +325,8 @@ namespace SPDS.NET.Entities {
                     arrow.AddVertexAt(2, new Point2d(pnt.X + _ent.ArrowSize * _cf, pnt.Y - _ent.ArrowSize / ArrowWidthFactor * _cf), 0, 0, 0);
                     arrow.Closed = true;
                     arrow.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                    big_stuff.Add(arrow);
-                    big_stuff.Add(CreateSolidHatch(arrow, 0));
+                    arrowEntities.Add(arrow);
+                    arrowEntities.Add(CreateSolidHatch(arrow, 0));
                     break;
                 }
                 case ArrowEnum.OpenArrow: {
@@ -336,7 +336,7 @@ namespace SPDS.NET.Entities {
                     polyline4.AddVertexAt(2, new Point2d(pnt.X + _ent.ArrowSize * _cf, pnt.Y - _ent.ArrowSize / ArrowWidthFactor * _cf), 0, 0, 0);
                     polyline4.Closed = false;
                     polyline4.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                    big_stuff.Add(polyline4);
+                    arrowEntities.Add(polyline4);
                     break;
                 }
                 case ArrowEnum.CloseArrow: {
@@ -346,14 +346,14 @@ namespace SPDS.NET.Entities {
                     polyline5.AddVertexAt(2, new Point2d(pnt.X + _ent.ArrowSize * _cf, pnt.Y - _ent.ArrowSize / ArrowWidthFactor * _cf), 0, 0, 0);
                     polyline5.Closed = true;
                     polyline5.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, pnt));
-                    big_stuff.Add(polyline5);
+                    arrowEntities.Add(polyline5);
                     break;
                 }
                 case ArrowEnum.None: {
                     break;
                 }
             }
-            return big_stuff;
+            return arrowEntities;
         }
         /// <summary>
         /// The outline's first vertex is repeated to close the loop. The same bulge is applied to
