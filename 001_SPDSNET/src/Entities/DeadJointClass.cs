@@ -128,8 +128,7 @@ namespace SPDS.NET.Entities
                 if (arr.Length == 12)
                 {
                     // оборудование
-                    int j = Convert.ToInt32(arr[6].Value);
-                    ObjectType = j;
+                    ObjectType = Convert.ToInt32(arr[6].Value);
                 }
                 // isExternal is a non-public property of the old entity and is read by reflection.
                 // If the property is absent, GetProperty returns null and the catch marks the
@@ -138,8 +137,7 @@ namespace SPDS.NET.Entities
                     BindingFlags.Instance);
                 if (fi.PropertyType == typeof(bool))
                 {
-                    object fv = fi.GetValue(_ent);
-                    ExternalSide = (bool)fv;
+                    ExternalSide = (bool)fi.GetValue(_ent);
                 }
                 //Корректируем класс
                 Correct = true;

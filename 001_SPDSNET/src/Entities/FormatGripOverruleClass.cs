@@ -53,8 +53,7 @@ namespace SPDS.NET.Entities {
                     // A grip of any other type in the collection would throw an
                     // InvalidCastException here.
                     foreach (FormatGripClass grip in grips) {
-                        FormatGripClass customGrip = grip;
-                        GripTypeEnum pt = customGrip.PointType;
+                        GripTypeEnum pt = grip.PointType;
 
                         switch (pt) {
                             // The whole frame moves: all five vertices shift by the offset, which

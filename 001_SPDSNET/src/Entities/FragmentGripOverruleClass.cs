@@ -105,9 +105,8 @@ namespace SPDS.NET.Entities
                 {
                     foreach (FragmentGripClass GripNode in grips)
                     {
-                        FragmentGripClass Grip = GripNode;
                         //заполнение соответствующего свойства в методанных полилинии значением смещения
-                        switch (Grip.PointType)
+                        switch (GripNode.PointType)
                         {
                             case GripTypeEnum.MainStart:
                                 // Only the X and Y of the offset survive the conversion to a 2D

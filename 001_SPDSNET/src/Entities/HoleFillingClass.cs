@@ -214,8 +214,7 @@ namespace SPDS.NET.Entities
             {
                 UserInputControls = UserInputControls.NullResponseAccepted
             };
-            var jpp = jigPromptPointOptions1;
-            var res = prompts.AcquirePoint(jpp);
+            var res = prompts.AcquirePoint(jigPromptPointOptions1);
             if (res.Status != PromptStatus.OK) return SamplerStatus.OK;
             // Cursor moves smaller than the global point tolerance report NoChange. This avoids
             // rebuilding the whole marker on every tiny movement.
@@ -459,8 +458,7 @@ namespace SPDS.NET.Entities
             {
                 UserInputControls = UserInputControls.GovernedByOrthoMode
             };
-            var jpp = jigPromptPointOptions1;
-            var res = prompts.AcquirePoint(jpp);
+            var res = prompts.AcquirePoint(jigPromptPointOptions1);
             if (res.Status != PromptStatus.OK) return SamplerStatus.OK;
             if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint)
                 return SamplerStatus.NoChange;
