@@ -210,11 +210,11 @@ namespace SPDS.NET.Entities
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            var jigPromptPointOptions1 = new JigPromptPointOptions(MainClass.lang.HoleFilling.PickPoint)
+            var jigOpts = new JigPromptPointOptions(MainClass.lang.HoleFilling.PickPoint)
             {
                 UserInputControls = UserInputControls.NullResponseAccepted
             };
-            var res = prompts.AcquirePoint(jigPromptPointOptions1);
+            var res = prompts.AcquirePoint(jigOpts);
             if (res.Status != PromptStatus.OK) return SamplerStatus.OK;
             // Cursor moves smaller than the global point tolerance report NoChange. This avoids
             // rebuilding the whole marker on every tiny movement.
@@ -454,11 +454,11 @@ namespace SPDS.NET.Entities
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            var jigPromptPointOptions1 = new JigPromptPointOptions(MainClass.lang.Common.PickNewPoint)
+            var jigOpts = new JigPromptPointOptions(MainClass.lang.Common.PickNewPoint)
             {
                 UserInputControls = UserInputControls.GovernedByOrthoMode
             };
-            var res = prompts.AcquirePoint(jigPromptPointOptions1);
+            var res = prompts.AcquirePoint(jigOpts);
             if (res.Status != PromptStatus.OK) return SamplerStatus.OK;
             if (_pnt1.DistanceTo(res.Value) < Tolerance.Global.EqualPoint)
                 return SamplerStatus.NoChange;
