@@ -47,10 +47,10 @@ namespace SPDS.NET.Entities {
 
                         // Swapping the two types mirrors the marker; doing it twice gives back the
                         // original pair.
-                        EndMarkerTypeEnum endMarkerTypeVariable = em.StartType;
-                        EndMarkerTypeEnum endMarkerTypeVariable1 = em.EndType;
-                        em.StartType = endMarkerTypeVariable1;
-                        em.EndType = endMarkerTypeVariable;
+                        EndMarkerTypeEnum startType = em.StartType;
+                        EndMarkerTypeEnum endType = em.EndType;
+                        em.StartType = endType;
+                        em.EndType = startType;
 
                         // The swapped data has to be written back on the polyline opened inside
                         // this transaction so that the change is committed.
