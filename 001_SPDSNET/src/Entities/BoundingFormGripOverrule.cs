@@ -74,41 +74,41 @@ namespace SPDS.NET.Entities
                         Text = MainClass.lang.BoundingForm.FormType
                     };
                     menu.Items.Add(boundingFormStrip);
-                    var boundingFormStrip1 = new ToolStripMenuItem
+                    var formTypeItem = new ToolStripMenuItem
                     {
                         Text = MainClass.lang.Props.BoundingFormEnum,
                         Checked = bf.FormType == BoundingFormTypeEnum.BoundingForm
                     };
-                    boundingFormStrip1.Click += item_BoundingForm_click;
-                    boundingFormStrip.DropDownItems.Add(boundingFormStrip1);
-                    boundingFormStrip1 = new ToolStripMenuItem
+                    formTypeItem.Click += item_BoundingForm_click;
+                    boundingFormStrip.DropDownItems.Add(formTypeItem);
+                    formTypeItem = new ToolStripMenuItem
                     {
                         Text = MainClass.lang.Props.WaterpProofingEnum,
                         Checked = bf.FormType == BoundingFormTypeEnum.WaterProofing
                     };
-                    boundingFormStrip1.Click += item_WaterpProofing_click;
-                    boundingFormStrip.DropDownItems.Add(boundingFormStrip1);
-                    boundingFormStrip1 = new ToolStripMenuItem
+                    formTypeItem.Click += item_WaterpProofing_click;
+                    boundingFormStrip.DropDownItems.Add(formTypeItem);
+                    formTypeItem = new ToolStripMenuItem
                     {
                         Text = MainClass.lang.Props.GroundBorderEnum,
                         Checked = bf.FormType == BoundingFormTypeEnum.GroundBorder
                     };
-                    boundingFormStrip1.Click += item_GroundBorder_click;
-                    boundingFormStrip.DropDownItems.Add(boundingFormStrip1);
-                    boundingFormStrip1 = new ToolStripMenuItem
+                    formTypeItem.Click += item_GroundBorder_click;
+                    boundingFormStrip.DropDownItems.Add(formTypeItem);
+                    formTypeItem = new ToolStripMenuItem
                     {
                         Text = MainClass.lang.Props.ThermoInsulationEnum,
                         Checked = bf.FormType == BoundingFormTypeEnum.ThermoInsulation
                     };
-                    boundingFormStrip1.Click += item_ThermoInsulation_click;
-                    boundingFormStrip.DropDownItems.Add(boundingFormStrip1);
-                    boundingFormStrip1 = new ToolStripMenuItem
+                    formTypeItem.Click += item_ThermoInsulation_click;
+                    boundingFormStrip.DropDownItems.Add(formTypeItem);
+                    formTypeItem = new ToolStripMenuItem
                     {
                         Text = MainClass.lang.Props.HatchStripEnum,
                         Checked = bf.FormType == BoundingFormTypeEnum.HatchStrip
                     };
-                    boundingFormStrip1.Click += item_HatchStrip_click;
-                    boundingFormStrip.DropDownItems.Add(boundingFormStrip1);
+                    formTypeItem.Click += item_HatchStrip_click;
+                    boundingFormStrip.DropDownItems.Add(formTypeItem);
                     // The menu opens at the screen cursor and returns at once; the handlers below
                     // do the work when an item is clicked.
                     menu.Show(Cursor.Position.X, Cursor.Position.Y);
