@@ -156,16 +156,16 @@ namespace SPDS.NET.Entities
 							case GripTypeEnum.Point1:
 								// Dragging point1 moves start's Y and end's X together. The
 								// opposite corner, point2, stays fixed.
-								Autodesk.AutoCAD.Geometry.Point3d step1 = new Autodesk.AutoCAD.Geometry.Point3d(end.X, start.Y, start.Z) + offset;
-								start = new Autodesk.AutoCAD.Geometry.Point3d(start.X, step1.Y, start.Z);
-								end = new Autodesk.AutoCAD.Geometry.Point3d(step1.X, end.Y, end.Z);
+								Autodesk.AutoCAD.Geometry.Point3d movedPoint1 = new Autodesk.AutoCAD.Geometry.Point3d(end.X, start.Y, start.Z) + offset;
+								start = new Autodesk.AutoCAD.Geometry.Point3d(start.X, movedPoint1.Y, start.Z);
+								end = new Autodesk.AutoCAD.Geometry.Point3d(movedPoint1.X, end.Y, end.Z);
 								poly.SetPointAt(0, SupportClass.Point3dTo2d(start));
 								poly.SetPointAt(1, SupportClass.Point3dTo2d(end));
 								break;
 							case GripTypeEnum.Point2:
-								Autodesk.AutoCAD.Geometry.Point3d step2 = new Autodesk.AutoCAD.Geometry.Point3d(start.X, end.Y, start.Z) + offset;
-								start = new Autodesk.AutoCAD.Geometry.Point3d(step2.X, start.Y, start.Z);
-								end = new Autodesk.AutoCAD.Geometry.Point3d(end.X, step2.Y, end.Z);
+								Autodesk.AutoCAD.Geometry.Point3d movedPoint2 = new Autodesk.AutoCAD.Geometry.Point3d(start.X, end.Y, start.Z) + offset;
+								start = new Autodesk.AutoCAD.Geometry.Point3d(movedPoint2.X, start.Y, start.Z);
+								end = new Autodesk.AutoCAD.Geometry.Point3d(end.X, movedPoint2.Y, end.Z);
 								poly.SetPointAt(0, SupportClass.Point3dTo2d(start));
 								poly.SetPointAt(1, SupportClass.Point3dTo2d(end));
 								break;
