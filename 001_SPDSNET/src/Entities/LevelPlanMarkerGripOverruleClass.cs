@@ -42,16 +42,16 @@ namespace SPDS.NET.Entities
                 }
                 // Add grip sits 1 unit left of the text and 1 unit above the text top, using the
                 // text height from its extents.
-                LevelPlanMarkerAddGripClass left = new LevelPlanMarkerAddGripClass(new Point3d(text.Position.X - paddingH, text.Position.Y + textHeight + paddingV, text.Position.Z), 0, GripTypeEnum.Add);
-                grips.Add(left);
+                LevelPlanMarkerAddGripClass addGrip = new LevelPlanMarkerAddGripClass(new Point3d(text.Position.X - paddingH, text.Position.Y + textHeight + paddingV, text.Position.Z), 0, GripTypeEnum.Add);
+                grips.Add(addGrip);
                 foreach (Point2d node in levelMarkClass.Nodes.ConvertAll(v => pol.GetPoint2dAt(0) + v))
                 {
-                    LevelPlanMarkerMoveGripClass leftEnd = new LevelPlanMarkerMoveGripClass(SupportClass.Point2DTo3D(node), 0, GripTypeEnum.MainMid);
-                    grips.Add(leftEnd);
+                    LevelPlanMarkerMoveGripClass nodeGrip = new LevelPlanMarkerMoveGripClass(SupportClass.Point2DTo3D(node), 0, GripTypeEnum.MainMid);
+                    grips.Add(nodeGrip);
                     // Remove grip is offset by (+0.75, -0.75) from the node, so it does not
                     // overlap the node's move grip.
-                    LevelPlanMarkerRemoveGripClass reverse = new LevelPlanMarkerRemoveGripClass(new Point3d(node.X + 0.75, node.Y - 0.75, 0), 0, GripTypeEnum.MainMid);
-                    grips.Add(reverse);
+                    LevelPlanMarkerRemoveGripClass removeGrip = new LevelPlanMarkerRemoveGripClass(new Point3d(node.X + 0.75, node.Y - 0.75, 0), 0, GripTypeEnum.MainMid);
+                    grips.Add(removeGrip);
                     item++;
                 }
             }
