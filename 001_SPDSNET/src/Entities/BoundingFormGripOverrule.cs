@@ -86,7 +86,7 @@ namespace SPDS.NET.Entities
                         Text = MainClass.lang.Props.WaterpProofingEnum,
                         Checked = bf.FormType == BoundingFormTypeEnum.WaterProofing
                     };
-                    formTypeItem.Click += item_WaterpProofing_click;
+                    formTypeItem.Click += item_WaterProofing_click;
                     boundingFormStrip.DropDownItems.Add(formTypeItem);
                     formTypeItem = new ToolStripMenuItem
                     {
@@ -167,7 +167,7 @@ namespace SPDS.NET.Entities
             Autodesk.AutoCAD.Internal.Utils.RegenEntity(_entid);
         }
 
-        private void item_WaterpProofing_click(object sender, EventArgs e)
+        private void item_WaterProofing_click(object sender, EventArgs e)
         {
             if (!XDataClass.XDataRead(_entid, out BoundingFormClass bf)) return;
             bf.FormType = BoundingFormTypeEnum.WaterProofing;
