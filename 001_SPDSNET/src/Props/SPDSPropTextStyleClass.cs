@@ -236,17 +236,17 @@ namespace SPDS.NET.Props
                 try
                 {
                     {
-                        AxisLineClass obj1;
+                        AxisLineClass data;
                         // The first kind whose extended data reads successfully and whose style is
                         // in the list sets the value. Reading stops there.
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             // The stored style name is matched to its position in the list,
                             // because the palette works with indexes. The comparison is exact and
                             // case-sensitive. A name not in the list leaves pVarData as the caller
                             // passed it, and the next kind is tried.
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -254,11 +254,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        AreaMarkerClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AreaMarkerClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -266,11 +266,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        AxisArcClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisArcClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -278,11 +278,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        AxisLineGridClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisLineGridClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -290,11 +290,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        AxisArcGridClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisArcGridClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -302,11 +302,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        ChainLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ChainLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -314,11 +314,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        ConstructionMarkLineClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ConstructionMarkLineClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -326,11 +326,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        CrestedLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        CrestedLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -338,11 +338,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        DeadJointClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        DeadJointClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -350,11 +350,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        DipKeyClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        DipKeyClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -362,11 +362,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        LevelMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        LevelMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -374,11 +374,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        LevelPlanMarkerClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        LevelPlanMarkerClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -386,11 +386,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        MultiTextLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        MultiTextLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -398,11 +398,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        NodalLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        NodalLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -410,11 +410,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        NodalSecantLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        NodalSecantLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -422,11 +422,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        NodeMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        NodeMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -434,11 +434,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        PositionalLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        PositionalLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -446,11 +446,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        Entities.RevisionMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        Entities.RevisionMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -458,11 +458,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        SectionClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        SectionClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -470,11 +470,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        ViewClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ViewClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -482,11 +482,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        ViewLabelClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ViewLabelClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -494,11 +494,11 @@ namespace SPDS.NET.Props
                         }
                     }
                     {
-                        FragmentMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        FragmentMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -519,11 +519,11 @@ namespace SPDS.NET.Props
                 try
                 {
                     {
-                        PositionalMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        PositionalMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             for (var i = 0; i < items.Length; i++)
-                                if (items[i] == obj1.TextStyle)
+                                if (items[i] == data.TextStyle)
                                 {
                                     pVarData = i;
                                     return;
@@ -557,8 +557,8 @@ namespace SPDS.NET.Props
                 try
                 {
                     {
-                        AxisLineClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisLineClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             // The palette's value is the list index from GetPropValueData, not a
                             // style name. It is resolved against a freshly read style list, so it
@@ -567,290 +567,290 @@ namespace SPDS.NET.Props
                             // is left untouched.
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        AreaMarkerClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AreaMarkerClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // This kind has two text parts. Both get the same style so the
                                 // annotation's texts never differ in style after a change from the
                                 // palette.
-                                obj1.TextProp1.StyleHandle = handle;
-                                obj1.TextProp2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp1.StyleHandle = handle;
+                                data.TextProp2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        AxisArcClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisArcClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        AxisLineGridClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisLineGridClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        AxisArcGridClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        AxisArcGridClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        ChainLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ChainLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        ConstructionMarkLineClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ConstructionMarkLineClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        CrestedLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        CrestedLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        DeadJointClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        DeadJointClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // Only the first text part of this kind takes the new style.
-                                obj1.TextProps1.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps1.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        DipKeyClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        DipKeyClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        LevelMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        LevelMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // Both texts of a level mark are restyled together. The palette
                                 // shows a single value for the two of them.
-                                obj1.TextProp1.StyleHandle = handle;
-                                obj1.TextProp2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp1.StyleHandle = handle;
+                                data.TextProp2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        LevelPlanMarkerClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        LevelPlanMarkerClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // This kind has a single text part, so one handle assignment
                                 // covers it.
-                                obj1.TextProp.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        MultiTextLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        MultiTextLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        NodalLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        NodalLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // Both texts of a nodal leader get the new style together.
-                                obj1.TextProp1.StyleHandle = handle;
-                                obj1.TextProp2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp1.StyleHandle = handle;
+                                data.TextProp2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        NodalSecantLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        NodalSecantLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // Both texts of a nodal secant leader get the new style together.
-                                obj1.TextProp1.StyleHandle = handle;
-                                obj1.TextProp2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp1.StyleHandle = handle;
+                                data.TextProp2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        NodeMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        NodeMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // Both texts of a node mark get the new style together.
-                                obj1.TextProp1.StyleHandle = handle;
-                                obj1.TextProp2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp1.StyleHandle = handle;
+                                data.TextProp2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        PositionalLeaderClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        PositionalLeaderClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProps.StyleHandle = handle;
+                                data.TextProps.StyleHandle = handle;
                                 // A positional leader's second text follows the first so the two
                                 // stay in one style.
-                                obj1.TextProps2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        Entities.RevisionMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        Entities.RevisionMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProp.StyleHandle = handle;
+                                data.TextProp.StyleHandle = handle;
                                 // The note text follows the main text's style. There is only one
                                 // palette entry for both.
-                                obj1.NoteProp.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.NoteProp.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        SectionClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        SectionClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // A section's two texts are restyled together to keep them
                                 // consistent.
-                                obj1.TextProps1.StyleHandle = handle;
-                                obj1.TextProps2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps1.StyleHandle = handle;
+                                data.TextProps2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        ViewClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ViewClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // A view's two texts share the chosen style.
-                                obj1.TextProps1.StyleHandle = handle;
-                                obj1.TextProps2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps1.StyleHandle = handle;
+                                data.TextProps2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        ViewLabelClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        ViewLabelClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
                                 // A view label's two texts share the chosen style.
-                                obj1.TextProps1.StyleHandle = handle;
-                                obj1.TextProps2.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProps1.StyleHandle = handle;
+                                data.TextProps2.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                             return;
                         }
                     }
                     {
-                        FragmentMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        FragmentMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             // This kind stores the style by name rather than by handle, so no
                             // handle lookup is made. It is the last kind tried, and with no return
                             // the block falls through to the regeneration in finally.
-                            obj1.TextStyle = st[(int)varData];
-                            XDataClass.XDataUpdate(obj_id, obj1);
+                            data.TextStyle = st[(int)varData];
+                            XDataClass.XDataUpdate(obj_id, data);
                         }
                     }
                 }
@@ -865,15 +865,15 @@ namespace SPDS.NET.Props
                 try
                 {
                     {
-                        PositionalMarkClass obj1;
-                        if (XDataClass.XDataRead(obj_id, out obj1))
+                        PositionalMarkClass data;
+                        if (XDataClass.XDataRead(obj_id, out data))
                         {
                             // For a circle the positional mark is the only kind updated. The
                             // entity is redrawn in finally whether or not the update succeeded.
                             if (SupportClass.GetTextStylesHandle(st[(int)varData], ref handle))
                             {
-                                obj1.TextProp.StyleHandle = handle;
-                                XDataClass.XDataUpdate(obj_id, obj1);
+                                data.TextProp.StyleHandle = handle;
+                                XDataClass.XDataUpdate(obj_id, data);
                             }
                         }
                     }
