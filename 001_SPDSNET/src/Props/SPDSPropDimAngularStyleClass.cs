@@ -110,7 +110,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId ent = new ObjectId((IntPtr)aNet.ObjectID);
                 // The style list is refreshed here, before the enabled check, so
                 // GetCurrentValueData and SetCurrentValueData index the same array that the panel
@@ -180,7 +180,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId ent = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {
@@ -217,7 +217,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId entity = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {

@@ -97,7 +97,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId ent = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {
@@ -173,7 +173,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId ent = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {
@@ -213,7 +213,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId entity = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {

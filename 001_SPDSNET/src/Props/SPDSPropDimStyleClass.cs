@@ -101,7 +101,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId ent = new ObjectId((IntPtr)aNet.ObjectID);
                 // Refreshing the names before the enabled check keeps the later read and write
                 // calls on the same list the panel shows.
@@ -167,7 +167,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId ent = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {
@@ -221,7 +221,7 @@ namespace SPDS.NET.Props
             AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
-                AcadLWPolyline aNet = (AcadLWPolyline)(object)acadEntity;
+                AcadLWPolyline aNet = (AcadLWPolyline)acadEntity;
                 ObjectId entity = new ObjectId((IntPtr)aNet.ObjectID);
                 try
                 {

@@ -131,7 +131,7 @@ namespace SPDS.NET.Props
         {
             // The value data is the position itself, which is what GetCurrentValueData reports and
             // SetCurrentValueData casts back to the enum.
-            valueData = (object)index;
+            valueData = index;
         }
 
         public void GetPropValueName(int i, out string valueName)

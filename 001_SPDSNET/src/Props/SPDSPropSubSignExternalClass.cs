@@ -70,7 +70,7 @@ namespace SPDS.NET.Props
             }
             // The palette passes a COM object; only lightweight polylines are checked, any other
             // entity stays disabled.
-            AcadEntity acadEntity = (AcadEntity)(object)pUnk;
+            AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)acadEntity;
@@ -183,7 +183,7 @@ namespace SPDS.NET.Props
             }
             // No null check here, unlike IsPropertyEnabled; the cast relies on the palette passing
             // an entity.
-            AcadEntity acadEntity = (AcadEntity)(object)pUnk;
+            AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)acadEntity;
@@ -212,7 +212,7 @@ namespace SPDS.NET.Props
             {
                 return;
             }
-            AcadEntity acadEntity = (AcadEntity)(object)pUnk;
+            AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)acadEntity;

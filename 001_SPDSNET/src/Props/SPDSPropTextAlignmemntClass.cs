@@ -71,7 +71,7 @@ namespace SPDS.NET.Props
             }
             // The palette passes a COM object; only lightweight polylines are checked, any other
             // entity stays disabled.
-            AcadEntity acadEntity = (AcadEntity)(object)pUnk;
+            AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)acadEntity;
@@ -182,7 +182,7 @@ namespace SPDS.NET.Props
             }
             // No null check here, unlike IsPropertyEnabled; the cast relies on the palette passing
             // an entity.
-            AcadEntity acadEntity = (AcadEntity)(object)pUnk;
+            AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)acadEntity;
@@ -250,7 +250,7 @@ namespace SPDS.NET.Props
             {
                 return;
             }
-            AcadEntity acadEntity = (AcadEntity)(object)pUnk;
+            AcadEntity acadEntity = (AcadEntity)pUnk;
             if (acadEntity.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)acadEntity;

@@ -65,7 +65,7 @@ namespace SPDS.NET.Props
             // Only lightweight polylines are checked; every other entity keeps bEnabled at 0.
             if (pEntity.EntityName == "AcDbPolyline")
             {
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)(object)pEntity;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)pEntity;
                 Autodesk.AutoCAD.DatabaseServices.ObjectId objId = new Autodesk.AutoCAD.DatabaseServices.ObjectId((IntPtr)polyl.ObjectID);
                 // Shown only for polylines that carry positional leader extended data.
                 bEnabled = XDataClass.IsEntHasAnyXData(objId, new EntityTypeEnum[] { EntityTypeEnum.PositionalLeader }) ? 1 : 0;
@@ -145,7 +145,7 @@ namespace SPDS.NET.Props
             if (acadDoc == null) return;
             Autodesk.AutoCAD.Interop.Common.AcadEntity pEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
             if (pEntity.EntityName != "AcDbPolyline") return;
-            Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)(object)pEntity;
+            Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)pEntity;
             Autodesk.AutoCAD.DatabaseServices.ObjectId objId = new Autodesk.AutoCAD.DatabaseServices.ObjectId((IntPtr)polyl.ObjectID);
             try
             {
@@ -177,7 +177,7 @@ namespace SPDS.NET.Props
             Autodesk.AutoCAD.Interop.Common.AcadEntity pEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
             // No active-document check is made on this path, unlike the getter.
             if (pEntity.EntityName != "AcDbPolyline") return;
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)(object)pEntity;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)pEntity;
                 Autodesk.AutoCAD.DatabaseServices.ObjectId objId = new Autodesk.AutoCAD.DatabaseServices.ObjectId((IntPtr)polyl.ObjectID);
                 try
                 {

@@ -64,7 +64,7 @@ namespace SPDS.NET.Props
             Autodesk.AutoCAD.Interop.Common.AcadEntity pEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
             if (pEntity.EntityName == "AcDbPolyline")
             {
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)(object)pEntity;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)pEntity;
                 Autodesk.AutoCAD.DatabaseServices.ObjectId objId = new Autodesk.AutoCAD.DatabaseServices.ObjectId((IntPtr)polyl.ObjectID);
                 // Enabled only for polylines holding positional leader extended data, the same
                 // test used by the bottom-line property.
@@ -147,7 +147,7 @@ namespace SPDS.NET.Props
             if (acadDoc == null) return;
             Autodesk.AutoCAD.Interop.Common.AcadEntity pEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
             if (pEntity.EntityName != "AcDbPolyline") return;
-            Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)(object)pEntity;
+            Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)pEntity;
             Autodesk.AutoCAD.DatabaseServices.ObjectId objId = new Autodesk.AutoCAD.DatabaseServices.ObjectId((IntPtr)polyl.ObjectID);
             try
             {
@@ -177,7 +177,7 @@ namespace SPDS.NET.Props
             if (pUnk == null) return;
             Autodesk.AutoCAD.Interop.Common.AcadEntity pEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
             if (pEntity.EntityName != "AcDbPolyline") return;
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)(object)pEntity;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline polyl = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)pEntity;
                 Autodesk.AutoCAD.DatabaseServices.ObjectId objId = new Autodesk.AutoCAD.DatabaseServices.ObjectId((IntPtr)polyl.ObjectID);
                 try
                 {

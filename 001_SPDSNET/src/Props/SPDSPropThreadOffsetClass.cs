@@ -131,7 +131,7 @@ namespace SPDS.NET.Props
                     if (XDataClass.XDataRead(id, out data))
                     {
                         // Boxed as a double to match the declared VT_R8 type.
-                        pVarData = (object)(data.ThreadOffset);
+                        pVarData = data.ThreadOffset;
                     }
                 }
                 catch
