@@ -60,7 +60,7 @@ namespace SPDS.NET.Props
             if (((IAcadEntity)pUnk).EntityName != "AcDbPolyline")
                 return;
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId objId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId objId = new ObjectId((IntPtr)polyline.ObjectID);
             EntityTypeEnum[] ents = { EntityTypeEnum.AxisLine, EntityTypeEnum.AxisArc };
             bEnabled = XDataClass.IsEntHasAnyXData(objId, ents) ? 1 : 0;
         }
@@ -117,7 +117,7 @@ namespace SPDS.NET.Props
 
             try
             {
-                ObjectId objId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+                ObjectId objId = new ObjectId((IntPtr)polyline.ObjectID);
 
                 if (XDataClass.XDataRead(objId, out AxisLineClass axl))
                 {
@@ -143,7 +143,7 @@ namespace SPDS.NET.Props
             if (((IAcadEntity)pUnk).EntityName != "AcDbPolyline")
                 return;
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId objId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId objId = new ObjectId((IntPtr)polyline.ObjectID);
             try
             {
                 if (XDataClass.XDataRead(objId, out AxisLineClass axl))

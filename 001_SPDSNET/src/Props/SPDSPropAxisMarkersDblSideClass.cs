@@ -63,7 +63,7 @@ namespace SPDS.NET.Props
             if (((IAcadEntity)pUnk).EntityName != "AcDbPolyline")
                 return;
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId objId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId objId = new ObjectId((IntPtr)polyline.ObjectID);
             // The localized names are filled here, so GetPropValueName returns null until
             // enablement has been queried at least once.
             items[0] = MainClass.lang.Props.No;
@@ -112,7 +112,7 @@ namespace SPDS.NET.Props
                 return;
 
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId dimId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId dimId = new ObjectId((IntPtr)polyline.ObjectID);
 
             try
             {
@@ -178,7 +178,7 @@ namespace SPDS.NET.Props
             if (((IAcadEntity)pUnk).EntityName != "AcDbPolyline")
                 return;
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId textId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId textId = new ObjectId((IntPtr)polyline.ObjectID);
 
             try
             {

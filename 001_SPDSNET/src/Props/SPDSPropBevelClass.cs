@@ -6,7 +6,6 @@ using SPDS.NET.Entities;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using AcadDbEntity = Autodesk.AutoCAD.Interop.Common.AcadEntity;
 using SPDSApp = SPDS.NET.MainClass;
-using IAcadDbEntity = Autodesk.AutoCAD.Interop.Common.IAcadEntity;
 using ObjectId = Autodesk.AutoCAD.DatabaseServices.ObjectId;
 
 namespace SPDS.NET.Props
@@ -55,7 +54,7 @@ namespace SPDS.NET.Props
             if (doc == null)
                 return;
             var entity = (AcadDbEntity)pUnk;
-            if (((IAcadDbEntity)entity).EntityName == "AcDbPolyline")
+            if (entity.EntityName == "AcDbPolyline")
             {
                 var polyline = (AcadLWPolyline)entity;
                 var id = new ObjectId(new IntPtr(polyline.ObjectID));
@@ -111,7 +110,7 @@ namespace SPDS.NET.Props
             if (doc == null)
                 return;
             var entity = (AcadDbEntity)pUnk;
-            if (((IAcadDbEntity)entity).EntityName == "AcDbPolyline")
+            if (entity.EntityName == "AcDbPolyline")
             {
                 var polyline = (AcadLWPolyline)entity;
                 var id = new ObjectId(new IntPtr(polyline.ObjectID));
@@ -141,7 +140,7 @@ namespace SPDS.NET.Props
             if (pUnk == null)
                 return;
             var entity = (AcadDbEntity)pUnk;
-            if (((IAcadDbEntity)entity).EntityName == "AcDbPolyline")
+            if (entity.EntityName == "AcDbPolyline")
             {
                 var polyline = (AcadLWPolyline)entity;
                 var id = new ObjectId(new IntPtr(polyline.ObjectID));

@@ -108,7 +108,7 @@ namespace SPDS.NET.Props
                     };
                     // Both grid kinds carry a dimension layer, so either kind of attached data
                     // enables the entry.
-                    bEnabled = (int)(XDataClass.IsEntHasAnyXData(ent, entType) ? 1 : 0);
+                    bEnabled = XDataClass.IsEntHasAnyXData(ent, entType) ? 1 : 0;
                     if (bEnabled == 1)
                     {
                         // The layer list is reloaded only for grids, so list positions stay

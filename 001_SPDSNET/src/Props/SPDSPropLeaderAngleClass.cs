@@ -62,7 +62,7 @@ namespace SPDS.NET.Props
             if (((IAcadEntity)pUnk).EntityName != "AcDbPolyline")
                 return;
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId objId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId objId = new ObjectId((IntPtr)polyline.ObjectID);
             // The property is enabled only when the polyline carries crested-leader xdata.
             bEnabled = XDataClass.IsEntHasAnyXData(objId, new[] { EntityTypeEnum.CrestedLeader }) ? 1 : 0;
         }
@@ -111,7 +111,7 @@ namespace SPDS.NET.Props
                 return;
 
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId ldrId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId ldrId = new ObjectId((IntPtr)polyline.ObjectID);
 
             try
             {
@@ -132,7 +132,7 @@ namespace SPDS.NET.Props
             if (((IAcadEntity)pUnk).EntityName != "AcDbPolyline")
                 return;
             AcadLWPolyline polyline = (AcadLWPolyline)pUnk;
-            ObjectId ldrId = new ObjectId((IntPtr)((IAcadLWPolyline)polyline).ObjectID);
+            ObjectId ldrId = new ObjectId((IntPtr)polyline.ObjectID);
 
             Document doc = Application.DocumentManager.MdiActiveDocument;
             // The editor is taken from the active document without a null check, unlike the

@@ -73,7 +73,7 @@ namespace SPDS.NET.Props
             PromptSelectionResult ers = ed.SelectImplied();
             // Rejects an empty, failed or multiple selection, so the entry stays disabled unless a
             // single object is picked.
-            if ((ers.Value == null) || ((PromptStatus)ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
+            if ((ers.Value == null) || (ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
                 return;
             // Get selected object
             AcadEntity acadObject = (AcadEntity)pUnk;
@@ -179,7 +179,7 @@ namespace SPDS.NET.Props
             PromptSelectionResult ers = ed.SelectImplied();
             // Same single-selection rule as IsPropertyEnabled, so a value is only supplied when
             // the entry can be enabled.
-            if ((ers.Value == null) || ((PromptStatus)ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
+            if ((ers.Value == null) || (ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
                 return;
             // Get selected object
             AcadEntity acadObject = (AcadEntity)pUnk;

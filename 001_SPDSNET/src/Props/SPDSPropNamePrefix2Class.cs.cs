@@ -71,7 +71,7 @@ namespace SPDS.NET.Props
             PromptSelectionResult ers = ed.SelectImplied();
             // Only a single preselected object counts; an empty, failed or multiple selection
             // leaves the entry disabled.
-            if ((ers.Value == null) || ((PromptStatus)ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
+            if ((ers.Value == null) || (ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
                 return;
             // Get selected object
             AcadEntity acadObject = (AcadEntity)pUnk;
@@ -168,7 +168,7 @@ namespace SPDS.NET.Props
             Editor ed = Doc.Editor;
             PromptSelectionResult ers = ed.SelectImplied();
             // Uses the same single-selection rule as IsPropertyEnabled.
-            if ((ers.Value == null) || ((PromptStatus)ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
+            if ((ers.Value == null) || (ers.Status != PromptStatus.OK) || (ers.Value.Count != 1))
                 return;
             // Get selected object
             AcadEntity acadObject = (AcadEntity)pUnk;
