@@ -43,7 +43,7 @@ namespace SPDS.NET.Props
         {
             // VARIANT type 5 is VT_R8, a double. GetCurrentValueData hands back a double, and
             // SetCurrentValueData unboxes varData as a double.
-            varType = 5;
+            varType = (ushort)VarEnum.VT_R8;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -39,7 +39,7 @@ namespace SPDS.NET.Props
 		{
 			// 8 is the VARIANT type code for a BSTR, so the palette shows and edits this value as
 			// text.
-			varType = 8; // VT_BSTR;
+			varType = (ushort)VarEnum.VT_BSTR;
 		}
 
 		public void IsPropertyEnabled(Object pUnk, out int bEnabled)
@@ -259,7 +259,7 @@ namespace SPDS.NET.Props
 		{
 			// 29 is the VT_USERDEFINED variant type, which the properties palette treats as a
 			// drop-down list filled through IDynamicEnumProperty.
-			varType = 29; // VT_ENUM;
+			varType = (ushort)VarEnum.VT_USERDEFINED;
 		}
 
 		public void IsPropertyEnabled(Object pUnk, out int bEnabled)
@@ -567,7 +567,7 @@ namespace SPDS.NET.Props
 		{
 			// 5 is the VARIANT type code for an 8-byte double, matching the cast in
 			// SetCurrentValueData.
-			varType = 5; // VT_R8;
+			varType = (ushort)VarEnum.VT_R8;
 		}
 
 		public void IsPropertyEnabled(Object pUnk, out int bEnabled)

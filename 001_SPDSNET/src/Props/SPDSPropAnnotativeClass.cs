@@ -44,7 +44,7 @@ namespace SPDS.NET.Props
         /// </summary>
         public void GetCurrentValueType(out ushort varType)
         {
-            varType = 11;
+            varType = (ushort)VarEnum.VT_BOOL;
         }
 
         public void GetCurrentValueName(out string szName)

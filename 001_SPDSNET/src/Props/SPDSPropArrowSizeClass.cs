@@ -42,7 +42,7 @@ namespace SPDS.NET.Props
 		{
 			// The value is a double, so varData in SetCurrentValueData is unboxed directly as
 			// double.
-			varType = 5; //VT_R8
+			varType = (ushort)VarEnum.VT_R8;
 		}
 
 		public void GetCurrentValueName(out string szName)

@@ -39,7 +39,7 @@ namespace SPDS.NET.Props
 
 		public void GetCurrentValueType(out ushort varType)
 		{
-			varType = (ushort)29;
+			varType = (ushort)VarEnum.VT_USERDEFINED;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
 
         public void GetCurrentValueType(out ushort varType)
         {
-            varType = 8; // VT_BSTR
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
@@ -304,7 +304,7 @@ namespace SPDS.NET.Props
 
         public void GetCurrentValueType(out ushort varType)
         {
-            varType = 8; // VT_BSTR
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

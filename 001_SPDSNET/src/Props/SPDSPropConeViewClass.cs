@@ -39,7 +39,7 @@ namespace SPDS.NET.Props
 		public void GetCurrentValueType(out ushort varType)
 		{
 			// Variant type 11 is VT_BOOL, so the palette shows and returns a boolean.
-			varType = 11;
+			varType = (ushort)VarEnum.VT_BOOL;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

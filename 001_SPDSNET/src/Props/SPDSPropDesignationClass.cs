@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
 		public void GetCurrentValueType(out ushort varType)
 		{
 			// Variant type 8 is VT_BSTR, a string value.
-			varType = 8;
+			varType = (ushort)VarEnum.VT_BSTR;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
 		public void GetCurrentValueType(out ushort varType)
 		{
 			// Variant type 5 is VT_R8, a double value.
-			varType = 5;
+			varType = (ushort)VarEnum.VT_R8;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -84,7 +84,7 @@ namespace SPDS.NET.Props
         {
             // The panel reads this value type for an enum property whose values are the integer
             // positions handed out by GetPropValueData.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void GetCurrentValueName(out string szName)

@@ -78,7 +78,7 @@ namespace SPDS.NET.Props
 
         public void GetCurrentValueType(out ushort varType)
         {
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void GetCurrentValueName(out string szName)

@@ -63,7 +63,7 @@ namespace SPDS.NET.Props
         {
             // 8 is VT_BSTR: the joint size is free text, not a number, and no unit or range is
             // checked.
-            varType = 8;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

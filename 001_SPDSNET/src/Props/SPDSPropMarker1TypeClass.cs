@@ -46,7 +46,7 @@ namespace SPDS.NET.Props
         {
             // 0x1d is the VARTYPE code VT_USERDEFINED. Paired with IDynamicEnumProperty, it makes
             // the palette show the value as a pick list rather than a raw number.
-            varType = 0x1d;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

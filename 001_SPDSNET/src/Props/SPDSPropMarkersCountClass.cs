@@ -49,7 +49,7 @@ namespace SPDS.NET.Props
         {
             // 5 is VT_R8 in the VARIANT type codes, so the palette edits the count as a double;
             // Convert.ToInt32 later rounds it.
-            varType = 5;
+            varType = (ushort)VarEnum.VT_R8;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -53,7 +53,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out UInt16 varType)
         {
             // 29 is the variant type the palette receives for this enum property.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -61,7 +61,7 @@ namespace SPDS.NET.Props
         {
             // 29 is VT_USERDEFINED in the VARIANT type codes, used here for an enumerated value
             // whose choices come from the enum interface.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

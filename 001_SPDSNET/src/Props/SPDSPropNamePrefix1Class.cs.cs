@@ -52,7 +52,7 @@ namespace SPDS.NET.Props
         {
             // 8 is the VARIANT type code for a string, matching the prefix text returned by
             // GetCurrentValueData.
-            varType = 8; // VT_BSTR
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         /// <summary>

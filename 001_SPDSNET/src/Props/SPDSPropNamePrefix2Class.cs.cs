@@ -51,7 +51,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)
         {
             // 8 is the VARIANT string type code, matching the prefix text this entry returns.
-            varType = 8; // VT_BSTR
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)
         {
             // 8 is the COM VARIANT type VT_BSTR, so the palette treats the value as a string.
-            varType = (ushort)8;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -31,7 +31,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)
         {
             // VT_BSTR: the node number is exchanged as text, not as an integer.
-            varType = (ushort)8;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

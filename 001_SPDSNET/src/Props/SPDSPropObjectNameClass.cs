@@ -33,7 +33,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)
         {
             // VT_BSTR: the object name is exchanged as a string.
-            varType = (ushort)8;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -45,7 +45,7 @@ namespace SPDS.NET.Props
         {            
             // Value type 29 is the enum type the grid expects for this property; GetPropValueData
             // supplies plain indices to match.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -40,7 +40,7 @@ namespace SPDS.NET.Props
 		{
 			// VARTYPE 29 is VT_USERDEFINED; with IDynamicEnumProperty the palette shows a
 			// drop-down of items instead of a free value.
-			varType = 29;
+			varType = (ushort)VarEnum.VT_USERDEFINED;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

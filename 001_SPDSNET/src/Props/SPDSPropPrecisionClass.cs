@@ -37,7 +37,7 @@ namespace SPDS.NET.Props
 			// Declared VT_R8, but the stored Precision is an int. SetCurrentValueData converts the
 			// incoming value with Convert.ToInt32, which rounds to nearest-even: 2.5 becomes 2,
 			// 3.5 becomes 4.
-			varType = 5; //DOUBLE
+			varType = (ushort)VarEnum.VT_R8;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

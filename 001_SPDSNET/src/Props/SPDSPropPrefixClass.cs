@@ -34,7 +34,7 @@ namespace SPDS.NET.Props
 		public void GetCurrentValueType(out ushort varType)
 		{
 			// VT_BSTR; the palette edits the prefix as free text.
-			varType = 8; //STRING
+			varType = (ushort)VarEnum.VT_BSTR;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

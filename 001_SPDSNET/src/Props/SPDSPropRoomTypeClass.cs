@@ -32,7 +32,7 @@ namespace SPDS.NET.Props
         {
             // 29 is the VARIANT type code the palette expects for this property; the value itself
             // is supplied through the enum interface as an int index.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -49,7 +49,7 @@ namespace SPDS.NET.Props
         {
             // 5 is the COM VARIANT code VT_R8, a double, which matches the UserScale values
             // returned by GetCurrentValueData.
-            varType = 5;
+            varType = (ushort)System.Runtime.InteropServices.VarEnum.VT_R8;
         }
 
         /// <summary>

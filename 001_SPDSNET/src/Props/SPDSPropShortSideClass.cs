@@ -54,7 +54,7 @@ namespace SPDS.NET.Props
         {
             // 29 is the variant type the palette expects for this enumerated value; it must match
             // the integers written to pVarData.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

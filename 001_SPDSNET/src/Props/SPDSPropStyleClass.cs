@@ -56,7 +56,7 @@ namespace SPDS.NET.Props
         /// </summary>
         public void GetCurrentValueType(out ushort varType)
         {
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace SPDS.NET.Props
         {
             // 29 is passed as the variant type code of the value; GetCurrentValueData supplies an
             // int cast from SubsidiarySignEnum.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
 
             return;
         }

@@ -51,7 +51,7 @@ namespace SPDS.NET.Props
         {
             // 29 is passed as the variant type code of the value; GetCurrentValueData supplies an
             // int cast from AlignmentSideEnum.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
 
             return;
         }

@@ -39,7 +39,7 @@ namespace SPDS.NET.Props
 		{
 			// Variant type 5 is VT_R8, so the palette treats the value as a double;
 			// SetCurrentValueData casts varData to double on that basis.
-			varType = 5;
+			varType = (ushort)VarEnum.VT_R8;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

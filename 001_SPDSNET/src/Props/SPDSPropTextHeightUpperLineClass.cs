@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
 		public void GetCurrentValueType(out ushort varType)
 		{
 			// 5 is VT_R8, a double, matching the (double) cast on write.
-			varType = 5;
+			varType = (ushort)VarEnum.VT_R8;
 		}
 
 		public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -31,7 +31,7 @@ namespace SPDS.NET.Props
         {
             // 8 is the COM variant type for a string, so the panel shows and edits the value as
             // text.
-            varType = 8;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

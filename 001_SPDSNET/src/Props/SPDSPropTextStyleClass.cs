@@ -51,7 +51,7 @@ namespace SPDS.NET.Props
         {
             // The value type is fixed, and the palette treats the property as a list of choices
             // served by the enumeration methods below.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
 
         /// <summary>

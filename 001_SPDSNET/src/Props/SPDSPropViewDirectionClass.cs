@@ -49,7 +49,7 @@ namespace SPDS.NET.Props
         {
             // 29 is the variant type the palette expects; it must match the integers written to
             // pVarData.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

@@ -71,7 +71,7 @@ namespace SPDS.NET.Props
         {
             // 29 is VT_COLOR in the table above; paired with IDynamicEnumProperty, the palette
             // shows a drop-down of the items list and exchanges integer indices.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

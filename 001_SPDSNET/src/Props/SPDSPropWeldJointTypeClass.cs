@@ -68,7 +68,7 @@ namespace SPDS.NET.Props
         {
             // 29 (VT_COLOR) together with IDynamicEnumProperty makes the palette use the items
             // list as a drop-down of integer indices.
-            varType = 29;
+            varType = (ushort)VarEnum.VT_USERDEFINED;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

@@ -63,7 +63,7 @@ namespace SPDS.NET.Props
         {
             // 8 is VT_BSTR from the table above: the palette shows free text, and this class
             // implements no enum interface, so there is no drop-down list.
-            varType = 8;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

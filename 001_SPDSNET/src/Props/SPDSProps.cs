@@ -31,7 +31,7 @@ namespace SPDS.NET.Props
         /// 29 is the VARIANT type code VT_USERDEFINED, which lets the palette show this entry as a
         /// list of choices instead of a typed value.
         /// </summary>
-        public void GetCurrentValueType(out ushort varType) => varType = 29;
+        public void GetCurrentValueType(out ushort varType) => varType = (ushort)VarEnum.VT_USERDEFINED;
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {
@@ -224,7 +224,7 @@ namespace SPDS.NET.Props
         /// <summary>
         /// 5 is the VARIANT type code VT_R8, a double, so the palette shows a numeric edit box.
         /// </summary>
-        public void GetCurrentValueType(out ushort varType) => varType = 5;
+        public void GetCurrentValueType(out ushort varType) => varType = (ushort)VarEnum.VT_R8;
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {
@@ -379,7 +379,7 @@ namespace SPDS.NET.Props
 
         public void GetDisplayName(out string szName) => szName = MainClass.lang.WeldLeg.CatLen;
 
-        public void GetCurrentValueType(out ushort varType) => varType = 5;
+        public void GetCurrentValueType(out ushort varType) => varType = (ushort)VarEnum.VT_R8;
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {
