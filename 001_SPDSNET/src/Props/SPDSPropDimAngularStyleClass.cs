@@ -185,8 +185,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     AxisArcGridClass data;
-                    bool flag = XDataClass.XDataRead<AxisArcGridClass>(ent, out data);
-                    if (flag)
+                    if (XDataClass.XDataRead<AxisArcGridClass>(ent, out data))
                     {
                         // If the stored style name is not in the current list, pVarData is left
                         // unchanged and no entry is selected.
@@ -222,8 +221,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     AxisArcGridClass objData;
-                    bool flag = XDataClass.XDataRead<AxisArcGridClass>(entity, out objData);
-                    if (flag)
+                    if (XDataClass.XDataRead<AxisArcGridClass>(entity, out objData))
                     {
                         // varData is the position chosen in the list; it must index the same items
                         // array that was shown, or the wrong style or an exception results.

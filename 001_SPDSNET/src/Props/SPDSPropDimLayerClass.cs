@@ -178,8 +178,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     AxisLineGridClass ln;
-                    bool flag = XDataClass.XDataRead<AxisLineGridClass>(ent, out ln);
-                    if (flag)
+                    if (XDataClass.XDataRead<AxisLineGridClass>(ent, out ln))
                     {
                         // FindIndex gives -1 when the stored layer name is not in the list, and -1
                         // is passed to the panel as the value.
@@ -190,8 +189,7 @@ namespace SPDS.NET.Props
                         return;
                     }
                     AxisArcGridClass arc;
-                    bool flag2 = XDataClass.XDataRead<AxisArcGridClass>(ent, out arc);
-                    if (flag2)
+                    if (XDataClass.XDataRead<AxisArcGridClass>(ent, out arc))
                     {
                         _index = _items.FindIndex((string i) => string.Equals(i, arc.DimLayer.Name));
                         pVarData = _index;
@@ -218,8 +216,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     AxisLineGridClass lnGrid;
-                    bool flag = XDataClass.XDataRead<AxisLineGridClass>(entity, out lnGrid);
-                    if (flag)
+                    if (XDataClass.XDataRead<AxisLineGridClass>(entity, out lnGrid))
                     {
                         // Position 0 means "current layer": the handle is cleared to 0 and the
                         // localized current-layer label is stored as the name.
@@ -235,8 +232,7 @@ namespace SPDS.NET.Props
                             string layerName = _items[(int)varData];
                             // The layer's handle is stored with its name; if the name no longer
                             // resolves to a layer, the grid data is left untouched.
-                            bool flag2 = SupportClass.GetLayerHandle(layerName, ref handle);
-                            if (flag2)
+                            if (SupportClass.GetLayerHandle(layerName, ref handle))
                             {
                                 lnGrid.DimLayer.Handle = handle;
                                 lnGrid.DimLayer.Name = _items[(int)varData];
@@ -247,8 +243,7 @@ namespace SPDS.NET.Props
                         return;
                     }
                     AxisArcGridClass arcGrid;
-                    bool flag3 = XDataClass.XDataRead<AxisArcGridClass>(entity, out arcGrid);
-                    if (flag3)
+                    if (XDataClass.XDataRead<AxisArcGridClass>(entity, out arcGrid))
                     {
                         if ((int)varData == 0)
                         {
@@ -260,8 +255,7 @@ namespace SPDS.NET.Props
                         {
                             long handle2 = 0L;
                             string layerName2 = _items[(int)varData];
-                            bool flag4 = SupportClass.GetLayerHandle(layerName2, ref handle2);
-                            if (flag4)
+                            if (SupportClass.GetLayerHandle(layerName2, ref handle2))
                             {
                                 arcGrid.DimLayer.Handle = handle2;
                                 arcGrid.DimLayer.Name = _items[(int)varData];

@@ -172,8 +172,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     AxisLineGridClass data;
-                    bool flag = XDataClass.XDataRead<AxisLineGridClass>(ent, out data);
-                    if (flag)
+                    if (XDataClass.XDataRead<AxisLineGridClass>(ent, out data))
                     {
                         // A match returns at once; with no match on line grid data the code falls
                         // through and also tries arc grid data.
@@ -188,8 +187,7 @@ namespace SPDS.NET.Props
                         }
                     }
                     AxisArcGridClass grid;
-                    bool flag2 = XDataClass.XDataRead<AxisArcGridClass>(ent, out grid);
-                    if (!flag2)
+                    if (!XDataClass.XDataRead<AxisArcGridClass>(ent, out grid))
                     {
                         // Neither kind of grid data was found, so pVarData is left as the panel
                         // passed it.
@@ -226,8 +224,7 @@ namespace SPDS.NET.Props
                 try
                 {
                     AxisLineGridClass data;
-                    bool flag = XDataClass.XDataRead<AxisLineGridClass>(entity, out data);
-                    if (flag)
+                    if (XDataClass.XDataRead<AxisLineGridClass>(entity, out data))
                     {
                         // varData is a position from GetPropValueData and must fit the items array
                         // that was current when the list was shown.
@@ -238,8 +235,7 @@ namespace SPDS.NET.Props
                         return;
                     }
                     AxisArcGridClass grid;
-                    bool flag2 = XDataClass.XDataRead<AxisArcGridClass>(entity, out grid);
-                    if (flag2)
+                    if (XDataClass.XDataRead<AxisArcGridClass>(entity, out grid))
                     {
                         grid.DimStyleName = items[(int)varData];
                         XDataClass.XDataUpdate<AxisArcGridClass>(entity, grid);
