@@ -228,7 +228,7 @@ namespace SPDS.NET.Props
 
             // This conversion runs before the try block. A null varData becomes false, but a value
             // that cannot be converted throws here and is not caught by the handlers below.
-            bool flag = Convert.ToBoolean(varData);
+            bool isAnnotative = Convert.ToBoolean(varData);
 
             if (ent.EntityName == "AcDbPolyline")
             {
@@ -239,33 +239,33 @@ namespace SPDS.NET.Props
                 {
                     // Each branch writes the whole data object back, so every other field read
                     // from the attached data is stored again unchanged.
-                    if (XDataClass.XDataRead(id, out AxisLineClass alcData)) { alcData.Anno = flag; XDataClass.XDataUpdate(id, alcData); return; }
-                    else if (XDataClass.XDataRead(id, out AllocationRangeClass arcData)) { arcData.Anno = flag; XDataClass.XDataUpdate(id, arcData); return; }
-                    else if (XDataClass.XDataRead(id, out AreaMarkerClass amcData)) { amcData.Anno = flag; XDataClass.XDataUpdate(id, amcData); return; }
-                    else if (XDataClass.XDataRead(id, out AxisArcClass aacData)) { aacData.Anno = flag; XDataClass.XDataUpdate(id, aacData); return; }
-                    else if (XDataClass.XDataRead(id, out AxisLineGridClass algcData)) { algcData.Anno = flag; XDataClass.XDataUpdate(id, algcData); return; }
-                    else if (XDataClass.XDataRead(id, out AxisArcGridClass aagcData)) { aagcData.Anno = flag; XDataClass.XDataUpdate(id, aagcData); return; }
-                    else if (XDataClass.XDataRead(id, out BoundingFormClass bfcData)) { bfcData.Anno = flag; XDataClass.XDataUpdate(id, bfcData); return; }
-                    else if (XDataClass.XDataRead(id, out BreakClass bcData)) { bcData.Anno = flag; XDataClass.XDataUpdate(id, bcData); return; }
-                    else if (XDataClass.XDataRead(id, out ChainLeaderClass chlData)) { chlData.Anno = flag; XDataClass.XDataUpdate(id, chlData); return; }
-                    else if (XDataClass.XDataRead(id, out ConstructionMarkLineClass cmlcData)) { cmlcData.Anno = flag; XDataClass.XDataUpdate(id, cmlcData); return; }
-                    else if (XDataClass.XDataRead(id, out CrestedLeaderClass clcData)) { clcData.Anno = flag; XDataClass.XDataUpdate(id, clcData); return; }
-                    else if (XDataClass.XDataRead(id, out DeadJointClass djData)) { djData.Anno = flag; XDataClass.XDataUpdate(id, djData); return; }
-                    else if (XDataClass.XDataRead(id, out DipKeyClass dkData)) { dkData.Anno = flag; XDataClass.XDataUpdate(id, dkData); return; }
-                    else if (XDataClass.XDataRead(id, out EndMarkerClass emData)) { emData.Anno = flag; XDataClass.XDataUpdate(id, emData); return; }
-                    else if (XDataClass.XDataRead(id, out FragmentMarkClass fmarkData)) { fmarkData.Anno = flag; XDataClass.XDataUpdate(id, fmarkData); return; }
-                    else if (XDataClass.XDataRead(id, out LevelMarkClass lmData)) { lmData.Anno = flag; XDataClass.XDataUpdate(id, lmData); return; }
-                    else if (XDataClass.XDataRead(id, out LevelPlanMarkerClass lmarkData)) { lmarkData.Anno = flag; XDataClass.XDataUpdate(id, lmarkData); return; }
-                    else if (XDataClass.XDataRead(id, out MultiTextLeaderClass mtlData)) { mtlData.Anno = flag; XDataClass.XDataUpdate(id, mtlData); return; }
-                    else if (XDataClass.XDataRead(id, out NodalLeaderClass nlData)) { nlData.Anno = flag; XDataClass.XDataUpdate(id, nlData); return; }
-                    else if (XDataClass.XDataRead(id, out NodalSecantLeaderClass nslData)) { nslData.Anno = flag; XDataClass.XDataUpdate(id, nslData); return; }
-                    else if (XDataClass.XDataRead(id, out NodeMarkClass nmarkData)) { nmarkData.Anno = flag; XDataClass.XDataUpdate(id, nmarkData); return; }
-                    else if (XDataClass.XDataRead(id, out PositionalLeaderClass plData)) { plData.Anno = flag; XDataClass.XDataUpdate(id, plData); return; }
-                    else if (XDataClass.XDataRead(id, out RevisionMarkClass rmData)) { rmData.Anno = flag; XDataClass.XDataUpdate(id, rmData); return; }
-                    else if (XDataClass.XDataRead(id, out SectionClass sData)) { sData.Anno = flag; XDataClass.XDataUpdate(id, sData); return; }
-                    else if (XDataClass.XDataRead(id, out ViewClass vData)) { vData.Anno = flag; XDataClass.XDataUpdate(id, vData); return; }
-                    else if (XDataClass.XDataRead(id, out ViewLabelClass vlData)) { vlData.Anno = flag; XDataClass.XDataUpdate(id, vlData); return; }
-                    else if (XDataClass.XDataRead(id, out WeldJointClass wjData)) { wjData.Anno = flag; XDataClass.XDataUpdate(id, wjData); return; }
+                    if (XDataClass.XDataRead(id, out AxisLineClass alcData)) { alcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, alcData); return; }
+                    else if (XDataClass.XDataRead(id, out AllocationRangeClass arcData)) { arcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, arcData); return; }
+                    else if (XDataClass.XDataRead(id, out AreaMarkerClass amcData)) { amcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, amcData); return; }
+                    else if (XDataClass.XDataRead(id, out AxisArcClass aacData)) { aacData.Anno = isAnnotative; XDataClass.XDataUpdate(id, aacData); return; }
+                    else if (XDataClass.XDataRead(id, out AxisLineGridClass algcData)) { algcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, algcData); return; }
+                    else if (XDataClass.XDataRead(id, out AxisArcGridClass aagcData)) { aagcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, aagcData); return; }
+                    else if (XDataClass.XDataRead(id, out BoundingFormClass bfcData)) { bfcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, bfcData); return; }
+                    else if (XDataClass.XDataRead(id, out BreakClass bcData)) { bcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, bcData); return; }
+                    else if (XDataClass.XDataRead(id, out ChainLeaderClass chlData)) { chlData.Anno = isAnnotative; XDataClass.XDataUpdate(id, chlData); return; }
+                    else if (XDataClass.XDataRead(id, out ConstructionMarkLineClass cmlcData)) { cmlcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, cmlcData); return; }
+                    else if (XDataClass.XDataRead(id, out CrestedLeaderClass clcData)) { clcData.Anno = isAnnotative; XDataClass.XDataUpdate(id, clcData); return; }
+                    else if (XDataClass.XDataRead(id, out DeadJointClass djData)) { djData.Anno = isAnnotative; XDataClass.XDataUpdate(id, djData); return; }
+                    else if (XDataClass.XDataRead(id, out DipKeyClass dkData)) { dkData.Anno = isAnnotative; XDataClass.XDataUpdate(id, dkData); return; }
+                    else if (XDataClass.XDataRead(id, out EndMarkerClass emData)) { emData.Anno = isAnnotative; XDataClass.XDataUpdate(id, emData); return; }
+                    else if (XDataClass.XDataRead(id, out FragmentMarkClass fmarkData)) { fmarkData.Anno = isAnnotative; XDataClass.XDataUpdate(id, fmarkData); return; }
+                    else if (XDataClass.XDataRead(id, out LevelMarkClass lmData)) { lmData.Anno = isAnnotative; XDataClass.XDataUpdate(id, lmData); return; }
+                    else if (XDataClass.XDataRead(id, out LevelPlanMarkerClass lmarkData)) { lmarkData.Anno = isAnnotative; XDataClass.XDataUpdate(id, lmarkData); return; }
+                    else if (XDataClass.XDataRead(id, out MultiTextLeaderClass mtlData)) { mtlData.Anno = isAnnotative; XDataClass.XDataUpdate(id, mtlData); return; }
+                    else if (XDataClass.XDataRead(id, out NodalLeaderClass nlData)) { nlData.Anno = isAnnotative; XDataClass.XDataUpdate(id, nlData); return; }
+                    else if (XDataClass.XDataRead(id, out NodalSecantLeaderClass nslData)) { nslData.Anno = isAnnotative; XDataClass.XDataUpdate(id, nslData); return; }
+                    else if (XDataClass.XDataRead(id, out NodeMarkClass nmarkData)) { nmarkData.Anno = isAnnotative; XDataClass.XDataUpdate(id, nmarkData); return; }
+                    else if (XDataClass.XDataRead(id, out PositionalLeaderClass plData)) { plData.Anno = isAnnotative; XDataClass.XDataUpdate(id, plData); return; }
+                    else if (XDataClass.XDataRead(id, out RevisionMarkClass rmData)) { rmData.Anno = isAnnotative; XDataClass.XDataUpdate(id, rmData); return; }
+                    else if (XDataClass.XDataRead(id, out SectionClass sData)) { sData.Anno = isAnnotative; XDataClass.XDataUpdate(id, sData); return; }
+                    else if (XDataClass.XDataRead(id, out ViewClass vData)) { vData.Anno = isAnnotative; XDataClass.XDataUpdate(id, vData); return; }
+                    else if (XDataClass.XDataRead(id, out ViewLabelClass vlData)) { vlData.Anno = isAnnotative; XDataClass.XDataUpdate(id, vlData); return; }
+                    else if (XDataClass.XDataRead(id, out WeldJointClass wjData)) { wjData.Anno = isAnnotative; XDataClass.XDataUpdate(id, wjData); return; }
                 }
                 catch (Exception) { return; }
                 finally { Utils.RegenEntity(id); }
@@ -277,8 +277,8 @@ namespace SPDS.NET.Props
 
                 try
                 {
-                    if (XDataClass.XDataRead(id, out HoleFillingClass hfData)) { hfData.Anno = flag; XDataClass.XDataUpdate(id, hfData); return; }
-                    else if (XDataClass.XDataRead(id, out PositionalMarkClass pmData)) { pmData.Anno = flag; XDataClass.XDataUpdate(id, pmData); return; }
+                    if (XDataClass.XDataRead(id, out HoleFillingClass hfData)) { hfData.Anno = isAnnotative; XDataClass.XDataUpdate(id, hfData); return; }
+                    else if (XDataClass.XDataRead(id, out PositionalMarkClass pmData)) { pmData.Anno = isAnnotative; XDataClass.XDataUpdate(id, pmData); return; }
                 }
                 catch (Exception) { return; }
                 finally { Utils.RegenEntity(id); }
