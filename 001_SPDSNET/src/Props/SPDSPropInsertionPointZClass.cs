@@ -215,8 +215,8 @@ namespace SPDS.NET.Props
                                 if (XDataClass.IsEntHasXData(acadLWPolyline, XDataClass.XDataKeyAxisArcGrid))
                                 {
                                     
-                                    AxisArcGridClass lg;
-                                    XDataClass.XDataRead(acadLWPolyline, out lg);
+                                    AxisArcGridClass ag;
+                                    XDataClass.XDataRead(acadLWPolyline, out ag);
                                     pVarData = acadLWPolyline.Elevation;
                                 }
 
@@ -290,11 +290,11 @@ namespace SPDS.NET.Props
 
                                     if (XDataClass.IsEntHasXData(acadLWPolyline, XDataClass.XDataKeyAxisArcGrid))
                                     {
-                                        AxisArcGridClass lg;
-                                        XDataClass.XDataRead(acadLWPolyline, out lg);
+                                        AxisArcGridClass ag;
+                                        XDataClass.XDataRead(acadLWPolyline, out ag);
                                         acadLWPolyline.Elevation = Convert.ToDouble(varData);
 
-                                        XDataClass.XDataUpdate(ref acadLWPolyline, lg);
+                                        XDataClass.XDataUpdate(ref acadLWPolyline, ag);
                                     }
 
                                     
