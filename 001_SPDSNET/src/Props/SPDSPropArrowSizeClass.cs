@@ -138,47 +138,47 @@ namespace SPDS.NET.Props
                 {
                     // The types are tried in a fixed order and the first xdata that reads wins, so
                     // an entity matching several types only shows the first.
-                    ChainLeaderClass cld1;
-                    if (XDataClass.XDataRead(objId, out cld1))
+                    ChainLeaderClass chainLeader;
+                    if (XDataClass.XDataRead(objId, out chainLeader))
                     {
-                        pVarData = cld1.ArrowSize;
+                        pVarData = chainLeader.ArrowSize;
                         return;
                     }
 
-                    CrestedLeaderClass cld2;
-                    if (XDataClass.XDataRead(objId, out cld2))
+                    CrestedLeaderClass crestedLeader;
+                    if (XDataClass.XDataRead(objId, out crestedLeader))
                     {
-                        pVarData = cld2.ArrowSize;
+                        pVarData = crestedLeader.ArrowSize;
                         return;
                     }
 
-                    LevelMarkClass cld3;
-                    if (XDataClass.XDataRead(objId, out cld3))
+                    LevelMarkClass levelMark;
+                    if (XDataClass.XDataRead(objId, out levelMark))
                     {
                         // Level marks keep this value as ArrowHeight, but it appears under the
                         // same arrow size property.
-                        pVarData = cld3.ArrowHeight;
+                        pVarData = levelMark.ArrowHeight;
                         return;
                     }
 
-                    MultiTextLeaderClass cld4;
-                    if (XDataClass.XDataRead(objId, out cld4))
+                    MultiTextLeaderClass multiTextLeader;
+                    if (XDataClass.XDataRead(objId, out multiTextLeader))
                     {
-                        pVarData = cld4.ArrowSize;
+                        pVarData = multiTextLeader.ArrowSize;
                         return;
 
                     }
-                    PositionalLeaderClass cld5;
-                    if (XDataClass.XDataRead(objId, out cld5))
+                    PositionalLeaderClass positionalLeader;
+                    if (XDataClass.XDataRead(objId, out positionalLeader))
                     {
-                        pVarData = cld5.ArrowSize;
+                        pVarData = positionalLeader.ArrowSize;
                         return;
                     }
 
-                    DeadJointClass cld6;
-                    if (XDataClass.XDataRead(objId, out cld6))
+                    DeadJointClass deadJoint;
+                    if (XDataClass.XDataRead(objId, out deadJoint))
                     {
-                        pVarData = cld6.ArrowSize;
+                        pVarData = deadJoint.ArrowSize;
                         return;
                     }
                 }
@@ -207,53 +207,53 @@ namespace SPDS.NET.Props
 
 				try
 				{
-					ChainLeaderClass cld1;
+					ChainLeaderClass chainLeader;
 					// Follows the same order as GetCurrentValueData, so the value written is the
 					// same field that was shown.
-					if (XDataClass.XDataRead(objId, out cld1))
+					if (XDataClass.XDataRead(objId, out chainLeader))
 					{
-						cld1.ArrowSize = (double)varData;
-						XDataClass.XDataUpdate(objId, cld1);
+						chainLeader.ArrowSize = (double)varData;
+						XDataClass.XDataUpdate(objId, chainLeader);
 						return;
 					}
 
-					CrestedLeaderClass cld2;
-					if (XDataClass.XDataRead(objId, out cld2))
+					CrestedLeaderClass crestedLeader;
+					if (XDataClass.XDataRead(objId, out crestedLeader))
 					{
-						cld2.ArrowSize = (double)varData;
-						XDataClass.XDataUpdate(objId, cld2);
+						crestedLeader.ArrowSize = (double)varData;
+						XDataClass.XDataUpdate(objId, crestedLeader);
 						return;
 					}
 
-					LevelMarkClass cld3;
-					if (XDataClass.XDataRead(objId, out cld3))
+					LevelMarkClass levelMark;
+					if (XDataClass.XDataRead(objId, out levelMark))
 					{
-						cld3.ArrowHeight = (double)varData;
-						XDataClass.XDataUpdate(objId, cld3);
+						levelMark.ArrowHeight = (double)varData;
+						XDataClass.XDataUpdate(objId, levelMark);
 						return;
 					}
 
-					MultiTextLeaderClass cld4;
-					if (XDataClass.XDataRead(objId, out cld4))
+					MultiTextLeaderClass multiTextLeader;
+					if (XDataClass.XDataRead(objId, out multiTextLeader))
 					{
-						cld4.ArrowSize = (double)varData;
-						XDataClass.XDataUpdate(objId, cld4);
+						multiTextLeader.ArrowSize = (double)varData;
+						XDataClass.XDataUpdate(objId, multiTextLeader);
 						return;
 					}
 
-					PositionalLeaderClass cld5;
-					if (XDataClass.XDataRead(objId, out cld5))
+					PositionalLeaderClass positionalLeader;
+					if (XDataClass.XDataRead(objId, out positionalLeader))
 					{
-						cld5.ArrowSize = (double)varData;
-						XDataClass.XDataUpdate(objId, cld5);
+						positionalLeader.ArrowSize = (double)varData;
+						XDataClass.XDataUpdate(objId, positionalLeader);
 						return;
 					}
 
-					DeadJointClass cld6;
-					if (XDataClass.XDataRead(objId, out cld6))
+					DeadJointClass deadJoint;
+					if (XDataClass.XDataRead(objId, out deadJoint))
 					{
-						cld6.ArrowSize = (double)varData;
-						XDataClass.XDataUpdate(objId, cld6);
+						deadJoint.ArrowSize = (double)varData;
+						XDataClass.XDataUpdate(objId, deadJoint);
 						return;
 					}
 				}
