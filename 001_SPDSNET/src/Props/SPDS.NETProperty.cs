@@ -141,11 +141,11 @@ namespace SPDS.NET.Props
                     return;
                 }
 
-                AxisArcClass result1;
-                xdataRead = XDataClass.XDataRead<AxisArcClass>(id, out result1);
+                AxisArcClass axisArc;
+                xdataRead = XDataClass.XDataRead<AxisArcClass>(id, out axisArc);
                 if (xdataRead)
                 {
-                    pVarData = result1.Text0.Name;
+                    pVarData = axisArc.Text0.Name;
                 }
             }
 			catch
@@ -179,14 +179,14 @@ namespace SPDS.NET.Props
                     return;
                 }
 
-                AxisArcClass result1;
-                xdataRead = XDataClass.XDataRead<AxisArcClass>(id, out result1);
+                AxisArcClass axisArc;
+                xdataRead = XDataClass.XDataRead<AxisArcClass>(id, out axisArc);
                 if (xdataRead)
                 {
                     // Присваиваем значение Name для текста маркера вывода осевой линии
-                    result1.Text0.Name = varData.ToString();
+                    axisArc.Text0.Name = varData.ToString();
                     // Обновляем данные для осевой линии
-                    XDataClass.XDataUpdate<AxisArcClass>(id, result1);
+                    XDataClass.XDataUpdate<AxisArcClass>(id, axisArc);
                 }
             }
 			catch (System.Exception)
@@ -390,30 +390,30 @@ namespace SPDS.NET.Props
                     return;
                 }
 
-                CrestedLeaderClass result1;
-                xdataRead = XDataClass.XDataRead(objId, out result1);
+                CrestedLeaderClass crestedLeader;
+                xdataRead = XDataClass.XDataRead(objId, out crestedLeader);
                 if (xdataRead)
                 {
-                    this._index = (int)result1.ArrowType;
-                    pVarData = (int)result1.ArrowType;
+                    this._index = (int)crestedLeader.ArrowType;
+                    pVarData = (int)crestedLeader.ArrowType;
                     return;
                 }
 
-                MultiTextLeaderClass result2;
-                xdataRead = XDataClass.XDataRead(objId, out result2);
+                MultiTextLeaderClass multiTextLeader;
+                xdataRead = XDataClass.XDataRead(objId, out multiTextLeader);
                 if (xdataRead)
                 {
-                    this._index = (int)result2.ArrowType;
-                    pVarData = (int)result2.ArrowType;
+                    this._index = (int)multiTextLeader.ArrowType;
+                    pVarData = (int)multiTextLeader.ArrowType;
                     return;
                 }
 
-                PositionalLeaderClass result3;
-                xdataRead = XDataClass.XDataRead(objId, out result3);
+                PositionalLeaderClass positionalLeader;
+                xdataRead = XDataClass.XDataRead(objId, out positionalLeader);
                 if (xdataRead)
                 {
-                    this._index = (int)result3.ArrowType;
-                    pVarData = (int)result3.ArrowType;
+                    this._index = (int)positionalLeader.ArrowType;
+                    pVarData = (int)positionalLeader.ArrowType;
                 }
             }
 			catch
@@ -449,33 +449,33 @@ namespace SPDS.NET.Props
                     return;
                 }
 
-                CrestedLeaderClass result1;
-                xdataRead = XDataClass.XDataRead(id, out result1);
+                CrestedLeaderClass crestedLeader;
+                xdataRead = XDataClass.XDataRead(id, out crestedLeader);
                 if (xdataRead)
                 {
-                    result1.ArrowType = (ArrowEnum)(int)varData;
+                    crestedLeader.ArrowType = (ArrowEnum)(int)varData;
                     // Обновляем данные xdata
-                    XDataClass.XDataUpdate(id, result1);
+                    XDataClass.XDataUpdate(id, crestedLeader);
                     return;
                 }
 
-                MultiTextLeaderClass result2;
-                xdataRead = XDataClass.XDataRead(id, out result2);
+                MultiTextLeaderClass multiTextLeader;
+                xdataRead = XDataClass.XDataRead(id, out multiTextLeader);
                 if (xdataRead)
                 {
-                    result2.ArrowType = (ArrowEnum)(int)varData;
+                    multiTextLeader.ArrowType = (ArrowEnum)(int)varData;
                     // Обновляем данные xdata
-                    XDataClass.XDataUpdate(id, result2);
+                    XDataClass.XDataUpdate(id, multiTextLeader);
                     return;
                 }
 
-                PositionalLeaderClass result3;
-                xdataRead = XDataClass.XDataRead(id, out result3);
+                PositionalLeaderClass positionalLeader;
+                xdataRead = XDataClass.XDataRead(id, out positionalLeader);
                 if (xdataRead)
                 {
-                    result3.ArrowType = (ArrowEnum)(int)varData;
+                    positionalLeader.ArrowType = (ArrowEnum)(int)varData;
                     // Обновляем данные xdata
-                    XDataClass.XDataUpdate(id, result3);
+                    XDataClass.XDataUpdate(id, positionalLeader);
                 }
             }
 			catch (System.Exception)
@@ -660,11 +660,11 @@ namespace SPDS.NET.Props
                     return;
                 }
 
-                AxisArcGridClass result1;
-                xdataRead = XDataClass.XDataRead<AxisArcGridClass>(id, out result1);
+                AxisArcGridClass arcGrid;
+                xdataRead = XDataClass.XDataRead<AxisArcGridClass>(id, out arcGrid);
                 if (xdataRead)
                 {
-                    pVarData = (this._axisGridTypeEnum == AxisGridTypeEnum.Digital) ? result1.DimOffsetDigt : result1.DimOffsetAlph;
+                    pVarData = (this._axisGridTypeEnum == AxisGridTypeEnum.Digital) ? arcGrid.DimOffsetDigt : arcGrid.DimOffsetAlph;
                 }
             }
 			catch
@@ -706,22 +706,22 @@ namespace SPDS.NET.Props
                     return;
                 }
 
-                AxisArcGridClass result1;
-                xdataRead = XDataClass.XDataRead<AxisArcGridClass>(id, out result1);
+                AxisArcGridClass arcGrid;
+                xdataRead = XDataClass.XDataRead<AxisArcGridClass>(id, out arcGrid);
                 if (xdataRead)
                 {
                     if (this._axisGridTypeEnum == AxisGridTypeEnum.Digital)
                     {
                         // Присваиваем значение DimOffsetDigt для смещения размерной цепи текста цифровой маркировки
-                        result1.DimOffsetDigt = (double)varData;
+                        arcGrid.DimOffsetDigt = (double)varData;
                     }
                     else
                     {
                         // Присваиваем значение DimOffsetAlph для смещения размерной цепи текста алфавитной маркировки
-                        result1.DimOffsetAlph = (double)varData;
+                        arcGrid.DimOffsetAlph = (double)varData;
                     }
                     // Обновляем данные xdata
-                    XDataClass.XDataUpdate<AxisArcGridClass>(id, result1);
+                    XDataClass.XDataUpdate<AxisArcGridClass>(id, arcGrid);
                 }
             }
 			catch (System.Exception)
