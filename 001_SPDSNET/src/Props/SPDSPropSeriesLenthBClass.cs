@@ -58,11 +58,11 @@ namespace SPDS.NET.Props
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             if (doc == null) return;
 
-            Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
+            Autodesk.AutoCAD.Interop.Common.AcadEntity acadEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
+            if (acadEntity.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)acadEntity;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
 
                 try
@@ -151,11 +151,11 @@ namespace SPDS.NET.Props
             // Without an active document the value in pVarData is not touched.
             if (doc == null) return;
 
-            Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
+            Autodesk.AutoCAD.Interop.Common.AcadEntity acadEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
+            if (acadEntity.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)acadEntity;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
 
                 try
@@ -183,11 +183,11 @@ namespace SPDS.NET.Props
             if (pUnk == null)
                 return;
 
-            Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
+            Autodesk.AutoCAD.Interop.Common.AcadEntity acadEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
+            if (acadEntity.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbPolyline))
             {
-                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)object1;
+                Autodesk.AutoCAD.Interop.Common.AcadLWPolyline pline = (Autodesk.AutoCAD.Interop.Common.AcadLWPolyline)acadEntity;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)pline.ObjectID);
 
                 try

@@ -61,11 +61,11 @@ namespace SPDS.NET.Props
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             if (doc == null) return;
 
-            Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
+            Autodesk.AutoCAD.Interop.Common.AcadEntity acadEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
+            if (acadEntity.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
             {
-                Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)object1;
+                Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)acadEntity;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)circle.ObjectID);
 
                 if (items == null)
@@ -171,11 +171,11 @@ namespace SPDS.NET.Props
             if (doc == null) return;
 
             // Unlike the other handlers there is no null check on pUnk before this cast.
-            Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
+            Autodesk.AutoCAD.Interop.Common.AcadEntity acadEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
+            if (acadEntity.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
             {
-                Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)object1;
+                Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)acadEntity;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)circle.ObjectID);
 
                 try
@@ -215,11 +215,11 @@ namespace SPDS.NET.Props
             if (pUnk == null)
                 return;
 
-            Autodesk.AutoCAD.Interop.Common.AcadEntity object1 = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
+            Autodesk.AutoCAD.Interop.Common.AcadEntity acadEntity = (Autodesk.AutoCAD.Interop.Common.AcadEntity)pUnk;
 
-            if (object1.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
+            if (acadEntity.EntityName == EntityClass2Str.GetEntityStringName(EntityTypeEnum.AcDbCircle))
             {
-                Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)object1;
+                Autodesk.AutoCAD.Interop.Common.AcadCircle circle = (Autodesk.AutoCAD.Interop.Common.AcadCircle)acadEntity;
                 ObjectId id = new Autodesk.AutoCAD.DatabaseServices.ObjectId((System.IntPtr)circle.ObjectID);
 
                 try
