@@ -81,12 +81,12 @@ namespace SPDS.NET.Props
             Document doc = Application.DocumentManager.MdiActiveDocument;
             if (doc == null) return;
 
-            AcadEntity ent1 = (AcadEntity)pUnk;
+            AcadEntity ent = (AcadEntity)pUnk;
             // Only lightweight polylines can carry the weld mark data; anything else leaves the
             // property disabled.
-            if (ent1.EntityName != "AcDbPolyline") return;
+            if (ent.EntityName != "AcDbPolyline") return;
 
-            AcadLWPolyline polyent = (AcadLWPolyline) ent1;
+            AcadLWPolyline polyent = (AcadLWPolyline) ent;
             ObjectId polyid = new ObjectId((IntPtr)polyent.ObjectID);
             try
             {
@@ -164,10 +164,10 @@ namespace SPDS.NET.Props
             Document doc = Application.DocumentManager.MdiActiveDocument;
             if (doc == null) return;
 
-            AcadEntity ent1 = (AcadEntity)pUnk;
-            if (ent1.EntityName != "AcDbPolyline") return;
+            AcadEntity ent = (AcadEntity)pUnk;
+            if (ent.EntityName != "AcDbPolyline") return;
 
-            AcadLWPolyline polyent = (AcadLWPolyline)ent1;
+            AcadLWPolyline polyent = (AcadLWPolyline)ent;
             ObjectId polyid = new ObjectId((IntPtr)polyent.ObjectID);
             try
             {

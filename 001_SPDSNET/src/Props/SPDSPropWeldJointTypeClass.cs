@@ -77,10 +77,10 @@ namespace SPDS.NET.Props
             Document doc = Application.DocumentManager.MdiActiveDocument;
             if (doc == null) return;
 
-            AcadEntity ent1 = (AcadEntity)pUnk;
-            if (ent1.EntityName != "AcDbPolyline") return;
+            AcadEntity ent = (AcadEntity)pUnk;
+            if (ent.EntityName != "AcDbPolyline") return;
 
-            AcadLWPolyline polyent = (AcadLWPolyline) ent1;
+            AcadLWPolyline polyent = (AcadLWPolyline) ent;
             ObjectId polyid = new ObjectId((IntPtr)polyent.ObjectID);
             // The array is created once and the labels are rewritten on each call, so the current
             // language is always used.
@@ -158,10 +158,10 @@ namespace SPDS.NET.Props
             Document doc = Application.DocumentManager.MdiActiveDocument;
             if (doc == null) return;
 
-            AcadEntity ent1 = (AcadEntity)pUnk;
-            if (ent1.EntityName != "AcDbPolyline") return;
+            AcadEntity ent = (AcadEntity)pUnk;
+            if (ent.EntityName != "AcDbPolyline") return;
 
-            AcadLWPolyline polyent = (AcadLWPolyline) ent1;
+            AcadLWPolyline polyent = (AcadLWPolyline) ent;
             ObjectId polyid = new ObjectId((IntPtr)polyent.ObjectID);
             try
             {
