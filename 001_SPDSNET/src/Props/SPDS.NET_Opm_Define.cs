@@ -521,9 +521,8 @@ namespace SPDS.NET.Props
                     // same polyline.
                     if (XDataClass.XDataRead(entId, out pBoundingForm))
                     {
-                        BoundingFormTypeEnum BoundType = pBoundingForm.FormType;
                         // Every form type other than WaterProofing hides the property.
-                        if (BoundType == BoundingFormTypeEnum.WaterProofing)
+                        if (pBoundingForm.FormType == BoundingFormTypeEnum.WaterProofing)
                         {
                             bEnabled = 1;
                         }
@@ -596,9 +595,8 @@ namespace SPDS.NET.Props
                     BoundingFormClass pBoundingForm;
                     if (XDataClass.XDataRead(entId, out pBoundingForm))
                     {
-                        BoundingFormTypeEnum BoundType = pBoundingForm.FormType;
                         // For other form types pVarData is left as the palette passed it.
-                        if (BoundType == BoundingFormTypeEnum.WaterProofing)
+                        if (pBoundingForm.FormType == BoundingFormTypeEnum.WaterProofing)
                         {
                             pVarData = pBoundingForm.WP_SpaceLength;
                         }
@@ -628,8 +626,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass pBoundingForm;
                     if (XDataClass.XDataRead(entId, out pBoundingForm))
                     {
-                        BoundingFormTypeEnum BoundType = pBoundingForm.FormType;
-                        if (BoundType == BoundingFormTypeEnum.WaterProofing)
+                        if (pBoundingForm.FormType == BoundingFormTypeEnum.WaterProofing)
                         {
                             // A direct unboxing cast is used here, so the value must arrive boxed
                             // as a double; any other type throws and is dropped by the empty

@@ -71,8 +71,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass _bfc;
                     if (XDataClass.XDataRead(_id, out _bfc))
                     {
-                        BoundingFormTypeEnum _FormType = _bfc.FormType;
-                        switch (_FormType)
+                        switch (_bfc.FormType)
                         {
                             case BoundingFormTypeEnum.ThermoInsulation:
                                 bEnabled = 1;
@@ -148,8 +147,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass _bfc;
                     if (XDataClass.XDataRead(_id, out _bfc))
                     {
-                        BoundingFormTypeEnum _FormType = _bfc.FormType;
-                        switch (_FormType)
+                        switch (_bfc.FormType)
                         {
                             case BoundingFormTypeEnum.ThermoInsulation:
                                 pVarData = _bfc.TI_Height;
@@ -183,8 +181,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass _bfc;
                     if (XDataClass.XDataRead(_id, out _bfc))
                     {
-                        BoundingFormTypeEnum _FormType = _bfc.FormType;
-                        switch (_FormType)
+                        switch (_bfc.FormType)
                         {
                             case BoundingFormTypeEnum.ThermoInsulation:
                                 // Throws InvalidCastException unless varData is a boxed double.

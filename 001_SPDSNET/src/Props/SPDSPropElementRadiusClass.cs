@@ -70,8 +70,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass _bfc;
                     if (XDataClass.XDataRead(_id, out _bfc))
                     {
-                        BoundingFormTypeEnum _FormType = _bfc.FormType;
-                        switch (_FormType)
+                        switch (_bfc.FormType)
                         {
                             case BoundingFormTypeEnum.ThermoInsulation:
                                 bEnabled = 1;
@@ -147,8 +146,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass _bfc;
                     if (XDataClass.XDataRead(_id, out _bfc))
                     {
-                        BoundingFormTypeEnum _FormType = _bfc.FormType;
-                        switch (_FormType)
+                        switch (_bfc.FormType)
                         {
                             case BoundingFormTypeEnum.ThermoInsulation:
                                 pVarData = _bfc.TI_RadiusRatio;
@@ -182,8 +180,7 @@ namespace SPDS.NET.Props
                     BoundingFormClass _bfc;
                     if (XDataClass.XDataRead(_id, out _bfc))
                     {
-                        BoundingFormTypeEnum _FormType = _bfc.FormType;
-                        switch (_FormType)
+                        switch (_bfc.FormType)
                         {
                             case BoundingFormTypeEnum.ThermoInsulation:
                                 // Throws InvalidCastException unless varData is a boxed double.
