@@ -78,8 +78,7 @@ namespace SPDS.NET.Props
             }
 
             AcadEntity obj = (AcadEntity)pUnk;
-            string Class = obj.EntityName;
-            if (Class == "AcDbPolyline")
+            if (obj.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)obj;
                 try
@@ -200,8 +199,7 @@ namespace SPDS.NET.Props
             }
 
             AcadEntity obj = (AcadEntity)pUnk;
-            string Class = obj.EntityName;
-            if (Class == "AcDbPolyline")
+            if (obj.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)obj;
                 try
@@ -264,8 +262,7 @@ namespace SPDS.NET.Props
             }
 
             AcadEntity obj = (AcadEntity)pUnk;
-            string Class = obj.EntityName;
-            if (Class == "AcDbPolyline")
+            if (obj.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)obj;
                 try

@@ -75,8 +75,7 @@ namespace SPDS.NET.Props
             }
 
             AcadEntity obj = (AcadEntity)pUnk;
-            string Class = obj.EntityName;
-            if (Class == "AcDbPolyline")
+            if (obj.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)obj;
                 try
@@ -195,8 +194,7 @@ namespace SPDS.NET.Props
             }
 
             AcadEntity obj = (AcadEntity)pUnk;
-            string Class = obj.EntityName;
-            if (Class == "AcDbPolyline")
+            if (obj.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)obj;
                 try
@@ -259,8 +257,7 @@ namespace SPDS.NET.Props
             }
 
             AcadEntity obj = (AcadEntity)pUnk;
-            string Class = obj.EntityName;
-            if (Class == "AcDbPolyline")
+            if (obj.EntityName == "AcDbPolyline")
             {
                 AcadLWPolyline polyline = (AcadLWPolyline)obj;
                 try
