@@ -195,7 +195,7 @@ namespace SPDS.NET.Entities
             str.Append("xd"); 
             // Output looks like "xd35|si4|fe10|se10|dr0|anTrue|us1"; the keys must match those in
             // FromXDataString.
-            str.Append(35.ToString(CultureInfo.InvariantCulture));
+            str.Append(((int)XDataTypeEnum.AllocationRange).ToString(CultureInfo.InvariantCulture));
             str.Append("|si"); 
             str.Append(Style.ID.ToString(CultureInfo.InvariantCulture));        
             str.Append("|fe"); 

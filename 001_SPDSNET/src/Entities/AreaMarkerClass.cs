@@ -157,7 +157,7 @@ namespace SPDS.NET.Entities
             line.Append("xd");
             // The record opens with the tag "xd29"; the reader only checks the "xd" prefix and
             // ignores the number.
-            line.Append(29.ToString(CultureInfo.InvariantCulture));
+            line.Append(((int)XDataTypeEnum.AreaMark).ToString(CultureInfo.InvariantCulture));
             line.Append("|si");
             line.Append(Style.ID.ToString(CultureInfo.InvariantCulture));
             line.Append("|tv");

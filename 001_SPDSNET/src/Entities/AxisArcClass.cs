@@ -615,7 +615,7 @@ namespace SPDS.NET.Entities
             // written as "True" or "False", which Convert.ToBoolean accepts. Radius and ArrowSize
             // are taken through their getters, so they hold the style's values when no override is
             // set.
-            string[] st = { "ver2", "xd" + 2.ToString(CultureInfo.InvariantCulture),
+            string[] st = { "ver2", "xd" + ((int)XDataTypeEnum.AxisArc).ToString(CultureInfo.InvariantCulture),
                                             "si" + this.Style.ID.ToString(CultureInfo.InvariantCulture),
                                             "r0" + this.Radius.ToString(CultureInfo.InvariantCulture),
                                             "as" + this.ArrowSize.ToString(CultureInfo.InvariantCulture),

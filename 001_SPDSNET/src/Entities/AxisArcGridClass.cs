@@ -193,7 +193,7 @@ namespace SPDS.NET.Entities
       // The reader has no case for "ver" or "xsd", so these two fields are written but not read
       // back.
       sb.Append("!xsd");
-      sb.Append(Convert.ToInt32(34).ToString(CultureInfo.InvariantCulture));
+      sb.Append(((int)XDataTypeEnum.AxisArcGrid).ToString(CultureInfo.InvariantCulture));
       sb.Append("!sti");         // Style ID
       sb.Append(this.Style.ID.ToString(CultureInfo.InvariantCulture));
       sb.Append("!asi");         // AxisStyle ID

@@ -679,7 +679,7 @@ namespace SPDS.NET.Entities
             data.Append("ver2");
             data.Append(delim);
             data.Append("xd");
-            data.Append(1.ToString(CultureInfo.InvariantCulture));
+            data.Append(((int)XDataTypeEnum.AxisLine).ToString(CultureInfo.InvariantCulture));
 
             data.Append(delim);
             data.Append("si");

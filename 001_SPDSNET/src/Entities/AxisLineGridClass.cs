@@ -154,7 +154,7 @@ namespace SPDS.NET.Entities
 			xstr.Append("spdsnetalgcm");
 			// The "xsd" field is written but FromXDataString has no case for it, so reading it
 			// back has no effect.
-			xstr.Append("!xsd" + 33.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			xstr.Append("!xsd" + ((int)XDataTypeEnum.AxisLineGrid).ToString(System.Globalization.CultureInfo.InvariantCulture));
 			xstr.Append("!sti" + Style.ID.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			xstr.Append("!asi" + AxisStyle.ID.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			xstr.Append("!ann" + Anno.ToString(System.Globalization.CultureInfo.InvariantCulture));
