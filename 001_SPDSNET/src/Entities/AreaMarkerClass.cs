@@ -236,7 +236,7 @@ namespace SPDS.NET.Entities
                 EntityType = EntityTypeEnum.AreaMark;
                 // Prefix length: two characters for most fields, switched to three for the
                 // ph/ps/pr/bl fields in the default branch.
-                int num;
+                int prefixLength;
 
                 double x;
                 double y;
@@ -255,8 +255,8 @@ namespace SPDS.NET.Entities
                         continue;
                     }
 
-                    num = 2;//префикс 2 символа
-                    switch (d.Substring(0, num))
+                    prefixLength = 2;//префикс 2 символа
+                    switch (d.Substring(0, prefixLength))
                     {
                         case "xd":
                             //XData всегда есть                            
@@ -266,7 +266,7 @@ namespace SPDS.NET.Entities
                                 // The style is looked up by numeric ID in the current document's
                                 // styles; the cast fails if that ID belongs to another entity
                                 // type, which sends the whole read to the catch below.
-                                var styleId = Convert.ToInt64(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                var styleId = Convert.ToInt64(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                 var style = (AreaMarkerStyleClass)MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.AreaMark, styleId);
                                 // Only the style reference is replaced; unlike ChangeStyle, the
                                 // text, border and scale settings keep the values stored in the
@@ -275,40 +275,40 @@ namespace SPDS.NET.Entities
                                 break;
                             }
                         case "tv":
-                            TextValue = d.Substring(num, d.Length - num);
+                            TextValue = d.Substring(prefixLength, d.Length - prefixLength);
                             break;
                         case "on":
-                            ObjectNumber = d.Substring(num, d.Length - num);
+                            ObjectNumber = d.Substring(prefixLength, d.Length - prefixLength);
                             break;
                         case "rm":
-                            RoomMarkerType = (RoomMarkerTypeEnum)Convert.ToInt32(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            RoomMarkerType = (RoomMarkerTypeEnum)Convert.ToInt32(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "nn":
-                            ObjectName = d.Substring(num, d.Length - num);
+                            ObjectName = d.Substring(prefixLength, d.Length - prefixLength);
                             break;
                         case "ts":
-                            TextStyle = d.Substring(num, d.Length - num);
+                            TextStyle = d.Substring(prefixLength, d.Length - prefixLength);
                             break;
                         case "th":
-                            TextHeight = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            TextHeight = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "rt":
-                            RoomType = (RoomTypeEnum)Convert.ToInt32(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            RoomType = (RoomTypeEnum)Convert.ToInt32(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "et":
-                            RoomCategory = (RoomCategoryEnum)Convert.ToInt32(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            RoomCategory = (RoomCategoryEnum)Convert.ToInt32(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "ft":
-                            FloorType = d.Substring(num, d.Length - num);
+                            FloorType = d.Substring(prefixLength, d.Length - prefixLength);
                             break;
                         case "ms":
-                            MeasurementScale = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            MeasurementScale = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "sb":
-                            ShowBorder = Convert.ToBoolean(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            ShowBorder = Convert.ToBoolean(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "ap":
-                            string[] rd2 = d.Substring(num, d.Length - num).Split(';');
+                            string[] rd2 = d.Substring(prefixLength, d.Length - prefixLength).Split(';');
                             // Each "ap" field adds one boundary point with z set to 0; entries
                             // without exactly two numbers are skipped silently.
                             if (rd2.Length == 2)
@@ -323,7 +323,7 @@ namespace SPDS.NET.Entities
                             }
                             break;
                         case "mv":
-                            string[] rd = d.Substring(num, d.Length - num).Split(';');
+                            string[] rd = d.Substring(prefixLength, d.Length - prefixLength).Split(';');
                             x = Convert.ToDouble(rd[0], CultureInfo.InvariantCulture);
                             y = Convert.ToDouble(rd[1], CultureInfo.InvariantCulture);
                             // Older records hold only "x;y"; then z is set to 0, e.g. "3;4"
@@ -332,55 +332,55 @@ namespace SPDS.NET.Entities
                             MarkOffset = new Vector3d(x, y, z);
                             break;
                         case "ml":
-                            rd = d.Substring(num, d.Length - num).Split(';');
+                            rd = d.Substring(prefixLength, d.Length - prefixLength).Split(';');
                             x = Convert.ToDouble(rd[0], CultureInfo.InvariantCulture);
                             y = Convert.ToDouble(rd[1], CultureInfo.InvariantCulture);
                             MarkLeader = new Vector2d(x, y);
                             break;
                         case "an":
-                            Anno = Convert.ToBoolean(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            Anno = Convert.ToBoolean(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "us":
-                            UserScale = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            UserScale = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "pc":
-                            Precision = Convert.ToInt32(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            Precision = Convert.ToInt32(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             break;
                         case "vr":
-                            Version = Convert.ToInt32(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                            Version = Convert.ToInt32(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                             isversion = true;
                             break;
                         default:
                             // Prefixes unknown in both switches are ignored, so extra fields do
                             // not stop the read.
-                            num = 3;
-                            switch (d.Substring(0, num))
+                            prefixLength = 3;
+                            switch (d.Substring(0, prefixLength))
                             {
                                 case "ph1":
-                                    TextProp1.Height = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    TextProp1.Height = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     break;
                                 case "ps1":
-                                    TextProp1.StyleHandle = Convert.ToInt64(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    TextProp1.StyleHandle = Convert.ToInt64(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     // The stored handle is turned back into the current style
                                     // name, since handles rather than names are what the data keys
                                     // on.
                                     TextProp1.Name = SupportClass.GetTextStyleNameFromHandle(TextProp1);
                                     break;
                                 case "pr1":
-                                    TextProp1.Rotation = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    TextProp1.Rotation = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     break;
                                 case "ph2":
-                                    TextProp2.Height = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    TextProp2.Height = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     break;
                                 case "ps2":
-                                    TextProp2.StyleHandle = Convert.ToInt64(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    TextProp2.StyleHandle = Convert.ToInt64(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     TextProp2.Name = SupportClass.GetTextStyleNameFromHandle(TextProp2);
                                     break;
                                 case "pr2":
-                                    TextProp2.Rotation = Convert.ToDouble(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    TextProp2.Rotation = Convert.ToDouble(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     break;
                                 case "blh":
-                                    long hLay = Convert.ToInt64(d.Substring(num, d.Length - num), CultureInfo.InvariantCulture);
+                                    long hLay = Convert.ToInt64(d.Substring(prefixLength, d.Length - prefixLength), CultureInfo.InvariantCulture);
                                     // A zero handle means no layer was resolved when saving; then
                                     // the name under "bln" decides the layer.
                                     if (hLay != 0)
@@ -403,7 +403,7 @@ namespace SPDS.NET.Entities
                                     }
                                     break;
                                 case "bln":
-                                    string layername = d.Substring(num, d.Length - num);
+                                    string layername = d.Substring(prefixLength, d.Length - prefixLength);
                                     // The name is resolved only when the handle did not give a
                                     // layer or gave one with a different name, compared without
                                     // case, so a matching handle wins over the stored name.
