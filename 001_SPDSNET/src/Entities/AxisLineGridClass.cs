@@ -223,7 +223,7 @@ namespace SPDS.NET.Entities
 				// characters or fewer is skipped before the Substring call, so an empty or
 				// bare-prefix entry never throws.
 				var index = 12;
-				var index2 = 0;
+				var keyLength = 0;
 				// The colour is collected from two separate keys ("dcm" and "dci") and applied
 				// only after the loop, so their order in the record doesn't matter. If no "dcm"
 				// key arrives, the method stays None and DimColor keeps its current value.
@@ -248,99 +248,99 @@ namespace SPDS.NET.Entities
 								// skipped.
 								if ( sr1[ i ].Length <= 3 )
 									continue;
-								index2 = 3;
-								switch ( sr1[ i ].Substring(0, index2) )
+								keyLength = 3;
+								switch ( sr1[ i ].Substring(0, keyLength) )
 								{
 									// The stored ID is applied only when it resolves to a grid
 									// style in the current document. Otherwise the style set
 									// earlier is kept.
 									case "sti" :
-										var styleId = Convert.ToInt64(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										var styleId = Convert.ToInt64(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										if ( styles.GetStyle(EntityTypeEnum.AxisLineGrid, styleId) is AxisLineGridStyleClass lgloc )
 											Style = lgloc;
 										break;
 									// This works like "sti": an axis style ID that doesn't resolve
 									// leaves AxisStyle unchanged.
 									case "asi" :
-										var asId = Convert.ToInt64(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										var asId = Convert.ToInt64(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										if ( styles.GetStyle(EntityTypeEnum.AxisLine, asId) is AxisStyleClass lsloc )
 											AxisStyle = lsloc;
 										break;
 									case "ann" :
-										Anno = Convert.ToBoolean(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										Anno = Convert.ToBoolean(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "uss" :
-										UserScale = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										UserScale = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dst" :
-										DimStyleName = sr1[ i ].Substring(index2, sr1[ i ].Length - index2);
+										DimStyleName = sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength);
 										break;
 									case "tph" :
-										TextProps.Height = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										TextProps.Height = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									// The handle is read first and the name is then looked up from
 									// it, so TextProps.Name follows the text style in this drawing
 									// rather than a stored name.
 									case "tps" :
-										TextProps.StyleHandle = Convert.ToInt64(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										TextProps.StyleHandle = Convert.ToInt64(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										TextProps.Name = SupportClass.GetTextStyleNameFromHandle(TextProps);
 										break;
 									case "tpr" :
-										TextProps.Rotation = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										TextProps.Rotation = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dht" :
-										DimTotalDigt = Convert.ToBoolean(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										DimTotalDigt = Convert.ToBoolean(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dvt" :
-										DimTotalAlph = Convert.ToBoolean(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										DimTotalAlph = Convert.ToBoolean(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dhc" :
-										DimChainDigt = Convert.ToBoolean(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										DimChainDigt = Convert.ToBoolean(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dvc" :
-										DimChainAlph = Convert.ToBoolean(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										DimChainAlph = Convert.ToBoolean(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "bod" :
-										BeginOffsetDigt = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										BeginOffsetDigt = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "eod" :
-										EndOffsetDigt = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										EndOffsetDigt = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "boa" :
-										BeginOffsetAlph = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										BeginOffsetAlph = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "eoa" :
-										EndOffsetAlph = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										EndOffsetAlph = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "bid" :
-										BegIzlomDigt = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										BegIzlomDigt = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "eid" :
-										EndIzlomDigt = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										EndIzlomDigt = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "bia" :
-										BegIzlomAlph = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										BegIzlomAlph = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "eia" :
-										EndIzlomAlph = Convert.ToDouble(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										EndIzlomAlph = Convert.ToDouble(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "doa" :
-										DimOffsetAlph = Convert.ToDouble(sr1[i].Substring( index2, sr1[i].Length - index2 ), System.Globalization.CultureInfo.InvariantCulture);
+										DimOffsetAlph = Convert.ToDouble(sr1[i].Substring( keyLength, sr1[i].Length - keyLength ), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dod" :
-										DimOffsetDigt = Convert.ToDouble(sr1[i].Substring( index2, sr1[i].Length - index2 ), System.Globalization.CultureInfo.InvariantCulture);
+										DimOffsetDigt = Convert.ToDouble(sr1[i].Substring( keyLength, sr1[i].Length - keyLength ), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dsa" :
-										DimStepAlph = Convert.ToDouble(sr1[i].Substring( index2, sr1[i].Length - index2 ), System.Globalization.CultureInfo.InvariantCulture);
+										DimStepAlph = Convert.ToDouble(sr1[i].Substring( keyLength, sr1[i].Length - keyLength ), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dsd" :
-										DimStepDigt = Convert.ToDouble(sr1[i].Substring( index2, sr1[i].Length - index2 ), System.Globalization.CultureInfo.InvariantCulture);
+										DimStepDigt = Convert.ToDouble(sr1[i].Substring( keyLength, sr1[i].Length - keyLength ), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									// A zero handle means no layer was recorded and is skipped.
 									// Lookup errors are swallowed so that a stale handle can't
 									// mark the whole object as not Correct.
 									case "dlh" :
-										var dlh = Convert.ToInt64(sr1[i].Substring( index2, sr1[i].Length - index2 ), System.Globalization.CultureInfo.InvariantCulture);
+										var dlh = Convert.ToInt64(sr1[i].Substring( keyLength, sr1[i].Length - keyLength ), System.Globalization.CultureInfo.InvariantCulture);
 										if ( dlh == 0 )
 											break;
 										try
@@ -362,7 +362,7 @@ namespace SPDS.NET.Entities
 									// the name lookup is skipped. Otherwise the layer is found by
 									// name, which covers handles that no longer match.
 									case "dln" :
-										var dln = sr1[i].Substring( index2, sr1[i].Length - index2 );
+										var dln = sr1[i].Substring( keyLength, sr1[i].Length - keyLength );
 										if ( DimLayer.Handle != 0 && DimLayer.Name.Equals(dln, StringComparison.OrdinalIgnoreCase) )
 											break;
 										try
@@ -380,10 +380,10 @@ namespace SPDS.NET.Entities
 										}
 										break;
 									case "dcm" :
-										colorMethodXdata = ( ColorMethod ) Convert.ToInt32(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										colorMethodXdata = ( ColorMethod ) Convert.ToInt32(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 									case "dci" :
-										aciXdata = Convert.ToInt16(sr1[ i ].Substring(index2, sr1[ i ].Length - index2), System.Globalization.CultureInfo.InvariantCulture);
+										aciXdata = Convert.ToInt16(sr1[ i ].Substring(keyLength, sr1[ i ].Length - keyLength), System.Globalization.CultureInfo.InvariantCulture);
 										break;
 								}
 							}
