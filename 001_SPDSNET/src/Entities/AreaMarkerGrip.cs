@@ -43,7 +43,7 @@ namespace SPDS.NET.Entities
 
                         if (entity is Wipeout)
                         {
-                            CoordinateSystem3d imgCsd = ((Wipeout)entity as Wipeout).Orientation;
+                            CoordinateSystem3d imgCsd = ((Wipeout)entity).Orientation;
                             Plane wipeOutPlane = new Plane(imgCsd.Origin, imgCsd.Zaxis.GetNormal());
                             csdECS = wipeOutPlane.GetCoordinateSystem();
                         }

@@ -531,10 +531,10 @@ namespace SPDS.NET.Entities
                 this.TextProps = new TextPropClass(_s.TextStyleName);
                 // Decorations are stored as integers. The Marker*Type properties read 0 as Type1
                 // and every other value as Type2.
-                this.Type0 = (int)_s.MarkerDecorationOrientation2;
-                this.Type1 = (int)_s.MarkerDecoration1;
-                this.Type2 = (int)_s.MarkerDecoration2;
-                this.Type3 = (int)_s.MarkerDecoration3;
+                this.Type0 = _s.MarkerDecorationOrientation2;
+                this.Type1 = _s.MarkerDecoration1;
+                this.Type2 = _s.MarkerDecoration2;
+                this.Type3 = _s.MarkerDecoration3;
                 this.Marker0Offset = _s.OrientationMarkerOffsetSecond;
                 this.StartPoint = _s.FirstPoint;
                 this.EndPoint = _s.SecondPoint;

@@ -130,12 +130,12 @@ namespace SPDS.NET.Entities
                 // from that TextPropClass constructor, not from the current style.
                 TextProps = new TextPropClass(sa.TextStyleName);
 
-                // Decoration values are cast straight to int. The MarkerNType getters later read 0
+                // Decoration values are copied straight across. The MarkerNType getters later read 0
                 // as Type1 and any other number as Type2.
-                Type0 = (int) sa.MarkerDecorationOrientation2;
-                Type1 = (int) sa.MarkerDecoration1;
-                Type2 = (int) sa.MarkerDecoration2;
-                Type3 = (int) sa.MarkerDecoration3;
+                Type0 = sa.MarkerDecorationOrientation2;
+                Type1 = sa.MarkerDecoration1;
+                Type2 = sa.MarkerDecoration2;
+                Type3 = sa.MarkerDecoration3;
 
                 Marker0Offset = sa.OrientationMarkerOffsetSecond;
 

@@ -65,7 +65,7 @@ namespace SPDS.NET.Entities
                         {
                             // The origin and normal are taken from the image orientation; the
                             // in-plane axes again come from the new Plane.
-                            CoordinateSystem3d wcs = ((ent as Wipeout)as RasterImage).Orientation;
+                            CoordinateSystem3d wcs = (ent as Wipeout).Orientation;
                             Plane plane2 = new Plane(wcs.Origin, wcs.Zaxis.GetNormal());
                             ecs = plane2.GetCoordinateSystem();
                         }

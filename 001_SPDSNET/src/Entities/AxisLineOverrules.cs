@@ -54,7 +54,7 @@ namespace SPDS.NET.Entities
                         {
                             if ((ent is DBText))
                             {
-                                DBText txt = (DBText)ent as DBText;
+                                DBText txt = (DBText)ent;
                                 // Text whose string is the literal "null" is left out. The same
                                 // rule is used in Explode, so hidden markers stay hidden there
                                 // too.
