@@ -111,7 +111,7 @@ namespace SPDS.NET.Entities
                     Document _doc = Application.DocumentManager.MdiActiveDocument;
                     // Turns the grip point into screen coordinates in the current viewport, given
                     // by CVPORT.
-                    System.Windows.Point _p = _doc.Editor.PointToScreen(GripPoint, (int)Convert.ToInt16(Application.GetSystemVariable("CVPORT")));
+                    System.Windows.Point _p = _doc.Editor.PointToScreen(GripPoint, Convert.ToInt16(Application.GetSystemVariable("CVPORT")));
                     // Adds the document window's position plus a fixed 15 and 38, so the menu
                     // appears just below and to the right of the grip.
                     _p.Offset(_doc.Window.DeviceIndependentLocation.X + 15, _doc.Window.DeviceIndependentLocation.Y + 38);

@@ -98,7 +98,7 @@ namespace SPDS.NET.Entities
                     // Turns the grip's world point into screen coordinates for the current
                     // viewport, given by CVPORT. These coordinates are relative to the drawing
                     // window.
-                    System.Windows.Point _p = _doc.Editor.PointToScreen(GripPoint,(int) Convert.ToInt16(Application.GetSystemVariable("CVPORT")));
+                    System.Windows.Point _p = _doc.Editor.PointToScreen(GripPoint,Convert.ToInt16(Application.GetSystemVariable("CVPORT")));
                     // Shifts the point by the document window's position so the menu opens next to
                     // the grip. The fixed 15 and 38 move it a little right and down from there.
                     _p.Offset(_doc.Window.DeviceIndependentLocation.X + 15, _doc.Window.DeviceIndependentLocation.Y + 38);

@@ -129,7 +129,7 @@ namespace SPDS.NET.Entities
             // apply them again.
             axis.Anno = false;
             axis.UserScale = 1;
-            return AxisLineBuilder.GetEntities(pline, (AxisLineClass)axis, _cf);
+            return AxisLineBuilder.GetEntities(pline, axis, _cf);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace SPDS.NET.Entities
                 Polyline pline = (Polyline)_d;
                 // The filter passes any entity with this application's data, so the grid key is
                 // checked again to skip single axis lines.
-                if (XDataClass.IsEntHasXData( (Entity)pline, XDataClass.XDataKeyAxisLineGrid ))
+                if (XDataClass.IsEntHasXData( pline, XDataClass.XDataKeyAxisLineGrid ))
                 {
                     AxisLineGridClass grid = new AxisLineGridClass();
                     if (XDataClass.XDataRead( pline, out grid ))
@@ -73,7 +73,7 @@ namespace SPDS.NET.Entities
                         _wd.SubEntityTraits.Layer = oldla;
                         _wd.SubEntityTraits.TrueColor = oldcl;
                         if (pline.IsWriteEnabled)
-                            ((Entity)pline).RecordGraphicsModified( true );
+                            pline.RecordGraphicsModified( true );
                         // Returning true leaves out the base draw, so the polyline itself is never
                         // shown, only the grid.
                         return true;

@@ -55,7 +55,7 @@ namespace SPDS.NET.Entities
                 dim.DimensionStyle = pline.Database.Dimstyle;
                 dim.SetDatabaseDefaults();
                 dim.TransformBy(UCS);
-                _dimCollection.Add(new DynamicDimensionData((Dimension)dim, true, true) { Focal = false, Editable = false });
+                _dimCollection.Add(new DynamicDimensionData(dim, true, true) { Focal = false, Editable = false });
             }
         }
 
