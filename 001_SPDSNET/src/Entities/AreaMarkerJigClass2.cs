@@ -31,9 +31,8 @@ namespace SPDS.NET.Entities
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            var p1 = new JigPromptPointOptions(MainClass.lang.AreaMarker.PickInsertionPoint)
+            var jigOpts = new JigPromptPointOptions(MainClass.lang.AreaMarker.PickInsertionPoint)
             {UserInputControls = UserInputControls.NullResponseAccepted};
-            var jigOpts = p1;
 
             var res = prompts.AcquirePoint(jigOpts);
             if (res.Status == PromptStatus.Cancel || res.Status == PromptStatus.Error)

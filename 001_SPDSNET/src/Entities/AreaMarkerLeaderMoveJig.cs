@@ -36,12 +36,11 @@ namespace SPDS.NET.Entities
         {
             // UseBasePoint is set without assigning a base point, so the rubber band starts at the
             // default point.
-            var p1 = new JigPromptPointOptions(MainClass.lang.Common.PickNewPoint)
+            var jigOpts = new JigPromptPointOptions(MainClass.lang.Common.PickNewPoint)
                          {
                              UseBasePoint = true,
                              UserInputControls = UserInputControls.GovernedByOrthoMode
                          };
-            var jigOpts = p1;
 
             var res = prompts.AcquirePoint(jigOpts);
             if (res.Status == PromptStatus.OK)

@@ -46,11 +46,10 @@ namespace SPDS.NET.Entities
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            var p1 = new JigPromptPointOptions(MainClass.lang.Common.PickNewPoint)
+            var jigOpts = new JigPromptPointOptions(MainClass.lang.Common.PickNewPoint)
             {
                 UserInputControls = UserInputControls.GovernedByOrthoMode
             };
-            var jigOpts = p1;
 
             var res = prompts.AcquirePoint(jigOpts);
             if (res.Status == PromptStatus.OK)

@@ -75,16 +75,14 @@ namespace SPDS.NET.Entities
             // The offset is laid out along +X and then rotated by angle - PI around the start, so
             // it extends backwards past the start point.
             Point3d pnt1 = new Point3d(p1.X + _ent.BeginOffset * _cf, p1.Y, p1.Z);
-            Line line1 = new Line(pnt0, pnt1) { LinetypeId = id, LinetypeScale = pline.LinetypeScale };
-            Line offsetBegLine = line1;
+            Line offsetBegLine = new Line(pnt0, pnt1) { LinetypeId = id, LinetypeScale = pline.LinetypeScale };
             offsetBegLine.TransformBy(Matrix3d.Rotation(angle - Math.PI, Vector3d.ZAxis, pnt0));
             _ents.Add(offsetBegLine);
 
             //Линия отступа конца
             pnt0 = p2;
             pnt1 = new Point3d(p2.X + _ent.EndOffset * _cf, p2.Y, p2.Z);
-            Line line2 = new Line(pnt0, pnt1) { LinetypeId = id };
-            Line offsetEndLine = line2;
+            Line offsetEndLine = new Line(pnt0, pnt1) { LinetypeId = id };
             offsetEndLine.TransformBy(Matrix3d.Rotation(angle, Vector3d.ZAxis, p2));
             _ents.Add(offsetEndLine);
 
