@@ -20,14 +20,14 @@ namespace SPDS.NET.Entities
         private Point3d pos;
         private int p_curinput;
         private Polyline pline;
-        private int num;
+        private int axisNumber;
         public Point3d Point0;
         public Point3d Point1;
         private Editor _ed;
-        public AxisArcJigClass(Polyline _pline, int _num)
+        public AxisArcJigClass(Polyline _pline, int _axisNumber)
         {
             pline = _pline;
-            num = _num;
+            axisNumber = _axisNumber;
             _ed = Application.DocumentManager.MdiActiveDocument.Editor;
             // The handler stores the cursor's computed point so pnt22 can keep it alongside the
             // acquired point.
@@ -166,7 +166,7 @@ namespace SPDS.NET.Entities
                 List<Entity> EntityList = new List<Entity>();
                 AxisArcClass axisArc = new AxisArcClass();
                 // The label text is the axis number given to the constructor.
-                axisArc.Text1.Name = num.ToString();
+                axisArc.Text1.Name = axisNumber.ToString();
                 axisArc.GetEntities(this.pline, out EntityList);
                 foreach (Entity ent in EntityList)
                 {

@@ -29,11 +29,11 @@ namespace SPDS.NET.Entities
         Point3d _position;
         Editor _ed;
         Autodesk.AutoCAD.ApplicationServices.Document _doc;
-        int num;
-        public AxisLineJigClass(Polyline _pline, int _num)
+        int axisNumber;
+        public AxisLineJigClass(Polyline _pline, int _axisNumber)
         {
             pline = _pline;
-            num = _num;
+            axisNumber = _axisNumber;
             _doc = Application.DocumentManager.MdiActiveDocument;
             _ed = _doc.Editor;
             // The handler is removed from the editor when the running command ends.
@@ -130,7 +130,7 @@ namespace SPDS.NET.Entities
                 List<Entity> ents = new List<Entity>();
                 AxisLineClass axis = new AxisLineClass();
                 // The preview marker shows the number given to the constructor.
-                axis.Text1.Name = num.ToString();
+                axis.Text1.Name = axisNumber.ToString();
                 axis.GetEntities(pline, out ents);
                 foreach (Entity ent in ents)
                 {
