@@ -199,12 +199,12 @@ namespace SPDS.NET.Entities
                 // three entities per marker, plus one more when that marker's type is 1. The order
                 // of the steps below must match how GetEntities builds that list.
                 int i = 0;
-                int num = 1;
+                int side = 1;
                 // Sign for marker 0's side: +1 puts its grip above the line in local coordinates,
                 // -1 (Left) puts it below.
                 if (axis.Marker0Side == OrientationSideEnum.Left)
                 {
-                    num = -1;
+                    side = -1;
                 }
 
                 List<Entity> ents;
@@ -294,8 +294,8 @@ namespace SPDS.NET.Entities
                     i++;
                     Circle cir0 = (Circle)ents[i];
                     // Marker 0 sits beside marker 1: the same distance along the line, and r1 +
-                    // Marker0Offset + 2*r0 across, with the side set by num.
-                    DBPoint dbp0 = new DBPoint(new Point3d(l.StartPoint.X + l.Length + axis.EndOffset + cir1.Radius, l.StartPoint.Y + (cir1.Radius + axis.Marker0Offset + cir0.Radius + cir0.Radius) * num, 0));
+                    // Marker0Offset + 2*r0 across, on the side given by side.
+                    DBPoint dbp0 = new DBPoint(new Point3d(l.StartPoint.X + l.Length + axis.EndOffset + cir1.Radius, l.StartPoint.Y + (cir1.Radius + axis.Marker0Offset + cir0.Radius + cir0.Radius) * side, 0));
                     dbp0.TransformBy(Matrix3d.Rotation(l.Angle, Vector3d.ZAxis, l.StartPoint));
                     AxisLineMarker0SelectGripClass grip6 = new AxisLineMarker0SelectGripClass(dbp0.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(grip6);
