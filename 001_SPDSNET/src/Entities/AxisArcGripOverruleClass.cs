@@ -75,7 +75,7 @@ namespace SPDS.NET.Entities
                 AxisArcStretchEndGripClass gripHideOffsetEnd = new AxisArcStretchEndGripClass(sline.EndPoint, GripTypeEnum.OffsetEnd);
                 i++;
 
-                Circle logo = (Circle)XDataEntities[i];
+                Circle marker1 = (Circle)XDataEntities[i];
                 // Marker 1 centre: along local X it sits past the end by EndOffset plus one
                 // radius, and it is raised by one radius, all times UserScale. The point is then
                 // rotated about the arc end so local X follows the end tangent direction (enAn +
@@ -136,7 +136,7 @@ namespace SPDS.NET.Entities
 
                     Circle marker0 = (Circle)XDataEntities[i];
                     DBPoint dbPointMarker0 = new DBPoint(
-                        new Point3d(eAxis.EndPoint.X + (dat.EndOffset + logo.Radius) * dat.UserScale, eAxis.EndPoint.Y + (logo.Radius + dat.Marker0Offset + marker0.Radius * 2) * side * dat.UserScale, 0.0));
+                        new Point3d(eAxis.EndPoint.X + (dat.EndOffset + marker1.Radius) * dat.UserScale, eAxis.EndPoint.Y + (marker1.Radius + dat.Marker0Offset + marker0.Radius * 2) * side * dat.UserScale, 0.0));
                     dbPointMarker0.TransformBy(Matrix3d.Rotation(enAn + Math.PI / 2, Vector3d.ZAxis, arc.EndPoint));
                     AxisArcMarker0SelectGripClass gripSelectionMarker0 = new AxisArcMarker0SelectGripClass(dbPointMarker0.Position, GripTypeEnum.MarkerSelection);
                     grips.Add(gripSelectionMarker0);
