@@ -64,16 +64,16 @@ namespace SPDS.NET.Entities
                         cm.Items.Add(new System.Windows.Forms.ToolStripSeparator());
                     }
 
-                    System.Windows.Forms.ToolStripMenuItem item_ddmarker = new System.Windows.Forms.ToolStripMenuItem();
-                    item_ddmarker.Text = lang.Axis.AddMarker;
-                    item_ddmarker.Click += new System.EventHandler(item_addmarker_click);
+                    System.Windows.Forms.ToolStripMenuItem item_addmarker = new System.Windows.Forms.ToolStripMenuItem();
+                    item_addmarker.Text = lang.Axis.AddMarker;
+                    item_addmarker.Click += new System.EventHandler(item_addmarker_click);
                     // End markers fill in order Marker2 then Marker3, so adding is disabled once
                     // Marker3 is set.
                     if (ad.Marker3)
                     {
-                        item_ddmarker.Enabled = false;
+                        item_addmarker.Enabled = false;
                     }
-                    cm.Items.Add(item_ddmarker);
+                    cm.Items.Add(item_addmarker);
 
                     System.Windows.Forms.ToolStripMenuItem item_deletemarker = new System.Windows.Forms.ToolStripMenuItem();
                     item_deletemarker.Text = lang.Axis.DeleteLastMarker;
