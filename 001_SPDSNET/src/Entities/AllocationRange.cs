@@ -305,17 +305,17 @@ namespace SPDS.NET.Entities
                         {
                             boundaryVertices.Add(polyline.GetPoint2dAt(i));
                         }
-                        DoubleCollection buldges = new DoubleCollection();
-                        buldges.Add(0.0);
-                        buldges.Add(0.0);
-                        buldges.Add(0.0);
-                        buldges.Add(0.0);
+                        DoubleCollection bulges = new DoubleCollection();
+                        bulges.Add(0.0);
+                        bulges.Add(0.0);
+                        bulges.Add(0.0);
+                        bulges.Add(0.0);
                         Hatch hatch = new Hatch
                         {
                             PatternScale = 1.0
                         };
                         hatch.SetHatchPattern(HatchPatternType.PreDefined, "SOLID");
-                        hatch.AppendLoop(HatchLoopTypes.Outermost, boundaryVertices, buldges);
+                        hatch.AppendLoop(HatchLoopTypes.Outermost, boundaryVertices, bulges);
                         _ents.Add(hatch);
                     }
                 }
@@ -349,17 +349,17 @@ namespace SPDS.NET.Entities
                         {
                             boundaryVertices2.Add(polyline2.GetPoint2dAt(i));
                         }
-                        DoubleCollection buldges2 = new DoubleCollection();
-                        buldges2.Add(0.0);
-                        buldges2.Add(0.0);
-                        buldges2.Add(0.0);
-                        buldges2.Add(0.0);
+                        DoubleCollection bulges2 = new DoubleCollection();
+                        bulges2.Add(0.0);
+                        bulges2.Add(0.0);
+                        bulges2.Add(0.0);
+                        bulges2.Add(0.0);
                         Hatch hatch2 = new Hatch
                         {
                             PatternScale = 1.0
                         };
                         hatch2.SetHatchPattern(HatchPatternType.PreDefined, "SOLID");
-                        hatch2.AppendLoop(HatchLoopTypes.Outermost, boundaryVertices2, buldges2);
+                        hatch2.AppendLoop(HatchLoopTypes.Outermost, boundaryVertices2, bulges2);
                         _ents.Add(hatch2);
                     }
                 }
