@@ -104,9 +104,9 @@ namespace SPDS.NET.Entities
                     {
                         _am.MeasurementScale *= 10;
                     }
-                    using (var aini = new AreaMarkerBuilder(_am, SPDS.NET.Helpers.DatabaseHelper.GetConversionFactor()))
+                    using (var builder = new AreaMarkerBuilder(_am, SPDS.NET.Helpers.DatabaseHelper.GetConversionFactor()))
                     {
-                        var ents = aini.GetEntities(pl);
+                        var ents = builder.GetEntities(pl);
 
                         foreach (var e in ents)
                         {
