@@ -12,18 +12,18 @@ namespace SPDS.NET.Entities
     /// <summary>
     /// Overrule to fill the area marker with auto text
     /// </summary>
-    public class AraeMarkerDrawOverruleClass : DrawableOverrule
+    public class AreaMarkerDrawOverruleClass : DrawableOverrule
     {
         /// <summary>
         /// The XData filter limits this overrule to entities registered under the application name.
         /// The key check in WorldDraw then narrows it to area markers.
         /// </summary>
-        public AraeMarkerDrawOverruleClass()
+        public AreaMarkerDrawOverruleClass()
         {
             SetXDataFilter(ConstantClass.RegAppName);
         }
 
-        public static AraeMarkerDrawOverruleClass Instance = new AraeMarkerDrawOverruleClass();
+        public static AreaMarkerDrawOverruleClass Instance = new AreaMarkerDrawOverruleClass();
 
         public override bool WorldDraw(Drawable _d, WorldDraw _wd)
         {
