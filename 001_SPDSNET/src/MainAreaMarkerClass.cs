@@ -46,7 +46,7 @@ var doc = Application.DocumentManager.MdiActiveDocument;
             // Fewer than four points, the start included, ends the command without creating
             // anything.
             if (jig.Points.Count < 4) return;
-            jig.CuurentInput = 1;
+            jig.CurrentInput = 1;
             res1 = ed.Drag(jig);
             if (res1.Status != PromptStatus.OK)
                 return;

@@ -18,7 +18,7 @@ namespace SPDS.NET.Entities
         int p_curinput;
         private readonly AreaMarkerClass _am;
 
-        public int CuurentInput { get { return p_curinput; } set { p_curinput = value; } }
+        public int CurrentInput { get { return p_curinput; } set { p_curinput = value; } }
 
         public AreaMarkerJigClass(AreaMarkerClass am = null)
         {

@@ -39,7 +39,7 @@ namespace SPDS.NET.Entities
             pos = e.Context.ComputedPoint;
         }
 
-        public int CuurentInput
+        public int CurrentInput
         {
             get
             {

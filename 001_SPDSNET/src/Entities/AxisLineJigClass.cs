@@ -53,7 +53,7 @@ namespace SPDS.NET.Entities
         /// <summary>
         /// Properties
         /// </summary>
-        public int CuurentInput
+        public int CurrentInput
         {
             get { return p_curinput; }
             set { p_curinput = value; }
