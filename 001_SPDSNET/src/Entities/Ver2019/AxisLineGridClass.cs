@@ -114,11 +114,11 @@ namespace SPDS.NET.Entities.Ver2019
                                                 // If no style is found for this index, or it has a
                                                 // different type, a fresh default-built style is
                                                 // used instead.
-                                                Style = (object)MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.AxisLineGrid, _styleindex) as SPDS.NET.Styles.AxisLineGridStyleClass ?? new SPDS.NET.Styles.AxisLineGridStyleClass();
+                                                Style = MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.AxisLineGrid, _styleindex) as SPDS.NET.Styles.AxisLineGridStyleClass ?? new SPDS.NET.Styles.AxisLineGridStyleClass();
                                                 break;
                                             case "asi":
                                                 long _astyleindex = Convert.ToInt64(element.Substring(index, element.Length - index), CultureInfo.InvariantCulture);
-                                                AxisStyle = (object)MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.AxisLine, _astyleindex) as SPDS.NET.Styles.AxisStyleClass ?? new SPDS.NET.Styles.AxisStyleClass();
+                                                AxisStyle = MainClass.GetStylesByDoc(null).GetStyle(EntityTypeEnum.AxisLine, _astyleindex) as SPDS.NET.Styles.AxisStyleClass ?? new SPDS.NET.Styles.AxisStyleClass();
                                                 break;
                                             case "ipx":
                                                 InsertionPointX = Convert.ToDouble(element.Substring(index, element.Length - index), CultureInfo.InvariantCulture);
