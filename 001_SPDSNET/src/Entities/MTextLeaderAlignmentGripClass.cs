@@ -79,7 +79,7 @@ namespace SPDS.NET.Entities
                     Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                     // Converts the grip point to screen coordinates for the current viewport,
                     // taken from CVPORT.
-                    System.Windows.Point cmsLocation = doc.Editor.PointToScreen(GripPoint, (int)(Convert.ToInt16(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("CVPORT"))));
+                    System.Windows.Point cmsLocation = doc.Editor.PointToScreen(GripPoint, Convert.ToInt16(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("CVPORT")));
                     // The fixed 15 and 38 offsets shift the menu from the document window origin
                     // to sit near the grip, presumably to clear the window frame and title bar.
                     cmsLocation.Offset(doc.Window.DeviceIndependentLocation.X + 15, doc.Window.DeviceIndependentLocation.Y + 38);

@@ -54,7 +54,7 @@ namespace SPDS.NET.Entities
                         // precedence.
                         if (entity is Wipeout)
                         {
-                            var wo = (CoordinateSystem3d)(entity as Wipeout).Orientation;
+                            var wo = (entity as Wipeout).Orientation;
                             var plane = new Plane(wo.Origin, wo.Zaxis.GetNormal());
                             result = plane.GetCoordinateSystem();
                         }

@@ -150,7 +150,7 @@ namespace SPDS.NET.Entities
                     // Turns the grip point into screen coordinates in the current viewport
                     // (CVPORT), then shifts the result by the document window's location plus 15
                     // and 38 pixels.
-                    Point docLocation = doc.Editor.PointToScreen(GripPoint, (int)Convert.ToInt16(Application.GetSystemVariable("CVPORT")));
+                    Point docLocation = doc.Editor.PointToScreen(GripPoint, Convert.ToInt16(Application.GetSystemVariable("CVPORT")));
                     docLocation.Offset((doc.Window.DeviceIndependentLocation.X + 15), (doc.Window.DeviceIndependentLocation.Y + 38));
 
                     // Show is called twice, first with separate X and Y values and then with a

@@ -37,7 +37,7 @@ namespace SPDS.NET.Entities
 			double hatchLen = _ent.Style.HatchLength * _cf;
 			double hatchThin = _ent.Style.HatchThin * _cf;
 
-			if ((HatchTypeEnum)_ent.HatchType == HatchTypeEnum.Continuous)
+			if (_ent.HatchType == HatchTypeEnum.Continuous)
 			{
 				_ents.Add(Stroke(start - dir * hatchOut, cutEnd + dir * hatchOut, hatchThin));
 			}

@@ -44,15 +44,15 @@ namespace SPDS.NET.Entities
                             Plane plane = ent.GetPlane();
                             // The plane is rebuilt from its point and normal so the coordinate
                             // system comes from that pair alone.
-                            Plane pl = new Plane(((PlanarEntity)plane).PointOnPlane, ((PlanarEntity)plane).Normal);
-                            ecs = ((PlanarEntity)pl).GetCoordinateSystem();
+                            Plane pl = new Plane(plane.PointOnPlane, plane.Normal);
+                            ecs = pl.GetCoordinateSystem();
                         }
                         if (ent is Wipeout)
                         {
                             //Получим вектор выравнивания вайпаута
                             CoordinateSystem3d xrefOrient = (ent as Wipeout).Orientation;
                             Plane plane = new Plane(xrefOrient.Origin, xrefOrient.Zaxis.GetNormal());
-                            ecs = ((PlanarEntity)plane).GetCoordinateSystem();
+                            ecs = plane.GetCoordinateSystem();
                         }
                     }
                     // The transaction is opened for reading only; Commit just closes it without

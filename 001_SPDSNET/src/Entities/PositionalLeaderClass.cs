@@ -67,7 +67,7 @@ namespace SPDS.NET.Entities
                 ArrowType = SupportClass.ArrowTypeConvert(pl.ArrowHeadType);
                 Orientation = OrientationSideEnum.Rigth;
                 TextAlignment = AlignmentSideEnum.Center;
-                var ss = (ITextualSubStyle)pl.Style;
+                var ss = pl.Style;
                 // Scale is the ratio of the leader's text height to its sub-style height; for
                 // example 5 / 2.5 gives 2. A zero sub-style height yields infinity, not an
                 // exception.

@@ -38,7 +38,7 @@ namespace SPDS.NET.Entities
         /// Copies each value field by field, so the copy refers to the same Style object as the
         /// source.
         /// </summary>
-        public WeldJointClass(WeldJointClass copy) : base((BaseEntityClass)copy)
+        public WeldJointClass(WeldJointClass copy) : base(copy)
         {
             Style = copy.Style;
             SmallStripHeight = copy.SmallStripHeight;

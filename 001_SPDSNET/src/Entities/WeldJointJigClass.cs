@@ -91,7 +91,7 @@ namespace SPDS.NET.Entities
             {
                 Color = _wj.Style.Color
             };
-            SupportClass.SetLayer((Polyline) poly, _wj.Style.LayerName);
+            SupportClass.SetLayer(poly, _wj.Style.LayerName);
             foreach (var pt in Pnts)
             {
                 poly.AddVertexAt(

@@ -353,10 +353,10 @@ namespace SPDS.NET.Entities.Ver2019
                                                 _s.AxisName3,
                                                 _s.AxisSuffix3);
                 this.TextProps = new TextPropClass(_s.TextStyleName);
-                this.Type0 = (int)_s.MarkerDecorationOrientation2;
-                this.Type1 = (int)_s.MarkerDecoration1;
-                this.Type2 = (int)_s.MarkerDecoration2;
-                this.Type3 = (int)_s.MarkerDecoration3;
+                this.Type0 = _s.MarkerDecorationOrientation2;
+                this.Type1 = _s.MarkerDecoration1;
+                this.Type2 = _s.MarkerDecoration2;
+                this.Type3 = _s.MarkerDecoration3;
                 this.StartOffset = 3;
                 this.EndOffset = 10;
                 this.Offset0 = _s.OrientationMarkerOffsetSecond;
