@@ -181,9 +181,7 @@ namespace SPDS.NET.Entities
 
             foreach (MTextLeaderGripClass item in grips)
             {
-                MTextLeaderGripClass grp = item;
-
-                switch (grp.PointType)
+                switch (item.PointType)
                 {
                     case GripTypeEnum.MainStart:
                         // The start grip moves the first two vertices by the same offset, so that

@@ -118,9 +118,7 @@ namespace SPDS.NET.Entities
                     // OnHotGrip and not by dragging.
                     foreach (NodalSecantLeaderGripClass grip in grips)
                     {
-                        NodalSecantLeaderGripClass gripItem = grip;
-
-                        GripTypeEnum gripType = gripItem.PointType;
+                        GripTypeEnum gripType = grip.PointType;
 
                         switch (gripType)
                         {

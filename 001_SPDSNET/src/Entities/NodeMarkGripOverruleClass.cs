@@ -66,8 +66,7 @@ namespace SPDS.NET.Entities {
                     if ( XDataClass.XDataRead ( _pline, out _nm ) ) {
                         // Each item is cast to NodeMarkGripClass, so a mixed collection throws.
                         foreach ( NodeMarkGripClass _grip1 in grips ) {
-                            NodeMarkGripClass _grip2 = (NodeMarkGripClass)_grip1;
-                            switch ( _grip2.PointType ) {
+                            switch ( _grip1.PointType ) {
                                 case GripTypeEnum.MainStart: {
                                         _pline.SetPointAt ( 0, SupportClass.Point3dTo2d ( _pline.GetPoint3dAt ( 0 ) + offset ) );
                                         _pline.SetPointAt ( 1, SupportClass.Point3dTo2d ( _pline.GetPoint3dAt ( 1 ) + offset ) );

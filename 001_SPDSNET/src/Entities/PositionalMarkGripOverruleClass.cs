@@ -82,11 +82,10 @@ namespace SPDS.NET.Entities
             {
                 if (XDataClass.XDataRead(circle, out posmark))
                 {
-                    // A grip here that is not a PositionalMarkGripClass gives a null and throws on
-                    // PointType.
-                    foreach (PositionalMarkGripClass ed in grips)
+                    // A grip here that is not a PositionalMarkGripClass throws an
+                    // InvalidCastException in the foreach.
+                    foreach (PositionalMarkGripClass _grip in grips)
                     {
-                        PositionalMarkGripClass _grip = ed as PositionalMarkGripClass;
                         switch (_grip.PointType)
                         {
                             case GripTypeEnum.MainStart:

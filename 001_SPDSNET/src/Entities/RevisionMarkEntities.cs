@@ -100,8 +100,7 @@ namespace SPDS.NET.Entities
                         {
                             foreach (RevisionMarkGripClass markGrip in grips)
                             {
-                                RevisionMarkGripClass markGrip1 = markGrip;
-                                switch (markGrip1.PointType)
+                                switch (markGrip.PointType)
                                 {
                                     case GripTypeEnum.MainStart:
                                         polyline.SetPointAt(0, SupportClass.Point3dTo2d(polyline.GetPoint3dAt(0) + offset));
