@@ -202,8 +202,7 @@ namespace SPDS.NET.Entities
 			int maxr = (RowCount() - 1) - minRow;
 			Point3d minPoint = new Point3d(Columns.LinePosition(minColumn), Rows.LinePosition(minr), 0);
 			Point3d maxPoint = new Point3d(Columns.LinePosition(maxColumn + 1), Rows.LinePosition(maxr + 1), 0);
-			Extents3d result = new Extents3d(minPoint, maxPoint);
-			return result;
+			return new Extents3d(minPoint, maxPoint);
 		}
 		/// <summary>
 		/// Finds the merged cell that holds a text. It returns margins only when the whole text

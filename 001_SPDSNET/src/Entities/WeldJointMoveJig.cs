@@ -110,8 +110,7 @@ namespace SPDS.NET.Entities
                                     arc.StartAngle + refAng,
                                     arc.EndAngle + refAng))
                                 {
-                                    var mlt = 1;
-                                    _pline.SetBulgeAt(_index, testArc.GetBulge(StartPoint.Clockwise(Pnt1, EndPoint))*mlt);
+                                    _pline.SetBulgeAt(_index, testArc.GetBulge(StartPoint.Clockwise(Pnt1, EndPoint)));
                                 }
                             }
                             break;

@@ -792,8 +792,7 @@ namespace SPDS.NET.Entities.Ver2019
 		{
 			get
 			{
-				int t = this.Type0;
-				if (t == 0) return MarkerTypeEnum.Type1;
+				if (this.Type0 == 0) return MarkerTypeEnum.Type1;
 				else return MarkerTypeEnum.Type2;
 			}
 			set
@@ -806,8 +805,7 @@ namespace SPDS.NET.Entities.Ver2019
 		{
 			get
 			{
-				int t = this.Type1;
-				if (t == 0) return MarkerTypeEnum.Type1;
+				if (this.Type1 == 0) return MarkerTypeEnum.Type1;
 				else return MarkerTypeEnum.Type2;
 			}
 			set
@@ -820,8 +818,7 @@ namespace SPDS.NET.Entities.Ver2019
 		{
 			get
 			{
-				int t = this.Type2;
-				if (t == 0) return MarkerTypeEnum.Type1;
+				if (this.Type2 == 0) return MarkerTypeEnum.Type1;
 				else return MarkerTypeEnum.Type2;
 			}
 			set
@@ -834,8 +831,7 @@ namespace SPDS.NET.Entities.Ver2019
 		{
 			get
 			{
-				int t = this.Type3;
-				if (t == 0) return MarkerTypeEnum.Type1;
+				if (this.Type3 == 0) return MarkerTypeEnum.Type1;
 				else return MarkerTypeEnum.Type2;
 			}
 			set
