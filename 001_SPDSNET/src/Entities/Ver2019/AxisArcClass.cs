@@ -65,10 +65,9 @@ namespace SPDS.NET.Entities.Ver2019
 					l = 2;
 
 					#region Read Style
-					string mystring1 = d.Substring(0, l);
 					// The saved style id is looked up in the document's styles. A missing or
 					// mistyped style falls back to a new default AxisStyleClass.
-					if (mystring1 == "si")
+					if (d.Substring(0, l) == "si")
 					{
 						long styleid = Convert.ToInt64(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
 						this.Style = MainClass.GetStylesByDoc().GetStyle(EntityTypeEnum.AxisArc, styleid) as AxisStyleClass ?? new AxisStyleClass();
@@ -78,8 +77,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Читаем радиусы
 					#region Read Radius
 					l = 2;
-					string mystring2 = d.Substring(0, l);
-					switch (mystring2)
+					switch (d.Substring(0, l))
 					{
 						case "r0":
 							this.Radius0 = Convert.ToDouble(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
@@ -102,8 +100,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Читаем префиксы
 					#region Read Prefix
 					l = 3;
-					string mystring3 = d.Substring(0, l);
-					switch (mystring3)
+					switch (d.Substring(0, l))
 					{
 						case "tp0":
 							this.Text0.Prefix = d.Substring(l, d.Length - l);
@@ -123,8 +120,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Читаем имена
 					#region Read Name
 					l = 3;
-					string mystring4 = d.Substring(0, l);
-					switch (mystring4)
+					switch (d.Substring(0, l))
 					{
 						case "tn0":
 							this.Text0.Name = d.Substring(l, d.Length - l);
@@ -144,8 +140,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Читаем окончания
 					#region Read Sufix
 					l = 3;
-					string mystring5 = d.Substring(0, l);
-					switch (mystring5)
+					switch (d.Substring(0, l))
 					{
 						case "ts0":
 							this.Text0.Suffix = d.Substring(l, d.Length - l);
@@ -165,9 +160,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Читаем настройки текста
 					#region Read TextProperties
 					l = 3;
-					string mystring6 = d.Substring(0, l);
-
-					switch (mystring6)
+					switch (d.Substring(0, l))
 					{
 						case "tph":
 							this.TextProps.Height = Convert.ToDouble(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
@@ -187,8 +180,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Читаем маркеры
 					#region Read Marker
 					l = 2;
-					string mystring7 = d.Substring(0, l);
-					switch (mystring7)
+					switch (d.Substring(0, l))
 					{
 						case "m0":
 							this.Marker0 = Convert.ToBoolean(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
@@ -208,8 +200,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Стороны для маркера
 					#region Read Marker0Side
 					l = 3;
-					string mystring8 = d.Substring(0, l);
-					if (mystring8 == "ms0")
+					if (d.Substring(0, l) == "ms0")
 					{
 						// The stored integer is cast straight to OrientationSideEnum. A value with
 						// no matching member is not rejected.
@@ -220,8 +211,7 @@ namespace SPDS.NET.Entities.Ver2019
 					//Заполненные маркеры
 					#region Read Type
 					l = 2;
-					string mystring9 = d.Substring(0, l);
-					switch (mystring9)
+					switch (d.Substring(0, l))
 					{
 						case "t0":
 							this.Type0 = Convert.ToInt32(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
@@ -240,8 +230,7 @@ namespace SPDS.NET.Entities.Ver2019
 
 					#region Offsets
 					l = 2;
-					string mystring10 = d.Substring(0, l);
-					switch (mystring10)
+					switch (d.Substring(0, l))
 					{
 						case "so":
 							this.StartOffset = Convert.ToDouble(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
@@ -257,8 +246,7 @@ namespace SPDS.NET.Entities.Ver2019
 
 					#region Read Anno and Scales
 					l = 2;
-					string mystring11 = d.Substring(0, l);
-					switch (mystring11)
+					switch (d.Substring(0, l))
 					{
 						case "an":
 							this.Anno = Convert.ToBoolean(d.Substring(l, d.Length - l), CultureInfo.InvariantCulture);
