@@ -47,7 +47,7 @@ namespace SPDS.NET.Entities
                 return;
             }
 
-            int num = 0;
+            int entityIndex = 0;
             List<Entity> entities;
             // The order of this list drives the index arithmetic below: the main leader polyline
             // first, then the arrowhead parts, then one entity per text, then the entity the
@@ -59,7 +59,7 @@ namespace SPDS.NET.Entities
             Line line = new Line(entityData.StartPoint, entityData.EndPoint);
 
             //Begin Grip 
-            Polyline entityBeginGrip = (Polyline)entities[num];
+            Polyline entityBeginGrip = (Polyline)entities[entityIndex];
             // Start and end grips sit on the first generated entity, entities[0], not on the
             // stored polyline itself.
             MTextLeaderMoveGripClass beginGrip = new MTextLeaderMoveGripClass(entityBeginGrip.StartPoint, line.Angle, GripTypeEnum.MainStart);
@@ -77,7 +77,7 @@ namespace SPDS.NET.Entities
             grips.Add(selectionGrip);
 
             // Skips entities[0], the main leader polyline.
-            num++;
+            entityIndex++;
 
             // Skips the entities built for the current arrowhead: two for HalfArrow, Point and
             // Arrow, one for Resection, Angle, OpenArrow and CloseArrow, none for None. These
@@ -86,34 +86,34 @@ namespace SPDS.NET.Entities
             switch (data.ArrowType)
             {
                 case ArrowEnum.HalfArrow:
-                    num++;
-                    num++;
+                    entityIndex++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.Point:
-                    num++;
-                    num++;
+                    entityIndex++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.Resection:
-                    num++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.Angle:
-                    num++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.Arrow:
-                    num++;
-                    num++;
+                    entityIndex++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.OpenArrow:
-                    num++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.CloseArrow:
-                    num++;
+                    entityIndex++;
                     break;
 
                 case ArrowEnum.None:
@@ -124,11 +124,11 @@ namespace SPDS.NET.Entities
             // entity is entities[1 + 2 + 2] = entities[5].
             foreach (string text in data.Texts)
             {
-                num++;
+                entityIndex++;
             }
 
             // The cast assumes the entity at this index is a Polyline.
-            Polyline entityMirrorGrip = (Polyline)entities[num];
+            Polyline entityMirrorGrip = (Polyline)entities[entityIndex];
             Point3d mirrorGripPoint;
 
             // The mirror grip is offset 3 units from that entity's end point, to the right when
@@ -141,8 +141,8 @@ namespace SPDS.NET.Entities
             MTextLeaderMirrorGripClass mirrorGrip = new MTextLeaderMirrorGripClass(mirrorGripPoint, Math.PI, GripTypeEnum.Mirror);
             grips.Add(mirrorGrip);
             
-            // Has no effect, since num is not read after this point.
-            num++;
+            // Has no effect, since entityIndex is not read after this point.
+            entityIndex++;
         }
 
         /// <summary>
