@@ -158,7 +158,7 @@ namespace SPDS.NET.Entities
                             Polyline polyline1 = new Polyline(2);
                             // The sign of the bulge gives the turning direction, and each sub-arc
                             // must turn the same way.
-                            int num = segment.Bulge > 0.0 ? 1 : -1;
+                            int bulgeSign = segment.Bulge > 0.0 ? 1 : -1;
                             using (Line line1 = new Line(startPoint, endPoint))
                             {
                                 // The bulge of the sub-arc is worked out from its sagitta, the
@@ -171,7 +171,7 @@ namespace SPDS.NET.Entities
                                 using (Line line2 = new Line(arcMiddle, chordMiddle))
                                 {
                                     polyline1.AddVertexAt(0, startPoint.Point3DTo2D(),
-                                                          (num*2*line2.Length/line1.Length),
+                                                          (bulgeSign*2*line2.Length/line1.Length),
                                                           0, 0);
                                     polyline1.AddVertexAt(1, endPoint.Point3DTo2D(),
                                                           0, 0, 0);
