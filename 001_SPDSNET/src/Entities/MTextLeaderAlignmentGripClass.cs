@@ -96,20 +96,20 @@ namespace SPDS.NET.Entities
         // View associated
         public override bool ViewportDraw(ViewportDraw _wd, ObjectId _entid, DrawType _type, Point3d? _imageGripPoint, int _gripSizeInPixels)
         {
-            Point3dCollection girdArrow = new Point3dCollection();
-            Point3dCollection girdUndln = new Point3dCollection();
-            Point3dCollection girdOverln = new Point3dCollection();
+            Point3dCollection gripArrow = new Point3dCollection();
+            Point3dCollection gripUndln = new Point3dCollection();
+            Point3dCollection gripOverln = new Point3dCollection();
             // The helper builds the arrow, underline and overline shapes at grip pixel size.
-            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out girdArrow, out girdUndln, out girdOverln);
+            GripGeometryClass.GripAlignment(_wd, _entid, _gripSizeInPixels, GripPoint, out gripArrow, out gripUndln, out gripOverln);
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
-            _wd.Geometry.Polygon(girdArrow);
-            _wd.Geometry.Polygon(girdUndln);
-            _wd.Geometry.Polygon(girdOverln);
+            _wd.Geometry.Polygon(gripArrow);
+            _wd.Geometry.Polygon(gripUndln);
+            _wd.Geometry.Polygon(gripOverln);
             _wd.SubEntityTraits.FillType = FillType.FillNever;
             _wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
-            _wd.Geometry.Polygon(girdArrow);
-            _wd.Geometry.Polygon(girdUndln);
-            _wd.Geometry.Polygon(girdOverln);
+            _wd.Geometry.Polygon(gripArrow);
+            _wd.Geometry.Polygon(gripUndln);
+            _wd.Geometry.Polygon(gripOverln);
             return true;
         }
 

@@ -100,18 +100,18 @@ namespace SPDS.NET.Entities
         /// <param name="_gripSizeInPixels">type gripSizeInPixels</param>
         public override bool ViewportDraw(ViewportDraw _wd, ObjectId _entid, DrawType _type, Point3d? _imageGripPoint, int _gripSizeInPixels)
         {
-            Point3dCollection point3dCollecion = new Point3dCollection();
+            Point3dCollection point3dCollection = new Point3dCollection();
             // The plus glyph is filled first and then outlined in BorderColor, using the same
             // points for both.
-            point3dCollecion = GripGeometryClass.GripPlus(_wd, _entid, _gripSizeInPixels, GripPoint);
+            point3dCollection = GripGeometryClass.GripPlus(_wd, _entid, _gripSizeInPixels, GripPoint);
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
-            _wd.Geometry.Polygon(point3dCollecion);
+            _wd.Geometry.Polygon(point3dCollection);
 
             _wd.SubEntityTraits.FillType = FillType.FillNever;
             _wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
 
-            _wd.Geometry.Polygon(point3dCollecion);
+            _wd.Geometry.Polygon(point3dCollection);
 
 
             return true;

@@ -180,17 +180,17 @@ namespace SPDS.NET.Entities
            // The triangle is drawn twice with the same points: first filled in the current color,
            // then as an outline in BorderColor. The fill must come first or it would paint over
            // the outline.
-           Point3dCollection point3dCollecion = new Point3dCollection();
-            point3dCollecion = GripGeometryClass.GripTriangle(_wd, _entid, _gripSizeInPixels, GripPoint,angle);
+           Point3dCollection point3dCollection = new Point3dCollection();
+            point3dCollection = GripGeometryClass.GripTriangle(_wd, _entid, _gripSizeInPixels, GripPoint,angle);
   
 
             _wd.SubEntityTraits.FillType = FillType.FillAlways;
-            _wd.Geometry.Polygon(point3dCollecion);
+            _wd.Geometry.Polygon(point3dCollection);
 
             _wd.SubEntityTraits.FillType = FillType.FillNever;
             _wd.SubEntityTraits.TrueColor = ConstantClass.BorderColor;
 
-            _wd.Geometry.Polygon(point3dCollecion);
+            _wd.Geometry.Polygon(point3dCollection);
            
 
             return true;

@@ -346,15 +346,15 @@ namespace SPDS.NET.Entities
 
 
             // Branches meet the main leader at its end, pline vertex 1, not at the arrow tip.
-            Point2d pintConnection = pline.GetPoint2dAt(1);
+            Point2d connectionPoint = pline.GetPoint2dAt(1);
             // Each ArrowPoints entry is an offset from the connection point. The branch runs from
             // that offset back to the connection point, so its arrowhead sits at the far, offset
             // end. An empty list adds no branches.
             foreach (Vector2d i in _ent.ArrowPoints)
             {
                 Polyline pl = new Polyline(2);
-                pl.AddVertexAt(0, pintConnection + new Vector2d(i.X, i.Y), 0, 0, 0);
-                pl.AddVertexAt(1, pintConnection, 0, 0, 0);
+                pl.AddVertexAt(0, connectionPoint + new Vector2d(i.X, i.Y), 0, 0, 0);
+                pl.AddVertexAt(1, connectionPoint, 0, 0, 0);
                 _ents.Add(pl);
 
                 //стрелочка

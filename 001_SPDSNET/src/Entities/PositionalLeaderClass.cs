@@ -201,7 +201,7 @@ namespace SPDS.NET.Entities
                 ArrowPoints.Clear();
                 EntityType = EntityTypeEnum.PositionalLeader;
                 Version = 1;
-                int tagLenght;
+                int tagLength;
                 const string apTag = "ap";
                 string textTag;
                 const string tr = "tr";
@@ -212,50 +212,50 @@ namespace SPDS.NET.Entities
                     // skipped, so an empty Text1 stays "".
                     if (tmp.Length > 2)
                     {
-                        tagLenght = 2;
+                        tagLength = 2;
                         // Every item is checked against both the 2-letter and the 3-letter tags.
                         // Three-letter tags begin with "tp" or "tr", so the two-letter switch must
                         // never gain a "tp" case, and "tr" only takes "tpr" safely because its
                         // value then fails to parse only if the tag text is included.
-                        switch (tmp.Substring(0, tagLenght))
+                        switch (tmp.Substring(0, tagLength))
                         {
                             case "xd":
                                 break;
                             case "vr":
-                                Version = Convert.ToInt32(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                Version = Convert.ToInt32(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "si":
-                                var id = Convert.ToInt64(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                var id = Convert.ToInt64(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 // An unknown style ID falls back to a new style object instead of
                                 // leaving Style null.
                                 Style = MainClass.GetStylesByDoc().GetStyle(EntityTypeEnum.PositionalLeader, id) as PositionalLeaderStyleClass ?? new PositionalLeaderStyleClass();
                                 break;
                             case "t1":
-                                Text1 = tmp.Substring(tagLenght, tmp.Length - tagLenght);
+                                Text1 = tmp.Substring(tagLength, tmp.Length - tagLength);
                                 break;
                             case "t2":
-                                Text2 = tmp.Substring(tagLenght, tmp.Length - tagLenght);
+                                Text2 = tmp.Substring(tagLength, tmp.Length - tagLength);
                                 break;
                             case "ta":
-                                TextAlignment = (AlignmentSideEnum)Convert.ToInt32(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                TextAlignment = (AlignmentSideEnum)Convert.ToInt32(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "or":
-                                Orientation = (OrientationSideEnum)Convert.ToInt32(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                Orientation = (OrientationSideEnum)Convert.ToInt32(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "at":
-                                ArrowType = (ArrowEnum)Convert.ToInt32(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                ArrowType = (ArrowEnum)Convert.ToInt32(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "as":
-                                ArrowSize = Convert.ToDouble(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                ArrowSize = Convert.ToDouble(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case tr:
-                                TextRotation = Convert.ToDouble(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                TextRotation = Convert.ToDouble(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             // "ap" is accepted as well as "av" when reading; only "av" is written.
                             // Points without exactly two coordinates are ignored.
                             case apTag:
                             case "av":
-                                textTag = tmp.Substring(tagLenght, tmp.Length - tagLenght);
+                                textTag = tmp.Substring(tagLength, tmp.Length - tagLength);
                                 string[] coords = textTag.Split(';');
                                 if (coords.Length == 2)
                                 {
@@ -263,31 +263,31 @@ namespace SPDS.NET.Entities
                                 }
                                 break;
                             case "an":
-                                Anno = Convert.ToBoolean(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                Anno = Convert.ToBoolean(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "us":
-                                UserScale = Convert.ToDouble(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                UserScale = Convert.ToDouble(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                         }
                         // The length-3 Substring is safe because the length check above guarantees
                         // at least 3 characters.
-                        tagLenght = 3;
-                        switch (tmp.Substring(0, tagLenght))
+                        tagLength = 3;
+                        switch (tmp.Substring(0, tagLength))
                         {
                             case "tph":
-                                TextProps.Height = Convert.ToDouble(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                TextProps.Height = Convert.ToDouble(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "tp2":
-                                TextProps2.Height = Convert.ToDouble(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                TextProps2.Height = Convert.ToDouble(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                             case "tps":
                                 // A single stored handle and rotation are applied to both text
                                 // property sets; the name is resolved from the handle.
-                                TextProps.StyleHandle = TextProps2.StyleHandle = Convert.ToInt64(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                TextProps.StyleHandle = TextProps2.StyleHandle = Convert.ToInt64(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 TextProps.Name = TextProps2.Name = SupportClass.GetTextStyleNameFromHandle(TextProps);
                                 break;
                             case tpr:
-                                TextProps.Rotation = TextProps2.Rotation = Convert.ToDouble(tmp.Substring(tagLenght, tmp.Length - tagLenght), CultureInfo.InvariantCulture);
+                                TextProps.Rotation = TextProps2.Rotation = Convert.ToDouble(tmp.Substring(tagLength, tmp.Length - tagLength), CultureInfo.InvariantCulture);
                                 break;
                         }
 

@@ -96,7 +96,7 @@ namespace SPDS.NET.Entities
                     #endregion
 
                     //Получение
-                    double textHeigth;
+                    double textHeight;
                     // Text1 is measured with the same style and scaled height as the drawn text;
                     // an empty string is replaced by "null" so the extents still have a height.
                     using (
@@ -107,7 +107,7 @@ namespace SPDS.NET.Entities
                         })
                     {
                         SupportClass.GetTextStyleIDFromHandle(pl.TextProps, t);
-                        textHeigth = t.GeometricExtents.MaxPoint.Y - t.GeometricExtents.MinPoint.Y;
+                        textHeight = t.GeometricExtents.MaxPoint.Y - t.GeometricExtents.MinPoint.Y;
                     }
 
                     //Ручки поворота контрольки и номера поиции
@@ -132,7 +132,7 @@ namespace SPDS.NET.Entities
                                         line2.StartPoint));
                                     Vector3d dir =
                                         line2.StartPoint.GetVectorTo(line2.EndPoint).GetNormal();
-                                    align = pl1.EndPoint + dir*textHeigth;
+                                    align = pl1.EndPoint + dir*textHeight;
                                     grips.Add(new PositionalLeaderAlignmentGrip(align, angle, GripTypeEnum.Alignment));
                                 }
                                 // The mirror grip is placed 3 grip units past the shelf end and

@@ -200,9 +200,9 @@ namespace SPDS.NET.Entities
                             var cr = (CrestedLeaderObjectClass) obj;
                             if (ents[i] is Polyline crPl)
                             {
-                                if (!XDataClass.XDataRead<CrestedLeaderClass>(crPl, out CrestedLeaderClass cresterdLeader))
+                                if (!XDataClass.XDataRead<CrestedLeaderClass>(crPl, out CrestedLeaderClass crestedLeader))
                                     continue;
-                                row[ii] = cr.GetValue(cresterdLeader, crPl, _table.Properties[ii].PropertyID,
+                                row[ii] = cr.GetValue(crestedLeader, crPl, _table.Properties[ii].PropertyID,
                                     _table.Properties[ii].Precision);
                             }
 
