@@ -51,29 +51,29 @@ namespace SPDS.NET.Entities
             if (_ent is Polyline)
             {
                 pline = _ent as Polyline;
-                PositionalLeaderClass ostring = new PositionalLeaderClass();
-                if (XDataClass.XDataRead(pline, out ostring))
+                PositionalLeaderClass positionalLeader = new PositionalLeaderClass();
+                if (XDataClass.XDataRead(pline, out positionalLeader))
                 {
                     ContextMenuStrip cms = new System.Windows.Forms.ContextMenuStrip();
                     ToolStripMenuItem item_alignleft = new System.Windows.Forms.ToolStripMenuItem();
                     item_alignleft.Text = language.PosLeader.AlignLeft;
                     // The item matching the stored alignment is checked, so the menu shows the
                     // current state.
-                    if(ostring.TextAlignment == AlignmentSideEnum.Left)
+                    if(positionalLeader.TextAlignment == AlignmentSideEnum.Left)
                         item_alignleft.Checked = true;
                     item_alignleft.Click += new System.EventHandler(item_alignleft_click);
                     cms.Items.Add(item_alignleft);
 
                     ToolStripMenuItem item_aligncenter = new System.Windows.Forms.ToolStripMenuItem();
                     item_aligncenter.Text = language.PosLeader.AlignCenter;
-                    if (ostring.TextAlignment == AlignmentSideEnum.Center)
+                    if (positionalLeader.TextAlignment == AlignmentSideEnum.Center)
                         item_aligncenter.Checked = true;
                     item_aligncenter.Click += new System.EventHandler(item_aligncenter_click);
                     cms.Items.Add(item_aligncenter);
 
                     ToolStripMenuItem item_alignright = new System.Windows.Forms.ToolStripMenuItem();
                     item_alignright.Text = language.PosLeader.AlignRight;
-                    if (ostring.TextAlignment == AlignmentSideEnum.Rigth)
+                    if (positionalLeader.TextAlignment == AlignmentSideEnum.Rigth)
                         item_alignright.Checked = true;
                     item_alignright.Click += new System.EventHandler(item_alignright_click);
                     cms.Items.Add(item_alignright);
@@ -129,7 +129,7 @@ namespace SPDS.NET.Entities
         /// </summary>
         private void item_alignleft_click(object sender, EventArgs e)
         {
-            PositionalLeaderClass ostring = new PositionalLeaderClass();
+            PositionalLeaderClass positionalLeader = new PositionalLeaderClass();
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
@@ -141,10 +141,10 @@ namespace SPDS.NET.Entities
                     // Data is written only when the entity carries the leader key and the read
                     // succeeds; otherwise the transaction commits with no change.
                     if (XDataClass.IsEntHasXData(polyline, XDataClass.XDataKeyPosLeader))
-                        if (XDataClass.XDataRead(polyline, out ostring))
+                        if (XDataClass.XDataRead(polyline, out positionalLeader))
                         {
-                            ostring.TextAlignment = AlignmentSideEnum.Left;
-                            XDataClass.XDataUpdate(ref polyline, ostring);
+                            positionalLeader.TextAlignment = AlignmentSideEnum.Left;
+                            XDataClass.XDataUpdate(ref polyline, positionalLeader);
                         }
                     acTrans.Commit();
                 }
@@ -155,7 +155,7 @@ namespace SPDS.NET.Entities
         /// </summary>
         private void item_aligncenter_click(object sender, EventArgs e)
         {
-            PositionalLeaderClass ostring = new PositionalLeaderClass();
+            PositionalLeaderClass positionalLeader = new PositionalLeaderClass();
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
@@ -165,10 +165,10 @@ namespace SPDS.NET.Entities
                 {
                     Polyline polyline = acTrans.GetObject(pline.ObjectId, OpenMode.ForWrite) as Polyline;//если не открыть на запись то не обновится объект
                     if (XDataClass.IsEntHasXData(polyline, XDataClass.XDataKeyPosLeader))
-                        if (XDataClass.XDataRead(polyline, out ostring))
+                        if (XDataClass.XDataRead(polyline, out positionalLeader))
                         {
-                            ostring.TextAlignment = AlignmentSideEnum.Center;
-                            XDataClass.XDataUpdate(ref polyline, ostring);
+                            positionalLeader.TextAlignment = AlignmentSideEnum.Center;
+                            XDataClass.XDataUpdate(ref polyline, positionalLeader);
                         }
                     acTrans.Commit();
                 }
@@ -179,7 +179,7 @@ namespace SPDS.NET.Entities
         /// </summary>
         private void item_alignright_click(object sender, EventArgs e)
         {
-            PositionalLeaderClass ostring = new PositionalLeaderClass();
+            PositionalLeaderClass positionalLeader = new PositionalLeaderClass();
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
@@ -189,10 +189,10 @@ namespace SPDS.NET.Entities
                 {
                     Polyline polyline = acTrans.GetObject(pline.ObjectId, OpenMode.ForWrite) as Polyline;//если не открыть на запись то не обновится объект
                     if (XDataClass.IsEntHasXData(polyline, XDataClass.XDataKeyPosLeader))
-                        if (XDataClass.XDataRead(polyline, out ostring))
+                        if (XDataClass.XDataRead(polyline, out positionalLeader))
                         {
-                            ostring.TextAlignment = AlignmentSideEnum.Rigth;
-                            XDataClass.XDataUpdate(ref polyline, ostring);
+                            positionalLeader.TextAlignment = AlignmentSideEnum.Rigth;
+                            XDataClass.XDataUpdate(ref polyline, positionalLeader);
                         }
                     acTrans.Commit();
                 }

@@ -46,27 +46,27 @@ namespace SPDS.NET.Entities
             if (_ent is Polyline)
             {
                 pline = _ent as Polyline;
-                PositionalLeaderClass ostring = new PositionalLeaderClass();
-                if (XDataClass.XDataRead(pline, out ostring))
+                PositionalLeaderClass positionalLeader = new PositionalLeaderClass();
+                if (XDataClass.XDataRead(pline, out positionalLeader))
                 {
                     //удалить точку
                     Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
                     using (OpenCloseTransaction acTrans = new OpenCloseTransaction())
                     {
                         Polyline polyline = acTrans.GetObject(_entid, OpenMode.ForWrite) as Polyline;//если не открыть на запись то не обновится объект
-                        for (int i = 0; i < ostring.ArrowPoints.Count; i++)
+                        for (int i = 0; i < positionalLeader.ArrowPoints.Count; i++)
                         {
                             // The remove grip sits 2 units left of its arrow point (vertex 1 plus
                             // the stored offset), so the arrow at (X, Y) matches a grip at (X−2, Y).
                             // The comparison is exact floating-point equality.
-                            if (((polyline.GetPoint2dAt(1) + ostring.ArrowPoints[i]).X - 2) == GripPoint.X)
+                            if (((polyline.GetPoint2dAt(1) + positionalLeader.ArrowPoints[i]).X - 2) == GripPoint.X)
                             {
-                                if ((polyline.GetPoint2dAt(1) + ostring.ArrowPoints[i]).Y == GripPoint.Y)
+                                if ((polyline.GetPoint2dAt(1) + positionalLeader.ArrowPoints[i]).Y == GripPoint.Y)
                                 {
                                     // Only the first matching arrow point is removed; the loop
                                     // returns straight after the update and commit.
-                                    ostring.ArrowPoints.RemoveAt(i);
-                                    XDataClass.XDataUpdate(ref polyline, ostring);
+                                    positionalLeader.ArrowPoints.RemoveAt(i);
+                                    XDataClass.XDataUpdate(ref polyline, positionalLeader);
                                     acTrans.Commit();
                                     return GripData.ReturnValue.GripHotToWarm;//cancel command after using
                                 }
