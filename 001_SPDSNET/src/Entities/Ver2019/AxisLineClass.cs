@@ -484,22 +484,22 @@ namespace SPDS.NET.Entities.Ver2019
 
             try
             {
-                DBText ben = new DBText();
+                DBText markerText = new DBText();
                 // An empty name is drawn as "null" so that the text has extents to centre on.
-                ben.TextString = this.Text1.ToString().Length == 0 ? "null" : this.Text1.ToString();
-                ben.Height = this.TextProps.Height * Scale;
-                ben.Rotation = this.TextProps.Rotation;
-                SupportClass.GetTextStyleIDFromHandle(this.TextProps, ben);
+                markerText.TextString = this.Text1.ToString().Length == 0 ? "null" : this.Text1.ToString();
+                markerText.Height = this.TextProps.Height * Scale;
+                markerText.Rotation = this.TextProps.Rotation;
+                SupportClass.GetTextStyleIDFromHandle(this.TextProps, markerText);
 
                 // GeometricExtents can throw for text not yet in a database. The surrounding try
                 // then drops only this label, and the circle is still drawn.
-                Point3d max = ben.GeometricExtents.MaxPoint;
-                Point3d min = ben.GeometricExtents.MinPoint;
+                Point3d max = markerText.GeometricExtents.MaxPoint;
+                Point3d min = markerText.GeometricExtents.MinPoint;
 
                 // This centres the text box on the circle using its width and height. It assumes
                 // the position is the lower-left corner, which holds only for zero rotation.
-                ben.Position = new Point3d(C.Center.X - (max.X - min.X) / 2, C.Center.Y - (max.Y - min.Y) / 2, C.Center.Z);
-                ents.Add(ben);
+                markerText.Position = new Point3d(C.Center.X - (max.X - min.X) / 2, C.Center.Y - (max.Y - min.Y) / 2, C.Center.Z);
+                ents.Add(markerText);
             }
             catch { }
 
@@ -520,17 +520,17 @@ namespace SPDS.NET.Entities.Ver2019
 
                 try
                 {
-                    DBText ben = new DBText();
-                    ben.TextString = this.Text2.ToString().Length == 0 ? "null" : this.Text2.ToString();
-                    ben.Height = this.TextProps.Height * Scale;
-                    ben.Rotation = this.TextProps.Rotation;
-                    SupportClass.GetTextStyleIDFromHandle(this.TextProps, ben);
+                    DBText markerText = new DBText();
+                    markerText.TextString = this.Text2.ToString().Length == 0 ? "null" : this.Text2.ToString();
+                    markerText.Height = this.TextProps.Height * Scale;
+                    markerText.Rotation = this.TextProps.Rotation;
+                    SupportClass.GetTextStyleIDFromHandle(this.TextProps, markerText);
 
-                    Point3d max = ben.GeometricExtents.MaxPoint;
-                    Point3d min = ben.GeometricExtents.MinPoint;
+                    Point3d max = markerText.GeometricExtents.MaxPoint;
+                    Point3d min = markerText.GeometricExtents.MinPoint;
 
-                    ben.Position = new Point3d(CS.Center.X - (max.X - min.X) / 2, CS.Center.Y - (max.Y - min.Y) / 2, CS.Center.Z);
-                    ents.Add(ben);
+                    markerText.Position = new Point3d(CS.Center.X - (max.X - min.X) / 2, CS.Center.Y - (max.Y - min.Y) / 2, CS.Center.Z);
+                    ents.Add(markerText);
                 }
                 catch { }
             }
@@ -550,17 +550,17 @@ namespace SPDS.NET.Entities.Ver2019
 
                 try
                 {
-                    DBText ben = new DBText();
-                    ben.TextString = this.Text3.ToString().Length == 0 ? "null" : this.Text3.ToString();
-                    ben.Height = this.TextProps.Height * Scale;
-                    ben.Rotation = this.TextProps.Rotation;
-                    SupportClass.GetTextStyleIDFromHandle(this.TextProps, ben);
+                    DBText markerText = new DBText();
+                    markerText.TextString = this.Text3.ToString().Length == 0 ? "null" : this.Text3.ToString();
+                    markerText.Height = this.TextProps.Height * Scale;
+                    markerText.Rotation = this.TextProps.Rotation;
+                    SupportClass.GetTextStyleIDFromHandle(this.TextProps, markerText);
 
-                    Point3d max = ben.GeometricExtents.MaxPoint;
-                    Point3d min = ben.GeometricExtents.MinPoint;
+                    Point3d max = markerText.GeometricExtents.MaxPoint;
+                    Point3d min = markerText.GeometricExtents.MinPoint;
 
-                    ben.Position = new Point3d(CT.Center.X - (max.X - min.X) / 2, CT.Center.Y - (max.Y - min.Y) / 2, CT.Center.Z);
-                    ents.Add(ben);
+                    markerText.Position = new Point3d(CT.Center.X - (max.X - min.X) / 2, CT.Center.Y - (max.Y - min.Y) / 2, CT.Center.Z);
+                    ents.Add(markerText);
                 }
                 catch { }
             }
@@ -640,17 +640,17 @@ namespace SPDS.NET.Entities.Ver2019
 
                 try
                 {
-                    DBText ben = new DBText();
-                    ben.TextString = this.Text0.ToString().Length == 0 ? "null" : this.Text0.ToString();
-                    ben.Height = this.TextProps.Height * Scale;
-                    ben.Rotation = this.TextProps.Rotation;
-                    SupportClass.GetTextStyleIDFromHandle(this.TextProps, ben);
+                    DBText markerText = new DBText();
+                    markerText.TextString = this.Text0.ToString().Length == 0 ? "null" : this.Text0.ToString();
+                    markerText.Height = this.TextProps.Height * Scale;
+                    markerText.Rotation = this.TextProps.Rotation;
+                    SupportClass.GetTextStyleIDFromHandle(this.TextProps, markerText);
 
-                    Point3d max = ben.GeometricExtents.MaxPoint;
-                    Point3d min = ben.GeometricExtents.MinPoint;
+                    Point3d max = markerText.GeometricExtents.MaxPoint;
+                    Point3d min = markerText.GeometricExtents.MinPoint;
 
-                    ben.Position = new Point3d(DC.Center.X - (max.X - min.X) / 2, DC.Center.Y - (max.Y - min.Y) / 2, DC.Center.Z);
-                    ents.Add(ben);
+                    markerText.Position = new Point3d(DC.Center.X - (max.X - min.X) / 2, DC.Center.Y - (max.Y - min.Y) / 2, DC.Center.Z);
+                    ents.Add(markerText);
                 }
                 catch { }
             }
