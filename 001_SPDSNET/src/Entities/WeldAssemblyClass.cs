@@ -376,21 +376,21 @@ namespace SPDS.NET.Entities
             {
                 p_weldtyle = value;
 
-                PropertyDescriptor propTMP1 = TypeDescriptor.GetProperties(GetType())["LeftSide"];
-                PropertyDescriptor propTMP2 = TypeDescriptor.GetProperties(GetType())["RightSide"];
-                PropertyDescriptor propTMP3 = TypeDescriptor.GetProperties(GetType())["OppositeSide"];
-                PropertyDescriptor propTMP4 = TypeDescriptor.GetProperties(GetType())["Bevel"];
+                PropertyDescriptor leftSideProp = TypeDescriptor.GetProperties(GetType())["LeftSide"];
+                PropertyDescriptor rightSideProp = TypeDescriptor.GetProperties(GetType())["RightSide"];
+                PropertyDescriptor oppositeSideProp = TypeDescriptor.GetProperties(GetType())["OppositeSide"];
+                PropertyDescriptor bevelProp = TypeDescriptor.GetProperties(GetType())["Bevel"];
 
-                BrowsableAttribute bTMP1 = (BrowsableAttribute)propTMP1.Attributes[typeof(BrowsableAttribute)];
-                BrowsableAttribute bTMP2 = (BrowsableAttribute)propTMP2.Attributes[typeof(BrowsableAttribute)];
-                BrowsableAttribute bTMP3 = (BrowsableAttribute)propTMP3.Attributes[typeof(BrowsableAttribute)];
-                BrowsableAttribute bTMP4 = (BrowsableAttribute)propTMP4.Attributes[typeof(BrowsableAttribute)];
+                BrowsableAttribute leftSideBrowsable = (BrowsableAttribute)leftSideProp.Attributes[typeof(BrowsableAttribute)];
+                BrowsableAttribute rightSideBrowsable = (BrowsableAttribute)rightSideProp.Attributes[typeof(BrowsableAttribute)];
+                BrowsableAttribute oppositeSideBrowsable = (BrowsableAttribute)oppositeSideProp.Attributes[typeof(BrowsableAttribute)];
+                BrowsableAttribute bevelBrowsable = (BrowsableAttribute)bevelProp.Attributes[typeof(BrowsableAttribute)];
 
 
-                FieldInfo fTMP1 = bTMP1.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
-                FieldInfo fTMP2 = bTMP2.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
-                FieldInfo fTMP3 = bTMP3.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
-                FieldInfo fTMP4 = bTMP4.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo leftSideBrowsableField = leftSideBrowsable.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo rightSideBrowsableField = rightSideBrowsable.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo oppositeSideBrowsableField = oppositeSideBrowsable.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+                FieldInfo bevelBrowsableField = bevelBrowsable.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)[0];
                 // Visibility by type: LapBoltBolt shows left and right; LapPlatePlate shows
                 // opposite; TavrPlatePlate shows left, right and bevel; every other type hides all
                 // four.
@@ -398,34 +398,34 @@ namespace SPDS.NET.Entities
                 {
                     case WeldAssemblyTypeEnum.LapBoltBolt:
                         {
-                            fTMP1.SetValue(bTMP1, true);//LeftSide
-                            fTMP2.SetValue(bTMP2, true); //RightSide
-                            fTMP3.SetValue(bTMP3, false); //OppositeSide
-                            fTMP4.SetValue(bTMP4, false); //Bevel
+                            leftSideBrowsableField.SetValue(leftSideBrowsable, true);//LeftSide
+                            rightSideBrowsableField.SetValue(rightSideBrowsable, true); //RightSide
+                            oppositeSideBrowsableField.SetValue(oppositeSideBrowsable, false); //OppositeSide
+                            bevelBrowsableField.SetValue(bevelBrowsable, false); //Bevel
                         }
                         break;
                     case WeldAssemblyTypeEnum.LapPlatePlate:
                         {
-                            fTMP1.SetValue(bTMP1, false);//LeftSide
-                            fTMP2.SetValue(bTMP2, false); //RightSide
-                            fTMP3.SetValue(bTMP3, true); //OppositeSide
-                            fTMP4.SetValue(bTMP4, false); //Bevel
+                            leftSideBrowsableField.SetValue(leftSideBrowsable, false);//LeftSide
+                            rightSideBrowsableField.SetValue(rightSideBrowsable, false); //RightSide
+                            oppositeSideBrowsableField.SetValue(oppositeSideBrowsable, true); //OppositeSide
+                            bevelBrowsableField.SetValue(bevelBrowsable, false); //Bevel
                         }
                         break;
                     case WeldAssemblyTypeEnum.TavrPlatePlate:
                         {
-                            fTMP1.SetValue(bTMP1, true);//LeftSide
-                            fTMP2.SetValue(bTMP2, true); //RightSide
-                            fTMP3.SetValue(bTMP3, false); //OppositeSide
-                            fTMP4.SetValue(bTMP4, true); //Bevel
+                            leftSideBrowsableField.SetValue(leftSideBrowsable, true);//LeftSide
+                            rightSideBrowsableField.SetValue(rightSideBrowsable, true); //RightSide
+                            oppositeSideBrowsableField.SetValue(oppositeSideBrowsable, false); //OppositeSide
+                            bevelBrowsableField.SetValue(bevelBrowsable, true); //Bevel
                         }
                         break;
                     default:
                         {
-                            fTMP1.SetValue(bTMP1, false);//LeftSide
-                            fTMP2.SetValue(bTMP2, false); //RightSide
-                            fTMP3.SetValue(bTMP3, false); //OppositeSide
-                            fTMP4.SetValue(bTMP4, false); //Bevel
+                            leftSideBrowsableField.SetValue(leftSideBrowsable, false);//LeftSide
+                            rightSideBrowsableField.SetValue(rightSideBrowsable, false); //RightSide
+                            oppositeSideBrowsableField.SetValue(oppositeSideBrowsable, false); //OppositeSide
+                            bevelBrowsableField.SetValue(bevelBrowsable, false); //Bevel
                         }
                         break;
                 }
