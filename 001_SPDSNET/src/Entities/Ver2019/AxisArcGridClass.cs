@@ -363,7 +363,7 @@ namespace SPDS.NET.Entities.Ver2019
                 {
                     polyline.AddVertexAt(0, lineStart, 0.0, 0.0, 0.0);
                     polyline.AddVertexAt(1, lineEnd, 0.0, 0.0, 0.0);
-                    polyline.TransformBy(Matrix3d.Rotation((polarAxis.Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                    polyline.TransformBy(Matrix3d.Rotation((polarAxis.Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
                     AxisLineClass axisLine = new AxisLineClass
                     {
                         Style = AxisStyle,
@@ -389,12 +389,12 @@ namespace SPDS.NET.Entities.Ver2019
                         Point2d lastRayEnd = new Point2d(((_pline.StartPoint.X + offset) + GridPolar.Last<AxisGridClass>().StartOffset), _pline.StartPoint.Y);
                         lastRay.AddVertexAt(0, lastRayStart, 0.0, 0.0, 0.0);
                         lastRay.AddVertexAt(1, lastRayEnd, 0.0, 0.0, 0.0);
-                        lastRay.TransformBy(Matrix3d.Rotation((GridPolar.Last<AxisGridClass>().Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                        lastRay.TransformBy(Matrix3d.Rotation((GridPolar.Last<AxisGridClass>().Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
                         Point2d firstRayStart = new Point2d(_pline.StartPoint.X, _pline.StartPoint.Y);
                         Point2d firstRayEnd = new Point2d(((_pline.StartPoint.X + offset) + GridPolar.First<AxisGridClass>().StartOffset), _pline.StartPoint.Y);
                         firstRay.AddVertexAt(0, firstRayStart, 0.0, 0.0, 0.0);
                         firstRay.AddVertexAt(1, firstRayEnd, 0.0, 0.0, 0.0);
-                        firstRay.TransformBy(Matrix3d.Rotation((GridPolar.First<AxisGridClass>().Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                        firstRay.TransformBy(Matrix3d.Rotation((GridPolar.First<AxisGridClass>().Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
                         // GetPointAtDist from the centre along each ray gives the arc end points
                         // at this radius. The radius must not exceed the ray length, or the call
                         // throws.
@@ -409,7 +409,7 @@ namespace SPDS.NET.Entities.Ver2019
                             {
                                 // The Arc is only a helper to find the arc midpoint. Angles are in
                                 // radians, counterclockwise from the first angle to the last.
-                                using (Arc arc = new Arc(startPoint, radialAxis.Offset, (firstAngle * 3.1415926535897931) / 180.0, (lastAngle * 3.1415926535897931) / 180.0))
+                                using (Arc arc = new Arc(startPoint, radialAxis.Offset, (firstAngle * Math.PI) / 180.0, (lastAngle * Math.PI) / 180.0))
                                 {
                                     // The sagitta is the distance from the chord midpoint to the
                                     // arc midpoint.
@@ -458,12 +458,12 @@ namespace SPDS.NET.Entities.Ver2019
                     {
                         using (Line midLine = new Line(_pline.StartPoint, SupportClass.Point3dIncrease(_pline.StartPoint, offset + ((Style.DimOffsetA + Style.DimStepA) * Scale), 0.0, 0.0)))
                         {
-                            firstLine.TransformBy(Matrix3d.Rotation((firstPolar.Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
-                            lastLine.TransformBy(Matrix3d.Rotation((lastPolar.Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                            firstLine.TransformBy(Matrix3d.Rotation((firstPolar.Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                            lastLine.TransformBy(Matrix3d.Rotation((lastPolar.Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
                             // Dividing by 360 instead of 180 halves the sum and converts to
                             // radians in one step, which places the arc point on the bisector.
                             // Example: 0° and 60° give π/6.
-                            midLine.TransformBy(Matrix3d.Rotation(((firstPolar.Offset + lastPolar.Offset) * 3.1415926535897931) / 360.0, Vector3d.ZAxis, _pline.StartPoint));
+                            midLine.TransformBy(Matrix3d.Rotation(((firstPolar.Offset + lastPolar.Offset) * Math.PI) / 360.0, Vector3d.ZAxis, _pline.StartPoint));
                             Point3AngularDimension angularDim = new Point3AngularDimension {
                                 DimensionStyle = DimStyle.Id,
                                 Dimtih = false,
@@ -495,9 +495,9 @@ namespace SPDS.NET.Entities.Ver2019
                         {
                             using (Line midLine = new Line(_pline.StartPoint, SupportClass.Point3dIncrease(_pline.StartPoint, offset + (Style.DimOffsetA * Scale), 0.0, 0.0)))
                             {
-                                firstLine.TransformBy(Matrix3d.Rotation((currentPolar.Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
-                                lastLine.TransformBy(Matrix3d.Rotation((nextPolar.Offset * 3.1415926535897931) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
-                                midLine.TransformBy(Matrix3d.Rotation(((currentPolar.Offset + nextPolar.Offset) * 3.1415926535897931) / 360.0, Vector3d.ZAxis, _pline.StartPoint));
+                                firstLine.TransformBy(Matrix3d.Rotation((currentPolar.Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                                lastLine.TransformBy(Matrix3d.Rotation((nextPolar.Offset * Math.PI) / 180.0, Vector3d.ZAxis, _pline.StartPoint));
+                                midLine.TransformBy(Matrix3d.Rotation(((currentPolar.Offset + nextPolar.Offset) * Math.PI) / 360.0, Vector3d.ZAxis, _pline.StartPoint));
                                 Point3AngularDimension angularDim = new Point3AngularDimension
                                 {
                                     DimensionStyle = DimStyle.Id,
@@ -523,7 +523,7 @@ namespace SPDS.NET.Entities.Ver2019
             // about the centre onto the first polar ray.
             if (GridRadial.Count > 1)
             {
-                double baseAngle = (GridPolar.First<AxisGridClass>().Offset * 3.1415926535897931) / 180.0;
+                double baseAngle = (GridPolar.First<AxisGridClass>().Offset * Math.PI) / 180.0;
                 AxisGridClass firstRadial = GridRadial.First<AxisGridClass>();
                 AxisGridClass lastRadial = GridRadial.Last<AxisGridClass>();
                 // The overall row is placed at DimOffsetD - DimStepD below the centre, and the
