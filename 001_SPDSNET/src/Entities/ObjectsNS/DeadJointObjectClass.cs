@@ -22,7 +22,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// reach this object.
         /// </summary>
         LanguageDeadJointClass lang = MainClass.lang.DeadJoint;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a weld joint. Ids 0–14 take their labels from the
@@ -50,8 +50,8 @@ namespace SPDS.NET.Entities.ObjectsNS
                 new BasePropertyClass(13,t,lang.SubSignExternal,PropertyUnitTypeEnum.String),
                 new BasePropertyClass(14,t,lang.SubSignInternal,PropertyUnitTypeEnum.String),
 
-                new BasePropertyClass(15,t,lang3.ArrowStyle,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(16,t,lang3.ArrowSize,PropertyUnitTypeEnum.Nimeric),
+                new BasePropertyClass(15,t,propsLang.ArrowStyle,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(16,t,propsLang.ArrowSize,PropertyUnitTypeEnum.Nimeric),
             };
         }
         /// <summary>
@@ -98,11 +98,11 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.JointKind)
                     {
                         case RoughnessSignEnum.Chain:
-                            return lang3.ChainSign;
+                            return propsLang.ChainSign;
                         case RoughnessSignEnum.Chess:
-                            return lang3.ChessSign;
+                            return propsLang.ChessSign;
                         case RoughnessSignEnum.None:
-                            return lang3.No;
+                            return propsLang.No;
                         default:
                             return "";
                     }
@@ -114,13 +114,13 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.SubSignExternal)
                     {
                         case SubsidiarySignEnum.CutEnforcement:
-                            return lang3.CutEnforcement;
+                            return propsLang.CutEnforcement;
                         case SubsidiarySignEnum.NoClosedContour:
-                            return lang3.NoClosedContour;
+                            return propsLang.NoClosedContour;
                         case SubsidiarySignEnum.SmoothTransition:
-                            return lang3.SmoothTransition;
+                            return propsLang.SmoothTransition;
                         case SubsidiarySignEnum.None:
-                            return lang3.No;
+                            return propsLang.No;
                         default:
                             return "";
                     }
@@ -128,13 +128,13 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.SubSignInternal)
                     {
                         case SubsidiarySignEnum.CutEnforcement:
-                            return lang3.CutEnforcement;
+                            return propsLang.CutEnforcement;
                         case SubsidiarySignEnum.NoClosedContour:
-                            return lang3.NoClosedContour;
+                            return propsLang.NoClosedContour;
                         case SubsidiarySignEnum.SmoothTransition:
-                            return lang3.SmoothTransition;
+                            return propsLang.SmoothTransition;
                         case SubsidiarySignEnum.None:
-                            return lang3.No;
+                            return propsLang.No;
                         default:
                             return "";
                     }

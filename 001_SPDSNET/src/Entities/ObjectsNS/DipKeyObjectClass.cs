@@ -17,7 +17,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// Property descriptors. Each id must match a case in GetValue.
         /// </summary>
         List<BasePropertyClass> p_props;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a slope key. All labels come from the shared property
@@ -28,11 +28,11 @@ namespace SPDS.NET.Entities.ObjectsNS
             int t = Convert.ToInt32(_type);
 
             p_props = new List<BasePropertyClass>() {                
-                new BasePropertyClass(0,t,lang3.AngleType,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1,t,lang3.Precision,PropertyUnitTypeEnum.Nimeric),
-                new BasePropertyClass(2,t,lang3.OnPlan,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3,t,lang3.Cone,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(4,t,lang3.ArrowSize,PropertyUnitTypeEnum.Nimeric),
+                new BasePropertyClass(0,t,propsLang.AngleType,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,propsLang.Precision,PropertyUnitTypeEnum.Nimeric),
+                new BasePropertyClass(2,t,propsLang.OnPlan,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,propsLang.Cone,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4,t,propsLang.ArrowSize,PropertyUnitTypeEnum.Nimeric),
             };
         }
         public override List<BasePropertyClass> Props { get { return p_props; } }
@@ -48,15 +48,15 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.ValueType)
                     {
                         case AngleTypeEnum.Decimal:
-                            return lang3.Decimal;
+                            return propsLang.Decimal;
                         case AngleTypeEnum.Degree:
-                            return lang3.Degree;
+                            return propsLang.Degree;
                         case AngleTypeEnum.Percent:
-                            return lang3.Percent;
+                            return propsLang.Percent;
                         case AngleTypeEnum.Permille:
-                            return lang3.Permille;
+                            return propsLang.Permille;
                         case AngleTypeEnum.Ratio:
-                            return lang3.Ratio;
+                            return propsLang.Ratio;
                         default:
                             return "";
                     }

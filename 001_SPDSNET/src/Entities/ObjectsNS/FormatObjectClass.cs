@@ -15,7 +15,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     {
         List<BasePropertyClass> p_props;
         LanguageFormatClass lang = MainClass.lang.Format;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a sheet format. The format names are fixed text, and
@@ -62,9 +62,9 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.Orientation)
                     {
                         case FormatOrientationTypeEnum.portrait:
-                            return lang3.Portrait;
+                            return propsLang.Portrait;
                         case FormatOrientationTypeEnum.landscape:
-                            return lang3.Landscape;
+                            return propsLang.Landscape;
                         default:
                             return "";
                     }

@@ -18,7 +18,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         List<BasePropertyClass> p_props;
        
         LanguageHoleFillingClass lang = MainClass.lang.HoleFilling;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
         /// <summary>
         /// Builds the property table for a hole fill. Four quadrant flags take labels from the
         /// hole-fill section, and thread data takes labels from the shared property section.
@@ -32,9 +32,9 @@ namespace SPDS.NET.Entities.ObjectsNS
                                    new BasePropertyClass(1,t,lang.Q2,PropertyUnitTypeEnum.String),
                                    new BasePropertyClass(2,t,lang.Q3,PropertyUnitTypeEnum.String),
                                    new BasePropertyClass(3,t,lang.Q4,PropertyUnitTypeEnum.String),
-                                   new BasePropertyClass(4,t,lang3.Thread,PropertyUnitTypeEnum.String),
-                                   new BasePropertyClass(5,t,lang3.Diameter,PropertyUnitTypeEnum.Linear),
-                                   new BasePropertyClass(6,t,lang3.ThreadOffset,PropertyUnitTypeEnum.Linear),
+                                   new BasePropertyClass(4,t,propsLang.Thread,PropertyUnitTypeEnum.String),
+                                   new BasePropertyClass(5,t,propsLang.Diameter,PropertyUnitTypeEnum.Linear),
+                                   new BasePropertyClass(6,t,propsLang.ThreadOffset,PropertyUnitTypeEnum.Linear),
                 };
         }
 

@@ -17,7 +17,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// Property descriptors. Each id must match a case in GetValue.
         /// </summary>
         List<BasePropertyClass> p_props;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a level mark. All labels come from the shared property
@@ -27,12 +27,12 @@ namespace SPDS.NET.Entities.ObjectsNS
         {
             int t = Convert.ToInt32(type);
             p_props = new List<BasePropertyClass>() {
-                                                           new BasePropertyClass(0,t,lang3.Value,PropertyUnitTypeEnum.Nimeric),
-                                                           new BasePropertyClass(1,t,lang3.NewValue,PropertyUnitTypeEnum.String),
-                                                           new BasePropertyClass(2,t,lang3.ShowPlus,PropertyUnitTypeEnum.String),
-                                                           new BasePropertyClass(3,t,lang3.Precision,PropertyUnitTypeEnum.Nimeric),
-                                                           new BasePropertyClass(4,t,lang3.Comments,PropertyUnitTypeEnum.String),
-                                                           new BasePropertyClass(5,t,lang3.ArrowSize,PropertyUnitTypeEnum.Linear),
+                                                           new BasePropertyClass(0,t,propsLang.Value,PropertyUnitTypeEnum.Nimeric),
+                                                           new BasePropertyClass(1,t,propsLang.NewValue,PropertyUnitTypeEnum.String),
+                                                           new BasePropertyClass(2,t,propsLang.ShowPlus,PropertyUnitTypeEnum.String),
+                                                           new BasePropertyClass(3,t,propsLang.Precision,PropertyUnitTypeEnum.Nimeric),
+                                                           new BasePropertyClass(4,t,propsLang.Comments,PropertyUnitTypeEnum.String),
+                                                           new BasePropertyClass(5,t,propsLang.ArrowSize,PropertyUnitTypeEnum.Linear),
                 };
         }
         public override List<BasePropertyClass> Props { get { return p_props; } }

@@ -13,7 +13,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     class LevelPlanMarkObjectClass : BaseObjectClass
     {
         List<BasePropertyClass> p_props;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a plan level mark. Value is Linear here, unlike the
@@ -24,11 +24,11 @@ namespace SPDS.NET.Entities.ObjectsNS
             int t = Convert.ToInt32(_type);
 
             p_props = new List<BasePropertyClass>() {
-                new BasePropertyClass(0,t,lang3.Value,PropertyUnitTypeEnum.Linear),
-                new BasePropertyClass(1,t,lang3.ShowPlus,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2,t,lang3.Mask,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3,t,lang3.Precision,PropertyUnitTypeEnum.Nimeric),
-                new BasePropertyClass(4,t,lang3.BorderType,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(0,t,propsLang.Value,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(1,t,propsLang.ShowPlus,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,propsLang.Mask,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,propsLang.Precision,PropertyUnitTypeEnum.Nimeric),
+                new BasePropertyClass(4,t,propsLang.BorderType,PropertyUnitTypeEnum.String),
             };
         }
         public override List<BasePropertyClass> Props { get { return p_props; } }
@@ -55,11 +55,11 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.BorderType)
                     {
                         case BorderTypeEnum.Bottom:
-                            return lang3.Underline; 
+                            return propsLang.Underline; 
                         case BorderTypeEnum.Frame:
-                            return lang3.Frame;
+                            return propsLang.Frame;
                         case BorderTypeEnum.None:
-                            return lang3.None;
+                            return propsLang.None;
                         default:
                             return "";
                     }

@@ -14,7 +14,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     {
         List<BasePropertyClass> p_props;
 
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a multiline-text leader. All labels come from the shared
@@ -25,10 +25,10 @@ namespace SPDS.NET.Entities.ObjectsNS
             int t = Convert.ToInt32(_type);
 
             p_props = new List<BasePropertyClass>() {
-                new BasePropertyClass(0,t,lang3.TextString,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1,t,lang3.TextAlignment,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2,t,lang3.ArrowStyle,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3,t,lang3.ArrowSize,PropertyUnitTypeEnum.Nimeric),
+                new BasePropertyClass(0,t,propsLang.TextString,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,propsLang.TextAlignment,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,propsLang.ArrowStyle,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,propsLang.ArrowSize,PropertyUnitTypeEnum.Nimeric),
             };
         }
 

@@ -14,7 +14,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     class NodalLeaderObjectClass : BaseObjectClass
     {
         List<BasePropertyClass> p_props;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Ids 0–4 match NodalSecantLeaderObjectClass. Ids 5 and 6 add the horizontal and vertical
@@ -25,13 +25,13 @@ namespace SPDS.NET.Entities.ObjectsNS
             int t = Convert.ToInt32(_type);
 
             p_props = new List<BasePropertyClass>() {
-                new BasePropertyClass(0,t,lang3.NodeNumber,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1,t,lang3.SheetNumber,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2,t,lang3.NodeAddress,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3,t,lang3.TextAlignment,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(4,t,lang3.LineOrientation,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(5,t,lang3.RadiauH,PropertyUnitTypeEnum.Linear),
-                new BasePropertyClass(6,t,lang3.RadiusV,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(0,t,propsLang.NodeNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,propsLang.SheetNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,propsLang.NodeAddress,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,propsLang.TextAlignment,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4,t,propsLang.LineOrientation,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(5,t,propsLang.RadiauH,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(6,t,propsLang.RadiusV,PropertyUnitTypeEnum.Linear),
 
 
 
@@ -60,9 +60,9 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.Orientation)
                     {
                         case OrientationSideEnum.Rigth:
-                            return lang3.Right2;
+                            return propsLang.Right2;
                         case OrientationSideEnum.Left:
-                            return lang3.Left2;
+                            return propsLang.Left2;
                         default:
                             return "";
                     }

@@ -14,7 +14,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     class NodalSecantLeaderObjectClass : BaseObjectClass
     {
         List<BasePropertyClass> p_props;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Ids and labels must stay in step with NodalLeaderObjectClass, because both map the same
@@ -25,11 +25,11 @@ namespace SPDS.NET.Entities.ObjectsNS
             int t = Convert.ToInt32(_type);
 
             p_props = new List<BasePropertyClass>() {
-                new BasePropertyClass(0,t,lang3.NodeNumber,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1,t,lang3.SheetNumber,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2,t,lang3.NodeAddress,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3,t,lang3.TextAlignment,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(4,t,lang3.LineOrientation,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(0,t,propsLang.NodeNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,propsLang.SheetNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,propsLang.NodeAddress,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3,t,propsLang.TextAlignment,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4,t,propsLang.LineOrientation,PropertyUnitTypeEnum.String),
             };
         }
         public override List<BasePropertyClass> Props { get { return p_props; } }
@@ -55,9 +55,9 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.Orientation)
                     {
                         case OrientationSideEnum.Rigth:
-                            return lang3.Right2;
+                            return propsLang.Right2;
                         case OrientationSideEnum.Left:
-                            return lang3.Left2;
+                            return propsLang.Left2;
                         default:
                             return "";
                     }

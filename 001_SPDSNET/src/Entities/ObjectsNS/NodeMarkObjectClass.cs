@@ -13,7 +13,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     class NodeMarkObjectClass : BaseObjectClass
     {
         List<BasePropertyClass> p_props;
-        LanguagePropClass lang3 = MainClass.lang.Props;
+        LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Builds the property table for a node mark. All labels come from the shared property
@@ -24,9 +24,9 @@ namespace SPDS.NET.Entities.ObjectsNS
             int t = Convert.ToInt32(_type);
 
             p_props = new List<BasePropertyClass>() {
-                new BasePropertyClass(0,t,lang3.NodeNumber,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1,t,lang3.SheetNumber,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2,t,lang3.Diameter,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(0,t,propsLang.NodeNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1,t,propsLang.SheetNumber,PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2,t,propsLang.Diameter,PropertyUnitTypeEnum.Linear),
             };
         }
         public override List<BasePropertyClass> Props { get { return p_props; } }

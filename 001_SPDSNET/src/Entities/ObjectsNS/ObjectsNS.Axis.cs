@@ -263,7 +263,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         private List<BasePropertyClass> p_props;
         private LanguageBoundingFormClass lang = MainClass.lang.BoundingForm;
         private LanguageTableCreatorClass lang2 = MainClass.lang.TableCreator;
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public BoundingFormObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -287,24 +287,24 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.FormType)
                     {
                         case BoundingFormTypeEnum.BoundingForm:
-                            return lang3.BoundingFormEnum;
+                            return propsLang.BoundingFormEnum;
                         case BoundingFormTypeEnum.GroundBorder:
-                            return lang3.GroundBorderEnum;
+                            return propsLang.GroundBorderEnum;
                         case BoundingFormTypeEnum.HatchStrip:
-                            return lang3.HatchStripEnum;
+                            return propsLang.HatchStripEnum;
                         case BoundingFormTypeEnum.ThermoInsulation:
-                            return lang3.ThermoInsulationEnum;
+                            return propsLang.ThermoInsulationEnum;
                         case BoundingFormTypeEnum.WaterProofing:
-                            return lang3.WaterpProofingEnum;
+                            return propsLang.WaterpProofingEnum;
                     }
                     break;
                 case 1:
                     switch (_ent.Side)
                     {
                         case OrientationSideEnum.Rigth:
-                            return lang3.Right2;
+                            return propsLang.Right2;
                         case OrientationSideEnum.Left:
-                            return lang3.Left2;
+                            return propsLang.Left2;
                     }
                     break;
                 case 2:
@@ -325,7 +325,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     {
         private List<BasePropertyClass> p_props;
         private LanguageBreakClass lang = MainClass.lang.Break;
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public BreakObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -347,11 +347,11 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.FormType)
                     {
                         case BreakTypeEnum.Linear:
-                            return lang3.Linear;
+                            return propsLang.Linear;
                         case BreakTypeEnum.Curvilinear:
-                            return lang3.Curvilinear;
+                            return propsLang.Curvilinear;
                         case BreakTypeEnum.Cylindrical:
-                            return lang3.Cylindrical;
+                            return propsLang.Cylindrical;
                     }
                     break;
                 case 1:
@@ -360,11 +360,11 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.FormLine)
                     {
                         case BreakLinesEnum.First:
-                            return lang3.First;
+                            return propsLang.First;
                         case BreakLinesEnum.Second:
-                            return lang3.Second;
+                            return propsLang.Second;
                         case BreakLinesEnum.Both:
-                            return lang3.Both;
+                            return propsLang.Both;
                     }
                     break;
                 default:
@@ -381,19 +381,19 @@ namespace SPDS.NET.Entities.ObjectsNS
     internal class ChainLeaderObjectClass : BaseObjectClass
     {
         private List<BasePropertyClass> p_props;
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public ChainLeaderObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
             int type = Convert.ToInt32(_type);
             p_props = new List<BasePropertyClass>
             {
-                new BasePropertyClass(0, type, lang3.TextString1, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, type, lang3.TextString2, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, type, lang3.TextAlignment, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3, type, lang3.LineOrientation, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(4, type, lang3.ArrowStyle, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(5, type, lang3.ArrowSize, PropertyUnitTypeEnum.Nimeric)
+                new BasePropertyClass(0, type, propsLang.TextString1, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, type, propsLang.TextString2, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, type, propsLang.TextAlignment, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3, type, propsLang.LineOrientation, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4, type, propsLang.ArrowStyle, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(5, type, propsLang.ArrowSize, PropertyUnitTypeEnum.Nimeric)
             };
         }
 
@@ -411,20 +411,20 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.TextAlignment)
                     {
                         case AlignmentSideEnum.Rigth:
-                            return lang3.Right;
+                            return propsLang.Right;
                         case AlignmentSideEnum.Left:
-                            return lang3.Left;
+                            return propsLang.Left;
                         case AlignmentSideEnum.Center:
-                            return lang3.Center;
+                            return propsLang.Center;
                     }
                     break;
                 case 3:
                     switch (_ent.Orientation)
                     {
                         case OrientationSideEnum.Rigth:
-                            return lang3.Right2;
+                            return propsLang.Right2;
                         case OrientationSideEnum.Left:
-                            return lang3.Left2;
+                            return propsLang.Left2;
                     }
                     break;
                 case 4:
@@ -433,21 +433,21 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.ArrowType)
                     {
                         case ArrowEnum.Angle:
-                            return lang3.Angle;
+                            return propsLang.Angle;
                         case ArrowEnum.Arrow:
-                            return lang3.Arrow;
+                            return propsLang.Arrow;
                         case ArrowEnum.CloseArrow:
-                            return lang3.ClosedArrow;
+                            return propsLang.ClosedArrow;
                         case ArrowEnum.HalfArrow:
-                            return lang3.HalfArrow;
+                            return propsLang.HalfArrow;
                         case ArrowEnum.None:
-                            return lang3.No;
+                            return propsLang.No;
                         case ArrowEnum.OpenArrow:
-                            return lang3.OpenArrow;
+                            return propsLang.OpenArrow;
                         case ArrowEnum.Point:
-                            return lang3.Point;
+                            return propsLang.Point;
                         case ArrowEnum.Resection:
-                            return lang3.Resection;
+                            return propsLang.Resection;
                     }
                     break;
                 case 5:
@@ -467,16 +467,16 @@ namespace SPDS.NET.Entities.ObjectsNS
     internal class ConstructionMarkLineObjectClass : BaseObjectClass
     {
         private List<BasePropertyClass> p_props;
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public ConstructionMarkLineObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
             int type = Convert.ToInt32(_type);
             p_props = new List<BasePropertyClass>
             {
-                new BasePropertyClass(0, type, lang3.TextString1, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, type, lang3.TextString2, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, type, lang3.TextAlignment, PropertyUnitTypeEnum.String)
+                new BasePropertyClass(0, type, propsLang.TextString1, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, type, propsLang.TextString2, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, type, propsLang.TextAlignment, PropertyUnitTypeEnum.String)
             };
         }
 
@@ -495,11 +495,11 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.TextAlignment)
                     {
                         case AlignmentSideEnum.Rigth:
-                            return lang3.Right;
+                            return propsLang.Right;
                         case AlignmentSideEnum.Left:
-                            return lang3.Left;
+                            return propsLang.Left;
                         case AlignmentSideEnum.Center:
-                            return lang3.Center;
+                            return propsLang.Center;
                     }
                     break;
                 default:
@@ -513,7 +513,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     internal class CrestedLeaderObjectClass : BaseObjectClass
     {
         private List<BasePropertyClass> p_props;
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         /// <summary>
         /// Same six properties and ids as the chain leader, so both lists must be kept in step if
@@ -524,12 +524,12 @@ namespace SPDS.NET.Entities.ObjectsNS
             int type = Convert.ToInt32(_type);
             p_props = new List<BasePropertyClass>
             {
-                new BasePropertyClass(0, type, lang3.TextString1, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, type, lang3.TextString2, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, type, lang3.TextAlignment, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3, type, lang3.LineOrientation, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(4, type, lang3.ArrowStyle, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(5, type, lang3.ArrowSize, PropertyUnitTypeEnum.Nimeric)
+                new BasePropertyClass(0, type, propsLang.TextString1, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, type, propsLang.TextString2, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, type, propsLang.TextAlignment, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3, type, propsLang.LineOrientation, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4, type, propsLang.ArrowStyle, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(5, type, propsLang.ArrowSize, PropertyUnitTypeEnum.Nimeric)
             };
         }
 
@@ -547,20 +547,20 @@ namespace SPDS.NET.Entities.ObjectsNS
                     switch (_ent.TextAlignment)
                     {
                         case AlignmentSideEnum.Rigth:
-                            return lang3.Right;
+                            return propsLang.Right;
                         case AlignmentSideEnum.Left:
-                            return lang3.Left;
+                            return propsLang.Left;
                         case AlignmentSideEnum.Center:
-                            return lang3.Center;
+                            return propsLang.Center;
                     }
                     break;
                 case 3:
                     switch (_ent.Orientation)
                     {
                         case OrientationSideEnum.Rigth:
-                            return lang3.Right2;
+                            return propsLang.Right2;
                         case OrientationSideEnum.Left:
-                            return lang3.Left2;
+                            return propsLang.Left2;
                     }
                     break;
                 case 4:

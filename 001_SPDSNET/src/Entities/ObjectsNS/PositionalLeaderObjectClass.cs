@@ -16,7 +16,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// Captions come from the language tables loaded at startup, so this field is read once
         /// when the instance is built.
         /// </summary>
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public PositionalLeaderObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -27,12 +27,12 @@ namespace SPDS.NET.Entities.ObjectsNS
             // GetValue.
             p_props = new System.Collections.Generic.List<BasePropertyClass>
             {
-                new BasePropertyClass(0, objid, lang3.TextString1, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, objid, lang3.TextString2, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, objid, lang3.TextAlignment, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3, objid, lang3.ArrowStyle, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(4, objid, lang3.ArrowSize, PropertyUnitTypeEnum.Linear),
-                new BasePropertyClass(5, objid, lang3.LineOrientation, PropertyUnitTypeEnum.String)
+                new BasePropertyClass(0, objid, propsLang.TextString1, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, objid, propsLang.TextString2, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, objid, propsLang.TextAlignment, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3, objid, propsLang.ArrowStyle, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(4, objid, propsLang.ArrowSize, PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(5, objid, propsLang.LineOrientation, PropertyUnitTypeEnum.String)
             };
         }
         /// <summary>
@@ -83,8 +83,8 @@ namespace SPDS.NET.Entities.ObjectsNS
                         switch (_ent.Orientation)
                         {
                             default: { return ""; }
-                            case OrientationSideEnum.Rigth: { return lang3.Right2; }
-                            case OrientationSideEnum.Left: { return lang3.Left2; }
+                            case OrientationSideEnum.Rigth: { return propsLang.Right2; }
+                            case OrientationSideEnum.Left: { return propsLang.Left2; }
                         }
                     }
                 default: { return ""; }

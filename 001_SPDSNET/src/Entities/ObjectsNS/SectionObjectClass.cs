@@ -14,7 +14,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// <summary>
         /// Captions come from the shared property section of the language tables.
         /// </summary>
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public SectionObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -22,10 +22,10 @@ namespace SPDS.NET.Entities.ObjectsNS
             // Order of entries is the order shown in the palette and matches the GetValue cases.
             p_props = new System.Collections.Generic.List<BasePropertyClass>
             {
-                new BasePropertyClass(0, objid, lang3.Prefix, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, objid, lang3.Name, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, objid, lang3.SheetNumber, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3, objid, lang3.SectionDirection, PropertyUnitTypeEnum.String)
+                new BasePropertyClass(0, objid, propsLang.Prefix, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, objid, propsLang.Name, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, objid, propsLang.SheetNumber, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3, objid, propsLang.SectionDirection, PropertyUnitTypeEnum.String)
             };
         }
         /// <summary>
@@ -66,8 +66,8 @@ namespace SPDS.NET.Entities.ObjectsNS
                         switch (_ent.Direction)
                         {
                             default: { return ""; }
-                            case LeftRightSideEnum.LeftToRight: { return lang3.LeftToRight; }
-                            case LeftRightSideEnum.RightToLeft: { return lang3.RightToLeft; }
+                            case LeftRightSideEnum.LeftToRight: { return propsLang.LeftToRight; }
+                            case LeftRightSideEnum.RightToLeft: { return propsLang.RightToLeft; }
                         }
                     }
                 default: { return ""; }

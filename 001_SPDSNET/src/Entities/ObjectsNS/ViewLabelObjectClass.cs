@@ -11,7 +11,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     /// </summary>
     internal class ViewLabelObjectClass : BaseObjectClass
     {
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public ViewLabelObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -19,10 +19,10 @@ namespace SPDS.NET.Entities.ObjectsNS
             // The first three entries match views and sections; id 3 adds the View2 flag.
             p_props = new System.Collections.Generic.List<BasePropertyClass>
             {
-                new BasePropertyClass(0, objid, lang3.Prefix, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, objid, lang3.Name, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, objid, lang3.SheetNumber, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(3, objid, lang3.View2, PropertyUnitTypeEnum.String)
+                new BasePropertyClass(0, objid, propsLang.Prefix, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, objid, propsLang.Name, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, objid, propsLang.SheetNumber, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(3, objid, propsLang.View2, PropertyUnitTypeEnum.String)
             };
         }
         /// <summary>

@@ -11,7 +11,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     /// </summary>
     internal class ViewObjectClass : BaseObjectClass
     {
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public ViewObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -19,9 +19,9 @@ namespace SPDS.NET.Entities.ObjectsNS
             // Same first three entries as for sections, without the direction row.
             p_props = new System.Collections.Generic.List<BasePropertyClass>
             {
-                new BasePropertyClass(0, objid, lang3.Prefix, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(1, objid, lang3.Name, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, objid, lang3.SheetNumber, PropertyUnitTypeEnum.String)
+                new BasePropertyClass(0, objid, propsLang.Prefix, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(1, objid, propsLang.Name, PropertyUnitTypeEnum.String),
+                new BasePropertyClass(2, objid, propsLang.SheetNumber, PropertyUnitTypeEnum.String)
             };
         }
         /// <summary>

@@ -18,7 +18,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// <summary>
         /// Weld type names are read from the shared property section instead.
         /// </summary>
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public WeldAssemblyObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -54,13 +54,13 @@ namespace SPDS.NET.Entities.ObjectsNS
                         switch (_ent.WeldType)
                         {
                             default: { return ""; }
-                            case WeldAssemblyTypeEnum.AngularPlatePlateBevel: { return lang3.AngularPlatePlateBevel; }
-                            case WeldAssemblyTypeEnum.AngularPlatePlateNoBevel: { return lang3.AngularPlatePlateNoBevel; }
-                            case WeldAssemblyTypeEnum.ButtPlatePlate: { return lang3.ButtPlatePlate; }
-                            case WeldAssemblyTypeEnum.LapBoltBolt: { return lang3.LapBoltBolt; }
-                            case WeldAssemblyTypeEnum.LapBoltPlate: { return lang3.LapBoltPlate; }
-                            case WeldAssemblyTypeEnum.LapPlatePlate: { return lang3.LapPlatePlate; }
-                            case WeldAssemblyTypeEnum.TavrPlatePlate: { return lang3.TavrPlatePlate; }
+                            case WeldAssemblyTypeEnum.AngularPlatePlateBevel: { return propsLang.AngularPlatePlateBevel; }
+                            case WeldAssemblyTypeEnum.AngularPlatePlateNoBevel: { return propsLang.AngularPlatePlateNoBevel; }
+                            case WeldAssemblyTypeEnum.ButtPlatePlate: { return propsLang.ButtPlatePlate; }
+                            case WeldAssemblyTypeEnum.LapBoltBolt: { return propsLang.LapBoltBolt; }
+                            case WeldAssemblyTypeEnum.LapBoltPlate: { return propsLang.LapBoltPlate; }
+                            case WeldAssemblyTypeEnum.LapPlatePlate: { return propsLang.LapPlatePlate; }
+                            case WeldAssemblyTypeEnum.TavrPlatePlate: { return propsLang.TavrPlatePlate; }
                         }
                     }
                 case 1: //property2.1

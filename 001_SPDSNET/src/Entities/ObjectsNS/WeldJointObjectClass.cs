@@ -19,7 +19,7 @@ namespace SPDS.NET.Entities.ObjectsNS
         /// <summary>
         /// Joint type names are read from the shared property section instead.
         /// </summary>
-        private LanguagePropClass lang3 = MainClass.lang.Props;
+        private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public WeldJointObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
         {
@@ -68,22 +68,22 @@ namespace SPDS.NET.Entities.ObjectsNS
                         switch (_ent.JointType)
                         {
                             default: { return ""; }
-                            case WeldTypeEnum.AngularFactoryDiscreteInvisible: { return lang3.AngularFactoryDiscreteInvisible; }
-                            case WeldTypeEnum.AngularFactoryDiscreteVisible: { return lang3.AngularFactoryDiscreteVisible; }
-                            case WeldTypeEnum.AngularFactorySolidInvisible: { return lang3.AngularFactorySolidInvisible; }
-                            case WeldTypeEnum.AngularFactorySolidVisible: { return lang3.AngularFactorySolidVisible; }
-                            case WeldTypeEnum.AngularMountingDiscreteInvisible: { return lang3.AngularMountingDiscreteInvisible; }
-                            case WeldTypeEnum.AngularMountingDiscreteVisible: { return lang3.AngularMountingDiscreteVisible; }
-                            case WeldTypeEnum.AngularMountingSolidInvisible: { return lang3.AngularMountingSolidInvisible; }
-                            case WeldTypeEnum.AngularMountingSolidVisible: { return lang3.AngularMountingSolidVisible; }
-                            case WeldTypeEnum.ButtFactoryDiscreteInvisible: { return lang3.ButtFactoryDiscreteInvisible; }
-                            case WeldTypeEnum.ButtFactoryDiscreteVisible: { return lang3.ButtFactoryDiscreteVisible; }
-                            case WeldTypeEnum.ButtFactorySolidInvisible: { return lang3.ButtFactorySolidInvisible; }
-                            case WeldTypeEnum.ButtFactorySolidVisible: { return lang3.ButtFactorySolidVisible; }
-                            case WeldTypeEnum.ButtMountingDiscreteInvisible: { return lang3.ButtMountingDiscreteInvisible; }
-                            case WeldTypeEnum.ButtMountingDiscreteVisible: { return lang3.ButtMountingDiscreteVisible; }
-                            case WeldTypeEnum.ButtMountingSolidInvisible: { return lang3.ButtMountingSolidInvisible; }
-                            case WeldTypeEnum.ButtMountingSolidVisible: { return lang3.ButtMountingSolidVisible; }
+                            case WeldTypeEnum.AngularFactoryDiscreteInvisible: { return propsLang.AngularFactoryDiscreteInvisible; }
+                            case WeldTypeEnum.AngularFactoryDiscreteVisible: { return propsLang.AngularFactoryDiscreteVisible; }
+                            case WeldTypeEnum.AngularFactorySolidInvisible: { return propsLang.AngularFactorySolidInvisible; }
+                            case WeldTypeEnum.AngularFactorySolidVisible: { return propsLang.AngularFactorySolidVisible; }
+                            case WeldTypeEnum.AngularMountingDiscreteInvisible: { return propsLang.AngularMountingDiscreteInvisible; }
+                            case WeldTypeEnum.AngularMountingDiscreteVisible: { return propsLang.AngularMountingDiscreteVisible; }
+                            case WeldTypeEnum.AngularMountingSolidInvisible: { return propsLang.AngularMountingSolidInvisible; }
+                            case WeldTypeEnum.AngularMountingSolidVisible: { return propsLang.AngularMountingSolidVisible; }
+                            case WeldTypeEnum.ButtFactoryDiscreteInvisible: { return propsLang.ButtFactoryDiscreteInvisible; }
+                            case WeldTypeEnum.ButtFactoryDiscreteVisible: { return propsLang.ButtFactoryDiscreteVisible; }
+                            case WeldTypeEnum.ButtFactorySolidInvisible: { return propsLang.ButtFactorySolidInvisible; }
+                            case WeldTypeEnum.ButtFactorySolidVisible: { return propsLang.ButtFactorySolidVisible; }
+                            case WeldTypeEnum.ButtMountingDiscreteInvisible: { return propsLang.ButtMountingDiscreteInvisible; }
+                            case WeldTypeEnum.ButtMountingDiscreteVisible: { return propsLang.ButtMountingDiscreteVisible; }
+                            case WeldTypeEnum.ButtMountingSolidInvisible: { return propsLang.ButtMountingSolidInvisible; }
+                            case WeldTypeEnum.ButtMountingSolidVisible: { return propsLang.ButtMountingSolidVisible; }
                         }
                     }
                 case 1: //property2.1
