@@ -262,7 +262,7 @@ namespace SPDS.NET.Entities.ObjectsNS
     {
         private List<BasePropertyClass> p_props;
         private LanguageBoundingFormClass lang = MainClass.lang.BoundingForm;
-        private LanguageTableCreatorClass lang2 = MainClass.lang.TableCreator;
+        private LanguageTableCreatorClass tableCreatorLang = MainClass.lang.TableCreator;
         private LanguagePropClass propsLang = MainClass.lang.Props;
 
         public BoundingFormObjectClass(ObjectTypeEnum _type, string _name) : base(_type, _name)
@@ -272,7 +272,7 @@ namespace SPDS.NET.Entities.ObjectsNS
             {
                 new BasePropertyClass(0, type, lang.FormType, PropertyUnitTypeEnum.String),
                 new BasePropertyClass(1, type, lang.Side, PropertyUnitTypeEnum.String),
-                new BasePropertyClass(2, type, lang2.Len, PropertyUnitTypeEnum.String)
+                new BasePropertyClass(2, type, tableCreatorLang.Len, PropertyUnitTypeEnum.String)
             };
         }
 
