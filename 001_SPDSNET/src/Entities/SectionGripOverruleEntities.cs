@@ -119,17 +119,16 @@ namespace SPDS.NET.Entities
                         {
                             foreach (SectionGripClass sectionGrip in grips)
                             {
-                                SectionGripClass markGrip1 = sectionGrip;
-                                switch (markGrip1.PointType)
+                                switch (sectionGrip.PointType)
                                 {
                                     case GripTypeEnum.MainStart:
                                         for (int i = 0; i < polyline.NumberOfVertices; i++)
                                         {
-                                            if (polyline.GetPoint3dAt(i).X == markGrip1.GripPoint.X)
+                                            if (polyline.GetPoint3dAt(i).X == sectionGrip.GripPoint.X)
                                             {
-                                                if (polyline.GetPoint3dAt(i).Y == markGrip1.GripPoint.Y)
+                                                if (polyline.GetPoint3dAt(i).Y == sectionGrip.GripPoint.Y)
                                                 {
-                                                    polyline.SetPointAt(i, SupportClass.Point3dTo2d(markGrip1.GripPoint + offset));
+                                                    polyline.SetPointAt(i, SupportClass.Point3dTo2d(sectionGrip.GripPoint + offset));
                                                     break;
                                                 }
                                             }
@@ -154,11 +153,11 @@ namespace SPDS.NET.Entities
                                             Point3d p1 = polyline.GetPoint3dAt(i);
                                             Point3d p2 = polyline.GetPoint3dAt(i + 1);
                                             Point3d addGripPoint = new Point3d((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2, (p1.Z + p2.Z) / 2);
-                                            if (addGripPoint.X == markGrip1.GripPoint.X)
+                                            if (addGripPoint.X == sectionGrip.GripPoint.X)
                                             {
-                                                if (addGripPoint.Y == markGrip1.GripPoint.Y)
+                                                if (addGripPoint.Y == sectionGrip.GripPoint.Y)
                                                 {
-                                                    polyline.AddVertexAt(i + 1, SupportClass.Point3dTo2d(markGrip1.GripPoint + offset), 0, 0, 0);
+                                                    polyline.AddVertexAt(i + 1, SupportClass.Point3dTo2d(sectionGrip.GripPoint + offset), 0, 0, 0);
                                                     break;
                                                 }
                                             }
