@@ -73,7 +73,7 @@ namespace SPDS.NET
       // the first name.
       if (value == null || !names.Contains(value.ToString()))
       {
-        value = (object)names[0];
+        value = names[0];
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }
@@ -115,7 +115,7 @@ namespace SPDS.NET
 
       if (value == null || !names.Contains(value.ToString()))
       {
-        value = (object)names[0];
+        value = names[0];
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }
@@ -151,7 +151,7 @@ namespace SPDS.NET
 
       if (value == null || !names.Contains(value.ToString()))
       {
-        value = (object)names[0];
+        value = names[0];
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }
