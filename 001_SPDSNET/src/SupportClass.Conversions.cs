@@ -163,15 +163,15 @@ namespace SPDS.NET
             if (plines.Count > 0)
             {
                 Polyline pline = plines[0];
-                double sqr = ((Curve)pline).Area;
+                double sqr = pline.Area;
                 if (plines.Count > 1)
                 {
                     for (var i = 1; i < plines.Count; i++)
                     {
-                        if (((Curve)plines[i]).Area > sqr)
+                        if (plines[i].Area > sqr)
                         {
                             pline = plines[i];
-                            sqr = ((Curve)pline).Area;
+                            sqr = pline.Area;
                         }
                     }
                 }
@@ -509,11 +509,11 @@ namespace SPDS.NET
         /// </summary>
         public static Circle GetCircleBy2Points(Polyline pline, int index1, int index2)
         {
-            double length1 = ((Curve)pline).GetDistanceAtParameter(index1);
-            double length2 = ((Curve)pline).GetDistanceAtParameter(index2);
+            double length1 = pline.GetDistanceAtParameter(index1);
+            double length2 = pline.GetDistanceAtParameter(index2);
 
             Point3d p1 = pline.GetPoint3dAt(index1);
-            Point3d p2 = ((Curve)pline).GetPointAtDist((length1 + length2) / 2);
+            Point3d p2 = pline.GetPointAtDist((length1 + length2) / 2);
             Point3d p3 = pline.GetPoint3dAt(index2);
             using (CircularArc3d arc = new CircularArc3d(p1, p2, p3))
             {
