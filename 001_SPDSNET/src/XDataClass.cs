@@ -373,7 +373,7 @@ namespace SPDS.NET
             if (entId == ObjectId.Null) return str;
             using (var tr = entId.Database.TransactionManager.StartOpenCloseTransaction())
             {
-                var ent = (DBObject)tr.GetObject(entId, OpenMode.ForRead);
+                var ent = tr.GetObject(entId, OpenMode.ForRead);
                 if (ent.ExtensionDictionary == ObjectId.Null)
                 {
                     tr.Commit();
@@ -424,7 +424,7 @@ namespace SPDS.NET
             if (id == ObjectId.Null) return EntityTypeEnum.None;
             using (var tr = id.Database.TransactionManager.StartOpenCloseTransaction())
             {
-                var ent = (DBObject)tr.GetObject(id, OpenMode.ForRead);
+                var ent = tr.GetObject(id, OpenMode.ForRead);
                 var xk = EntityTypeEnum.None;
                 if (!ent.ExtensionDictionary.IsNull)
                 {
@@ -453,7 +453,7 @@ namespace SPDS.NET
             if (entId == ObjectId.Null) return null;
             using (var tr = entId.Database.TransactionManager.StartOpenCloseTransaction())
             {
-                var ent = (DBObject)tr.GetObject(entId, OpenMode.ForRead);
+                var ent = tr.GetObject(entId, OpenMode.ForRead);
                 if (ent.ExtensionDictionary == ObjectId.Null)
                 {
                     tr.Commit();
@@ -510,7 +510,7 @@ namespace SPDS.NET
             {
                 try
                 {
-                    var entity = (DBObject) tr.GetObject(entId, OpenMode.ForRead);
+                    var entity = tr.GetObject(entId, OpenMode.ForRead);
                     // A return inside try still runs the finally block, so the transaction is
                     // committed on every path.
                     if (entity.ExtensionDictionary == ObjectId.Null) return false;
@@ -1024,7 +1024,7 @@ namespace SPDS.NET
             {
                 using (var tr = entId.Database.TransactionManager.StartOpenCloseTransaction())
                 {
-                    var ent = (DBObject)tr.GetObject(entId, OpenMode.ForRead);
+                    var ent = tr.GetObject(entId, OpenMode.ForRead);
                     if (ent.ExtensionDictionary == ObjectId.Null)
                     {
                         // Nothing was changed, so aborting loses nothing.
