@@ -86,8 +86,7 @@ namespace SPDS.NET
       // context.Instance must be a BaseEntityClass, and its EntityType selects which style names
       // are listed.
       BaseEntityClass st = (BaseEntityClass)context.Instance;
-      List<string> names = MainClass.GetStylesByDoc(null).GetStyleNames(st.EntityType);
-      return names;
+      return MainClass.GetStylesByDoc(null).GetStyleNames(st.EntityType);
     }
   }
   class StyleNameGConverter : StringListConverter
@@ -125,8 +124,7 @@ namespace SPDS.NET
       if (context == null)
         return new List<string>();
 
-      List<string> names = MainClass.GetStylesByDoc(null).GetStyleNames(EntityTypeEnum.AxisLine);
-      return names;
+      return MainClass.GetStylesByDoc(null).GetStyleNames(EntityTypeEnum.AxisLine);
     }
   }
   class DimStyleNameConverter : StringListConverter
