@@ -533,8 +533,7 @@ namespace SPDS.NET
             Vector3d vector3dFirst = point1 - center;
             Vector3d vector3dSecond = point2 - center;
             double angle = vector3dFirst.GetAngleTo(vector3dSecond);
-            double outValue = Math.Tan(angle / 4);
-            return outValue;
+            return Math.Tan(angle / 4);
         }
 
         public static Line GetNormalToEnt(this Entity ent, Point3d pnt)
@@ -696,8 +695,7 @@ namespace SPDS.NET
                         using (Line line1 = new Line(closepoint, segment.EndPoint))
                         {
                             line1.TransformBy(Matrix3d.Rotation(direction * Math.PI / 2, Vector3d.ZAxis, closepoint));
-                            double result = line1.Angle;
-                            return result;
+                            return line1.Angle;
                         }
                     }
                 }
@@ -718,8 +716,7 @@ namespace SPDS.NET
                                 using (Line line1 = new Line(closepoint, closepoint + tangLine.Direction))
                                 {
                                     line1.TransformBy(Matrix3d.Rotation(direction * Math.PI / 2, Vector3d.ZAxis, closepoint));
-                                    double result = line1.Angle;
-                                    return result;
+                                    return line1.Angle;
                                 }
                             }
                         }
