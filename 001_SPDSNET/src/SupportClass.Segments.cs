@@ -177,8 +177,7 @@ namespace SPDS.NET
                 // the first plate's own short side is returned.
                 if (l1.Length > curApproxEps && l2.Length > curApproxEps)
                 {
-                    var resLine = new Line(l1.GetPointAtDist(l1.Length / 2.0), l2.GetPointAtDist(l2.Length / 2.0));
-                    return resLine;
+                    return new Line(l1.GetPointAtDist(l1.Length / 2.0), l2.GetPointAtDist(l2.Length / 2.0));
                 }
                 else
                 {
