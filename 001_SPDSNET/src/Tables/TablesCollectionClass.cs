@@ -340,8 +340,7 @@ namespace SPDS.NET.Tables
                            FileAccess.Read),
                            xmlSettings))
                 {
-                    var collection = new TablesCollectionClass(reader);
-                    return collection;
+                    return new TablesCollectionClass(reader);
                 }
             }
             catch (Exception)
