@@ -437,7 +437,6 @@ namespace SPDS.NET
         /// <returns>Точка - центроид</returns>
         public static Point2d GetPlineCentriod(Polyline pline)
         {
-            Point2d plc;
             int num = pline.NumberOfVertices;
             double sumx = 0;
             double sumy = 0;
@@ -447,8 +446,7 @@ namespace SPDS.NET
                 sumx = sumx + pp.X;
                 sumy = sumy + pp.Y;
             }
-            plc = new Point2d(sumx / num, sumy / num);
-            return plc;
+            return new Point2d(sumx / num, sumy / num);
         }
         
         /// <summary>
