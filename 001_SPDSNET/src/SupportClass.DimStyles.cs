@@ -435,7 +435,7 @@ namespace SPDS.NET
         /// </summary>
         /// <param name="pline">Полилиния</param>
         /// <returns>Точка - центроид</returns>
-        public static Point2d GetPlineCentriod(Polyline pline)
+        public static Point2d GetPlineCentroid(Polyline pline)
         {
             int num = pline.NumberOfVertices;
             double sumx = 0;
