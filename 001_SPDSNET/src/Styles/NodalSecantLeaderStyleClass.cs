@@ -80,36 +80,36 @@ namespace SPDS.NET.Styles
 					// parsed. It still reaches the colour step below.
 					if (str.Length > 2)
 					{
-						int num = 2;
-						string str1 = str.Substring(0, num);
-						switch (str1)
+						int codeSize = 2;
+						string code = str.Substring(0, codeSize);
+						switch (code)
 						{
 							case "id":
 							{
 								// All numbers use the invariant culture, matching XDataString. A
 								// record written on a machine with a comma decimal separator
 								// therefore still reads back.
-								this.SetID(Convert.ToInt64(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.SetID(Convert.ToInt64(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								break;
 							}
 							case "nm":
 							{
-								this.Name = str.Substring(num, str.Length - num);
+								this.Name = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "th":
 							{
-								this.TextHeight = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.TextHeight = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ts":
 							{
-								this.TextStyle = str.Substring(num, str.Length - num);
+								this.TextStyle = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "ln":
 							{
-								this.LayerName = str.Substring(num, str.Length - num);
+								this.LayerName = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "tp":
@@ -117,7 +117,7 @@ namespace SPDS.NET.Styles
 								// XDataString writes the type first. A record for another entity
 								// type stops here, before any later entry can overwrite this
 								// style's values.
-								this.StyleType = (EntityTypeEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.StyleType = (EntityTypeEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								if (this.StyleType != EntityTypeEnum.NodalSecantLeader)
 								{
 									this.SetCorrectFalse();
@@ -130,59 +130,59 @@ namespace SPDS.NET.Styles
 								// Booleans are stored as 0 or 1. Any non-zero integer reads as
 								// true, and text such as "true" throws and marks the style
 								// incorrect.
-								this.Locked = Convert.ToBoolean(Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.Locked = Convert.ToBoolean(Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								break;
 							}
 							case "ov":
 							{
-								this.OffsetVertical = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetVertical = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "oh":
 							{
-								this.OffsetHorizontal = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetHorizontal = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ho":
 							{
-								this.OffsetHatch = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetHatch = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "hl":
 							{
-								this.HatchLength = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.HatchLength = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "on":
 							{
-								this.OffsetNodes = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetNodes = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ot":
 							{
 								// The key "ot" fills OffsetLeader, the same value that XDataString
 								// writes under "ot".
-								this.OffsetLeader = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetLeader = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ht":
 							{
-								this.HatchThin = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.HatchThin = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ta":
 							{
-								this.TextAlignment = (AlignmentSideEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.TextAlignment = (AlignmentSideEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "hp":
 							{
-								this.HatchType = (HatchTypeEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.HatchType = (HatchTypeEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "st":
 							{
-								this.SmallTextHeight = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.SmallTextHeight = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "cm":
@@ -190,24 +190,24 @@ namespace SPDS.NET.Styles
 								// Method and index are only collected here. They are combined into
 								// a Color after the switch, so their order within the record does
 								// not matter.
-								method = (ColorMethod)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								method = (ColorMethod)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ci":
 							{
-								colorIndex = Convert.ToInt16(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								colorIndex = Convert.ToInt16(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "an":
 							{
-								this.Anno = Convert.ToBoolean(Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.Anno = Convert.ToBoolean(Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								// "an" and "us" use continue, so the colour step below is skipped
 								// for these two entries only.
 								continue;
 							}
 							case "us":
 							{
-								this.UserScale = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.UserScale = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								continue;
 							}
 						}

@@ -56,38 +56,38 @@ namespace SPDS.NET.Styles
 				{
 					if (str.Length > 2)
 					{
-						int num = 2;
-						string str1 = str.Substring(0, num);
-						switch (str1)
+						int codeSize = 2;
+						string code = str.Substring(0, codeSize);
+						switch (code)
 						{
 							case "id":
 							{
-								this.SetID(Convert.ToInt64(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.SetID(Convert.ToInt64(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								break;
 							}
 							case "nm":
 							{
-								this.Name = str.Substring(num, str.Length - num);
+								this.Name = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "th":
 							{
-								this.TextHeight = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.TextHeight = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ts":
 							{
-								this.TextStyle = str.Substring(num, str.Length - num);
+								this.TextStyle = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "ln":
 							{
-								this.LayerName = str.Substring(num, str.Length - num);
+								this.LayerName = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "tp":
 							{
-								this.StyleType = (EntityTypeEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.StyleType = (EntityTypeEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								if (this.StyleType != EntityTypeEnum.NodeMark)
 								{
 									this.SetCorrectFalse();
@@ -97,22 +97,22 @@ namespace SPDS.NET.Styles
 							}
 							case "lc":
 							{
-								this.Locked = Convert.ToBoolean(Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.Locked = Convert.ToBoolean(Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								break;
 							}
 							case "sh":
 							{
-								this.SmallTextHeight = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.SmallTextHeight = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "dm":
 							{
-								this.Diameter = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.Diameter = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "cm":
 							{
-								method = (ColorMethod)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								method = (ColorMethod)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ci":
@@ -120,17 +120,17 @@ namespace SPDS.NET.Styles
 								// The index is parsed as an int and then cast to short. Values
 								// outside the short range wrap around instead of throwing, unlike
 								// the ToInt16 used by the other styles.
-								colorIndex = (short)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								colorIndex = (short)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "an":
 							{
-								this.Anno = Convert.ToBoolean(Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.Anno = Convert.ToBoolean(Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								continue;
 							}
 							case "us":
 							{
-								this.UserScale = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.UserScale = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								continue;
 							}
 						}

@@ -66,45 +66,45 @@ namespace SPDS.NET.Styles
 				{
 					if (str.Length > 2)
 					{
-						int num = 2;
-						string str1 = str.Substring(0, num);
-						switch (str1)
+						int codeSize = 2;
+						string code = str.Substring(0, codeSize);
+						switch (code)
 						{
 							case "id":
 							{
-								this.SetID(Convert.ToInt64(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.SetID(Convert.ToInt64(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								break;
 							}
 							case "nm":
 							{
-								this.Name = str.Substring(num, str.Length - num);
+								this.Name = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "th":
 							{
-								this.TextHeight = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.TextHeight = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "t2":
 							{
 								// The key "t2" holds the lower text height. It must stay distinct
 								// from "th" and "ts", which share its first letter.
-								this.TextHeight2 = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.TextHeight2 = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ts":
 							{
-								this.TextStyle = str.Substring(num, str.Length - num);
+								this.TextStyle = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "ln":
 							{
-								this.LayerName = str.Substring(num, str.Length - num);
+								this.LayerName = str.Substring(codeSize, str.Length - codeSize);
 								break;
 							}
 							case "tp":
 							{
-								this.StyleType = (EntityTypeEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.StyleType = (EntityTypeEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								if (this.StyleType != EntityTypeEnum.PositionalLeader)
 								{
 									this.SetCorrectFalse();
@@ -114,54 +114,54 @@ namespace SPDS.NET.Styles
 							}
 							case "lc":
 							{
-								this.Locked = Convert.ToBoolean(Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.Locked = Convert.ToBoolean(Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								break;
 							}
 							case "ov":
 							{
-								this.OffsetVertical = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetVertical = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "oh":
 							{
-								this.OffsetHorizontal = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.OffsetHorizontal = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ta":
 							{
-								this.TextAlignment = (AlignmentSideEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.TextAlignment = (AlignmentSideEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "as":
 							{
-								this.ArrowSize = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.ArrowSize = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "at":
 							{
 								// The integer is cast without a range check. A value outside
 								// ArrowEnum is stored as is.
-								this.ArrowType = (ArrowEnum)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.ArrowType = (ArrowEnum)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "cm":
 							{
-								method = (ColorMethod)Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								method = (ColorMethod)Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "ci":
 							{
-								colorIndex = Convert.ToInt16(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								colorIndex = Convert.ToInt16(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								break;
 							}
 							case "an":
 							{
-								this.Anno = Convert.ToBoolean(Convert.ToInt32(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture));
+								this.Anno = Convert.ToBoolean(Convert.ToInt32(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture));
 								continue;
 							}
 							case "us":
 							{
-								this.UserScale = Convert.ToDouble(str.Substring(num, str.Length - num), CultureInfo.InvariantCulture);
+								this.UserScale = Convert.ToDouble(str.Substring(codeSize, str.Length - codeSize), CultureInfo.InvariantCulture);
 								continue;
 							}
 						}
