@@ -75,21 +75,21 @@ namespace SPDS.NET
                                 curve.EndPoint.Convert2d(plane), 0.0, 0.0, 0.0);
                             curves.Remove(curve);
                             Point3d curEndPoint = curve.EndPoint;
-                            // num2 starts one above the count so the walk below always runs at
+                            // countBeforeScan starts one above the count so the walk below always runs at
                             // least once. After that, the walk stops as soon as a whole scan of
                             // the collection connects no new curve, which ends a gap or an open
                             // chain instead of looping forever.
-                            int num2 = curves.Count + 1;
+                            int countBeforeScan = curves.Count + 1;
                             curve.Dispose();
                             // Each round attaches at most one curve whose start or end matches the
                             // current end exactly, with no tolerance. The curve is removed during
                             // the foreach, so the break is needed before the enumeration goes on.
-                            while (curves.Count > notClosedCount && curves.Count < num2)
+                            while (curves.Count > notClosedCount && curves.Count < countBeforeScan)
                             {
-                                num2 = curves.Count;
-                                foreach (DBObject obj2 in curves)
+                                countBeforeScan = curves.Count;
+                                foreach (DBObject obj in curves)
                                 {
-                                    Curve curve2 = obj2 as Curve;
+                                    Curve curve2 = obj as Curve;
                                     if (curve2 != null && (curve2.StartPoint == curEndPoint || curve2.EndPoint == curEndPoint))
                                     {
                                         // When the matching curve meets the chain at its end
@@ -122,9 +122,9 @@ namespace SPDS.NET
                         // the same result. The region is removed from the collection and disposed
                         // after its results are copied out.
                         if (notClosedCount > 0 && curves.Count > 0)
-                            foreach (DBObject curves1 in curves.Cast<DBObject>().ToList())
+                            foreach (DBObject item in curves.Cast<DBObject>().ToList())
                             {
-                                Region r = curves1 as Region;
+                                Region r = item as Region;
                                 if (r != null)
                                 {
                                     // The recursive call returns a collection; the using disposes
