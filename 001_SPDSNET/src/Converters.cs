@@ -192,9 +192,9 @@ namespace SPDS.NET
         Array values = Enum.GetValues(typeof(LineWeight));
         for (int i = 0; i < values.Length; i++)
         {
-          string text2 = (string)base.ConvertTo(context, culture, values.GetValue(i), typeof(string));
-          text2 = text2.Replace('м', 'm');
-          if (string.Compare(text2, text, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
+          string itemText = (string)base.ConvertTo(context, culture, values.GetValue(i), typeof(string));
+          itemText = itemText.Replace('м', 'm');
+          if (string.Compare(itemText, text, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
             return values.GetValue(i);
         }
       }
