@@ -437,16 +437,16 @@ namespace SPDS.NET
         /// <returns>Точка - центроид</returns>
         public static Point2d GetPlineCentroid(Polyline pline)
         {
-            int num = pline.NumberOfVertices;
+            int vertexCount = pline.NumberOfVertices;
             double sumx = 0;
             double sumy = 0;
-            for (int counter = 0; counter < num; counter++)
+            for (int counter = 0; counter < vertexCount; counter++)
             {
                 var pp = pline.GetPoint2dAt(counter);
                 sumx = sumx + pp.X;
                 sumy = sumy + pp.Y;
             }
-            return new Point2d(sumx / num, sumy / num);
+            return new Point2d(sumx / vertexCount, sumy / vertexCount);
         }
         
         /// <summary>
