@@ -156,7 +156,7 @@ namespace SPDS.NET
             //   Определяем ширину в пикселах объекта ComboBox для сравнения со значением, возвращаемым объектом Lable.
             //   Lable используется для того, чтобы определить ширину строки в пикселах, которую выводит данный объект.
             int width = myCombo.Width;
-            int temp = 0;
+            int itemWidth = 0;
             // The label only measures the text width of each item; it is never shown.
             var label1 = new Label();
 
@@ -164,10 +164,10 @@ namespace SPDS.NET
             foreach (object obj in myCombo.Items)
             {
                 label1.Text = obj.ToString();
-                temp = label1.PreferredWidth;
-                if (temp > width)
+                itemWidth = label1.PreferredWidth;
+                if (itemWidth > width)
                 {
-                    width = temp;
+                    width = itemWidth;
                 }
             }
 
