@@ -212,13 +212,13 @@ namespace SPDS.NET.Styles
                                 // Only values 1 to 5 are cast to the enum; anything outside falls
                                 // back to Type1 instead of producing an undefined enum value. A
                                 // non-numeric value still throws and invalidates the whole style.
-                                int num = Convert.ToInt32(item.Substring(cod, item.Length - cod), CultureInfo.InvariantCulture);
-                                if (num < 1 || num > 5)
+                                int markerType = Convert.ToInt32(item.Substring(cod, item.Length - cod), CultureInfo.InvariantCulture);
+                                if (markerType < 1 || markerType > 5)
                                 {
                                     RoomMarkerType = RoomMarkerTypeEnum.Type1;
                                     break;
                                 }
-                                RoomMarkerType = (RoomMarkerTypeEnum)num;
+                                RoomMarkerType = (RoomMarkerTypeEnum)markerType;
                                 break;
                             case "sb":
                                 // Flags are stored as 0/1 integers; any nonzero number reads as
