@@ -176,20 +176,20 @@ namespace SPDS.NET.Styles
             // truncates it.
             if (File.Exists(ConstantClass.FilePathsClass.StylesUser))
                 File.WriteAllText(ConstantClass.FilePathsClass.StylesUser, "");
-            StyleXMLCollectionClass temp = new StyleXMLCollectionClass();
+            StyleXMLCollectionClass userStyles = new StyleXMLCollectionClass();
             foreach (BaseStyleClass style in data.Styles)
             {
                 // Only the user's own styles are saved; all defaults are written, built-in ones
                 // included.
                 if (style.UserDef)
-                    temp.Styles.Add(style);
+                    userStyles.Styles.Add(style);
             }
-            temp.Defs = data.Defs;
+            userStyles.Defs = data.Defs;
             // Serializing a List<BaseStyleClass> writes each derived style with an xsi:type
             // attribute, which the reader relies on.
             XmlSerializer serializer = new XmlSerializer(typeof(StyleXMLCollectionClass));
             using (FileStream fs = new FileStream(ConstantClass.FilePathsClass.StylesUser, FileMode.Create))
-                serializer.Serialize(fs, temp);
+                serializer.Serialize(fs, userStyles);
         }
 
         public static StyleXMLCollectionClass Read()
