@@ -43,7 +43,7 @@ namespace SPDS.NET
                     return;
                 }
 
-                var item2 = new AllocationRangeClass {Direction = normal.Angle, FirstEdge = 0, SecondEdge = 0};
+                var item = new AllocationRangeClass {Direction = normal.Angle, FirstEdge = 0, SecondEdge = 0};
 
                 // The normal is extended both ways so that it still meets the entity even when the
                 // pick lies off the curve.
@@ -60,7 +60,7 @@ namespace SPDS.NET
                 var pt_start = pts.Count > 1
                     ? pts.Cast<Point3d>().OrderBy(pt => pt.DistanceTo(res.PickedPoint)).First()
                     : pts[0];
-                using (var jig = new AllocationRangeJigClass(pt_start, item2, normal))
+                using (var jig = new AllocationRangeJigClass(pt_start, item, normal))
                 {
                     var res1 = ed.Drag(jig);
                     if (res1.Status == PromptStatus.OK)
@@ -81,9 +81,9 @@ namespace SPDS.NET
                             tr.AddNewlyCreatedDBObject(pl, true);
                             // Both edges are stored as distances from the base point, not as
                             // coordinates; an edge 300 units out is saved as 300.
-                            item2.FirstEdge = pt_start.DistanceTo(jig.pnt11);
-                            item2.SecondEdge = pt_start.DistanceTo(jig.pnt22);
-                            pl.XDataWrite(item2);
+                            item.FirstEdge = pt_start.DistanceTo(jig.pnt11);
+                            item.SecondEdge = pt_start.DistanceTo(jig.pnt22);
+                            pl.XDataWrite(item);
                         }
                     }
                 }
