@@ -75,12 +75,12 @@ namespace SPDS.NET
                 // other picked entity falls through to the error message.
                 if (c != null && c.IsEntIsTelrarex(ConstantClass.SPDSNamesClass.HoleFilling))
                 {
-                    var item2 = new Telrarex.Entities.HoleFilling(c);
-                    var c2 = new Circle {Center = item2.Position, Diameter = item2.Diameter};
+                    var oldMark = new Telrarex.Entities.HoleFilling(c);
+                    var c2 = new Circle {Center = oldMark.Position, Diameter = oldMark.Diameter};
                     var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead);
                     using (new UpgradeOpen(btr)) btr.AppendEntity(c2);
                     tr.AddNewlyCreatedDBObject(c2, true);
-                    var item = new HoleFillingClass(item2);
+                    var item = new HoleFillingClass(oldMark);
                     // The new circle was appended before the check, so on failure it is erased
                     // again rather than left untagged in the drawing.
                     if (item.Correct)
