@@ -350,7 +350,7 @@ namespace SPDS.NET
         /// Collects the first vertex of every leader line across all leader clusters of the
         /// MLeader, in the order of clusters and then lines.
         /// </summary>
-        public static List<Point3d> GetLeaderPoinrs(MLeader m)
+        public static List<Point3d> GetLeaderPoints(MLeader m)
         {
             List<int> pointNumbers = new List<int>();
             var nleader = m.GetLeaderIndexes();

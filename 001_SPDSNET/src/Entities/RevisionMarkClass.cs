@@ -93,7 +93,7 @@ namespace SPDS.NET.Entities
 
                 TextValue = _ent.MainText;
                 Note = _ent.CommentText;
-                PointsOld = SupportClass.GetLeaderPoinrs(_ent.BaseEntity);
+                PointsOld = SupportClass.GetLeaderPoints(_ent.BaseEntity);
 
                 UserScale = _ent.OverallScale;
 
