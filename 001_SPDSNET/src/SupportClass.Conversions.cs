@@ -365,7 +365,7 @@ namespace SPDS.NET
         /// Matches the category letters exactly, as Cyrillic strings. Null or any unknown text
         /// falls back to category A.
         /// </summary>
-        public static RoomCategoryEnum ExlosiveCoefficientConvert(string value)
+        public static RoomCategoryEnum ExplosiveCoefficientConvert(string value)
         {
             if (value == "А")
                 return RoomCategoryEnum.A;

@@ -86,7 +86,7 @@ namespace SPDS.NET.Entities
                 // rotation starts at zero and the value text keeps its style defaults.
                 TextProp1 = new TextPropClass(ent.TextHeight, 0d, ent.TextStyleName);
                 RoomType = SupportClass.RoomTypeConvert(ent.RoomAssignment);
-                RoomCategory = SupportClass.ExlosiveCoefficientConvert(ent.Explosibility);
+                RoomCategory = SupportClass.ExplosiveCoefficientConvert(ent.Explosibility);
                 FloorType = ent.FloorType;
                 MeasurementScale = ent.MeasurementScale;
                 UserScale = ent.OverallScale;
