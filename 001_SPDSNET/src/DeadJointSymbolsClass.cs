@@ -168,7 +168,7 @@ namespace SPDS.NET
       RoughTextInternal = rtEx;
     }
 
-    public void ChangeCirulation()
+    public void ChangeCirculation()
     {
       // Toggles between 0 and 1. Any nonzero value becomes 0.
       this.Circulation = (this.Circulation != 0) ? 0 : 1;

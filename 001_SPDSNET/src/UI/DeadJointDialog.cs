@@ -329,7 +329,7 @@ namespace SPDS.NET.UI
         }
         private void button_circulation_Click(object sender, EventArgs e)
         {
-            DJS.ChangeCirulation();
+            DJS.ChangeCirculation();
             updatedata();
         }
         private void button_assemblyjoint_Click(object sender, EventArgs e)

@@ -299,7 +299,7 @@ namespace SPDS.NET.UI.Joints
 
         private void button_circulation_Click(object sender, EventArgs e)
         {
-            DJS.ChangeCirulation();
+            DJS.ChangeCirculation();
             updatedata();
         }
 
