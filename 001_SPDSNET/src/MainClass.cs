@@ -216,7 +216,7 @@ namespace SPDS.NET
             // the drawing units.
             double Kus = DatabaseHelper.GetConversionFactor();
 
-            List<ObjectId> ListEntites = new List<ObjectId>();
+            List<ObjectId> ListEntities = new List<ObjectId>();
             
             // The document is locked for write because this command runs in the application
             // context and erases and adds entities; all conversion happens inside one open/close
@@ -742,7 +742,7 @@ namespace SPDS.NET
                                         // The ids are only valid for regeneration after the
                                         // commit, which is why the regen loop runs outside the
                                         // lock and transaction.
-                                        ListEntites.Add(breakPoly.ObjectId);
+                                        ListEntities.Add(breakPoly.ObjectId);
                                     }
                                 }
                             }
@@ -768,7 +768,7 @@ namespace SPDS.NET
                 }
             }
 
-            foreach (ObjectId lsid in ListEntites)
+            foreach (ObjectId lsid in ListEntities)
             {
                 Utils.RegenEntity(lsid); // перерисовка байонетки (восстановить текст)
             }
