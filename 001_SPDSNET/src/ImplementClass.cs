@@ -2609,9 +2609,9 @@ public partial class ImplementClass: IExtensionApplication
                                     {
                                         if (!curObj.OwnerId.IsErased)
                                         {
-                                            if (trans.GetObject(curObj.OwnerId, OpenMode.ForRead, false, true) is Entity enutity)
+                                            if (trans.GetObject(curObj.OwnerId, OpenMode.ForRead, false, true) is Entity entity)
                                             {
-                                                id = enutity.ObjectId;
+                                                id = entity.ObjectId;
                                             }
                                         }
                                     }
