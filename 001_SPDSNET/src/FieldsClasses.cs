@@ -204,7 +204,7 @@ namespace SPDS.NET
                     return lang.Props.RadiusV;
                 // The member name is used exactly as it is declared in the language class.
                 case "radiush":
-                    return lang.Props.RadiauH;
+                    return lang.Props.RadiusH;
                 case "lineorient":
                     return lang.Props.LineOrientation;
                 case "value":

@@ -636,7 +636,7 @@ namespace SPDS.NET.Language
         internal string NodeNumber { get { return p_nodenumber[p_li]; } }//Номер узла
         internal string SheetNumber { get { return p_sheetnumber[p_li]; } }//Номер листа
         internal string NodeAddress { get { return p_nodeaddress[p_li]; } }//Адрес узла
-        internal string RadiauH { get { return p_radiush[p_li]; } }//Горизонтальный радиус
+        internal string RadiusH { get { return p_radiush[p_li]; } }//Горизонтальный радиус
         internal string FragmentRadius { get { return p_fragmentradius[p_li]; } }//Радиус обозначения фрагмента
         internal string RadiusV { get { return p_radiusv[p_li]; } }//Вертикальный радиус
         internal string LineOrientation { get { return p_lineorient[p_li]; } }//Положение полки

@@ -28,7 +28,7 @@ namespace SPDS.NET.Props {
          propGUID = new Guid("DE9DA070-A9CA-4A15-B829-705C3233602A");
       }
       public void GetDisplayName(out string szName) {
-         szName = MainClass.lang.Props.RadiauH;
+         szName = MainClass.lang.Props.RadiusH;
       }
       public void GetCurrentValueType(out ushort varType) {
          varType = (ushort)VariantType.DOUBLE;

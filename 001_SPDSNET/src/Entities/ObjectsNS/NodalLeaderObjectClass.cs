@@ -30,7 +30,7 @@ namespace SPDS.NET.Entities.ObjectsNS
                 new BasePropertyClass(2,t,propsLang.NodeAddress,PropertyUnitTypeEnum.String),
                 new BasePropertyClass(3,t,propsLang.TextAlignment,PropertyUnitTypeEnum.String),
                 new BasePropertyClass(4,t,propsLang.LineOrientation,PropertyUnitTypeEnum.String),
-                new BasePropertyClass(5,t,propsLang.RadiauH,PropertyUnitTypeEnum.Linear),
+                new BasePropertyClass(5,t,propsLang.RadiusH,PropertyUnitTypeEnum.Linear),
                 new BasePropertyClass(6,t,propsLang.RadiusV,PropertyUnitTypeEnum.Linear),
 
 
