@@ -286,7 +286,7 @@ namespace SPDS.NET
                         case "elemstep":
                             return lbf.ElementStep;
                         case "elemradius":
-                            return lbf.ElementRaunding;
+                            return lbf.ElementRounding;
 
                         default:
                             // Keys for weld assembly marks.

@@ -10,7 +10,7 @@ namespace SPDS.NET.Language
     {
         private readonly int p_li;
         private readonly List<string> p_elementheight = new List<string> { "Высота элемента", "Element height" };
-        private readonly List<string> p_elementraunding = new List<string> { "Радиус скругления элемента", "Element rounding" };
+        private readonly List<string> p_elementrounding = new List<string> { "Радиус скругления элемента", "Element rounding" };
         private readonly List<string> p_elementstep = new List<string> { "Шаг элементов", "Element step" };
         private readonly List<string> p_formtype = new List<string> { "Тип линии", "Form type" };
         private readonly List<string> p_hatchpattern = new List<string> { "Тип штриховки", "Hatch pattern" };
@@ -33,7 +33,7 @@ namespace SPDS.NET.Language
         }
 
         internal string ElementHeight => p_elementheight[p_li];
-        internal string ElementRaunding => p_elementraunding[p_li];
+        internal string ElementRounding => p_elementrounding[p_li];
         internal string ElementStep => p_elementstep[p_li];
         internal string FormType => p_formtype[p_li];
         internal string HatchPattern => p_hatchpattern[p_li];

@@ -34,7 +34,7 @@ namespace SPDS.NET.Props
 
         public void GetDisplayName(out string szName)
         {
-            szName = MainClass.lang.BoundingForm.ElementRaunding;
+            szName = MainClass.lang.BoundingForm.ElementRounding;
         }
 
         public void GetCurrentValueType(out ushort varType)
