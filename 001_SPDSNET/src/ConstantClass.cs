@@ -108,7 +108,7 @@ namespace SPDS.NET
             public const string HoleFilling = "HoleFilling";
             public const string LevelMark = "LevelMark";
             public const string LevelPlanMark = "LevelPlanMark";
-            public const string MultiTextlLeader = "MultiTextLeader";
+            public const string MultiTextLeader = "MultiTextLeader";
             public const string NodalLeader = "NodalLeader";
             public const string NodalSecantLeader = "NodalSecantLeader";
             public const string NodeMark = "NodeMark";

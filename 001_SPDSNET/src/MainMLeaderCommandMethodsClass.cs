@@ -298,7 +298,7 @@ namespace SPDS.NET
                 }
 
                 MLeader ent = tr.GetObject(eRes.ObjectId, OpenMode.ForWrite, false, true) as MLeader;
-                if (ent != null && ent.IsEntIsTelrarex(ConstantClass.SPDSNamesClass.MultiTextlLeader))
+                if (ent != null && ent.IsEntIsTelrarex(ConstantClass.SPDSNamesClass.MultiTextLeader))
                 {
 
                     StageLeader leader = new StageLeader(ent);
