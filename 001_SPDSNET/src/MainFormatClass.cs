@@ -425,7 +425,7 @@ namespace SPDS.NET
                     BlockTableRecord block = (BlockTableRecord)tr.GetObject(acCurDb.CurrentSpaceId, OpenMode.ForWrite);
                     PromptSelectionOptions options = new PromptSelectionOptions
                     {
-                        MessageForAdding = MainClass.lang.BasicInscription.SelectTablAarea
+                        MessageForAdding = MainClass.lang.BasicInscription.SelectTableArea
                     };
                     PromptSelectionResult sel = ed.GetSelection(options);
 

@@ -105,11 +105,7 @@ namespace SPDS.NET.Language
         internal string PickInsertionPoint => p_pickinsertionpoint[p_li];
         internal string DialogName => p_dialogname[p_li];
         internal string DialogNameTable => p_dialognametable[p_li];
-        /// <summary>
-        /// The getter name SelectTablAarea is misspelled. Callers refer to it under that exact
-        /// name, so renaming it means updating every use.
-        /// </summary>
-        internal string SelectTablAarea => p_selecttablearea[p_li];
+        internal string SelectTableArea => p_selecttablearea[p_li];
         internal string PickTable => p_picktable[p_li];
         internal string PickStamp => p_pickstamp[p_li];
 
