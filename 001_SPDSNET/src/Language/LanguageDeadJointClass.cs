@@ -53,11 +53,7 @@ namespace SPDS.NET.Language
         private System.Collections.Generic.List<string> p_number = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_category = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_closed = new System.Collections.Generic.List<string>();
-        /// <summary>
-        /// The field is spelled p_monting, but its property is spelled Mounting. Rename both
-        /// together if needed.
-        /// </summary>
-        private System.Collections.Generic.List<string> p_monting = new System.Collections.Generic.List<string>();
+        private System.Collections.Generic.List<string> p_mounting = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_gost = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_designation = new System.Collections.Generic.List<string>();
         private System.Collections.Generic.List<string> p_method = new System.Collections.Generic.List<string>();
@@ -118,8 +114,8 @@ namespace SPDS.NET.Language
             p_category.Add("Control category");
             p_closed.Add("Замкнутый шов");
             p_closed.Add("Closed");
-            p_monting.Add("Монтажный шов");
-            p_monting.Add("Mounting");
+            p_mounting.Add("Монтажный шов");
+            p_mounting.Add("Mounting");
             p_gost.Add("ГОСТ");
             p_gost.Add("GOST");
             p_designation.Add("Обозначение");
@@ -166,7 +162,7 @@ namespace SPDS.NET.Language
         internal string Number { get { return p_number[p_li]; } }
         internal string Category { get { return p_category[p_li]; } }
         internal string Closed { get { return p_closed[p_li]; } }
-        internal string Mounting { get { return p_monting[p_li]; } }
+        internal string Mounting { get { return p_mounting[p_li]; } }
         internal string GOST { get { return p_gost[p_li]; } }
         internal string Designation { get { return p_designation[p_li]; } }
         internal string Method { get { return p_method[p_li]; } }
