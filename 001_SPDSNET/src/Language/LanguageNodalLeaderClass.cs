@@ -31,10 +31,7 @@ namespace SPDS.NET.Language
         private List<string> p_aligncenter = new List<string>();
         private List<string> p_alignright = new List<string>();
         private List<string> p_nodenum = new List<string>() { "Номер узла", "Node number" };
-        /// <summary>
-        /// The field is spelled "adress", but its getter is NodeAddress.
-        /// </summary>
-        private List<string> p_nodeadress = new List<string>() { "Адрес узла", "Node address" };
+        private List<string> p_nodeaddress = new List<string>() { "Адрес узла", "Node address" };
 
         public LanguageNodalLeaderClass(LanguageEnum _li)
         {
@@ -78,6 +75,6 @@ namespace SPDS.NET.Language
         internal string AlignCenter { get { return p_aligncenter[p_li]; } }
         internal string AlignRight { get { return p_alignright[p_li]; } }
         internal string NodeNum { get { return p_nodenum[p_li]; } }
-        internal string NodeAddress { get { return p_nodeadress[p_li]; } }
+        internal string NodeAddress { get { return p_nodeaddress[p_li]; } }
     }
 }
