@@ -9,13 +9,9 @@ namespace SPDS.NET.Language
         /// Index from LanguageEnum; each list below holds the Russian text at 0 and English at 1.
         /// </summary>
         int p_li;
-        /// <summary>
-        /// The field names pickenge1 and pickenge2 keep their spelling; the public properties
-        /// PickEdge1 and PickEdge2 map onto them.
-        /// </summary>
         List<string> p_selectent = new List<string>();        // выбор объекта
-        List<string> p_pickenge1 = new List<string>();        // выбор первой границы
-        List<string> p_pickenge2 = new List<string>();        // выбор второй границы
+        List<string> p_pickedge1 = new List<string>();        // выбор первой границы
+        List<string> p_pickedge2 = new List<string>();        // выбор второй границы
         List<string> p_pickenttoconvert = new List<string>(); // выбор объекта 'Диапазон распределения' для преобразования
         List<string> p_converterror = new List<string>();     // объект не преобразован
         List<string> p_convertok = new List<string>();        // объект преобразован
@@ -37,10 +33,10 @@ namespace SPDS.NET.Language
             // property captions below have none because they are labels, not prompts.
             p_selectent.Add("\nВыберите объект:");
             p_selectent.Add("\nSelect entity:");
-            p_pickenge1.Add("\nУкажите первую границу:");
-            p_pickenge1.Add("\nPick first edge:");
-            p_pickenge2.Add("\nУкажите вторую границу:");
-            p_pickenge2.Add("\nPick second edge:");
+            p_pickedge1.Add("\nУкажите первую границу:");
+            p_pickedge1.Add("\nPick first edge:");
+            p_pickedge2.Add("\nУкажите вторую границу:");
+            p_pickedge2.Add("\nPick second edge:");
             p_pickenttoconvert.Add("\nВыберите объект 'Диапазон распределения':");
             p_pickenttoconvert.Add("\nSelect entity 'Allocation Range':");
             p_converterror.Add("\nНе удалось преобразовать объект 'Диапазон распределения'");
@@ -63,8 +59,8 @@ namespace SPDS.NET.Language
             p_secondedge.Add("Second Edge");
         }
         internal string SelectEnt { get { return p_selectent[p_li]; } }
-        internal string PickEdge1 { get { return p_pickenge1[p_li]; } }
-        internal string PickEdge2 { get { return p_pickenge2[p_li]; } }
+        internal string PickEdge1 { get { return p_pickedge1[p_li]; } }
+        internal string PickEdge2 { get { return p_pickedge2[p_li]; } }
         internal string SelectEntToConvert { get { return p_pickenttoconvert[p_li]; } }
         internal string ConvertError { get { return p_converterror[p_li]; } }
         internal string ConvertOK { get { return p_convertok[p_li]; } }
