@@ -51,7 +51,7 @@ namespace SPDS.NET.Styles
                 // The value 200 stands for "no cm tag seen yet". While it holds, the colour from
                 // the base class is kept. The index starts at 256 and is used until a ci tag
                 // arrives.
-                ColorMethod colorMethod = (ColorMethod) 200;
+                ColorMethod colorMethod = ColorMethod.None;
                 Int16 colorIndex = 256;
 
                 foreach (var s in data)
@@ -121,7 +121,7 @@ namespace SPDS.NET.Styles
                     // This runs after every element, not once after the loop. Because XDataString
                     // writes cm before ci, the colour is first built from the method and index
                     // 256, then rebuilt once ci has been read. The last pair seen wins.
-                    if (colorMethod != (ColorMethod) 200)
+                    if (colorMethod != ColorMethod.None)
                     {
                         this.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(colorMethod, colorIndex);
                     }

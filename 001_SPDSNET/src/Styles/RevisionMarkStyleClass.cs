@@ -54,7 +54,7 @@ namespace SPDS.NET.Styles
                 Int32 iPrefix;
                 // The value 200 marks that no cm tag has been read, so the colour from the base
                 // class is kept.
-                ColorMethod colorMethod = (ColorMethod) 200;
+                ColorMethod colorMethod = ColorMethod.None;
                 Int16 colorIndex = 256;
 
                 foreach (string s in data)
@@ -125,7 +125,7 @@ namespace SPDS.NET.Styles
                     // The colour is rebuilt after each element. This string writes as (the angular
                     // step) between cm and ci, so one intermediate colour with index 256 is built
                     // before the real index arrives.
-                    if (colorMethod != (ColorMethod) 200)
+                    if (colorMethod != ColorMethod.None)
                     {
                         this.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(colorMethod, colorIndex);
                     }

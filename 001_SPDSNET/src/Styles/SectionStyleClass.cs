@@ -73,7 +73,7 @@ namespace SPDS.NET.Styles
                 Int32 iPrefix;
                 // The value 200 means no cm tag has been read yet, so the colour from the base
                 // class stays. Index 256 is the starting index until ci arrives.
-                ColorMethod colorMethod = (ColorMethod) 200;
+                ColorMethod colorMethod = ColorMethod.None;
                 Int16 colorIndex = 256;
 
                 foreach (string s in data)
@@ -163,7 +163,7 @@ namespace SPDS.NET.Styles
                     // The colour is rebuilt after each element once a cm tag has been seen, so the
                     // last cm and ci values read decide the result. Here ci directly follows cm in
                     // the output.
-                    if (colorMethod != (ColorMethod) 200)
+                    if (colorMethod != ColorMethod.None)
                     {
                         this.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(colorMethod, colorIndex);
                     }

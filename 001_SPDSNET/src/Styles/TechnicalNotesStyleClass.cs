@@ -39,7 +39,7 @@ namespace SPDS.NET.Styles
             try
             {
                 Int32 iPrefix;
-                ColorMethod colorMethod = (ColorMethod) 200;
+                ColorMethod colorMethod = ColorMethod.None;
                 Int16 colorIndex = 256;
 
                 foreach (string s in data)
@@ -89,7 +89,7 @@ namespace SPDS.NET.Styles
                                 break;
                         }
                     }
-                    if (colorMethod != (ColorMethod) 200)
+                    if (colorMethod != ColorMethod.None)
                     {
                         this.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(colorMethod, colorIndex);
                     }
