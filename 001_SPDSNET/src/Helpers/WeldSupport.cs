@@ -13,12 +13,12 @@ namespace SPDS.NET.Helpers
             Entity plEnt;
             do
             {
-                PromptEntityOptions promptPointOptions1 = new PromptEntityOptions(MainClass.lang.WeldAssembly.PickFirstPlate)
+                PromptEntityOptions entityOptions = new PromptEntityOptions(MainClass.lang.WeldAssembly.PickFirstPlate)
                 {
                     AllowNone = false
                 };
 
-                PromptEntityResult per = ed.GetEntity(promptPointOptions1);
+                PromptEntityResult per = ed.GetEntity(entityOptions);
                 if (per.Status != PromptStatus.OK)
                 {
                     // Cancel or any other non-OK status returns at once and leaves ent unchanged.
@@ -37,12 +37,12 @@ namespace SPDS.NET.Helpers
             Entity plEnt;
             do
             {
-                PromptEntityOptions promptPointOptions1 = new PromptEntityOptions(MainClass.lang.WeldAssembly.PickSecondPlate)
+                PromptEntityOptions entityOptions = new PromptEntityOptions(MainClass.lang.WeldAssembly.PickSecondPlate)
                 {
                     AllowNone = false
                 };
 
-                PromptEntityResult per = ed.GetEntity(promptPointOptions1);
+                PromptEntityResult per = ed.GetEntity(entityOptions);
                 if (per.Status != PromptStatus.OK)
                 {
                     return per.Status;
