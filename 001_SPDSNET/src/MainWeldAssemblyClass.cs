@@ -133,10 +133,10 @@ namespace SPDS.NET
                     // The current space is opened for read and upgraded only around AppendEntity.
                     // The entity must be appended before AddNewlyCreatedDBObject registers it with
                     // the transaction.
-                    var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                    using (new UpgradeOpen(tt1))
+                    var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                    using (new UpgradeOpen(btr))
                     {
-                      tt1.AppendEntity(pln);
+                      btr.AppendEntity(pln);
                     }
                     tr.AddNewlyCreatedDBObject(pln, true);
                     // The XData is written after the entity is in the database, so it is stored on
@@ -542,11 +542,11 @@ namespace SPDS.NET
                                                                                 newPln.Color = weldAssemblyClass.Style.Color;
                                                                                 SupportClass.SetLayer(newPln,
                                                                                     weldAssemblyClass.Style.LayerName);
-                                                                                var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId,
+                                                                                var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId,
                                                                                         OpenMode.ForRead, false, true);
-                                                                                using (new UpgradeOpen(tt1))
+                                                                                using (new UpgradeOpen(btr))
                                                                                 {
-                                                                                    tt1.AppendEntity(newPln);
+                                                                                    btr.AppendEntity(newPln);
                                                                                 }
                                                                                 tr.AddNewlyCreatedDBObject(newPln, true);
                                                                                 // The stored geometry is the second lobe circle and
@@ -710,10 +710,10 @@ namespace SPDS.NET
 
                         newpln.Color = weldAssemblyClass.Style.Color;
                         SupportClass.SetLayer(newpln, weldAssemblyClass.Style.LayerName);
-                        var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                        using (new UpgradeOpen(tt1))
+                        var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                        using (new UpgradeOpen(btr))
                         {
-                            tt1.AppendEntity(newpln);
+                            btr.AppendEntity(newpln);
                         }
                         tr.AddNewlyCreatedDBObject(newpln, true);
                         XDataClass.XDataWrite(newpln, weldAssemblyClass);
@@ -833,10 +833,10 @@ namespace SPDS.NET
                 var newpln = SupportClass.GetPlineForWeldAssembly4(weldAssemblyClass.WeldPPType, pt, ref l);
                 newpln.Color = weldAssemblyClass.Style.Color;
                 SupportClass.SetLayer(newpln, weldAssemblyClass.Style.LayerName);
-                var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                using (new UpgradeOpen(tt1))
+                var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                using (new UpgradeOpen(btr))
                 {
-                  tt1.AppendEntity(newpln);
+                  btr.AppendEntity(newpln);
                 }
                 tr.AddNewlyCreatedDBObject(newpln, true);
                 XDataClass.XDataWrite(newpln, weldAssemblyClass);
@@ -944,10 +944,10 @@ namespace SPDS.NET
                     var newpln = SupportClass.GetPlineForWeldAssembly4(weldAssemblyClass.WeldPPType, pt, ref l);
                     newpln.Color = weldAssemblyClass.Style.Color;
                     SupportClass.SetLayer(newpln, weldAssemblyClass.Style.LayerName);
-                    var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                    using (new UpgradeOpen(tt1))
+                    var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                    using (new UpgradeOpen(btr))
                     {
-                      tt1.AppendEntity(newpln);
+                      btr.AppendEntity(newpln);
                     }
                     tr.AddNewlyCreatedDBObject(newpln, true);
                     XDataClass.XDataWrite(newpln, weldAssemblyClass);
@@ -1057,10 +1057,10 @@ namespace SPDS.NET
                     var newpln = SupportClass.GetPlineForWeldAssembly4(weldAssemblyClass.WeldPPType, pt, ref l);
                     newpln.Color = weldAssemblyClass.Style.Color;
                     SupportClass.SetLayer(newpln, weldAssemblyClass.Style.LayerName);
-                    var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                    using (new UpgradeOpen(tt1))
+                    var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                    using (new UpgradeOpen(btr))
                     {
-                      tt1.AppendEntity(newpln);
+                      btr.AppendEntity(newpln);
                     }
                     tr.AddNewlyCreatedDBObject(newpln, true);
                     XDataClass.XDataWrite(newpln, weldAssemblyClass);
@@ -1168,10 +1168,10 @@ namespace SPDS.NET
                     var newpln = SupportClass.GetPlineForWeldAssembly4(weldAssemblyClass.WeldPPType, pt, ref l);
                     newpln.Color = weldAssemblyClass.Style.Color;
                     SupportClass.SetLayer(newpln, weldAssemblyClass.Style.LayerName);
-                    var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                    using (new UpgradeOpen(tt1))
+                    var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                    using (new UpgradeOpen(btr))
                     {
-                      tt1.AppendEntity(newpln);
+                      btr.AppendEntity(newpln);
                     }
                     tr.AddNewlyCreatedDBObject(newpln, true);
                     XDataClass.XDataWrite(newpln, weldAssemblyClass);
@@ -1265,10 +1265,10 @@ namespace SPDS.NET
                             var newpln = SupportClass.GetPlineForWeldAssembly5(pl1, pl2, l, pt);
                             newpln.Color = weldAssemblyClass.Style.Color;
                             SupportClass.SetLayer(newpln, weldAssemblyClass.Style.LayerName);
-                            var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                            using (new UpgradeOpen(tt1))
+                            var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                            using (new UpgradeOpen(btr))
                             {
-                              tt1.AppendEntity(newpln);
+                              btr.AppendEntity(newpln);
                             }
                             tr.AddNewlyCreatedDBObject(newpln, true);
                             XDataClass.XDataWrite(newpln, weldAssemblyClass);
@@ -1505,10 +1505,10 @@ namespace SPDS.NET
 
                         newPln.Color = weldAssemblyClass.Style.Color;
                         SupportClass.SetLayer(newPln, weldAssemblyClass.Style.LayerName);
-                        var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                        using (new UpgradeOpen(tt1))
+                        var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                        using (new UpgradeOpen(btr))
                         {
-                          tt1.AppendEntity(newPln);
+                          btr.AppendEntity(newPln);
                         }
                         tr.AddNewlyCreatedDBObject(newPln, true);
                         XDataClass.XDataWrite(newPln, weldAssemblyClass);
@@ -1624,10 +1624,10 @@ namespace SPDS.NET
                     }
                     newPln.Color = weldAssemblyClass.Style.Color;
                     SupportClass.SetLayer(newPln, weldAssemblyClass.Style.LayerName);
-                    var tt1 = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
-                    using (new UpgradeOpen(tt1))
+                    var btr = (BlockTableRecord) tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
+                    using (new UpgradeOpen(btr))
                     {
-                      tt1.AppendEntity(newPln);
+                      btr.AppendEntity(newPln);
                     }
                     tr.AddNewlyCreatedDBObject(newPln, true);
                     XDataClass.XDataWrite(newPln, weldAssemblyClass);
