@@ -70,13 +70,13 @@ public partial class ImplementClass: IExtensionApplication
             Directory.CreateDirectory(ConstantClass.FilePathsClass.SpdsFolderUser + "Stamps");
         }
         // Проверка файла технических примечаний
-        var print = ConstantClass.FilePathsClass.TechNotes;
-        var printuser = ConstantClass.FilePathsClass.TechNotesUser;
-        if (File.Exists(print) && !File.Exists(printuser))
+        var technotes = ConstantClass.FilePathsClass.TechNotes;
+        var technotesuser = ConstantClass.FilePathsClass.TechNotesUser;
+        if (File.Exists(technotes) && !File.Exists(technotesuser))
         {
             try
             {
-                File.Copy(print, printuser);
+                File.Copy(technotes, technotesuser);
             }
             catch (System.Exception) { }
         }
