@@ -132,28 +132,28 @@ public partial class ImplementClass: IExtensionApplication
     {
         using var lockDoc = doc.LockDocument();
         using var ts = new OpenCloseTransaction();
-        var reqAppTable = (RegAppTable)ts.GetObject(doc.Database.RegAppTableId, OpenMode.ForRead, false, true);
-        if (reqAppTable.Has(ConstantClass.RegAppName2022))
+        var regAppTable = (RegAppTable)ts.GetObject(doc.Database.RegAppTableId, OpenMode.ForRead, false, true);
+        if (regAppTable.Has(ConstantClass.RegAppName2022))
         {
             ts.Commit();
             return 2022;
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2021))
+        if (regAppTable.Has(ConstantClass.RegAppName2021))
         {
             ts.Commit();
             return 2021;
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2020))
+        if (regAppTable.Has(ConstantClass.RegAppName2020))
         {
             ts.Commit();
             return 2020;
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2019))
+        if (regAppTable.Has(ConstantClass.RegAppName2019))
         {
             ts.Commit();
             return 2019;
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2018))
+        if (regAppTable.Has(ConstantClass.RegAppName2018))
         {
             ts.Commit();
             return 2018;
@@ -177,52 +177,52 @@ public partial class ImplementClass: IExtensionApplication
 
         using var lockDoc = doc.LockDocument();
         using var ts = new OpenCloseTransaction();
-        var reqAppTable = (RegAppTable)ts.GetObject(doc.Database.RegAppTableId, OpenMode.ForRead, false, true);
-        if (reqAppTable.Has(ConstantClass.RegAppName2018))
+        var regAppTable = (RegAppTable)ts.GetObject(doc.Database.RegAppTableId, OpenMode.ForRead, false, true);
+        if (regAppTable.Has(ConstantClass.RegAppName2018))
         {
-            var app = ts.GetObject(reqAppTable[ConstantClass.RegAppName2018], OpenMode.ForWrite, false, true);
+            var app = ts.GetObject(regAppTable[ConstantClass.RegAppName2018], OpenMode.ForWrite, false, true);
             // The table is opened for write before the first erase. The later blocks upgrade it
             // only when it is still read-only, since opening it for write twice would fail.
-            reqAppTable.UpgradeOpen();
+            regAppTable.UpgradeOpen();
             app.Erase();
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2019))
+        if (regAppTable.Has(ConstantClass.RegAppName2019))
         {
-            var app = ts.GetObject(reqAppTable[ConstantClass.RegAppName2019], OpenMode.ForWrite, false, true);
-            if (!reqAppTable.IsWriteEnabled)
+            var app = ts.GetObject(regAppTable[ConstantClass.RegAppName2019], OpenMode.ForWrite, false, true);
+            if (!regAppTable.IsWriteEnabled)
             {
-                reqAppTable.UpgradeOpen();
+                regAppTable.UpgradeOpen();
             }
             app.Erase();
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2020))
+        if (regAppTable.Has(ConstantClass.RegAppName2020))
         {
-            var app = ts.GetObject(reqAppTable[ConstantClass.RegAppName2020], OpenMode.ForWrite, false, true);
-            if (!reqAppTable.IsWriteEnabled)
+            var app = ts.GetObject(regAppTable[ConstantClass.RegAppName2020], OpenMode.ForWrite, false, true);
+            if (!regAppTable.IsWriteEnabled)
             {
-                reqAppTable.UpgradeOpen();
+                regAppTable.UpgradeOpen();
             }
             app.Erase();
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2021))
+        if (regAppTable.Has(ConstantClass.RegAppName2021))
         {
-            var app = ts.GetObject(reqAppTable[ConstantClass.RegAppName2021], OpenMode.ForWrite, false, true);
-            if (!reqAppTable.IsWriteEnabled)
+            var app = ts.GetObject(regAppTable[ConstantClass.RegAppName2021], OpenMode.ForWrite, false, true);
+            if (!regAppTable.IsWriteEnabled)
             {
-                reqAppTable.UpgradeOpen();
+                regAppTable.UpgradeOpen();
             }
             app.Erase();
         }
-        if (reqAppTable.Has(ConstantClass.RegAppName2022))
+        if (regAppTable.Has(ConstantClass.RegAppName2022))
         {
-            var app = ts.GetObject(reqAppTable[ConstantClass.RegAppName2022], OpenMode.ForWrite, false, true);
-            if (!reqAppTable.IsWriteEnabled)
+            var app = ts.GetObject(regAppTable[ConstantClass.RegAppName2022], OpenMode.ForWrite, false, true);
+            if (!regAppTable.IsWriteEnabled)
             {
-                reqAppTable.UpgradeOpen();
+                regAppTable.UpgradeOpen();
             }
             app.Erase();
         }
-        if (!reqAppTable.Has(ConstantClass.RegAppName))
+        if (!regAppTable.Has(ConstantClass.RegAppName))
         {
             // The record is handed to the transaction before it is added to the table. This order
             // is kept from the existing code and should be checked before it is changed.
@@ -231,11 +231,11 @@ public partial class ImplementClass: IExtensionApplication
                 Name = ConstantClass.RegAppName
             };
             ts.AddNewlyCreatedDBObject(reqAppRecord, add: true);
-            if (!reqAppTable.IsWriteEnabled)
+            if (!regAppTable.IsWriteEnabled)
             {
-                reqAppTable.UpgradeOpen();
+                regAppTable.UpgradeOpen();
             }
-            reqAppTable.Add(reqAppRecord);
+            regAppTable.Add(reqAppRecord);
         }
         ts.Commit();
     }
