@@ -37,7 +37,7 @@ namespace SPDS.NET
       this.DesignationText = dj.Designation;
       this.MethodText = dj.WeldMethod;
       this.CatLenText = dj.LegSize;
-      // A non-empty leg size turns Cathet on. TranfersData writes the leg size back only while
+      // A non-empty leg size turns Cathet on. TransferData writes the leg size back only while
       // Cathet is set.
       this.Cathet = !string.IsNullOrEmpty(this.CatLenText);
       this.JointLenText = dj.JointSize;
@@ -90,7 +90,7 @@ namespace SPDS.NET
 
     public string RoughTextInternal { get; set; }
 
-    public void TranfersData(DeadJointClass dj)
+    public void TransferData(DeadJointClass dj)
     {
       dj.ExternalSide = Convert.ToBoolean(this.IsExternalSide);
       dj.ObjectType = this.ObjectType;

@@ -269,7 +269,7 @@ namespace SPDS.NET.UI.Joints
             }
 
             // DJS is copied into the joint only after every check has passed.
-            DJS.TranfersData(_dj);
+            DJS.TransferData(_dj);
             DialogResult = DialogResult.OK;
             Close();
         }
