@@ -40,16 +40,16 @@ namespace SPDS.NET
 
             while (true)
             {
-                using (PositionalMarkJigClass jiger = new PositionalMarkJigClass(pmc))
+                using (PositionalMarkJigClass jig = new PositionalMarkJigClass(pmc))
                 {
                     // Each pass starts a new jig; any status other than OK, such as Escape or
                     // Enter, ends the placement loop.
-                    PromptResult jigRes = ed.Drag(jiger);
+                    PromptResult jigRes = ed.Drag(jig);
                     if (jigRes.Status != PromptStatus.OK)
                     {
                         // The jig's entity was never added to the database on this path, so it is
                         // disposed here instead of being owned by the drawing.
-                        if (jiger.c != null) jiger.c.Dispose();
+                        if (jig.c != null) jig.c.Dispose();
                         break;
                     }
 
@@ -61,13 +61,13 @@ namespace SPDS.NET
                             BlockTableRecord ms = (BlockTableRecord)ocTrans.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
                             using (UpgradeOpen uo = new UpgradeOpen(ms))
                             {
-                                ms.AppendEntity(jiger.c);
+                                ms.AppendEntity(jig.c);
                             }
-                            ocTrans.AddNewlyCreatedDBObject(jiger.c, true);
+                            ocTrans.AddNewlyCreatedDBObject(jig.c, true);
                             // Extended data is written after the entity is added to the
                             // transaction, because an object needs a database to hold registered
                             // application data.
-                            XDataClass.XDataWrite<PositionalMarkClass>(jiger.c, pmc);
+                            XDataClass.XDataWrite<PositionalMarkClass>(jig.c, pmc);
                             ocTrans.Commit();
                         }
                     }
