@@ -544,7 +544,7 @@ namespace SPDS.NET
             double param, param1, param2;
             // The normal is built from two points taken 0.01 drawing units on either side of the
             // nearest point, clamped to the ends of the curve.
-            double offseLength = 0.01;
+            double offsetLength = 0.01;
 
             // The type checks use exact types, so derived types or other curve types are not
             // matched, and the method then returns null.
@@ -553,13 +553,13 @@ namespace SPDS.NET
                 Line line = (Line)ent;
                 closepoint = line.GetClosestPointTo(pnt, false);
                 param = line.GetDistAtPoint(closepoint);
-                if (param >= offseLength)
-                    param1 = param - offseLength;
+                if (param >= offsetLength)
+                    param1 = param - offsetLength;
                 else
                     param1 = param;
 
-                if ((param + offseLength) < line.Length)
-                    param2 = param + offseLength;
+                if ((param + offsetLength) < line.Length)
+                    param2 = param + offsetLength;
                 else
                     param2 = line.Length;
                 pt1 = line.GetPointAtDist(param1);
@@ -570,13 +570,13 @@ namespace SPDS.NET
                 Polyline line = (Polyline)ent;
                 closepoint = line.GetClosestPointTo(pnt, false);
                 param = line.GetDistAtPoint(closepoint);
-                if (param >= offseLength)
-                    param1 = param - offseLength;
+                if (param >= offsetLength)
+                    param1 = param - offsetLength;
                 else
                     param1 = param;
 
-                if ((param + offseLength) < line.Length)
-                    param2 = param + offseLength;
+                if ((param + offsetLength) < line.Length)
+                    param2 = param + offsetLength;
                 else
                     param2 = line.Length;
                 pt1 = line.GetPointAtDist(param1);
@@ -587,13 +587,13 @@ namespace SPDS.NET
                 Polyline2d line = (Polyline2d)ent;
                 closepoint = line.GetClosestPointTo(pnt, false);
                 param = line.GetDistAtPoint(closepoint);
-                if (param >= offseLength)
-                    param1 = param - offseLength;
+                if (param >= offsetLength)
+                    param1 = param - offsetLength;
                 else
                     param1 = param;
 
-                if ((param + offseLength) < line.Length)
-                    param2 = param + offseLength;
+                if ((param + offsetLength) < line.Length)
+                    param2 = param + offsetLength;
                 else
                     param2 = line.Length;
                 pt1 = line.GetPointAtDist(param1);
@@ -604,14 +604,14 @@ namespace SPDS.NET
                 Circle line = (Circle)ent;
                 closepoint = line.GetClosestPointTo(pnt, false);
                 param = line.GetDistAtPoint(closepoint);
-                if (param >= offseLength)
-                    param1 = param - offseLength;
+                if (param >= offsetLength)
+                    param1 = param - offsetLength;
                 else
                     param1 = param;
 
                 // A circle has no end here, so param2 is not clamped; it can pass the
                 // circumference when the point is near the start.
-                param2 = param + offseLength;
+                param2 = param + offsetLength;
                 pt1 = line.GetPointAtDist(param1);
                 pt2 = line.GetPointAtDist(param2);
             }
@@ -620,13 +620,13 @@ namespace SPDS.NET
                 Arc line = (Arc)ent;
                 closepoint = line.GetClosestPointTo(pnt, false);
                 param = line.GetDistAtPoint(closepoint);
-                if (param >= offseLength)
-                    param1 = param - offseLength;
+                if (param >= offsetLength)
+                    param1 = param - offsetLength;
                 else
                     param1 = param;
 
-                if ((param + offseLength) < line.Length)
-                    param2 = param + offseLength;
+                if ((param + offsetLength) < line.Length)
+                    param2 = param + offsetLength;
                 else
                     param2 = line.Length;
                 pt1 = line.GetPointAtDist(param1);
@@ -637,15 +637,15 @@ namespace SPDS.NET
                 Spline line = (Spline)ent;
                 closepoint = line.GetClosestPointTo(pnt, false);
                 param = line.GetDistAtPoint(closepoint);
-                if (param >= offseLength)
-                    param1 = param - offseLength;
+                if (param >= offsetLength)
+                    param1 = param - offsetLength;
                 else
                     param1 = param;
 
                 // The spline length is taken as the distance at its end point.
                 double endParam = line.GetDistAtPoint(line.EndPoint);
-                if ((param + offseLength) < endParam)
-                    param2 = param + offseLength;
+                if ((param + offsetLength) < endParam)
+                    param2 = param + offsetLength;
                 else
                     param2 = endParam;
                 pt1 = line.GetPointAtDist(param1);
