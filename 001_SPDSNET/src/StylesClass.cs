@@ -196,13 +196,13 @@ namespace SPDS.NET
 
             // The key comes from the runtime type, not T, so a subclass not listed in the map
             // throws here.
-            string sytleId = _xdatakeis[style.GetType()];
+            string styleId = _xdatakeis[style.GetType()];
 
             DBDictionary nod =
                 (DBDictionary)trans.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
-            if (nod.Contains(sytleId))
+            if (nod.Contains(styleId))
             {
-                ObjectId xrecordId = nod.GetAt(sytleId);
+                ObjectId xrecordId = nod.GetAt(styleId);
                 xRecord = trans.GetObject(xrecordId, OpenMode.ForWrite) as Xrecord;
                 resultBuffer = xRecord?.Data;
                 if (resultBuffer != null)
@@ -273,7 +273,7 @@ namespace SPDS.NET
                 xRecord = new Xrecord();
             }
             xRecord.Data = resultBuffer;
-            nod.SetAt(sytleId, xRecord);
+            nod.SetAt(styleId, xRecord);
             // Needed for both branches, since the Xrecord written is always newly created here.
             trans.AddNewlyCreatedDBObject(xRecord, true);
             xRecord?.Dispose();
@@ -294,7 +294,7 @@ namespace SPDS.NET
 
             bool edit = false;
 
-            string sytleId = XDataDefStyles;
+            string styleId = XDataDefStyles;
 
             DBDictionary nod =
                 (DBDictionary)trans.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
@@ -305,9 +305,9 @@ namespace SPDS.NET
             strings.AddRange(styles.Select(i => i.ID.ToString(CultureInfo.InvariantCulture)));
             string defstyles = string.Join("|", strings);
 
-            if (nod.Contains(sytleId))
+            if (nod.Contains(styleId))
             {
-                ObjectId xrecordId = nod.GetAt(sytleId);
+                ObjectId xrecordId = nod.GetAt(styleId);
                 xRecord = trans.GetObject(xrecordId, OpenMode.ForWrite) as Xrecord;
                 resultBuffer = xRecord?.Data;
                 if (resultBuffer != null)
@@ -366,7 +366,7 @@ namespace SPDS.NET
                 xRecord = new Xrecord();
             }
             xRecord.Data = resultBuffer;
-            nod.SetAt(sytleId, xRecord);
+            nod.SetAt(styleId, xRecord);
             trans.AddNewlyCreatedDBObject(xRecord, true);
             xRecord?.Dispose();
             resultBuffer?.Dispose();
@@ -382,16 +382,16 @@ namespace SPDS.NET
             where T : BaseStyleClass
         {
             // Throws KeyNotFoundException for a style type not in the map.
-            string sytleId = _xdatakeis[style.GetType()];
+            string styleId = _xdatakeis[style.GetType()];
 
             DBDictionary nod =
                 (DBDictionary)trans.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
             ResultBuffer resultBuffer_delete = new ResultBuffer();
             ResultBuffer resultBufferNew;
             Xrecord xRecord = null;
-            if (nod.Contains(sytleId))
+            if (nod.Contains(styleId))
             {
-                ObjectId xrecordId = nod.GetAt(sytleId);
+                ObjectId xrecordId = nod.GetAt(styleId);
                 xRecord = trans.GetObject(xrecordId, OpenMode.ForWrite) as Xrecord;
                 resultBufferNew = xRecord?.Data;
                 if (resultBufferNew != null)
@@ -441,14 +441,14 @@ namespace SPDS.NET
             }
             // The key comes from the static map and is non-empty for every listed type, so this
             // block always runs.
-            if (sytleId != "")
+            if (styleId != "")
             {
                 if (xRecord == null)
                 {
                     xRecord = new Xrecord();
                 }
                 xRecord.Data = resultBufferNew;
-                nod.SetAt(sytleId, xRecord);
+                nod.SetAt(styleId, xRecord);
                 // Add the new object to the transaction top-level
                 trans.AddNewlyCreatedDBObject(xRecord, true);
             }
