@@ -54,7 +54,7 @@ namespace SPDS.NET
         /// <summary>
         /// Список типов стилей и их ID
         /// </summary>
-        private static Dictionary<Type, string> _xdatakeis =
+        private static Dictionary<Type, string> _xdataKeys =
             new Dictionary<Type, string>
         {
             { typeof(AxisStyleClass), XDataKeyAxis },
@@ -101,7 +101,7 @@ namespace SPDS.NET
             StyleCollectionClass styles = new StyleCollectionClass();
             // Enumeration order of this dictionary sets the order in which styles land in the
             // collection.
-            foreach (KeyValuePair<Type, string> p in _xdatakeis)
+            foreach (KeyValuePair<Type, string> p in _xdataKeys)
             {
                 // The default list is read again on every pass of the loop, once per style type,
                 // though it does not change between passes.
@@ -196,7 +196,7 @@ namespace SPDS.NET
 
             // The key comes from the runtime type, not T, so a subclass not listed in the map
             // throws here.
-            string styleId = _xdatakeis[style.GetType()];
+            string styleId = _xdataKeys[style.GetType()];
 
             DBDictionary nod =
                 (DBDictionary)trans.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
@@ -382,7 +382,7 @@ namespace SPDS.NET
             where T : BaseStyleClass
         {
             // Throws KeyNotFoundException for a style type not in the map.
-            string styleId = _xdatakeis[style.GetType()];
+            string styleId = _xdataKeys[style.GetType()];
 
             DBDictionary nod =
                 (DBDictionary)trans.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
