@@ -417,11 +417,11 @@ namespace SPDS.NET
                                     }
                                     break;
                                 case XDataTypeEnum.CrestedLeader:
-                                    CrestedLeaderClass cside;
-                                    if (XDataClass.XDataRead(en.Id, out cside))
+                                    CrestedLeaderClass crestedLeader;
+                                    if (XDataClass.XDataRead(en.Id, out crestedLeader))
                                     {
-                                        CrestedLeaderBuilder Cor = new CrestedLeaderBuilder(cside, Kus);
-                                        BaseTransformOverrule.AppendEntities(transact, btrobj, Cor.GetEntities((Polyline) en));
+                                        CrestedLeaderBuilder crestedBuilder = new CrestedLeaderBuilder(crestedLeader, Kus);
+                                        BaseTransformOverrule.AppendEntities(transact, btrobj, crestedBuilder.GetEntities((Polyline) en));
                                         using (new UpgradeOpen(en))
                                         {
                                             en.Erase();
