@@ -639,10 +639,10 @@ namespace SPDS.NET
                                     }
                                     break;
                                 case XDataTypeEnum.ViewLabel:
-                                    ViewLabelClass Labe;
-                                    if (XDataClass.XDataRead(en.Id, out Labe))
+                                    ViewLabelClass viewLabel;
+                                    if (XDataClass.XDataRead(en.Id, out viewLabel))
                                     {
-                                        ViewLabelBuilder Lb = new ViewLabelBuilder(Labe, Kus);
+                                        ViewLabelBuilder Lb = new ViewLabelBuilder(viewLabel, Kus);
                                         BaseTransformOverrule.AppendEntities(transact, btrobj, Lb.GetEntities((Polyline) en));
                                         using (new UpgradeOpen(en))
                                         {
