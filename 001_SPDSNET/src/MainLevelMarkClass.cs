@@ -129,11 +129,11 @@ namespace SPDS.NET
                 // XData; Escape or Enter aborts the command.
                 do
                 {
-                    var lright = new List<TypedValue>();
+                    var filterValues = new List<TypedValue>();
                     // This filter is built inside the loop but used only for the later selection,
                     // limiting it to lightweight polylines.
-                    lright.Add(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"));
-                    filter = new SelectionFilter(lright.ToArray());
+                    filterValues.Add(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"));
+                    filter = new SelectionFilter(filterValues.ToArray());
                     var pso = new PromptEntityOptions(MainClass.lang.LevelMark.PickBase) { AllowNone = true};
                     PromptEntityResult per = ed.GetEntity(pso);
                     if (per.Status != PromptStatus.OK)
@@ -215,8 +215,8 @@ namespace SPDS.NET
             // formatted value.
             ed.WriteMessage(!string.IsNullOrEmpty(lm.NewTextValue) ? lm.NewTextValue : LevelMarkBuilder.FormatValue(lm));
             var pss = new PromptSelectionOptions { MessageForAdding = MainClass.lang.LevelMark.PickAlign };
-            var lright = new[] { new TypedValue((int)DxfCode.Start, "LWPOLYLINE") };
-            var psr = ed.GetSelection(pss, new SelectionFilter(lright));
+            var filterValues = new[] { new TypedValue((int)DxfCode.Start, "LWPOLYLINE") };
+            var psr = ed.GetSelection(pss, new SelectionFilter(filterValues));
             if (psr.Status != PromptStatus.OK)
             {
                 return;
