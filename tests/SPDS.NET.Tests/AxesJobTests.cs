@@ -58,7 +58,7 @@ namespace SPDS.NET.Tests
             var id = Added("SPDSNET_AxisCoordGrid_Create", "500,500").Single();
             Assert.True(Read<AxisLineGridClass>(id).GridAlph.Count > 1);
             Assert.Equal(new Point3d(500, 500, 0), Open<Polyline>(id).GetPoint3dAt(0));
-            // A bad X stays refused after a good Y; OK takes the point once X is mended.
+            // A bad X stays refused after a good Y; OK takes the point once X is corrected.
             var before = ModelSpace();
             var o = TestHost.Run("SPDSNET_AxisCoordGrid_Create", "@chb_pickpoint=false", "@tb_x=abc", "@tb_y=520", "@button_ok", "@tb_x=700", "@button_ok");
             Assert.DoesNotContain("Input string", o);
