@@ -49,9 +49,9 @@ namespace SPDS.NET
                 // but with nothing appended.
                 using (OpenCloseTransaction ocTrans = doc.Database.TransactionManager.StartOpenCloseTransaction())
                 {
-                    using (RevisionMarkJigClass jiger = new RevisionMarkJigClass(pf.Mark, basePoint))
+                    using (RevisionMarkJigClass jig = new RevisionMarkJigClass(pf.Mark, basePoint))
                     {
-                        PromptResult jigRes = ed.Drag(jiger);
+                        PromptResult jigRes = ed.Drag(jig);
                         // Only a completed drag adds the polyline; on any other status, nothing is
                         // added to the drawing.
                         if (jigRes.Status == PromptStatus.OK)
@@ -59,12 +59,12 @@ namespace SPDS.NET
                             BlockTableRecord ms = (BlockTableRecord)ocTrans.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
                             using (UpgradeOpen uo = new UpgradeOpen(ms))
                             {
-                                ms.AppendEntity(jiger.Pline);
+                                ms.AppendEntity(jig.Pline);
                             }
-                            ocTrans.AddNewlyCreatedDBObject(jiger.Pline, true);
+                            ocTrans.AddNewlyCreatedDBObject(jig.Pline, true);
                             // The dialog's settings object goes straight into the extended data,
                             // so the cloud keeps the settings the user confirmed.
-                            XDataClass.XDataWrite<RevisionMarkClass>(jiger.Pline, pf.Mark);
+                            XDataClass.XDataWrite<RevisionMarkClass>(jig.Pline, pf.Mark);
                         }
                     }
                     ocTrans.Commit();

@@ -42,10 +42,10 @@ namespace SPDS.NET
 
                 // The jig is not disposed by a using block; its polyline is disposed by hand on
                 // each early-exit path.
-                SectionJigClass jiger = new SectionJigClass(sf.Section);
+                SectionJigClass jig = new SectionJigClass(sf.Section);
 
                 // Add first polyline point
-                jiger.AppendPoint(SupportClass.Point2DTo3D(srcPoint));
+                jig.AppendPoint(SupportClass.Point2DTo3D(srcPoint));
 
                 // Jig for polyline points
                 PromptResult jigRes;
@@ -53,34 +53,34 @@ namespace SPDS.NET
                 // or Cancel.
                 do
                 {
-                    jigRes = ed.Drag(jiger);
+                    jigRes = ed.Drag(jig);
                     if (jigRes.Status == PromptStatus.OK)
                     {
-                        jiger.AppendPoint(jiger.pnt_cur);
+                        jig.AppendPoint(jig.pnt_cur);
                     }
                 } while (jigRes.Status == PromptStatus.OK);
 
                 // Adding fail or insufficient number of vertices
-                if (jigRes.Status == PromptStatus.Cancel || jiger.pline == null || jiger.pline.NumberOfVertices < 3)
+                if (jigRes.Status == PromptStatus.Cancel || jig.pline == null || jig.pline.NumberOfVertices < 3)
                 {
-                    if (jiger.pline != null) jiger.pline.Dispose();
+                    if (jig.pline != null) jig.pline.Dispose();
                     return;
                 }
 
                 // Remove last vertice
-                if (jigRes.Status == PromptStatus.None && jiger.pline.NumberOfVertices > 2)
+                if (jigRes.Status == PromptStatus.None && jig.pline.NumberOfVertices > 2)
                 {
-                    jiger.pline.RemoveVertexAt(jiger.pline.NumberOfVertices - 1);
+                    jig.pline.RemoveVertexAt(jig.pline.NumberOfVertices - 1);
                 }
 
                 // Pointer direction points
-                jiger.CurrentInput = 1;
-                jigRes = ed.Drag(jiger);
+                jig.CurrentInput = 1;
+                jigRes = ed.Drag(jig);
                 // Only Cancel aborts here; Enter still keeps the section with the default
                 // direction.
                 if (jigRes.Status == PromptStatus.Cancel)
                 {
-                    if (jiger.pline != null) jiger.pline.Dispose();
+                    if (jig.pline != null) jig.pline.Dispose();
                     return;
                 }
 
@@ -92,10 +92,10 @@ namespace SPDS.NET
                         BlockTableRecord ms = (BlockTableRecord)ocTrans.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
                         using (UpgradeOpen uo = new UpgradeOpen(ms))
                         {
-                            ms.AppendEntity(jiger.pline);
+                            ms.AppendEntity(jig.pline);
                         }
-                        ocTrans.AddNewlyCreatedDBObject(jiger.pline, true);
-                        XDataClass.XDataWrite<SectionClass>(jiger.pline, jiger.Section);
+                        ocTrans.AddNewlyCreatedDBObject(jig.pline, true);
+                        XDataClass.XDataWrite<SectionClass>(jig.pline, jig.Section);
                         ocTrans.Commit();
                     }
                 }
@@ -135,25 +135,25 @@ namespace SPDS.NET
                 Autodesk.AutoCAD.Geometry.Point2d srcPoint = new Autodesk.AutoCAD.Geometry.Point2d(psr.Value.X, psr.Value.Y);
 
                 // Make section jigger
-                SectionJigClass jiger = new SectionJigClass(sf.Section);
+                SectionJigClass jig = new SectionJigClass(sf.Section);
 
                 // Add first polyline point
-                jiger.AppendPoint(SupportClass.Point2DTo3D(srcPoint));
+                jig.AppendPoint(SupportClass.Point2DTo3D(srcPoint));
 
                 // Jig for polyline points
-                PromptResult jigRes = ed.Drag(jiger);
+                PromptResult jigRes = ed.Drag(jig);
 
                 // Last vertice input
                 if (jigRes.Status == PromptStatus.OK)
                 {
-                    jiger.AppendPoint(jiger.pnt_cur);
+                    jig.AppendPoint(jig.pnt_cur);
                 }
 
                 // Adding fail or insufficient number of vertices
-                if (jigRes.Status == PromptStatus.Cancel || jiger.pline == null || jiger.pline.NumberOfVertices < 2)
+                if (jigRes.Status == PromptStatus.Cancel || jig.pline == null || jig.pline.NumberOfVertices < 2)
                 {
-                    if (jiger.pline != null)
-                        jiger.pline.Dispose();
+                    if (jig.pline != null)
+                        jig.pline.Dispose();
                     return;
                 }
 
@@ -165,10 +165,10 @@ namespace SPDS.NET
                         BlockTableRecord ms = (BlockTableRecord)ocTrans.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
                         using (UpgradeOpen uo = new UpgradeOpen(ms))
                         {
-                            ms.AppendEntity(jiger.pline);
+                            ms.AppendEntity(jig.pline);
                         }
-                        ocTrans.AddNewlyCreatedDBObject(jiger.pline, true);
-                        XDataClass.XDataWrite<SectionClass>(jiger.pline, jiger.Section);
+                        ocTrans.AddNewlyCreatedDBObject(jig.pline, true);
+                        XDataClass.XDataWrite<SectionClass>(jig.pline, jig.Section);
                         ocTrans.Commit();
                     }
                 }

@@ -41,18 +41,18 @@ namespace SPDS.NET
 
 
                 // Make view jigger
-                using (ViewJigClass jiger = new ViewJigClass(vf.View, basePoint))
+                using (ViewJigClass jig = new ViewJigClass(vf.View, basePoint))
                 {
                     // Jig for polyline points
-                    PromptResult jigRes = ed.Drag(jiger);
+                    PromptResult jigRes = ed.Drag(jig);
 
                     // Jig fail
-                    if (jigRes.Status != PromptStatus.OK || jiger.pline == null)
+                    if (jigRes.Status != PromptStatus.OK || jig.pline == null)
                     {
                         return;
                     }
 
-                    Polyline pline = jiger.pline;
+                    Polyline pline = jig.pline;
 
                     // Start a transaction
                     using (DocumentLock acLckDoc = doc.LockDocument(DocumentLockMode.ProtectedAutoWrite, null, null, false))

@@ -43,10 +43,10 @@ namespace SPDS.NET
             }
 
             // Make section label jigger
-            using (ViewLabelJigClass jiger = new ViewLabelJigClass(vsf.ViewLabel))
+            using (ViewLabelJigClass jig = new ViewLabelJigClass(vsf.ViewLabel))
             {
                 // Jig for polyline points
-                PromptResult jigRes = ed.Drag(jiger);
+                PromptResult jigRes = ed.Drag(jig);
                 // Cancel or Enter during placement adds nothing; the using block disposes the jig
                 // either way.
                 if (jigRes.Status != PromptStatus.OK)
@@ -62,12 +62,12 @@ namespace SPDS.NET
                         BlockTableRecord ms = (BlockTableRecord)ocTrans.GetObject(db.CurrentSpaceId, OpenMode.ForRead, false, true);
                         using (UpgradeOpen uo = new UpgradeOpen(ms))
                         {
-                            ms.AppendEntity(jiger.pline);
+                            ms.AppendEntity(jig.pline);
                         }
-                        ocTrans.AddNewlyCreatedDBObject(jiger.pline, true);
+                        ocTrans.AddNewlyCreatedDBObject(jig.pline, true);
                         // The label keeps the settings the dialog returned, not the object built
                         // by the caller.
-                        XDataClass.XDataWrite<ViewLabelClass>(jiger.pline, vsf.ViewLabel);
+                        XDataClass.XDataWrite<ViewLabelClass>(jig.pline, vsf.ViewLabel);
                         ocTrans.Commit();
                     }
                 }
