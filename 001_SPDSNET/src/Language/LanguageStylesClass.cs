@@ -118,7 +118,7 @@ namespace SPDS.NET.Language
 		private readonly List<string> p_lineangle_boundingform = new List<string>();
 		private readonly List<string> p_linestep_boundingform = new List<string>();
 		private readonly List<string> p_elementheight = new List<string>();
-		private readonly List<string> p_elementraunding = new List<string>();
+		private readonly List<string> p_elementrounding = new List<string>();
 		private readonly List<string> p_elementstep = new List<string>();
 		private readonly List<string> p_lineheight_dashedline = new List<string>();
 		private readonly List<string> p_linestep_dashedline = new List<string>();
@@ -357,8 +357,8 @@ namespace SPDS.NET.Language
 			// Element settings labelled h4, c1 and c2.
 			p_elementheight.Add("Высота элемента (h4, мм)");
 			p_elementheight.Add("Element height (h4, мм)");
-			p_elementraunding.Add("Коэффициент скругления элементов (c1, мм)");
-			p_elementraunding.Add("Element rounding (c1, мм)");
+			p_elementrounding.Add("Коэффициент скругления элементов (c1, мм)");
+			p_elementrounding.Add("Element rounding (c1, мм)");
 			p_elementstep.Add("Коэффициент шага элементов (c2, мм)");
 			p_elementstep.Add("Element step (c2, мм)");
 
@@ -657,7 +657,7 @@ namespace SPDS.NET.Language
 		internal string LineAngle_boundingform { get { return p_lineangle_boundingform[p_li]; } }
 		internal string LineStep_boundingform { get { return p_linestep_boundingform[p_li]; } }
 		internal string ElementHeight { get { return p_elementheight[p_li]; } }
-		internal string ElementRounding { get { return p_elementraunding[p_li]; } }
+		internal string ElementRounding { get { return p_elementrounding[p_li]; } }
 		internal string ElementStep { get { return p_elementstep[p_li]; } }
 		internal string LineHeight_DashedLine { get { return p_lineheight_dashedline[p_li]; } }
 		internal string LineStep_DashedLine { get { return p_linestep_dashedline[p_li]; } }
