@@ -160,7 +160,7 @@ namespace SPDS.NET
         /// </summary>
         public static Line GetCommonSegmentP(Polyline pline1, Polyline pline2)
         {
-            double curApproxEps = 1e-6;
+            double curApproxEps = ConstantClass.Approx;
             List<LineSegment3d> lstLineSeg1 = GetShortLineSegments(pline1);
             List<LineSegment3d> lstLineSeg2 = GetShortLineSegments(pline2);
             if (lstLineSeg1.Count == 0 || lstLineSeg2.Count == 0) return null;
@@ -192,7 +192,7 @@ namespace SPDS.NET
         /// </summary>
         public static Line GetCommonSegmentT(Polyline pline1, Polyline pline2)
         {
-            double curApproxEps = 1e-6;
+            double curApproxEps = ConstantClass.Approx;
             using (Point3dCollection ptsCol = new Point3dCollection())
             {
                 pline1.IntersectWith(pline2, Autodesk.AutoCAD.DatabaseServices.Intersect.OnBothOperands, ptsCol, IntPtr.Zero, IntPtr.Zero);
