@@ -69,7 +69,7 @@ namespace SPDS.NET
 
                         // The second drag switches the jig to its next input after the first point
                         // is accepted.
-                        jig.CuurentInput = 1;
+                        jig.CurrentInput = 1;
                         pr = ed.Drag(jig);
 
                         if (pr.Status != PromptStatus.OK)

@@ -394,7 +394,7 @@ namespace SPDS.NET
             Point3d pt1 = resultPoint.Value;
 
             // Делаем объект Jig для динамического создания выноски
-            ConstructionMarkLineJig plineJig = new ConstructionMarkLineJig(newMark, pt1) { CuurentInput = 0 };
+            ConstructionMarkLineJig plineJig = new ConstructionMarkLineJig(newMark, pt1) { CurrentInput = 0 };
             
             // Cancelling either drag leaves the drawing untouched, because nothing is added until
             // the transaction below.
@@ -405,7 +405,7 @@ namespace SPDS.NET
             Point3d pt2 = plineJig.pnt2;
             // This switches the same jig to its second input stage, so the next Drag works on the
             // offset point instead of the line end.
-            plineJig.CuurentInput = 1;
+            plineJig.CurrentInput = 1;
 
             resultPrompt = ed.Drag(plineJig);
             if (resultPrompt.Status != PromptStatus.OK) return;

@@ -17,7 +17,7 @@ namespace SPDS.NET.Entities
 		/// <summary>
 		/// Holds the index of the current input step and is not read inside this jig.
 		/// </summary>
-		public int CuurentInput { get => p_curinput; set => p_curinput = value; }
+		public int CurrentInput { get => p_curinput; set => p_curinput = value; }
 
 		private Autodesk.AutoCAD.Geometry.Point3d pnt1;
 

@@ -25,7 +25,7 @@ namespace SPDS.NET.Entities
         /// </summary>
         private int p_curinput;
 
-        public int CuurentInput
+        public int CurrentInput
         {
             get
             {

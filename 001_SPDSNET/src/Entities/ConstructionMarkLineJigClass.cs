@@ -12,7 +12,7 @@ namespace SPDS.NET.Entities
 {
     /// <summary>
     /// Two-stage jig: input 0 picks the second point of the line, input 1 picks the text position;
-    /// the caller advances CuurentInput between drags.
+    /// the caller advances CurrentInput between drags.
     /// </summary>
     public class ConstructionMarkLineJigClass : DrawJig
     {
@@ -20,7 +20,7 @@ namespace SPDS.NET.Entities
         internal Point3d pnt2;
         internal Point3d pnt3;
         private int p_curinput;
-        public int CuurentInput { get { return p_curinput; } set { p_curinput = value; } }
+        public int CurrentInput { get { return p_curinput; } set { p_curinput = value; } }
         ConstructionMarkLineClass cl;
         public ConstructionMarkLineJigClass(ConstructionMarkLineClass _cl, Point3d _p1)
         {

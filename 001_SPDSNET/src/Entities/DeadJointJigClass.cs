@@ -14,7 +14,7 @@ namespace SPDS.NET.Entities
     /// </summary>
     public class DeadJointJigClass : DrawJig, IDisposable
     {
-        public int CuurentInput { get; set; }
+        public int CurrentInput { get; set; }
         private Point3d pnt1;
         internal Point3d pnt2, pnt22;
         private DeadJointClass dj;

@@ -196,7 +196,7 @@ namespace SPDS.NET.Entities
         private readonly HoleFillingClass _hf;
         private readonly double _cf;
 
-        public int CuurentInput
+        public int CurrentInput
         {
             get { return p_curinput; }
             set { p_curinput = value; }

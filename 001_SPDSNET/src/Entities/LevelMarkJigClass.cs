@@ -25,7 +25,7 @@ namespace SPDS.NET.Entities
         /// <summary>
         /// 0 picks the mark point and 1 the shelf end.
         /// </summary>
-        public int CuurentInput { get; set; }
+        public int CurrentInput { get; set; }
 
         public Polyline Pline { get; private set; }
 
@@ -40,19 +40,19 @@ namespace SPDS.NET.Entities
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            var opts = new JigPromptPointOptions(CuurentInput == 0 ? MainClass.lang.LevelMark.PickPoint1 : MainClass.lang.LevelMark.PickPoint2)
+            var opts = new JigPromptPointOptions(CurrentInput == 0 ? MainClass.lang.LevelMark.PickPoint1 : MainClass.lang.LevelMark.PickPoint2)
             {
-                BasePoint = CuurentInput == 0 ? pnt0 : pnt1,
+                BasePoint = CurrentInput == 0 ? pnt0 : pnt1,
                 UseBasePoint = true,
                 UserInputControls = UserInputControls.GovernedByOrthoMode
             };
             var res = prompts.AcquirePoint(opts);
             if (res.Status != PromptStatus.OK)
                 return SamplerStatus.Cancel;
-            Point3d prev = CuurentInput == 0 ? pnt1 : pnt2;
+            Point3d prev = CurrentInput == 0 ? pnt1 : pnt2;
             if (prev.DistanceTo(res.Value) < Tolerance.Global.EqualPoint)
                 return SamplerStatus.NoChange;
-            if (CuurentInput == 0)
+            if (CurrentInput == 0)
                 pnt1 = res.Value;
             else
                 pnt2 = res.Value;
@@ -65,7 +65,7 @@ namespace SPDS.NET.Entities
                 return true;
             // While the mark point is dragged the shelf end follows it, and the builder keeps the
             // leader at least the mark's height long.
-            if (CuurentInput == 0)
+            if (CurrentInput == 0)
                 pnt2 = pnt1;
             lm.Value = pnt1.Y - lm.Point0.Y;
             lm.Direction = pnt2.Y < pnt1.Y ? DirectionSideEnum.Down : DirectionSideEnum.Up;

@@ -33,7 +33,7 @@ namespace SPDS.NET.Entities
 
         #region Properties
 
-        public int CuurentInput
+        public int CurrentInput
         {
             get { return _pCurinput; }
             set { _pCurinput = value; }

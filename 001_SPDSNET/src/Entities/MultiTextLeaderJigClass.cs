@@ -17,7 +17,7 @@ namespace SPDS.NET.Entities
     {
         internal Point3d pnt1, pnt2, pnt22;
         int p_curinput;
-        public int CuurentInput
+        public int CurrentInput
         {
             get { return p_curinput; }
             set { p_curinput = value; }

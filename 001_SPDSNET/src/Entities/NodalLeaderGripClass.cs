@@ -363,13 +363,13 @@ namespace SPDS.NET.Entities
         /// 0 picks the second point and 1 picks the third. Other values make Sampler return OK
         /// without prompting, and WorldDraw draws a polyline with no vertices.
         /// </summary>
-        public int CuurentInput
+        public int CurrentInput
         {
             get { return p_curinput; }
             set { p_curinput = value; }
         }
         /// <summary>
-        /// The name the create command uses for CuurentInput.
+        /// The name the create command uses for CurrentInput.
         /// </summary>
         public int Current
         {

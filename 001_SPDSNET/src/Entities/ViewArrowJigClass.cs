@@ -13,7 +13,7 @@ namespace SPDS.NET.Entities
     #endregion Using Directives
 
     /// <summary>
-    /// Two-stage jig: CuurentInput 0 picks the end point, 1 picks the arrow point; the caller
+    /// Two-stage jig: CurrentInput 0 picks the end point, 1 picks the arrow point; the caller
     /// advances the stage between drags.
     /// </summary>
     public class ViewArrowJigClass : DrawJig, IDisposable
@@ -39,7 +39,7 @@ namespace SPDS.NET.Entities
 
         #region Properties
 
-        public int CuurentInput
+        public int CurrentInput
         {
             get => p_curinput;
 
