@@ -31,7 +31,7 @@ namespace SPDS.NET.Props {
          szName = MainClass.lang.Props.RadiusH;
       }
       public void GetCurrentValueType(out ushort varType) {
-         varType = (ushort)VariantType.DOUBLE;
+         varType = (ushort)VarEnum.VT_R8;
       }
       /// <summary>
       /// Enabled only for lightweight polylines carrying nodal leader data; any other entity, a
@@ -130,7 +130,7 @@ namespace SPDS.NET.Props {
          szName = MainClass.lang.Props.RadiusV;
       }
       public void GetCurrentValueType(out ushort varType) {
-         varType = (ushort)VariantType.DOUBLE;
+         varType = (ushort)VarEnum.VT_R8;
       }
       /// <summary>
       /// Enabled for the same objects as the horizontal radius: polylines carrying nodal leader

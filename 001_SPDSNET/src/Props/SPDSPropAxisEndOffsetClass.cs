@@ -25,7 +25,7 @@ namespace SPDS.NET.Props
 
 
         public void GetCurrentValueType(out ushort varType)
-        { varType = PropData.Double; }
+        { varType = (ushort)VarEnum.VT_R8; }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)
         {

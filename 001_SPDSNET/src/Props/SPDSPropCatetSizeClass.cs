@@ -33,7 +33,7 @@ namespace SPDS.NET.Props
         {
             // Kept as a string so any leg size text, not just numbers, can be entered and stored
             // as typed.
-            varType = (ushort)VariantType.VariantString;//строка
+            varType = (ushort)VarEnum.VT_BSTR;//строка
         }
         public void IsPropertyEnabled(object pUnk, out Int32 bEnabled)//Доступность для данного объекта 
         {

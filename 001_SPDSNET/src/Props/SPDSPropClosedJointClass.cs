@@ -32,7 +32,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)//Тип свойства
         {
             // Declared boolean so the palette offers a yes/no choice.
-            varType = (ushort)VariantType.VariantBoolean;
+            varType = (ushort)VarEnum.VT_BOOL;
         }
         public void IsPropertyEnabled(object pUnk, out Int32 bEnabled)//Доступность для данного объекта 
         {

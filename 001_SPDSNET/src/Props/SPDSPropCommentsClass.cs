@@ -30,7 +30,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)//Тип свойства
         {
             // Stored as plain text in either mark type.
-            varType = (ushort)VariantType.VariantString;//Строка
+            varType = (ushort)VarEnum.VT_BSTR;//Строка
         }
         public void IsPropertyEnabled(object pUnk, out Int32 bEnabled)//Доступность для данного объекта 
         {

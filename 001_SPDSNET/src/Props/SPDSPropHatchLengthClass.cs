@@ -48,7 +48,7 @@ namespace SPDS.NET.Props
         {
             // The palette exchanges the value as a double, which is why the setter casts the
             // incoming variant straight to double.
-            varType = (ushort)VarType.VT_R8;
+            varType = (ushort)VarEnum.VT_R8;
         }
 
         /// IDynamicProperty2::IsPropertyEnabled

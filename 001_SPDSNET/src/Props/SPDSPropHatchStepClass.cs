@@ -43,7 +43,7 @@ namespace SPDS.NET.Props
 
         public void GetCurrentValueType(out ushort varType)
         {
-            varType = (ushort)VarType.VT_R8;
+            varType = (ushort)VarEnum.VT_R8;
         }
 
         /// IDynamicProperty2::IsPropertyEnabled

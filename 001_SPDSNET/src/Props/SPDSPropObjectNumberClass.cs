@@ -38,7 +38,7 @@ namespace SPDS.NET.Props
         {
             // The object number is shown and edited as a string, so SetCurrentValueData casts the
             // incoming value straight to string.
-            varType = (ushort)VbsVarTypeEnum.ovbString;
+            varType = (ushort)VarEnum.VT_BSTR;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

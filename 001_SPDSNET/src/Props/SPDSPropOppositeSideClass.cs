@@ -43,7 +43,7 @@ namespace SPDS.NET.Props
         {            
             // Boolean type, so the grid shows a true/false choice and SetCurrentValueData converts
             // with Convert.ToBoolean.
-            varType = (ushort)VbsVarTypeEnum.ovbBoolean;
+            varType = (ushort)VarEnum.VT_BOOL;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -42,7 +42,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)
         {            
             // Boolean type, matching the Marker0 flag on both axis data classes.
-            varType = (ushort)VbsVarTypeEnum.ovbBoolean;
+            varType = (ushort)VarEnum.VT_BOOL;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

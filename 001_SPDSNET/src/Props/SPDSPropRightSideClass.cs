@@ -28,7 +28,7 @@ namespace SPDS.NET.Props {
          szName = MainClass.lang.WeldAssembly.SideRight;
       }
       public void GetCurrentValueType(out ushort varType) {
-         varType = (ushort)VariantType.BOOLEAN;
+         varType = (ushort)VarEnum.VT_BOOL;
       }
       /// <summary>
       /// Enabled only for the two tee weld types; other weld types, polylines without weld data,

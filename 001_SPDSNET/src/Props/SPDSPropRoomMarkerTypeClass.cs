@@ -29,7 +29,7 @@ namespace SPDS.NET.Props {
          szName = MainClass.lang.Props.AreaMark; //"Тип маркер помещения";
       }
       public void GetCurrentValueType(out ushort varType) {
-         varType = (ushort)VariantType.ENUM;
+         varType = (ushort)VarEnum.VT_I4;
       }
       /// <summary>
       /// The items array is filled here, so GetNumPropertyValues returns 0 until a polyline has

@@ -45,7 +45,7 @@ namespace SPDS.NET.Props
         {
             // VT_R8 makes the panel treat the value as a double, which matches what
             // GetCurrentValueData returns and SetCurrentValueData converts.
-            varType = (UInt16)varEnum.VT_R8;
+            varType = (UInt16)VarEnum.VT_R8;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

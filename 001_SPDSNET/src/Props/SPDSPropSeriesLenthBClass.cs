@@ -44,7 +44,7 @@ namespace SPDS.NET.Props
         public void GetCurrentValueType(out ushort varType)
         {
             // The panel shows and edits the value as a double.
-            varType = (UInt16)varEnum.VT_R8;
+            varType = (UInt16)VarEnum.VT_R8;
         }
 
         public void IsPropertyEnabled(object pUnk, out int bEnabled)

@@ -43,7 +43,7 @@ namespace SPDS.NET.Props
         {
             // VT_USERDEFINED together with IDynamicEnumProperty makes the panel show a drop-down
             // list built from items.
-            varType = (UInt16)varEnum.VT_USERDEFINED;
+            varType = (UInt16)VarEnum.VT_USERDEFINED;
         }
 
         /// <summary>
