@@ -25,6 +25,8 @@ namespace SPDS.NET.Tests
                     // A fresh user folder, so the plug-in copies its shipped files as on a first start.
                     var config = Path.Combine(Path.GetTempPath(), "spds-tests-" + System.Guid.NewGuid().ToString("N"));
                     System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                    // Mono's file dialogs open on the desktop folder, which a fresh machine may lack.
+                    System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", config);
                     host = new Host(output);
                     host.Load(typeof(SPDS.NET.Properties.Resources).Assembly.Location);
                 }
