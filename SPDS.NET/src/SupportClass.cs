@@ -31,10 +31,11 @@ namespace SPDS.NET
                     else
                     {
                         Polyline result = new Polyline();
-                        // The circles count as touching when the center distance equals the sum of
-                        // the radii within the global point tolerance. Without the tolerance,
-                        // touching circles would fall into the overlap or separate branch.
-                        if (Math.Abs(commonline.Length - c1.Radius - c2.Radius) < Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint)
+                        // The circles count as touching when the center distance is at least the sum
+                        // of the radii, less the global point tolerance. A small gap, which the bolt
+                        // joint allows, takes the same outline: its two points on the center line are
+                        // joined across the gap.
+                        if (commonline.Length - c1.Radius - c2.Radius > -Autodesk.AutoCAD.Geometry.Tolerance.Global.EqualPoint)
                         {
                             // This pairs points2[0] with the nearer of the two points on c2, so
                             // each pair lies on the same side of the center line. If the pairs

@@ -32,6 +32,23 @@ namespace SPDS.NET.Tests
             }
         }
 
+        // Two bolts with a small gap between them, as the bolt-bolt weld accepts, get the same
+        // outline as touching bolts: seven vertices, from one bolt's point on the center line round
+        // both sides and back.
+        [Fact]
+        public void BoltWeldOutlineBridgesASmallGap()
+        {
+            using (var c1 = new Circle(new Point3d(0, 0, 0), Vector3d.ZAxis, 10))
+            using (var c2 = new Circle(new Point3d(22.5, 0, 0), Vector3d.ZAxis, 12))
+            using (var pl = SupportClass.GetPlineForWeldAssembly1(c1, c2))
+            {
+                Assert.NotNull(pl);
+                Assert.Equal(7, pl.NumberOfVertices);
+                Assert.Equal(new Point3d(10.5, 0, 0), pl.GetPoint3dAt(0));
+                Assert.Equal(new Point3d(10, 0, 0), pl.GetPoint3dAt(3));
+            }
+        }
+
         // Axis names continue from the last one: letters step through the axis alphabet and
         // carry over.
         [Fact]
