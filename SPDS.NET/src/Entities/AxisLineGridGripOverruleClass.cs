@@ -231,7 +231,8 @@ namespace SPDS.NET.Entities
                                         {
                                             // An inner axis moves by itself: its Offset and its
                                             // spacing to the previous axis change together, and
-                                            // later axes are not touched.
+                                            // later axes keep their Offsets, so the next axis
+                                            // spacing takes up the difference.
                                             grid.GridHor[i].Offset += offsety;
                                             grid.GridHor[i].Step += offsety;
                                             double dif;
@@ -244,6 +245,8 @@ namespace SPDS.NET.Entities
                                                 // is negative.
                                                 grid.GridHor[i].Offset -= dif;
                                             }
+                                            if (i < grid.GridHor.Count - 1)
+                                                grid.GridHor[i + 1].Step = grid.GridHor[i + 1].Offset - grid.GridHor[i].Offset;
                                         }
                                         // Writing the extended data back is what makes the change
                                         // stick; the next redraw rebuilds the grid from it.
@@ -285,6 +288,8 @@ namespace SPDS.NET.Entities
                                                 grid.GridVert[i].Step = grid.Style.MinDist;
                                                 grid.GridVert[i].Offset -= dif;
                                             }
+                                            if (i < grid.GridVert.Count - 1)
+                                                grid.GridVert[i + 1].Step = grid.GridVert[i + 1].Offset - grid.GridVert[i].Offset;
                                         }
                                         XDataClass.XDataUpdate(ref pline, grid);
                                         break;
