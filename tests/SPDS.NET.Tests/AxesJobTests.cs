@@ -52,6 +52,14 @@ namespace SPDS.NET.Tests
             Assert.True(Open<Polyline>(typed.Single()).GetPoint3dAt(0).IsEqualTo(new Point3d(100, 250, 0)));
         }
 
+        // A new arc axis and the next one made from it draw one marker each, and the palette counts it.
+        [Fact]
+        public void AxisArcCreateCountsTheFirstMarker()
+        {
+            var ids = Added("SPDSNET_AxisArc_Create", "@_button_ok", "0,900", "100,900", "0,1000", "0,1050", "ESC");
+            Assert.All(ids, id => Assert.Contains(MainClass.lang.Props.MarkerCount + " = 1", TestHost.Run("PROPERTIES " + Hex(id))));
+        }
+
         [Fact]
         public void CoordGridCreatePlacesTheGridAtThePickedPoint()
         {

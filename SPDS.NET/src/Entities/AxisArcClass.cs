@@ -477,6 +477,7 @@ namespace SPDS.NET.Entities
             this.Text3 = new MarkerName3Class(copy.Text3);
             // Goes through the setter, which also updates the orientation-marker rows in the grid.
             this.Marker0 = copy.Marker0;
+            this.Marker1 = copy.Marker1;
             this.Marker2 = copy.Marker2;
             this.Marker3 = copy.Marker3;
             this.MarkersDblSide = copy.MarkersDblSide;
@@ -501,8 +502,8 @@ namespace SPDS.NET.Entities
                 if (ns != null)
                     this.ChangeStyle(ns);
 
-                // Counts other than 1 to 3 leave the three flags as they were. init sets Marker2
-                // and Marker3 to false but does not assign Marker1.
+                // Counts other than 1 to 3 leave the three flags as init set them: Marker1 on,
+                // Marker2 and Marker3 off.
                 switch (_s.NumberOfMarkers)
                 {
                     case 1:
@@ -573,6 +574,7 @@ namespace SPDS.NET.Entities
             this.Text3 = new MarkerName3Class("", "", "");
             // Assigning through the setter also hides the orientation-marker rows in the grid.
             this.Marker0 = false;
+            this.Marker1 = true;
             this.Marker2 = false;
             this.Marker3 = false;
             this.MarkersDblSide = false;
