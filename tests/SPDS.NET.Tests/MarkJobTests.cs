@@ -271,6 +271,17 @@ namespace SPDS.NET.Tests
             Assert.Equal(RoomCategoryEnum.V1, Read<AreaMarkerClass>(id).RoomCategory);
         }
 
+        // A table of area marks shows each mark's room category under its own letter.
+        [Fact]
+        public void AreaMarkerCategoryInTable()
+        {
+            var id = Added("SPDSNET_AreaMarker_Create", "200,15400", "300,15400", "300,15500", "200,15500", "ESC", "250,15450").Single();
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.AreaMarker.RoomCategory + "=" + MainClass.lang.AreaMarker.RoomCategoryD);
+            var table = Open<Table>(Added("SPDSNET_TableCreator_Create", "@cb_objects=" + MainClass.lang.Styles.AreaMark, "@cb_props=" + MainClass.lang.AreaMarker.RoomCategory,
+                "@button_add", "@button_ok", "300,-800").Single());
+            Assert.Contains(Enumerable.Range(2, table.Rows.Cast<object>().Count() - 2), r => table.Cells[r, 0].TextString == MainClass.lang.AreaMarker.RoomCategoryD);
+        }
+
         // Cancelling the dialog takes the new mark away again.
         [Fact]
         public void AreaMarkerDialogCancelLeavesNothing()

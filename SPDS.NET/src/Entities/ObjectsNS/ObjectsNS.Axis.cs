@@ -223,9 +223,6 @@ namespace SPDS.NET.Entities.ObjectsNS
                     }
                     break;
                 case 5:
-                    // The category labels are not paired by matching letter; D, G and V1 to V4
-                    // each map to the label written in their case, so order here decides what the
-                    // user sees.
                     switch (_ent.RoomCategory)
                     {
                         case RoomCategoryEnum.A:
@@ -233,17 +230,17 @@ namespace SPDS.NET.Entities.ObjectsNS
                         case RoomCategoryEnum.B:
                             return langRoomMarker.RoomCategoryB;
                         case RoomCategoryEnum.D:
-                            return langRoomMarker.RoomCategoryV1;
-                        case RoomCategoryEnum.G:
-                            return langRoomMarker.RoomCategoryV2;
-                        case RoomCategoryEnum.V1:
-                            return langRoomMarker.RoomCategoryV3;
-                        case RoomCategoryEnum.V2:
-                            return langRoomMarker.RoomCategoryV4;
-                        case RoomCategoryEnum.V3:
-                            return langRoomMarker.RoomCategoryG;
-                        case RoomCategoryEnum.V4:
                             return langRoomMarker.RoomCategoryD;
+                        case RoomCategoryEnum.G:
+                            return langRoomMarker.RoomCategoryG;
+                        case RoomCategoryEnum.V1:
+                            return langRoomMarker.RoomCategoryV1;
+                        case RoomCategoryEnum.V2:
+                            return langRoomMarker.RoomCategoryV2;
+                        case RoomCategoryEnum.V3:
+                            return langRoomMarker.RoomCategoryV3;
+                        case RoomCategoryEnum.V4:
+                            return langRoomMarker.RoomCategoryV4;
                     }
                     break;
                 case 6:
