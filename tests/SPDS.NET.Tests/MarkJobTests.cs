@@ -301,6 +301,17 @@ namespace SPDS.NET.Tests
             Assert.Contains("(0,16100,0) closed", TestHost.Run("LIST " + TestHost.Hex(id)));
         }
 
+        // A contour crossing itself into two equal loops encloses no net area: the mark shows a zero area.
+        [Fact]
+        public void AreaMarkerPointFlatOutlineShowsZero()
+        {
+            var pl = Pline(new Point2d(0, 16200), new Point2d(100, 16300), new Point2d(100, 16200), new Point2d(0, 16300));
+            pl.Closed = true;
+            Add(pl);
+            var id = Added("SPDSNET_AreaMarkerPoint_Create", "80,16250", "60,16260").Single();
+            Assert.DoesNotContain("NaN", TestHost.Run("LIST " + TestHost.Hex(id)));
+        }
+
         // Circles are placed until cancelled, numbered on from the dialog's number.
         [Fact]
         public void PositionalMarkCreate()

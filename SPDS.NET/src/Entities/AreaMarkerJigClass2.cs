@@ -67,9 +67,9 @@ namespace SPDS.NET.Entities
                 // the outline when the outline moves.
                 _am.MarkOffset = _pline.GetPoint3dAt(0).GetVectorTo(pnt_cur);
                 // Raises MeasurementScale by powers of ten until the scaled area reaches 1, e.g.
-                // area 0.05 with scale 1 becomes scale 100 (5). A zero area never reaches 1 and
-                // loops forever.
-                while (area*_am.MeasurementScale < 1)
+                // area 0.05 with scale 1 becomes scale 100 (5). A zero area leaves the scale as
+                // it is.
+                while (area > 0 && area*_am.MeasurementScale < 1)
                 {
                     _am.MeasurementScale *= 10;
                 }
