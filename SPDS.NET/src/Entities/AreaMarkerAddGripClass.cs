@@ -28,6 +28,7 @@ namespace SPDS.NET.Entities
         {
             LanguageClass language = new LanguageClass();
             Entity ent;
+            using (Application.DocumentManager.MdiActiveDocument.LockDocument())
             using (OpenCloseTransaction trans = new OpenCloseTransaction())
             {
                 // The entity is opened and the transaction committed at once, so it is only used
@@ -42,6 +43,7 @@ namespace SPDS.NET.Entities
                 if (XDataClass.XDataRead(pline, out am))
                 {
                     Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
+                    using (Application.DocumentManager.MdiActiveDocument.LockDocument())
                     using (OpenCloseTransaction open = new OpenCloseTransaction())
                     {
                         Polyline _pline = open.GetObject(_entid, OpenMode.ForWrite) as Polyline;

@@ -119,6 +119,7 @@ namespace SPDS.NET.Entities
             ApplicationServices.Document doc
                 = ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
+            using (doc.LockDocument())
             using (OpenCloseTransaction octr = new OpenCloseTransaction())
             {
                 // This opens the entity only to test its type. The object stays referenced after
@@ -131,6 +132,7 @@ namespace SPDS.NET.Entities
             {
                 pline = (Polyline)ent;
                 AreaMarkerClass item = new AreaMarkerClass();
+                using (doc.LockDocument())
                 using (OpenCloseTransaction octr = new OpenCloseTransaction())
                 {
                     Polyline _pline = (Polyline)octr.GetObject(_entid, OpenMode.ForWrite);
