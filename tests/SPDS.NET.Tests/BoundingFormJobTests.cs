@@ -49,6 +49,14 @@ namespace SPDS.NET.Tests
             Assert.Equal(before, ModelSpace());
         }
 
+        // Picks that end on the first point, without closing: the insulation still draws its waves.
+        [Fact]
+        public void ThermoInsulationEndingOnItsStartDrawsWaves()
+        {
+            var id = Assert.Single(Added("SPDSNET_ThermoInsulation_Create", "@_button_ok", "0,2600", "100,2600", "100,2700", "0,2600", "", "50,2610"));
+            Assert.Contains(Parts(id), p => p.StartsWith("Line "));
+        }
+
         // A picked polyline whose end meets its start is closed (the duplicate vertex dropped) and tagged in place.
         [Fact]
         public void BoundingFormConvert()

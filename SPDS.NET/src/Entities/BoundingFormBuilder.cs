@@ -361,7 +361,9 @@ namespace SPDS.NET.Entities
                         // offsetCurves and is disposed at the end of this block.
                         _ents.Add((Polyline)offsetPl.Clone());
                         var baseVertexCount = newPl.NumberOfVertices;
-                        var offsetVertexCount = offsetPl.NumberOfVertices;
+                        // An open input whose ends meet already ends on its start, so the closing
+                        // vertex added to its offset above has no partner in the copy.
+                        var offsetVertexCount = offsetPl.NumberOfVertices - (!pline.Closed && isZeroLen ? 1 : 0);
                         // The waves are laid segment by segment and need the base and the offset
                         // to pair up vertex for vertex. If the offset gained or lost vertices, for
                         // example at trimmed corners, only the offset line is drawn.
