@@ -188,6 +188,19 @@ namespace SPDS.NET.Tests
             Assert.Equal(("Г2", new Vector2d(3, -2)), (ld.Text1, Assert.Single(ld.ArrowPoints)));
         }
 
+        // With two extra arrows, dragging one and then removing the other rebuild the leader that carries the crest.
+        [Fact]
+        public void CrestedLeaderArrowGripsKeepTheCrest()
+        {
+            var id = Assert.Single(Added("SPDSNET_CrestedLeader_Create", "@_txtText1=Г3", "0,0", "10,10", "5,0", "3,-2", ""));
+            Assert.Contains("Grip 7: Cancel", Run("GRIPMOVE " + TestHost.Hex(id) + " 7 0,0", "8,-1"));
+            Assert.Equal(new[] { new Vector2d(3, -2), new Vector2d(8, -1) }, Read<CrestedLeaderClass>(id).ArrowPoints);
+            Assert.Contains("Grip 4: GetNewGripPoints", Run("GRIPMOVE " + TestHost.Hex(id) + " 4 0,0"));
+            Assert.Equal(new Vector2d(8, -1), Assert.Single(Read<CrestedLeaderClass>(id).ArrowPoints));
+            var crest = Vertices(id);
+            Assert.True(crest.Length == 3 && crest[2].GetDistanceTo(new Point2d(19, 10)) < 1e-9);
+        }
+
         [Fact]
         public void ChainLeaderCreateAddsArrowsAlongTheLine()
         {

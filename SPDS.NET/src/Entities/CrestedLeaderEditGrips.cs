@@ -444,10 +444,10 @@ namespace SPDS.NET.Entities
                 // grip was created. Geometry is read from that snapshot, not from the database
                 // entity.
                 pls_arg = cl.BuildCrestedLeader(_pline.GetPoint2dAt(1), pc0, data.LeaderAngle, data.Orientation);
-                // The builder returns several polylines. The core leader is the first one for a
-                // horizontal layout and the last one otherwise. That ordering is what the builder
+                // The builder returns several polylines. The core leader is the first one for
+                // Right orientation and the last one otherwise. That ordering is what the builder
                 // returns, so changing the builder's output order breaks this choice.
-                var core = data.Orientation == OrientationSideEnum.Left ? pls_arg[0] : pls_arg[pls_arg.Count - 1];
+                var core = data.Orientation == OrientationSideEnum.Rigth ? pls_arg[0] : pls_arg[pls_arg.Count - 1];
                 var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 using (doc.LockDocument(Autodesk.AutoCAD.ApplicationServices.DocumentLockMode.ProtectedAutoWrite, null, null, false))
                 {

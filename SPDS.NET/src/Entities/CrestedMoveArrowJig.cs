@@ -80,10 +80,10 @@ namespace SPDS.NET.Entities
                     // so a missed match adds an arrow instead of moving one.
                     arrowPoints.Add(lastPnt.Point3DTo2D());
                     // The rebuilt leaders come back ordered by side: the leftmost is the main one
-                    // for Left orientation, the last one otherwise.
+                    // for Right orientation, the last one otherwise.
                     polylines = builder.BuildCrestedLeader(pline.GetPoint2dAt(1), arrowPoints, _cl.LeaderAngle, _cl.Orientation);
                     var dummyPl =
-                        _cl.Orientation == OrientationSideEnum.Left ? polylines[0] : polylines[polylines.Count - 1];
+                        _cl.Orientation == OrientationSideEnum.Rigth ? polylines[0] : polylines[polylines.Count - 1];
                     pline.SetPointAt(0, dummyPl.GetPoint2dAt(0));
                     pline.SetPointAt(1, dummyPl.GetPoint2dAt(1));
                     pline.SetPointAt(2, dummyPl.GetPoint2dAt(2));
