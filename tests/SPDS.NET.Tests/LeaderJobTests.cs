@@ -209,6 +209,17 @@ namespace SPDS.NET.Tests
             Assert.Equal(("Ц1", "10 14"), (ld.Text1, string.Join(" ", ld.ArrowPoints)));
         }
 
+        // Picking in the palette the side the leader already has leaves it on that side.
+        [Fact]
+        public void ChainLeaderPaletteKeepsTheChosenSide()
+        {
+            var id = Assert.Single(Added("SPDSNET_ChainLeader_Create", "@_txtText1=Ц3", "0,0", "10,0", "", "25,5"));
+            var line = Vertices(id);
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.Props.LineOrientation + "=" + MainClass.lang.Props.Right2);
+            Assert.Equal(OrientationSideEnum.Rigth, Read<ChainLeaderClass>(id).Orientation);
+            Assert.Equal(line, Vertices(id));
+        }
+
         [Fact]
         public void ChainLeaderConvertStoresArrowDistances()
         {

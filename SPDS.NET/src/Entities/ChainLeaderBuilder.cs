@@ -34,9 +34,14 @@ namespace SPDS.NET.Entities
         /// <summary>
         /// Mirrors the leader's end vertex about the vertical line through its start vertex, then
         /// flips the stored orientation and alignment and writes them back to the entity's XData.
+        /// A leader already on the given side is left as it is.
         /// </summary>
         public void ChangeOrientationSide(ObjectId id, OrientationSideEnum side)
         {
+            if (_ent.Orientation == side)
+            {
+                return;
+            }
             // The document lock is needed because the polyline is modified from outside a command
             // context.
             using (
@@ -80,8 +85,7 @@ namespace SPDS.NET.Entities
                     trans.Commit();
                 }
             }
-            // The flip runs after the transaction commits, whatever side was passed in, so a
-            // second call restores the original side.
+            // The flip runs after the transaction commits.
             _ent.Orientation = (_ent.Orientation == OrientationSideEnum.Left) ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
             // Center alignment is symmetric and stays unchanged; only Left and Rigth swap.
             if (_ent.TextAlignment != AlignmentSideEnum.Center)

@@ -31,6 +31,10 @@ namespace SPDS.NET.Entities
 
 		public void ChangeOrientationSide(ObjectId id, OrientationSideEnum side)
 		{
+			if (_ent.Orientation == side)
+			{
+				return;
+			}
 			using (Application.DocumentManager.MdiActiveDocument.LockDocument(DocumentLockMode.ProtectedAutoWrite, null, null, false))
 			{
 				using (OpenCloseTransaction tr = id.Database.TransactionManager.StartOpenCloseTransaction())
@@ -69,7 +73,7 @@ namespace SPDS.NET.Entities
 				}
 			}
 
-			// Orientation flips whatever side is passed in. Left and right alignment swap so the
+			// Orientation flips to the side passed in. Left and right alignment swap so the
 			// text stays against the shelf, and centred text stays centred.
 			_ent.Orientation = _ent.Orientation == OrientationSideEnum.Left ? OrientationSideEnum.Rigth : OrientationSideEnum.Left;
 			if (_ent.TextAlignment != AlignmentSideEnum.Center)

@@ -223,7 +223,7 @@ namespace SPDS.NET.Props
                     }
                 }
 
-                if (XDataClass.XDataRead(plineId, out CrestedLeaderClass crestedLeaderClass))
+                if (XDataClass.XDataRead(plineId, out CrestedLeaderClass crestedLeaderClass) && crestedLeaderClass.Orientation != (OrientationSideEnum)(int)varData)
                 {
                     // Mapped by hand as non-zero to right and zero to left, rather than by casting
                     // like the other leader kinds.
