@@ -91,6 +91,16 @@ namespace SPDS.NET.Tests
             Assert.Equal(new[] { "Этаж 3" }, Read<MultiTextLeaderClass>(id).Texts);
         }
 
+        // The mirror grip turns the leader line about its arrow tip along with the shelf.
+        [Fact]
+        public void MTextLeaderMirrorGripTurnsTheLine()
+        {
+            var id = Assert.Single(Added("SPDSNET_MTextLeader_Create", "@dgv_texts=0,0=Этаж 4", "@_button_ok", "0,200", "10,210"));
+            Run("GRIPMOVE " + TestHost.Hex(id) + " 4 0,0");
+            Assert.Equal(OrientationSideEnum.Left, Read<MultiTextLeaderClass>(id).Orientation);
+            Assert.True(Vertices(id)[1].GetDistanceTo(new Point2d(-10, 210)) < 1e-9);
+        }
+
         [Fact]
         public void MTextLeaderConvertTakesTextsContentsPositionAndScale()
         {

@@ -70,6 +70,7 @@ namespace SPDS.NET.Entities
 							pline.SetPointAt(1, line.EndPoint.Point3DTo2D());
 						}
 					}
+					tr.Commit();
 				}
 			}
 
