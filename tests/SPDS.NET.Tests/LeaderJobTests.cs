@@ -211,6 +211,17 @@ namespace SPDS.NET.Tests
             Assert.True(crest.Length == 3 && crest[2].GetDistanceTo(new Point2d(19, 10)) < 1e-9);
         }
 
+        // A new line angle or angle step from the palette rebuilds the leader that carries the crest.
+        [Fact]
+        public void CrestedLeaderPaletteAngleAndStepTurnTheLine()
+        {
+            var id = Assert.Single(Added("SPDSNET_CrestedLeader_Create", "@_txtText1=Г4", "0,0", "10,10", "5,0", "3,-2", ""));
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.CrestedLeader.LineAngle + "=60");
+            Assert.True(Vertices(id)[1].GetDistanceTo(new Point2d(10 / System.Math.Sqrt(3), 10)) < 1e-6);
+            TestHost.Run("PROPERTIES " + TestHost.Hex(id) + " " + MainClass.lang.CrestedLeader.LineAngleStep + "=90");
+            Assert.True(Vertices(id)[1].GetDistanceTo(new Point2d(0, 10)) < 1e-6);
+        }
+
         [Fact]
         public void ChainLeaderCreateAddsArrowsAlongTheLine()
         {

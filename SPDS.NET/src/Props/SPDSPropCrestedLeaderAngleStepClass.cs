@@ -216,11 +216,11 @@ namespace SPDS.NET.Props
 
                                     List<Point2d> points = builder.GetArrowPoints(pl);
                                     // The leader is rebuilt from vertex 1 and the new angle. Only
-                                    // the outermost generated line is used, first for Left
+                                    // the outermost generated line is used, first for Right
                                     // orientation and last otherwise, and it supplies the three
                                     // vertices written back.
                                     List<Polyline> lines = builder.BuildCrestedLeader(pl.GetPoint2dAt(1), points, xdata.LeaderAngle, xdata.Orientation);
-                                    Polyline target = (xdata.Orientation == OrientationSideEnum.Left) ? lines[0] : lines[lines.Count - 1];
+                                    Polyline target = (xdata.Orientation == OrientationSideEnum.Rigth) ? lines[0] : lines[lines.Count - 1];
 
                                     pl.SetPointAt(0, target.GetPoint2dAt(0));
                                     pl.SetPointAt(1, target.GetPoint2dAt(1));

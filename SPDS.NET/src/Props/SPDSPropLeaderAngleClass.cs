@@ -205,10 +205,10 @@ namespace SPDS.NET.Props
                             // The polyline's second vertex is the anchor for the rebuild.
                             List<Polyline> plines = builder.BuildCrestedLeader(pol.GetPoint2dAt(1), arrowPoints, ang,
                                 ldr.Orientation);
-                            // With left orientation the first built segment replaces the edited
+                            // With right orientation the first built segment replaces the edited
                             // polyline, otherwise the last one does. The list is assumed to be
                             // non-empty.
-                            Polyline upd = ldr.Orientation == OrientationSideEnum.Left ? plines[0] : plines[plines.Count - 1];
+                            Polyline upd = ldr.Orientation == OrientationSideEnum.Rigth ? plines[0] : plines[plines.Count - 1];
 
                             // The polyline is read-only until here, so the geometry build above
                             // runs without write access.
