@@ -50,7 +50,7 @@ namespace SPDS.NET.Entities
         {
             //Инициализ
             Point3dCollection col = new Point3dCollection();
-            // GripRotate fills both collections through ref: col is the small polygon and col2 is
+            // GripRotate fills both collections through out: col is the small polygon and col2 is
             // the large one.
             Point3dCollection col2 = new Point3dCollection();
 
